@@ -1,0 +1,23 @@
+using SysaVo.ChartFX.Base;
+using System.Security.Cryptography;
+using System.Security;
+using Microsoft.Win32;
+
+namespace SysaVo.ChartFX.Internet.Server
+{
+	internal enum ChartMode
+	{
+		
+		Normal = 0,
+		
+		Zoomed = 1,
+		
+		Panned = 2,
+		
+		Fitted = 3,
+		
+		Rotated = 4,
+		
+		Custom = 5
+	}
+}

@@ -1,0 +1,10 @@
+namespace SysaVo.ChartFX.Internet.Server.GalleryObj
+{
+	public enum ExplodingMode
+	{
+		None,
+		All,
+		First,
+		Last
+	}
+}

@@ -1,0 +1,8 @@
+namespace SysaVo.ChartFX.Internet.Server
+{
+	internal enum StatusCode
+	{
+		
+		Default = 25008
+	}
+}
