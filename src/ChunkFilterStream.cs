@@ -75,7 +75,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			int b1;
 			int b2 = data[pos++];
 			b1 = data[pos++];
-			outLength = 12 + data[pos++] + (b1 << 8) + (b2 << 16) + (b2 << 24);
+			outLength = 12 + data[pos++] + (b1 << 8) + (b2 << 16) + (data[pos - 4] << 24);
 
 			// specification of the chunk
 			byte b =  data[pos++];
