@@ -18,6 +18,12 @@ namespace SysaVo.ChartFX.Internet.Server
 		
 		Double = 8,
 		
-		Rounded = 16
+		Rounded = 16,
+		
+		No = 0,
+		
+		fillBack = 32,
+		
+		fullBorder = 64
 	}
 }

@@ -18,6 +18,8 @@ namespace SysaVo.ChartFX.Internet.Server
 		
 		Rotated = 4,
 		
-		Custom = 5
+		Custom = 5,
+		
+		NewData = 4	// ExtensionManager.s_aTypes[4] is IDataX
 	}
 }

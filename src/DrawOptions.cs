@@ -31,6 +31,28 @@ namespace SysaVo.ChartFX.Internet.Server
 		
 		Dither = 512,
 		
-		Antialias = 1024
+		Antialias = 1024,
+		
+		UseSeriesLabels = 2048,
+		
+		UsePointLabels = 4096,
+		
+		FromTable = 8192,
+		
+		AutoPoints = 16384,
+		
+		SeriesUpdated = 32768,
+		
+		PointsUpdated = 65536,
+		
+		ResetIndexesOnSwap = 131072,
+		
+		PointLabelSwapDirection = 262144,
+		
+		PointLabelUseCount = 524288,
+		
+		PointLabelBackwardCalc = 1048576,
+		
+		UpdateAfterData = 2097152
 	}
 }

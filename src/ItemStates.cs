@@ -11,6 +11,16 @@ namespace SysaVo.ChartFX.Internet.Server
 		
 		Hovered = 0x0004,
 		
-		Pressed = 0x0008
+		Pressed = 0x0008,
+		
+		RedrawData = 0x0010,
+		
+		IfEmpty = 0x0020,
+		
+		UpdateScale = 0x0040,
+		
+		KeepScale = 0x0080,
+		
+		PANE = 0x0050	// RedrawData | UpdateScale: new sample data on the new scale
 	}
 }

@@ -26,6 +26,14 @@ namespace SysaVo.ChartFX.Internet.Server
 		
 		Tall = 0x4000,
 		
-		Visible = 0x8000
+		Visible = 0x8000,
+		
+		SCROLLBAR = 0x0010,
+		
+		AXIS = 0x0020,
+		
+		AXISRESIZE = 0x0040,
+		
+		ALLAXIS = 0x0070	// every part: AxisCollection.HitTestAxes asks with it
 	}
 }

@@ -38,6 +38,10 @@ namespace SysaVo.ChartFX.Internet.Server
 		
 		Dirty = 8388608,
 		
-		Cached = 16777216
+		Cached = 16777216,
+		
+		BarsWidthCalculation = 2,
+		
+		DATA_MODIFIED = 4
 	}
 }

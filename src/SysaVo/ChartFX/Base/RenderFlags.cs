@@ -87,6 +87,32 @@ namespace SysaVo.ChartFX.Base
 		
 		Option40 = 11534336,
 		
-		Option41 = 12582912
+		Option41 = 12582912,
+		
+		Success = 0,
+		
+		Properties = 1,	// licence key flags
+		
+		WebHostLicense = 2,
+		
+		RequireFingerprint = 4,
+		
+		Warning = 16,	// licence events
+		
+		Trial = 32,
+		
+		RegistryDenied = 64,
+		
+		RegistryMissing = 128,
+		
+		LerLenFees = 256,	// errors that GetLicenseStatus reports; bits 20 to 23 carry SystemFingerprint's mismatch index
+		
+		LerStatus_r = 512,
+		
+		LerInvalidLic = 1024,
+		
+		Expired = 512,	// == LerStatus_r
+		
+		BadKey = 1024	// == LerInvalidLic
 	}
 }

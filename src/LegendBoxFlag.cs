@@ -1,0 +1,6 @@
+namespace SysaVo.ChartFX.Internet.Server
+{
+	public enum LegendBoxFlag
+	{
+	}
+}

@@ -1,0 +1,12 @@
+using SysaVo.ChartFX.Internet.Server;
+
+namespace SysaVo.ChartFX.Base
+{
+	// axis.wj is an AxisStyle; ChartDisplayInfo tests it under these names
+	internal static class AxisInternalFlag
+	{
+		internal const AxisStyle StartFromZero = (AxisStyle)0x0040;
+
+		internal const AxisStyle Invert = AxisStyle.INVERTED;
+	}
+}

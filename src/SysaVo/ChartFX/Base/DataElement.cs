@@ -1,0 +1,9 @@
+namespace SysaVo.ChartFX.Base
+{
+	public enum DataElement
+	{
+		Value = 0,
+
+		XValue = 1
+	}
+}

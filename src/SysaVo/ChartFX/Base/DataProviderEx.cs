@@ -1,0 +1,7 @@
+namespace SysaVo.ChartFX.Base
+{
+	public enum DataProviderEx
+	{
+		Properties = 1
+	}
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace SysaVo.ChartFX.Base
+{
+	[Flags]
+	public enum DataProviderFlags
+	{
+		FirstRowAsNames = 0x0001,
+
+		HasLabels = 0x0002,
+
+		Dynamic = 0x0004,
+
+		UserTypes = 0x0008,
+
+		MultiValue = 0x0010,
+
+		VerticalOnly = 0x0020,
+
+		ForceObject = 0x0040
+	}
+}

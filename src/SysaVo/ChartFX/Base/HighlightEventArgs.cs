@@ -1,0 +1,8 @@
+using System;
+
+namespace SysaVo.ChartFX.Base
+{
+	public class HighlightEventArgs : EventArgs
+	{
+	}
+}

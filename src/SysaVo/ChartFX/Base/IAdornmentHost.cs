@@ -1,0 +1,7 @@
+namespace SysaVo.ChartFX.Base
+{
+	public interface IAdornmentHost
+	{
+		void RecalcLayout(bool bRepaint);
+	}
+}

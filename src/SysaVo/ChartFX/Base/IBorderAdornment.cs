@@ -1,0 +1,6 @@
+namespace SysaVo.ChartFX.Base
+{
+	public interface IBorderAdornment
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace SysaVo.ChartFX.Base
+{
+	public interface IDataArray
+	{
+		double this[int series, int point] { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace SysaVo.ChartFX.Base
+{
+	public interface IImageSettings
+	{
+		int Quality { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace SysaVo.ChartFX.Base
+{
+	public interface IPaintDCHost
+	{
+		IUIObject BuildUIObject(object obj);
+	}
+}

@@ -1,0 +1,7 @@
+namespace SysaVo.ChartFX.Base
+{
+	public interface IRequiresDisplayInfo
+	{
+		void SetDisplayInfo(IDisplayInfo ifX);
+	}
+}

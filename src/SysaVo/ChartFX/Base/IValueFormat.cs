@@ -1,0 +1,7 @@
+namespace SysaVo.ChartFX.Base
+{
+	public interface IValueFormat
+	{
+		string FormatNumber(double d);
+	}
+}

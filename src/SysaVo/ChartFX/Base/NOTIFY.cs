@@ -1,0 +1,7 @@
+namespace SysaVo.ChartFX.Base
+{
+	public enum NOTIFY
+	{
+		DataBinding = 1
+	}
+}

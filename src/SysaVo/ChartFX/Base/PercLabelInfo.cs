@@ -1,0 +1,10 @@
+using System.Drawing;
+
+namespace SysaVo.ChartFX.Base
+{
+	public class PercLabelInfo
+	{
+		public int m_nLabelCount;
+		public Size m_szSizeLabel;
+	}
+}

@@ -1,0 +1,9 @@
+namespace SysaVo.ChartFX.Base
+{
+	public struct Point3D
+	{
+		public int x;
+		public int y;
+		public int z;
+	}
+}

@@ -1,0 +1,11 @@
+namespace SysaVo.ChartFX.Base
+{
+	public enum Stacked
+	{
+		None = 0,
+
+		Normal = 1,
+
+		Full = 2
+	}
+}

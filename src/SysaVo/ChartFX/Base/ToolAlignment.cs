@@ -1,0 +1,13 @@
+namespace SysaVo.ChartFX.Base
+{
+	public enum ToolAlignment
+	{
+		Near = 0,
+
+		Center = 1,
+
+		Far = 2,
+
+		Spread = 3
+	}
+}

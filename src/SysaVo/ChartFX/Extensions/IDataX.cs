@@ -1,0 +1,6 @@
+namespace SysaVo.ChartFX.Extensions
+{
+	public interface IDataX
+	{
+	}
+}

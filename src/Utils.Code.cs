@@ -1,0 +1,39 @@
+using System;
+using System.Drawing;
+
+using SysaVo.ChartFX.Base;
+
+namespace SysaVo.ChartFX.Internet.Server
+{
+	internal partial class RenderHelpers
+	{
+		/// <summary>
+		/// The bands between the control and the plot area: [0] left, [1] top (below the toolbar), [2] right, [3] bottom.
+		/// </summary>
+		internal static Rectangle[] OD(ref RECT rcControl, ref RECT rcChart, int nToolbarHeight)
+		{
+			int top = rcControl.top + nToolbarHeight;
+			return new Rectangle[] {
+				Rectangle.FromLTRB(rcControl.left, rcChart.top, rcChart.left, rcChart.bottom),
+				Rectangle.FromLTRB(rcChart.left, top, rcChart.right, Math.Max(top, rcChart.top)),
+				Rectangle.FromLTRB(rcChart.right, rcChart.top, rcControl.right, rcChart.bottom),
+				Rectangle.FromLTRB(rcChart.left, rcChart.bottom, rcChart.right, rcControl.bottom)
+			};
+		}
+
+		/// <summary>
+		/// The bands of r around r2, as OD orders them; a band thinner than prcMinSparing percent of r is left empty.
+		/// </summary>
+		internal static Rectangle[] CreateExpansionZones(ref RECT r, ref RECT r2, int prcMinSparing)
+		{
+			Rectangle[] zones = OD(ref r, ref r2, 0);
+			for (int i = 0; i < zones.Length; i++)
+			{
+				bool horz = (i & 1) == 0;
+				if ((horz ? zones[i].Width * 100 < r.Width * prcMinSparing : zones[i].Height * 100 < r.Height * prcMinSparing))
+					zones[i] = Rectangle.Empty;
+			}
+			return zones;
+		}
+	}
+}
