@@ -8,16 +8,17 @@ namespace SysaVo.ChartFX.Internet.Server
 	internal partial class RenderHelpers
 	{
 		/// <summary>
-		/// The bands between the control and the plot area: [0] left, [1] top (below the toolbar), [2] right, [3] bottom.
+		/// The bands between the control and the plot area: [0] left, [1] bottom (above the toolbar), [2] right, [3] top,
+		/// the sides that ConstantLine.ComputeSetPropFlags reserves for its outside text.
 		/// </summary>
 		internal static Rectangle[] OD(ref RECT rcControl, ref RECT rcChart, int nToolbarHeight)
 		{
-			int top = rcControl.top + nToolbarHeight;
+			int bottom = rcControl.bottom - nToolbarHeight;
 			return new Rectangle[] {
 				Rectangle.FromLTRB(rcControl.left, rcChart.top, rcChart.left, rcChart.bottom),
-				Rectangle.FromLTRB(rcChart.left, top, rcChart.right, Math.Max(top, rcChart.top)),
+				Rectangle.FromLTRB(rcChart.left, rcChart.bottom, rcChart.right, Math.Max(bottom, rcChart.bottom)),
 				Rectangle.FromLTRB(rcChart.right, rcChart.top, rcControl.right, rcChart.bottom),
-				Rectangle.FromLTRB(rcChart.left, rcChart.bottom, rcChart.right, rcControl.bottom)
+				Rectangle.FromLTRB(rcChart.left, rcControl.top, rcChart.right, rcChart.top)
 			};
 		}
 
