@@ -55,9 +55,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal void SerializeSettings(bool delegateAttrs, IPersistBase persist)
 		{
 			#pragma warning disable 0219
-			string prefix = persist.FileMask;
-			gridLine = (Line)persist.Serialize("Grid", gridLine, "Line");
-			minorGridLine = (Line)persist.Serialize("MinorGrid", minorGridLine, "Line");
+			int prefix = persist.FileMask;
+			gridLine = (Line)persist.Serialize("Grid", gridLine, "Line", ObjFlags.None);
+			minorGridLine = (Line)persist.Serialize("MinorGrid", minorGridLine, "Line", ObjFlags.None);
 			tickMark = (TickMark)persist.Serialize("TickMark", tickMark, TickMark.Outside);
 			minorTickMark = (TickMark)persist.Serialize("MinorTickMark", minorTickMark, TickMark.Inside);
 			persist.Serialize("Gridlines", ref gridlines, false);
@@ -65,7 +65,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (persist.FileVersion >= 20) {
 				persist.Serialize("TextColor", ref textColor, Color.Empty);
 				persist.Serialize("AlternateColor", ref alternateColor, Color.Empty);
-				link = (Link)persist.Serialize("Link", link, "Link");
+				link = (Link)persist.Serialize("Link", link, "Link", ObjFlags.None);
 			}
 		}
 

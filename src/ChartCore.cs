@@ -1,4 +1,6 @@
 using System;
+using System.ComponentModel;
+using System.Globalization;
 using System.Reflection;
 using System.Resources;
 using System.Web.UI.WebControls;
@@ -10,12 +12,85 @@ namespace SysaVo.ChartFX.Internet.Server
 	/// <summary>
 	/// The chart engine: data, axes, layout, painting and persistence.
 	/// </summary>
-	public class ChartCore : WebControl, IContainerX
+	public partial class ChartCore : WebControl, IContainerX
 	{
 		/// <summary>
 		/// The resources that ship with the library: the strings and the images.
 		/// </summary>
 		internal static readonly ResourceSet WN = new ChartResourceSet(typeof(ChartCore).Assembly);
+
+		internal CultureInfo WF = CultureInfo.CurrentCulture;
+		internal ImgMap WJ;
+		internal LicenseInfo WL;
+
+		public ChartCore()
+		{
+			InitDisplayInfo();
+			InitData();
+			InitAxes();
+			InitDisplay();
+			InitElements();
+			InitGalleries();
+			InitAttributes();
+		}
+
+		/// <summary>
+		/// The culture the chart formats its numbers and dates with.
+		/// </summary>
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public CultureInfo Culture
+		{
+			get { return WF; }
+			set { WF = value != null ? value : CultureInfo.CurrentCulture; OnSetProp(SetPropFlag.AllScales | SetPropFlag.REFRESH); }
+		}
+
+		internal bool IsDesignMode
+		{
+			get { return Site != null && Site.DesignMode; }
+		}
+
+		/// <summary>
+		/// The text of a resource string: a tooltip mask or a message.
+		/// </summary>
+		internal string ic(string key)
+		{
+			return WN.GetString(key, true);
+		}
+
+		/// <summary>
+		/// Records a change: the layout is computed again before the next picture, and the margins of the
+		/// sides the change names are measured again.
+		/// </summary>
+		internal void OnSetProp(SetPropFlag flags)
+		{
+			if (WP == null)
+				return;
+			if ((flags & (SetPropFlag.AllMargins | SetPropFlag.Margin)) != 0)
+				WP.PendingSetProps |= ((flags & SetPropFlag.AllMargins) != 0) ? (flags & SetPropFlag.AllMargins) : SetPropFlag.AllMargins;
+			if ((flags & ~(SetPropFlag.Repaint | SetPropFlag.VolatileProp)) != 0)
+				WP.m_dwFlags |= ScaleFlags.LogInvalid;
+		}
+
+		internal void OnSetProp(NOTIFY notify)
+		{
+			OnSetProp(SetPropFlag.DATA | SetPropFlag.AllScales);
+		}
+
+		/// <summary>
+		/// The chart painted into an image at ExportSize, for a preview inside the page.
+		/// </summary>
+		internal System.Drawing.Image __nd50aade27375357f547cd56c(object reference)
+		{
+			throw new NotImplementedException("chart image export: J1");
+		}
+
+		/// <summary>
+		/// The same picture through the plain bitmap path, when the first one fails.
+		/// </summary>
+		internal System.Drawing.Image __ne50fc197594dc6c9cf9d28ff(object reference)
+		{
+			throw new NotImplementedException("chart image export: J1");
+		}
 
 		sealed class ChartResourceSet : ResourceSet
 		{
@@ -25,6 +100,14 @@ namespace SysaVo.ChartFX.Internet.Server
 				{
 					if (name.EndsWith(".png", StringComparison.OrdinalIgnoreCase))
 						Table[name] = System.Drawing.Image.FromStream(assembly.GetManifestResourceStream(name));
+					else if (name.EndsWith(".resources", StringComparison.OrdinalIgnoreCase))
+					{
+						using (ResourceReader reader = new ResourceReader(assembly.GetManifestResourceStream(name)))
+						{
+							foreach (System.Collections.DictionaryEntry entry in reader)
+								Table[entry.Key] = entry.Value;
+						}
+					}
 				}
 			}
 		}

@@ -138,7 +138,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			bool is3D = ((OwnerChart.WV.m_dwTypeProp & ChartTypeEx.Requires3D) != 0);
 			if (is3D)
 			{
-				OwnerChart.WU.GE(PendingSetProps, ref rcMargin, IGraphicsEx);
+				OwnerChart.WU.MeasureAxesBounds(PendingSetProps, ref rcMargin, IGraphicsEx);
 				if (OwnerChart.Chart3D)
 				{
 					int n3dPix = XScrToPrn(OwnerChart.VV), n3dDist = n3dPix;
@@ -154,10 +154,10 @@ namespace SysaVo.ChartFX.Internet.Server
 				}
 			}
 			if (OwnerChart.X0 != null)
-				OwnerChart.X0.HH(PendingSetProps, ref rcMargin, IGraphicsEx);
+				OwnerChart.X0.MeasureBounds(PendingSetProps, ref rcMargin, IGraphicsEx);
 			if (OwnerChart.X1 != null)
-				OwnerChart.X1.NL(PendingSetProps, ref rcMargin, IGraphicsEx);
-			RECT rcChartMargin = OwnerChart.XH.ky, rcAuto;
+				OwnerChart.X1.AdjustBounds(PendingSetProps, ref rcMargin, IGraphicsEx);
+			RECT rcChartMargin = OwnerChart.XH.DockInsets, rcAuto;
 			int nMargin;
 			if (is3D)
 				rcAuto = new RECT(50, 30, 30, 30);
@@ -506,9 +506,9 @@ namespace SysaVo.ChartFX.Internet.Server
 								{
 									if (OwnerChart.WY != null)
 									{
-										PointAttributes pa = OwnerChart.WY.E9(index, pntIndex);
+										PointAttributes pa = OwnerChart.WY.FindPointAttributes(index, pntIndex);
 										if (pa == null)
-											pa = OwnerChart.WY.E9(-1, pntIndex);
+											pa = OwnerChart.WY.FindPointAttributes(-1, pntIndex);
 										if (pa != null)
 											newTag = pa.Tag;
 									}
@@ -573,7 +573,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if ((PendingSetProps & SetPropFlag.AllMargins) != 0)
 			{
 				ComputeAxisBounds();
-				OwnerChart.WU.GD();
+				OwnerChart.WU.AssignAxesToPanes();
 				CalculateMargins(null);
 			}
 			bounds.Width = margins.left;
@@ -616,7 +616,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (newPos < 0)
 				newPos = -newPos;
 
-			if (OwnerChart.XG != null && OwnerChart.XG.ase)
+			if (OwnerChart.XG != null && OwnerChart.XG.IsCompact)
 				OwnerChart.XG.ScrollPosition = newPos;
 
 			if (OwnerChart.XD != null)

@@ -399,7 +399,7 @@ namespace SysaVo.ChartFX.Internet.Server
                 if (m_chart == null)
                     return;
 
-                Axis axis   =m_chart.OwnerChart.Axes.GetAxis( (int) value);
+                Axis axis   =m_chart.OwnerChart.Axes.GetOrCreateAxis( (int) value);
                 if (axis != null)
                 {
                     m_axis  = axis;

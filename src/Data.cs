@@ -344,7 +344,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			// check the AutoScaling
 			if ((dwFlagsOld & ScaleFlags.AutoMinMax) != 0) 
 			{
-				chart.WU.G8(true);
+				chart.WU.ApplyAutoScales(true);
 				bUpdateScale = bRecalc = true;
 			}
 			SetPropFlag wflags = SetPropFlag.Redraw;
@@ -517,7 +517,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				ax = chart.hw(null, nSeries);
 			ax.EY(dValue);
 			if (chart.X4 != null) 
-				chart.X4.HA(nSeries, nPoint);
+				chart.X4.ApplyAttributes(nSeries, nPoint);
 		}
 
 		public int RealTimeBufferSize 
@@ -611,7 +611,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				return;
 			}
 
-			chart.WU.G7();
+			chart.WU.ResetAutoScales();
 
 			Axis axX = chart.WT;
 			for(i=0; i<pointCount; i++) 
@@ -657,7 +657,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				}//end of row
 			}
 			displayInfo.m_dwFlags &= ~ScaleFlags.AutoDataScale; //reset autodatascale flag
-			chart.WU.G8(true);
+			chart.WU.ApplyAutoScales(true);
 		}
 
 		internal void ResizeData(int nSeries, int nPoints) 

@@ -965,7 +965,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			size=new Size(0,0);
 			//
 			Size extent;
-			foreach(Axis axis in (IEnumerable)ch.Axis)
+			foreach(Axis axis in (IEnumerable)ch.WU)
 			{
 				if(axis!=null && axis.vj>0)
 				{

@@ -493,7 +493,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if((m_DataStyle & DataStyle.NoLabelsByDefault) == 0)
 				m_Chart.m_CommonLabels.G7(); // default labels
 
-			values = m_Chart.m_Data.DataAccess;
+			values = m_Chart.m_Data.Values;
 			valuesLegend = null;
 			groupLegend = null;
 
@@ -535,7 +535,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if(zCount > 0)
 			{
 				m_Chart.OpenData(COD.ZVALUES|declare_userbuff, nSeries, nPoints);
-				valuesZ = m_Chart.m_Data.ZValues;
+				valuesZ = m_Chart.m_Data.IniValues;
 			}
 			else
 				valuesZ = null;

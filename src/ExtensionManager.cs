@@ -243,7 +243,7 @@ namespace SysaVo.ChartFX.Internet.Server
 						{
 							int index;
 							int nRet = FindGalleryIndex(item as IGalleryType, out index);
-							int nRange = (int) gallery.GetAttr(0, GalleryAttribute.BorderCount, 0, null);
+							int nRange = GalleryHelper.GetRange(gallery);
 							for (int i = 0; i < nRange; i ++)
 							{
 								GalleryEntry entry = (GalleryEntry) m_htGalleries[nRet + i];

@@ -176,6 +176,20 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		private StringBuilder m_sbuf;
 
+		// Opens the map named sName: the areas follow, and WriteMap closes it.
+		internal ImageMapWriter(OutputText outputText, ImgMap imgMap, string sName)
+		{
+			m_sfout = outputText;
+			m_url_flags = imgMap;
+			m_stack = new Stack();
+			m_sbuf = new StringBuilder();
+			m_sLinkPre = " ALT=\"";
+			m_sLinkPost = "\"";
+			m_lse = 0.25f;
+			if (m_sfout != null)
+				m_sfout.WriteLine("<MAP NAME=\"{0}\">", sName);
+		}
+
 		// First series of methods which put area descriptors on the stack.
 		internal ImageMapArea AddArea(Corner kind)
 		{

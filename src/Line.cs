@@ -5,6 +5,7 @@ namespace SysaVo.ChartFX.Internet.Server
     using System.Drawing;
     using System.Drawing.Drawing2D;
     using SysaVo.ChartFX.Base;
+    using SysaVo.ChartFX.Internet.Server.Design;
 
     /// <summary>
     /// Represents a line such as one used for the axis line.

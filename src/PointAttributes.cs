@@ -150,7 +150,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// Copies the collection elements, starting at the specified index, to a specified one-dimensional
 		/// array of <see cref="PointAttributes"/> objects.
 		/// </summary>
-		public void CopyTo(PointAttributes[] items, int index) { htb.CopyTo(items, index); }
+		public void CopyTo(PointAttributes[] items, int index) { htb.Values.CopyTo(items, index); }
 	}
 
 	internal sealed class PointUIObject : SysaVo.ChartFX.Base.ILink, SysaVo.ChartFX.Base.IUIObject

@@ -491,6 +491,8 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			List.Insert(index, stripe);
 			this.AttachItemDisplay(stripe, index);
+			for(int n = index + 1; n < Count; ++n)
+				RenderHelpers.SetPositionRecursive(List[n], n);
 			this.UpdateDisplay();
 		}
 	}

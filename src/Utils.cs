@@ -714,8 +714,21 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		internal static IGraphicsEx CreateGraphics(object obj)
 		{
-			IGraphicsEx gfx = new GraphicsEx( Graphics.FromHwnd(IntPtr.Zero) );
+			IGraphicsEx gfx = new GraphicsEx( ScreenGraphics() );
 			return gfx;
+		}
+
+		// The screen's graphics; where there is no display (a server running on Mono) a small bitmap's.
+		static Graphics ScreenGraphics()
+		{
+			try
+			{
+				return Graphics.FromHwnd(IntPtr.Zero);
+			}
+			catch( Exception )
+			{
+				return Graphics.FromImage(new Bitmap(1, 1));
+			}
 		}
 
 		const string forware = "file:///";
@@ -786,7 +799,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <param name="dpiY">DpiY</param>
 		static internal void GetScreenDpi(out int dpiX, out int dpiY)
 		{
-			Graphics gfx = Graphics.FromHwnd( IntPtr.Zero );
+			Graphics gfx = ScreenGraphics();
 			if( null != gfx )
 			{
 				dpiX = (int) gfx.DpiX;

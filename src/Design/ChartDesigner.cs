@@ -735,8 +735,8 @@ namespace SysaVo.ChartFX.Internet.Server.Design
 				//first we need to persist any custom properties that may exist
 				bool pendingRadioThis = false;
 				
-				PersistExtensions (chart.m_adornments.m_pBorderObject, chart.ShouldSerializeBorderObject(), null, sb, ref pendingRadioThis);
-				PersistExtensions (chart.m_adornments.m_pBackObject, chart.ShouldSerializeBackObject(), null, sb, ref pendingRadioThis);
+				PersistExtensions (chart.BorderObject, chart.ShouldSerializeBorderObject(), null, sb, ref pendingRadioThis);
+				PersistExtensions (chart.BackObject, chart.ShouldSerializeBackObject(), null, sb, ref pendingRadioThis);
 				if (chart.m_pGalleryMan.m_pGalleryType.GetAttr (0, GalleryAttribute.BuiltIn, 0, null) == null)
 				{
 					PersistExtensions (chart.m_pGalleryMan.m_pGalleryType, false, null, sb, ref pendingRadioThis);

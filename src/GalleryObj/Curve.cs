@@ -106,7 +106,8 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 			m_nBorder = iBorder;
 			nDetectValue = m_nBorder;
 			drawSegments = false;
-			alClip.Clear();
+			if (alClip != null)
+				alClip.Clear();
 			iaClip = null;
 			iClipNum = 0;
 		}

@@ -170,7 +170,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
                 SetDefaultValue( PieOptions.Stacked2, value );
                 if( m_di != null ) {
                     GlobalAttributes c = ((ChartDisplayInfo)m_di).OwnerChart.WV;
-                    c.m_dwTypeProp = c.m_pGalleryType.GetProperties( (int)c.m_nGallery );
+                    c.m_dwTypeProp = (ChartTypeEx)c.m_pGalleryType.GetProperties( (int)c.m_nGallery );
                 }
             }
         }

@@ -8,6 +8,8 @@ namespace SysaVo.ChartFX.Base
 		int AngleX { get; set; }
 		int AngleY { get; set; }
 		Shadow Shadow { get; set; }
+		void BeginPaint(IGraphicsEx gx);
+		void EndPaint(IGraphicsEx gx);
 		Point Proyect(ref Point3D p3D);
 		bool IsVisible(int x, int y, int z, out Point3D p3DNormal);
 		bool IsPlaneVisible(ref Point3D[] pPlane, out Point3D p3DNormal);

@@ -1,9 +1,437 @@
+using System;
+using System.Drawing;
+using System.Globalization;
+
+using SysaVo.ChartFX.Internet.Server;
+
 namespace SysaVo.ChartFX.Base
 {
 	/// <summary>
-	/// The paint context that the chart hands to each gallery's Paint, point by point.
+	/// The paint context that the chart hands to each gallery's Paint, point by point: where the current point is,
+	/// its value, which series and point it is, and the objects to draw it with.
 	/// </summary>
+	/// <remarks>
+	/// The paint loop calls IGalleryType.Paint once for each point and advances by the two numbers the gallery gives
+	/// back: the first one moves to the next series at the same point, the second one to the next point of the same
+	/// series; it reads m_nCurSer and m_nCurVal again after each call, since a gallery may move them. A gallery that
+	/// draws all the points of its series in one call sets m_nCurVal to m_nLastVal and takes from m_nValues, which
+	/// counts the calls still to come, the points it drew beyond the one of the call.
+	/// </remarks>
 	public class PaintMarkBase
 	{
+		// the colour a detection pixel has until something is drawn on it
+		static readonly int DetectClear = Color.Transparent.ToArgb();
+
+		// the chart being painted
+		internal ChartCore m_chart;
+		// the point's own attributes, when it has some (SelectPoint)
+		internal PointAttributes m_pointAttributes;
+		// hit testing: the pixel under the tested position; m_gx draws into it while m_bDetecting
+		internal Bitmap m_bmpDetect;
+
+		#region geometry (pixels)
+
+		/// <summary>Where the current point's marker goes.</summary>
+		public Point3D m_p3DMarker;
+		/// <summary>The start of the current category's slot along the category axis.</summary>
+		public int m_xyIndex;
+		/// <summary>The pixels between two categories.</summary>
+		public int m_xyDist;
+		/// <summary>The width of a category's cluster of bars.</summary>
+		public int m_xyWidth;
+		/// <summary>The pixel of the current value along the value axis.</summary>
+		public int m_xyValue;
+		/// <summary>The pixel of the baseline, or of the bottom of the stack.</summary>
+		public int m_xyZero;
+		/// <summary>The top of the stack below the current value.</summary>
+		public int m_xyLastValue;
+		/// <summary>The value axis' pixel at its minimum (bottom) and maximum (top).</summary>
+		public int m_xyMin, m_xyMax;
+		/// <summary>The category axis' pixel limits.</summary>
+		public int m_xyXMin, m_xyXMax;
+		/// <summary>+1 when the points are drawn first to last, -1 the other way.</summary>
+		public int m_xyIncre = 1;
+		/// <summary>The depth of a series and the depth of a row of series.</summary>
+		public int m_zWidth, m_zDist;
+		/// <summary>The height of a point label.</summary>
+		public int m_cyLabel;
+		/// <summary>The series drawn side by side in a category, and the place of the current one among them.</summary>
+		public int m_nSideBySide = 1, m_nSide;
+		/// <summary>The plot area.</summary>
+		public Rectangle m_rcChart;
+		/// <summary>The layout of the plot area.</summary>
+		public ScaleInfoBase m_scaleInfo;
+
+		#endregion
+
+		#region values
+
+		/// <summary>The current value.</summary>
+		public double m_dValue;
+		/// <summary>The value the marker stands at: the top of the stack for stacked series; the size of the slice for percentage galleries.</summary>
+		public double m_dMarkerValue;
+		/// <summary>The sign of the stack the value goes into.</summary>
+		public double m_dFactor = 1;
+		/// <summary>The range of the current value axis.</summary>
+		public double m_dMin, m_dMax;
+		/// <summary>The value of the baseline.</summary>
+		public double m_fZero;
+		/// <summary>The sum of the sizes of the series' values.</summary>
+		public double m_dTotalSeries;
+		/// <summary>The running sum of the sizes of the values loaded so far (BeginLoop).</summary>
+		public double m_dAcumMax;
+
+		#endregion
+
+		#region series and points
+
+		/// <summary>The current series, the first and last one drawn (First greater than Last: drawn backwards), and the number of series.</summary>
+		public int m_nCurSer, m_nFirstSer, m_nLastSer, m_nSerie;
+		/// <summary>The current point, the first and last one drawn, and the number of points.</summary>
+		public int m_nCurVal, m_nFirstVal, m_nLastVal, m_nPoint;
+		/// <summary>The calls of the paint loop still to come.</summary>
+		public int m_nValues;
+		/// <summary>The index of the current value in the data, for the tooltips and the links.</summary>
+		public int m_nIndex;
+		/// <summary>0 for a shown point, 1 for a hidden value, another number for a point outside the view.</summary>
+		public int m_nHidden;
+		/// <summary>The series the gallery draws as one group.</summary>
+		public int m_nThisCluster = 1;
+		/// <summary>The point whose attributes were selected last; -1 selects again.</summary>
+		public int m_nOldSer = -1, m_nOldVal = -1;
+
+		#endregion
+
+		#region state
+
+		public bool m_bPaint = true;
+		/// <summary>True in the hit-testing pass: drawing goes to the detection pixel.</summary>
+		public bool m_bDetecting;
+		/// <summary>True for the first call of a series.</summary>
+		public bool m_bFirst;
+		public bool m_bBorders;
+		public bool m_bHitMarker;
+		/// <summary>Where the current point lies out of the value axis' range.</summary>
+		public Outside m_nClipped;
+		public PaintMarkFlags m_flags;
+		public HighlightModes m_modeHighlight;
+
+		#endregion
+
+		#region drawing objects
+
+		public IGraphicsEx m_gx;
+		public I3DX m_px3D;
+		public Brush m_brushFill;
+		public Pen m_penBorder;
+		/// <summary>The brush of the part of a marker that is out of the axis' range.</summary>
+		public Brush m_brushClipped;
+		/// <summary>The plot area's clip, and the clip to put back after it.</summary>
+		public Region m_regionClip, m_regionFull;
+		public Font m_fontLabels;
+		public CultureInfo m_cultureInfo;
+		/// <summary>The colour of the plot area.</summary>
+		public Color AreaColor;
+		public IData m_data;
+		/// <summary>The value axis of the current series, and the category axis.</summary>
+		public IAxisBase m_axis, m_axisX;
+		/// <summary>The attributes of the current series.</summary>
+		public SeriesAttributes m_attributesThis;
+
+		#endregion
+
+		internal PaintMarkBase()
+		{
+		}
+
+		internal PaintMarkBase(ChartCore chart)
+		{
+			m_chart = chart;
+			m_cultureInfo = chart.WF;
+		}
+
+		#region chart settings
+
+		/// <summary>
+		/// True when the chart has the type flag.
+		/// </summary>
+		public bool IsType(ChartType type)
+		{
+			return m_chart.WV.IsType(type);
+		}
+
+		/// <summary>
+		/// True when the chart's gallery properties or drawing modes have the flag.
+		/// </summary>
+		public bool IsTypeEx(ChartTypeEx type)
+		{
+			return m_chart.hq(type);
+		}
+
+		/// <summary>
+		/// True when some series sets the setting itself (its own exploding, its own high-low grouping ...).
+		/// </summary>
+		public bool IsMulti(MultiFlag flag)
+		{
+			return m_chart.ht(this, flag);
+		}
+
+		/// <summary>
+		/// The number of series that the gallery of the series draws as one point.
+		/// </summary>
+		public int GetReqSeries(int series)
+		{
+			return m_chart.hu(this, series, MultiFlag.UseDefaults).M3();
+		}
+
+		/// <summary>
+		/// The value axis of a series.
+		/// </summary>
+		public IAxisBase MultiAxis(PaintMarkBase pm, int series)
+		{
+			return m_chart.hw(pm, series);
+		}
+
+		/// <summary>
+		/// Screen pixels in the pixels of the picture being made (a printer's or an export's).
+		/// </summary>
+		public int XScrToPrn(int n)
+		{
+			return m_chart.WP.XScrToPrn(n);
+		}
+
+		#endregion
+
+		#region the loop
+
+		/// <summary>
+		/// Makes a series the current one: its attributes, its value axis and its range, and the sum of its values;
+		/// the running sum starts again.
+		/// </summary>
+		public void SelectSeries(int series)
+		{
+			m_nCurSer = series;
+			m_attributesThis = m_chart.hu(this, series, MultiFlag.UseDefaults);
+			IAxisBase axis = m_chart.hw(this, series);
+			if (axis != null)
+			{
+				m_axis = axis;
+				axis.GetMinMax(out m_dMin, out m_dMax, false);
+			}
+			m_dTotalSeries = 0;
+			IData data = Data;
+			if (data != null)
+			{
+				for (int point = 0, points = data.Points; point < points; point++)
+					m_dTotalSeries += Math.Abs(data.NoHiddenValue(data.GetDataIndex(series, point)));
+			}
+			m_dAcumMax = 0;
+			m_nOldSer = m_nOldVal = -1;
+			m_pointAttributes = null;
+		}
+
+		/// <summary>
+		/// Loads the current point (m_nCurSer, m_nCurVal): its index in the data, its value, the value its marker
+		/// stands at, and adds its size to the running sum. A hidden value loads as ChartData.HiddenValue.
+		/// </summary>
+		public void BeginLoop()
+		{
+			if (m_attributesThis == null)
+				m_attributesThis = m_chart.hu(this, m_nCurSer, MultiFlag.UseDefaults);
+			IData data = Data;
+			m_nIndex = data.GetDataIndex(m_nCurSer, m_nCurVal);
+			m_dValue = data.Values[m_nIndex];
+			double size = Math.Abs(data.NoHiddenValue(m_nIndex));
+			if ((m_attributesThis.atg & GalleryProp.Expression) != 0)
+				m_dMarkerValue = size;
+			else
+				m_dMarkerValue = m_dValue;
+			m_dAcumMax += size;
+		}
+
+		/// <summary>
+		/// Ends the current point and moves on: incSer series (in drawing order) and incVal points (in the
+		/// direction of m_xyIncre). It does not wrap around; the paint loop does.
+		/// </summary>
+		public void EndLoop(int incSer, int incVal)
+		{
+			m_nCurSer += m_nFirstSer > m_nLastSer ? -incSer : incSer;
+			m_nCurVal += incVal * m_xyIncre;
+		}
+
+		/// <summary>
+		/// Selects the attributes of a point; true when the drawing objects must be selected again (the point has
+		/// attributes of its own, the one before had, each point has its own colour, or force).
+		/// </summary>
+		public bool SelectPoint(int series, int point, bool force)
+		{
+			if (!force && series == m_nOldSer && point == m_nOldVal)
+				return false;
+			bool hadOwn = m_pointAttributes != null;
+			m_nOldSer = series;
+			m_nOldVal = point;
+			m_pointAttributes = m_chart.WY != null ? m_chart.WY.FindPointAttributes(series, point) : null;
+			return force || hadOwn || m_pointAttributes != null || m_chart.WV.J5();
+		}
+
+		/// <summary>
+		/// Puts the marker at the category position (m_xyIndex) and the value position (m_xyValue); the depth stays.
+		/// </summary>
+		public void GetPointPos()
+		{
+			if (m_scaleInfo != null && m_scaleInfo.m_bHorizontal)
+			{
+				m_p3DMarker.x = m_xyValue;
+				m_p3DMarker.y = m_xyIndex;
+			}
+			else
+			{
+				m_p3DMarker.x = m_xyIndex;
+				m_p3DMarker.y = m_xyValue;
+			}
+		}
+
+		/// <summary>
+		/// The pixel of a point along the category axis: at its X value when the chart has X values, otherwise in the
+		/// middle of its category's slot. xValue is the X value, or the point's index.
+		/// </summary>
+		public int GetMarkerPos(int dataIndex, int series, int point, out double xValue)
+		{
+			IData data = Data;
+			IDataArrayEx xValues = data != null ? data.XValues : null;
+			if (xValues != null && xValues.HasData && m_axisX != null)
+			{
+				xValue = xValues[dataIndex];
+				return m_axisX.ValueToPixel(xValue);
+			}
+			xValue = point;
+			int sig = m_scaleInfo != null ? m_scaleInfo.m_iXsig : 1;
+			int start = sig > 0 ? m_xyXMin : m_xyXMax;
+			int first = Math.Min(m_nFirstVal, m_nLastVal);
+			return start + sig * ((point - first) * m_xyDist + m_xyDist / 2);
+		}
+
+		IData Data
+		{
+			get
+			{
+				if (m_data == null)
+					m_data = m_chart.VisualDataValues;
+				return m_data;
+			}
+		}
+
+		#endregion
+
+		#region hit testing
+
+		/// <summary>
+		/// True when something has been drawn on the detection pixel since ResetDetect: the tested position hits
+		/// what was drawn.
+		/// </summary>
+		public bool DetectCheck()
+		{
+			if (m_bmpDetect == null)
+				return false;
+			return m_bmpDetect.GetPixel(0, 0).ToArgb() != DetectClear;
+		}
+
+		/// <summary>
+		/// Clears the detection pixel.
+		/// </summary>
+		public void ResetDetect()
+		{
+			if (m_bmpDetect != null)
+				m_bmpDetect.SetPixel(0, 0, Color.FromArgb(DetectClear));
+		}
+
+		#endregion
+
+		#region labels
+
+		/// <summary>
+		/// Gets ready for the percentage labels of the series: how many there are and the size of the widest.
+		/// </summary>
+		public void InitPercentageLabel(out PercLabelInfo info)
+		{
+			info = new PercLabelInfo();
+			if (!IsType(ChartType.PercentageLabel))
+				return;
+			IData data = Data;
+			info.m_nLabelCount = data != null ? data.Points : 0;
+			if (m_gx != null && m_fontLabels != null)
+				info.m_szSizeLabel = m_gx.MeasureString(GetPercentageLabel(info, 1.0), m_fontLabels).ToSize();
+		}
+
+		/// <summary>
+		/// The percentage label of a share (0 to 1) of the series' total.
+		/// </summary>
+		public string GetPercentageLabel(PercLabelInfo info, double share)
+		{
+			return string.Format(m_cultureInfo != null ? m_cultureInfo : CultureInfo.CurrentCulture, "{0:N0}%", share * 100);
+		}
+
+		#endregion
+
+		#region drawing
+
+		/// <summary>
+		/// A pen for a line with its line settings; a line without a colour of its own takes the element's.
+		/// </summary>
+		public Pen CreatePen(ref LineInfo lineInfo, ElementColor element)
+		{
+			return lineInfo.CreatePen(m_chart.WP.GetElementColor(element, lineInfo.Color));
+		}
+
+		/// <summary>
+		/// A pen for the border of a shape filled with the colour; dispose says whether the caller disposes it.
+		/// </summary>
+		public Pen CreateBorderPen(Color color, BorderEffect effect, out bool dispose)
+		{
+			if (effect == BorderEffect.None && m_penBorder != null)
+			{
+				dispose = false;
+				return m_penBorder;
+			}
+			Color border = RenderHelpers.GetBorderColor(effect, color);
+			if (border.A == 0)
+				border = Color.FromArgb(color.A, color.R * 2 / 3, color.G * 2 / 3, color.B * 2 / 3);
+			dispose = true;
+			return new Pen(border);
+		}
+
+		/// <summary>
+		/// Makes the brush and the pen of the selected point.
+		/// </summary>
+		public void SelectObjects(bool force)
+		{
+			throw new NotImplementedException("paint loop: J4");
+		}
+
+		/// <summary>
+		/// Draws the marker of the current point at the position (raising the chart's PaintMarker event).
+		/// </summary>
+		public void DrawMarker(int x, int y, int z)
+		{
+			throw new NotImplementedException("paint loop: J4");
+		}
+
+		/// <summary>
+		/// Draws the marker of the current point at the position, in the size given.
+		/// </summary>
+		public void DrawMarker(int x, int y, int z, int size)
+		{
+			throw new NotImplementedException("paint loop: J4");
+		}
+
+		/// <summary>
+		/// Draws the point label of the current point at the position.
+		/// </summary>
+		public void ShowPointLabel(ref Point position, bool outside)
+		{
+			throw new NotImplementedException("paint loop: J4");
+		}
+
+		#endregion
 	}
 }

@@ -1,0 +1,281 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+
+using SysaVo.ChartFX.Base;
+
+namespace SysaVo.ChartFX.Internet.Server
+{
+	public partial class ChartCore : IFrameClient, IAdornmentHost
+	{
+		// the display context every element gets through IRequiresDisplayInfo
+		internal ChartDisplayInfo WP;
+		// the frame: border, background and docked bars around the chart
+		internal ListFrame XH;
+		// the 3D engine: Chart3D, View3D and the angles live in it
+		internal Renderer3D Engine3D;
+		// the series and element colours
+		internal Palette W1;
+		// the chart's font
+		internal Font XA;
+		// the commands' state (no toolbar is shown on the server)
+		internal CommandBar commandBar;
+		// the docked toolbar; null when the chart shows none (15 pixels are kept for it at the bottom)
+		internal IBar arr;
+		// the user's margins around the plot area, in pixels; 0 on a side leaves that side automatic
+		internal RECT VP;
+		// the depth of the 3D scene in pixels, as the layout computes it
+		internal int VV;
+		// the size of the picture when exporting an image; Empty paints at the control's size
+		internal Size ExportSize;
+
+		private Color insideColor = Color.White;
+		private bool scrollable;
+
+		/// <summary>
+		/// Creates the display context; the rest of the chart is built around it.
+		/// </summary>
+		internal void InitDisplayInfo()
+		{
+			WP = new ChartDisplayInfo((Chart)this);
+		}
+
+		/// <summary>
+		/// Creates the frame, the 3D engine, the palette, the font and the command bar.
+		/// </summary>
+		internal void InitDisplay()
+		{
+			XH = new ListFrame(this);
+			RenderHelpers.SetDisplayInfoRecursive(XH, WP);
+			Engine3D = new Renderer3D();
+			W1 = new Palette();
+			XA = RenderHelpers.CreateDefaultFont();
+			commandBar = new CommandBar();
+		}
+
+		/// <summary>
+		/// The font of the chart's texts, where an element has no font of its own. It hides WebControl.Font, which
+		/// is a FontInfo of the HTML element.
+		/// </summary>
+		[Category("Appearance")]
+		public new Font Font
+		{
+			get { return XA; }
+			set
+			{
+				XA = value != null ? value : RenderHelpers.CreateDefaultFont();
+				OnSetProp(SetPropFlag.AllMargins | SetPropFlag.Repaint);
+			}
+		}
+
+		/// <summary>
+		/// The background colour of the plot area.
+		/// </summary>
+		[Category("Appearance"), DefaultValue(typeof(Color), "White")]
+		public Color InsideColor
+		{
+			get { return insideColor; }
+			set
+			{
+				insideColor = value;
+				OnSetProp(SetPropFlag.Repaint);
+			}
+		}
+
+		/// <summary>
+		/// Draws the chart in 3D.
+		/// </summary>
+		[Category("3D"), DefaultValue(false)]
+		public bool Chart3D
+		{
+			get { return Engine3D.Show3D; }
+			set
+			{
+				Engine3D.Show3D = value;
+				OnSetProp(SetPropFlag.AllMargins | SetPropFlag.Repaint);
+			}
+		}
+
+		/// <summary>
+		/// Turns the 3D chart by AngleX and AngleY, instead of the plain oblique view.
+		/// </summary>
+		[Category("3D"), DefaultValue(false)]
+		public bool View3D
+		{
+			get { return Engine3D.Show3DView; }
+			set
+			{
+				Engine3D.Show3DView = value;
+				OnSetProp(SetPropFlag.AllMargins | SetPropFlag.Repaint);
+			}
+		}
+
+		/// <summary>
+		/// The categories can be scrolled (the view shows part of them).
+		/// </summary>
+		internal bool Scrollable
+		{
+			get { return scrollable; }
+			set
+			{
+				scrollable = value;
+				OnSetProp(SetPropFlag.AllMargins | SetPropFlag.Repaint);
+			}
+		}
+
+		/// <summary>
+		/// The background colour of the chart.
+		/// </summary>
+		internal Color VY
+		{
+			get { return BackColor; }
+			set
+			{
+				BackColor = value;
+				OnSetProp(SetPropFlag.Repaint);
+			}
+		}
+
+		/// <summary>
+		/// The chart's colours.
+		/// </summary>
+		internal Palette Palette
+		{
+			get { return W1; }
+		}
+
+		/// <summary>
+		/// The state of the chart's commands, as the context menus read and set it.
+		/// </summary>
+		internal ICommandBar Commands
+		{
+			get { return commandBar; }
+		}
+
+		/// <summary>
+		/// The command bar the extensions add their commands to.
+		/// </summary>
+		internal CommandBar CommandBar
+		{
+			get { return commandBar; }
+		}
+
+		/// <summary>
+		/// True when the chart's type has one of the flags: the gallery's properties, and the drawing modes that
+		/// share their bits (black and white).
+		/// </summary>
+		internal bool hq(ChartTypeEx type)
+		{
+			if (WV == null)
+				return false;
+			return (WV.m_dwTypeProp & type) != 0;
+		}
+
+		/// <summary>
+		/// Makes an adornment the chart's border.
+		/// </summary>
+		internal void AddAdornment(IAdornment adornment, bool isSerializing)
+		{
+			XH.Adornment = adornment;
+			if (!isSerializing)
+				OnAdornmentChanged();
+		}
+
+		/// <summary>
+		/// Makes an adornment the chart's background.
+		/// </summary>
+		internal void AddBackAdornment(IAdornment adornment, bool isSerializing)
+		{
+			if (adornment != null)
+				adornment.Host = this;
+			XH.BackAdornment = adornment;
+			OnSetProp(SetPropFlag.Repaint);
+			if (!isSerializing)
+				OnAdornmentChanged();
+		}
+
+		/// <summary>
+		/// Puts a background adornment back (the one an attached adornment replaced).
+		/// </summary>
+		internal void ik(IAdornment back, bool isSerializing)
+		{
+			AddBackAdornment(back, isSerializing);
+		}
+
+		private void OnAdornmentChanged()
+		{
+			Chart chart = this as Chart;
+			if (chart != null)
+				chart.OnAdornmentDirty();
+		}
+
+		/// <summary>
+		/// Brings the chart's layout up to date for printing into rMain, before a docked bar measures itself against it.
+		/// </summary>
+		internal void hn(IGraphicsEx gx, bool bPrint, ref Rectangle rMain)
+		{
+			throw new NotImplementedException("chart layout/paint: J1");
+		}
+
+		/// <summary>
+		/// Brings the chart's layout up to date on the screen, before a docked bar measures itself against it.
+		/// </summary>
+		internal void hp(IGraphicsEx gx, bool bPrint)
+		{
+			throw new NotImplementedException("chart layout/paint: J1");
+		}
+
+		// IFrameClient: the frame asks the chart
+
+		IDisplayInfo IFrameClient.DisplayInfo
+		{
+			get { return WP; }
+		}
+
+		/// <summary>
+		/// The frame's own bar with that ID, taken out of the frame's list (loading puts it back), or a new empty bar.
+		/// </summary>
+		IBar IFrameClient.CreateKnownBar(int id)
+		{
+			foreach (object obj in XH.BarList)
+			{
+				DockableBar bar = obj as DockableBar;
+				if (bar != null && bar.ID == id && (bar.Flags & (BarFlags)8) != 0)
+				{
+					XH.BarList.Remove(bar);
+					return bar;
+				}
+			}
+			DockableBar newBar = new DockableBar();
+			newBar.ID = id;
+			return newBar;
+		}
+
+		void IFrameClient.GetAdornmentInfo(ref AdornmentInfo info)
+		{
+			info.host = this;
+			Color back = VY;
+			info.clrBack = back.IsEmpty ? Color.White : back;
+			info.clrExternal = Color.White;
+			info.adornmentBack = XH.BackAdornmentObject;
+			info.toolBorder = ToolBorder.None;
+		}
+
+		void IFrameClient.LayoutClient(BarLayoutEventArgs e, LayoutClientState state)
+		{
+			throw new NotImplementedException("chart layout/paint: J1");
+		}
+
+		void IFrameClient.PaintClient(PaintBar paintBar, IGraphicsEx gx, ref Rectangle rClient)
+		{
+			throw new NotImplementedException("chart layout/paint: J1");
+		}
+
+		// IAdornmentHost: the border or the background changed
+
+		void IAdornmentHost.RecalcLayout(bool bRepaint)
+		{
+			OnSetProp(bRepaint ? SetPropFlag.AllMargins | SetPropFlag.Repaint : SetPropFlag.AllMargins);
+		}
+	}
+}

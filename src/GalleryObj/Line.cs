@@ -1,0 +1,106 @@
+using System;
+
+using SysaVo.ChartFX.Base;
+
+namespace SysaVo.ChartFX.Internet.Server.GalleryObj
+{
+	/// <summary>
+	/// The Lines gallery: each series is a line through its points, with a marker at each point; a ribbon in 3D.
+	/// Area and Curve draw their lines with its helpers.
+	/// </summary>
+	public sealed class Line : IGalleryType
+	{
+		/// <summary>
+		/// Initiates an instance of the <see cref="Line"/> class.
+		/// </summary>
+		public Line()
+		{
+		}
+
+		#region IGalleryType methods
+
+		void IGalleryType.Reset()
+		{
+		}
+
+		int IGalleryType.GetNumSeries(int gallery)
+		{
+			return 1;
+		}
+
+		GalleryProp IGalleryType.GetProperties(int gallery)
+		{
+			return
+				GalleryProp.HasMarker |
+				GalleryProp.HasLineStyle |
+				GalleryProp.Points3D |
+				GalleryProp.CanRotate |
+				GalleryProp.CanExpandX;
+		}
+
+		object IGalleryType.GetAttr(int gallery, GalleryAttribute attr, int nSer, PaintMarkBase pm)
+		{
+			switch (attr)
+			{
+				case GalleryAttribute.PointLabels:
+					return Chart.GetPointLabels(Gallery.Lines, nSer);
+				case GalleryAttribute.BuiltIn:
+					// no settings of its own: nothing to write in the page's Extensions
+					return true;
+			}
+			return null;
+		}
+
+		void IGalleryType.Paint(int gallery, PaintMarkBase pm, out int iIncX, out int iIncY)
+		{
+			throw new NotImplementedException("Lines gallery drawing: J4");
+		}
+
+		#endregion
+
+		#region helpers of the line galleries
+
+		/// <summary>
+		/// Draws the top of a 3D line segment from (x0, y0) to (x1, y1): its front and back edges across the
+		/// series' depth (from m_p3DMarker.z, m_zWidth deep), and with fill the face between them too.
+		/// </summary>
+		internal static void Paint_3DLine(PaintMarkBase pb, int x0, int y0, int x1, int y1, bool fill)
+		{
+			int z0 = pb.m_p3DMarker.z;
+			int z1 = z0 + pb.m_zWidth;
+			if (fill)
+			{
+				Point3D[] face = new Point3D[4];
+				face[0].x = x0;
+				face[0].y = y0;
+				face[0].z = z0;
+				face[1].x = x1;
+				face[1].y = y1;
+				face[1].z = z0;
+				face[2].x = x1;
+				face[2].y = y1;
+				face[2].z = z1;
+				face[3].x = x0;
+				face[3].y = y0;
+				face[3].z = z1;
+				pb.m_px3D.Polygon3D(pb.m_gx, face, 4, pb.m_brushFill, pb.m_penBorder);
+				return;
+			}
+			pb.m_px3D.MoveTo3D(pb.m_gx, x0, y0, z0);
+			pb.m_px3D.LineTo3D(pb.m_gx, pb.m_penBorder, x1, y1, z0);
+			pb.m_px3D.MoveTo3D(pb.m_gx, x0, y0, z1);
+			pb.m_px3D.LineTo3D(pb.m_gx, pb.m_penBorder, x1, y1, z1);
+		}
+
+		/// <summary>
+		/// Draws, or hit-tests, the segment of a line from the point before (xPrev, yPrev) to the current point
+		/// (x, y), with the current point's marker.
+		/// </summary>
+		internal static void PaintSegment(PaintMarkBase pm, int xPrev, int yPrev, int x, int y, bool curve2D)
+		{
+			throw new NotImplementedException("Lines gallery drawing: J4");
+		}
+
+		#endregion
+	}
+}

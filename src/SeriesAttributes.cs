@@ -1,0 +1,172 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+
+using SysaVo.ChartFX.Base;
+
+namespace SysaVo.ChartFX.Internet.Server
+{
+	/// <summary>
+	/// The settings of one series: whether it is shown, stacked, on which Y axis, and the attributes of its points.
+	/// A setting that has not been set here comes from the chart.
+	/// </summary>
+	public class SeriesAttributes : PointAttributes
+	{
+		// the settings set on this series (the others come from the chart)
+		private MultiFlag setFlags;
+		private bool visible = true;
+		private bool stacked;
+		private int yAxis;
+		private Color alternateColor;
+
+		// how the galleries draw the series
+		internal Face m_nBorderEffect = (Face)BorderEffect.None;
+		internal int m_nCylSides;
+		internal MarkerShape m_nMarkerShape = MarkerShape.Rect;
+		internal short m_nMarkerSize = 4;
+		internal short m_nMarkerStep = 1;
+		internal Color m_clrLabel = Color.Black;
+		internal int m_nSeparateSlice;
+		internal Scheme m_nScheme;
+
+		internal SeriesAttributes(GlobalAttributes globalAttributes, int series) : base(globalAttributes)
+		{
+			un = series;
+		}
+
+		/// <summary>
+		/// Whether the series is shown.
+		/// </summary>
+		[DefaultValue(true), NotifyParentProperty(true)]
+		public bool Visible
+		{
+			get { return (setFlags & MultiFlag.Visibility) != 0 ? visible : true; }
+			set
+			{
+				visible = value;
+				Set(MultiFlag.Visibility, SetPropFlag.AllScales | SetPropFlag.Legend | SetPropFlag.Redraw);
+			}
+		}
+
+		/// <summary>
+		/// Whether the series is stacked on the series before it; when not set, the chart's stacking applies.
+		/// </summary>
+		[NotifyParentProperty(true)]
+		public bool Stacked
+		{
+			get
+			{
+				if ((setFlags & MultiFlag.Stacked) != 0)
+					return stacked;
+				return globalAttributes != null && globalAttributes.m_nStacked != SysaVo.ChartFX.Base.Stacked.None;
+			}
+			set
+			{
+				stacked = value;
+				Set(MultiFlag.Stacked, SetPropFlag.AllScales | SetPropFlag.InitZero | SetPropFlag.Redraw);
+			}
+		}
+
+		/// <summary>
+		/// The index of the series' value axis in the chart's axis collection; 0 is the main Y axis.
+		/// </summary>
+		[DefaultValue(0), NotifyParentProperty(true)]
+		public int YAxis
+		{
+			get { return (setFlags & MultiFlag.YAxis) != 0 ? yAxis : 0; }
+			set
+			{
+				yAxis = value;
+				Set(MultiFlag.YAxis, SetPropFlag.AllScales | SetPropFlag.ALLAXES | SetPropFlag.Redraw);
+			}
+		}
+
+		/// <summary>
+		/// The second colour of the series (the far end of a surface's colour range); Color.Empty for a contrasting one.
+		/// </summary>
+		[NotifyParentProperty(true)]
+		public Color AlternateColor
+		{
+			get { return alternateColor; }
+			set
+			{
+				alternateColor = value;
+				SetProp(SetPropFlag.AnyAppearance);
+			}
+		}
+
+		/// <summary>
+		/// The gallery the series is drawn with.
+		/// </summary>
+		[Browsable(false)]
+		public Gallery Gallery
+		{
+			get { return globalAttributes != null ? globalAttributes.m_nGallery : default(Gallery); }
+		}
+
+		internal Gallery m_nGallery
+		{
+			get { return Gallery; }
+		}
+
+		internal Stacked m_nStacked
+		{
+			get
+			{
+				if (!Stacked)
+					return SysaVo.ChartFX.Base.Stacked.None;
+				return globalAttributes != null && globalAttributes.m_nStacked != SysaVo.ChartFX.Base.Stacked.None ? globalAttributes.m_nStacked : SysaVo.ChartFX.Base.Stacked.Normal;
+			}
+		}
+
+		// the value axis of the series
+		internal IAxisBase m_axis
+		{
+			get { return um != null && um.OwnerChart != null ? um.OwnerChart.hw(null, un) : null; }
+		}
+
+		internal IGalleryType GalleryType
+		{
+			get { return globalAttributes != null ? globalAttributes.m_pGalleryType : null; }
+		}
+
+		// the properties of the series' gallery
+		internal GalleryProp atg
+		{
+			get
+			{
+				IGalleryType type = GalleryType;
+				return type != null ? type.GetProperties(globalAttributes.m_nGalleryIndex) : GalleryProp.None;
+			}
+		}
+
+		// the settings this series sets itself
+		internal MultiFlag SetFlags
+		{
+			get { return setFlags; }
+		}
+
+		// the colour of the series when none is set: the chart's palette colour for the series
+		internal override Color DefaultColor
+		{
+			get { return um != null && un >= 0 ? um.GetSeriesColor(un) : Color.Empty; }
+		}
+
+		/// <summary>
+		/// The number of series the series' gallery draws as one group (a high-low-close point takes three).
+		/// </summary>
+		internal int M3()
+		{
+			IGalleryType type = GalleryType;
+			if (type == null)
+				return 1;
+			return Math.Max(1, type.GetNumSeries(globalAttributes.m_nGalleryIndex));
+		}
+
+		private void Set(MultiFlag flag, SetPropFlag change)
+		{
+			setFlags |= flag;
+			SetProp(change);
+		}
+	}
+}

@@ -1,0 +1,150 @@
+using SysaVo.ChartFX.Base;
+using SysaVo.ChartFX.Internet.Server;
+using Xunit;
+
+namespace ChartFX.Internet.Tests
+{
+	// J5: the scale of the axes, as the data and the code set it (no picture needed)
+	public class AxisScaleTests
+	{
+		static Chart ChartWith(params double[] values)
+		{
+			Chart chart = new Chart();
+			Fill(chart, values);
+			return chart;
+		}
+
+		// puts one series of values in the chart and lets the automatic scales follow them
+		static void Fill(Chart chart, params double[] values)
+		{
+			chart.OpenData(COD.Values, 1, values.Length);
+			for (int i = 0; i < values.Length; i++)
+				chart.Values[0, i] = values[i];
+			chart.CloseData(COD.Values);
+			chart.VN.UpdateAutoScale();
+		}
+
+		static void AssertView(Axis axis, double min, double max)
+		{
+			double viewMin, viewMax;
+			axis.GetScrollView(out viewMin, out viewMax);
+			Assert.Equal(min, viewMin, 9);
+			Assert.Equal(max, viewMax, 9);
+		}
+
+		// automatic scale
+
+		[Fact]
+		public void AutoScaleRoundsTheDataRangeToStepsAndStartsAtZeroWhenZeroIsNear()
+		{
+			Chart chart = ChartWith(12, 87, 45);
+
+			Assert.Equal(0, chart.AxisY.Min, 9);
+			Assert.Equal(90, chart.AxisY.Max, 9);
+		}
+
+		[Fact]
+		public void AutoScaleStaysCloseToADataRangeFarFromZero()
+		{
+			Chart chart = ChartWith(1003, 1009);
+
+			Assert.Equal(1003, chart.AxisY.Min, 9);
+			Assert.Equal(1009, chart.AxisY.Max, 9);
+		}
+
+		[Fact]
+		public void AutoScaleTakesInNegativeValues()
+		{
+			Chart chart = ChartWith(-5, 42);
+
+			Assert.Equal(-5, chart.AxisY.Min, 9);
+			Assert.Equal(45, chart.AxisY.Max, 9);
+		}
+
+		[Fact]
+		public void AutoScaleFollowsNewData()
+		{
+			Chart chart = ChartWith(12, 87, 45);
+			Fill(chart, 150, 420);
+
+			Assert.Equal(0, chart.AxisY.Min, 9);
+			Assert.Equal(450, chart.AxisY.Max, 9);
+			AssertView(chart.AxisY, 0, 450);
+		}
+
+		// a scale set by code
+
+		[Fact]
+		public void MinAndMaxSetByCodeWinOverTheData()
+		{
+			Chart chart = new Chart();
+			chart.AxisY.Min = -100;
+			chart.AxisY.Max = 500;
+			Fill(chart, 12, 87, 45);
+
+			Assert.False(chart.AxisY.AutoScale);
+			Assert.Equal(-100, chart.AxisY.Min, 9);
+			Assert.Equal(500, chart.AxisY.Max, 9);
+			AssertView(chart.AxisY, -100, 500);
+		}
+
+		[Fact]
+		public void MinSetByCodeKeepsTheScaleWhenTheDataChanges()
+		{
+			Chart chart = ChartWith(12, 87, 45);
+			chart.AxisY.Min = -30;
+			Fill(chart, 500, 900);
+
+			Assert.Equal(-30, chart.AxisY.Min, 9);
+			Assert.Equal(90, chart.AxisY.Max, 9);
+		}
+
+		// scroll view and zoom
+
+		[Fact]
+		public void SetScrollViewGivesBackTheViewItWasSetTo()
+		{
+			Chart chart = ChartWith(12, 87, 45);
+			chart.AxisY.SetScrollView(20, 60);
+
+			AssertView(chart.AxisY, 20, 60);
+		}
+
+		[Fact]
+		public void SetScrollViewKeepsTheViewInsideTheScale()
+		{
+			Chart chart = ChartWith(12, 87, 45);
+			chart.AxisY.SetScrollView(-50, 60);
+
+			AssertView(chart.AxisY, 0, 60);
+		}
+
+		[Fact]
+		public void SetScrollViewOnTheCategoryAxisCountsPoints()
+		{
+			Chart chart = ChartWith(12, 87, 45, 30, 60);
+			chart.AxisX.SetScrollView(1, 3);
+
+			AssertView(chart.AxisX, 1, 3);
+		}
+
+		[Fact]
+		public void ZoomWidensTheViewToTheMinorSteps()
+		{
+			Chart chart = ChartWith(12, 87, 45);
+			chart.AxisY.Zoom(21, 59);
+
+			AssertView(chart.AxisY, 20, 60);
+		}
+
+		[Fact]
+		public void ZoomOffShowsTheWholeScaleAgain()
+		{
+			Chart chart = ChartWith(12, 87, 45);
+			chart.AxisY.Zoom(21, 59);
+			chart.AxisY.ZoomOff();
+
+			AssertView(chart.AxisY, 0, 90);
+		}
+	}
+}

@@ -1,0 +1,114 @@
+using System.Web.UI;
+using SysaVo.ChartFX.Base;
+using SysaVo.ChartFX.Internet.Server;
+using SysaVo.ChartFX.Internet.Server.GalleryObj;
+using Xunit;
+
+namespace ChartFX.Internet.Tests
+{
+	public class GalleryTests
+	{
+		// a gallery of the page's own, with two subtypes (two gallery numbers)
+		class TwoWayGallery : IGalleryType
+		{
+			public void Reset()
+			{
+			}
+
+			public int GetNumSeries(int index)
+			{
+				return index + 1;
+			}
+
+			public GalleryProp GetProperties(int index)
+			{
+				return index == 0 ? GalleryProp.HasMarker : GalleryProp.Filled;
+			}
+
+			public object GetAttr(int index, GalleryAttribute attr, int n, PaintMarkBase pm)
+			{
+				return attr == GalleryAttribute.BorderCount ? (object)2 : null;
+			}
+
+			public void Paint(int index, PaintMarkBase pm, out int nextSeries, out int nextPoint)
+			{
+				nextSeries = 0;
+				nextPoint = 1;
+			}
+		}
+
+		static GalleryProp Properties(Chart chart)
+		{
+			return (GalleryProp)chart.WV.m_dwTypeProp;
+		}
+
+		[Fact]
+		public void ChoosingAGalleryGivesTheChartItsObjectItsPropertiesAndItsSeriesGroup()
+		{
+			Chart chart = new Chart();
+			Assert.Equal(Gallery.Lines, chart.Gallery);
+			Assert.IsType<SysaVo.ChartFX.Internet.Server.GalleryObj.Line>(chart.GalleryObj);
+
+			chart.Gallery = Gallery.HighLow;
+			HiLow hiLow = Assert.IsType<HiLow>(chart.GalleryObj);
+			Assert.Equal(3, chart.hu(null, 0, MultiFlag.UseDefaults).M3());
+			chart.Gallery = Gallery.Candlestick;
+			Assert.Same(hiLow, chart.GalleryObj);
+			Assert.Equal(4, chart.hu(null, 0, MultiFlag.UseDefaults).M3());
+
+			chart.Gallery = Gallery.Bar;
+			Assert.NotEqual(GalleryProp.None, Properties(chart) & GalleryProp.XAxis);
+			chart.Gallery = Gallery.Cube;
+			Assert.Equal(GalleryProp.None, Properties(chart) & GalleryProp.XAxis);
+
+			// a pie's setting changes the chart's gallery properties, and the doughnut keeps it
+			chart.Gallery = Gallery.Pie;
+			Pie pie = (Pie)chart.GalleryObj;
+			Assert.Equal(GalleryProp.UseForTables, Properties(chart) & (GalleryProp.UseForTables | GalleryProp.Simple));
+			pie.Stacked = true;
+			Assert.Equal(GalleryProp.Simple, Properties(chart) & (GalleryProp.UseForTables | GalleryProp.Simple));
+			chart.Gallery = Gallery.Doughnut;
+			Assert.Same(pie, chart.GalleryObj);
+			Assert.Equal(GalleryProp.Simple, Properties(chart) & (GalleryProp.UseForTables | GalleryProp.Simple));
+		}
+
+		[Fact]
+		public void AGalleryObjectOfTheExtensionsMarkupDrawsTheChartsGallery()
+		{
+			Chart chart = new Chart();
+			chart.Gallery = Gallery.Pie;
+			Pie pie = new Pie();
+			pie.Stacked = true;
+			((IParserAccessor)chart.Extensions).AddParsedSubObject(pie);
+			Assert.Same(pie, chart.GalleryObj);
+			Assert.Equal(Gallery.Pie, chart.Gallery);
+			Assert.Equal(GalleryProp.Simple, Properties(chart) & (GalleryProp.UseForTables | GalleryProp.Simple));
+
+			chart.Gallery = Gallery.Bar;
+			chart.Gallery = Gallery.Doughnut;
+			Assert.Same(pie, chart.GalleryObj);
+		}
+
+		[Fact]
+		public void AGalleryOfTheExtensionsGetsItsOwnNumbersAndLeavesWithThem()
+		{
+			Chart chart = new Chart();
+			TwoWayGallery mine = new TwoWayGallery();
+			chart.Extensions.Add(mine);
+			int first = (int)Gallery.Gantt + 1, index;
+			while (chart.Extensions.GetGalleryByIndex(first, out index) != mine)
+				Assert.True(++first < 100);
+			chart.Extensions.GetGalleryByIndex(first + 1, out index);
+			Assert.Equal(1, index);
+
+			chart.Gallery = (Gallery)(first + 1);
+			Assert.Same(mine, chart.GalleryObj);
+			Assert.Equal(GalleryProp.Filled, Properties(chart));
+			Assert.Equal(2, chart.hu(null, 0, MultiFlag.UseDefaults).M3());
+
+			chart.Extensions.Remove(mine);
+			Assert.Equal(Gallery.Lines, chart.Gallery);
+			Assert.IsType<SysaVo.ChartFX.Internet.Server.GalleryObj.Line>(chart.GalleryObj);
+		}
+	}
+}
