@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 
 using SysaVo.ChartFX.Base;
@@ -430,7 +431,18 @@ namespace SysaVo.ChartFX.Internet.Server
 				// nothing collected: the categories start at 0 (ChartDisplayInfo.ComputeAxisBounds spans the points)
 				if (!vk)
 				{
-					SetScale(0, 0);
+					if (display == null || display.OwnerChart.WU == null || display.OwnerChart.WT != this)
+					{
+						SetScale(0, 0);
+						return;
+					}
+					// the view set on the categories stays
+					vm = vn = 0;
+					display.ComputeAxisBounds();
+					if (!we)
+						FQ();
+					else
+						ClampView();
 					return;
 				}
 				lo = 0;
@@ -683,7 +695,14 @@ namespace SysaVo.ChartFX.Internet.Server
 			float width;
 			IGraphicsEx gx = gr != null ? gr.m_gx : null;
 			if (gx != null)
+			{
 				width = Math.Max(gx.MeasureString(a, font).Width, gx.MeasureString(b, font).Width);
+				if (wl != null && wl.Count != 0)
+				{
+					bool any;
+					width = Math.Max(width, wl.GetTextExtent(gx, font, false, out any).Width);
+				}
+			}
 			else
 				width = Math.Max(a.Length, b.Length) * height * 0.6f;
 			return (int)Math.Ceiling(width) + height;
@@ -937,7 +956,399 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal LegendOptions FV(ViewSettings gr, Rectangle[] rcPane, ref SetPropFlag flags, LegendOptions element, out AxisSection section)
 		{
-			throw new NotImplementedException("axis painting: J5");
+			section = null;
+			if (vj == 0 || display == null || gr == null || gr.m_gx == null)
+				return 0;
+			IGraphicsEx gx = gr.m_gx;
+			int side = Side;
+			Rectangle plot = display.m_rcChart;
+			bool hasBand = rcPane != null && rcPane.Length > side;
+			Rectangle band = hasBand ? rcPane[side] : SideBand(plot, display.m_rcControl, side);
+			int thickness = MeasureThickness(gx);
+			flags |= (SetPropFlag)wf;
+
+			// the axis line lies on the edge of the side's band next to the plot; the axis takes its thickness of the band
+			int lineAt = InnerEdge(band, side);
+			int a0 = Math.Min(pixelStart, pixelStart + pixelLength), a1 = Math.Max(pixelStart, pixelStart + pixelLength);
+			if (hasBand)
+				rcPane[side] = ShrinkBand(band, side, thickness);
+
+			if ((element & LegendOptions.ALLAXIS) != 0)
+			{
+				// the axis is hit when its strip reaches the detection pixel
+				if (!gr.m_bDetecting || gr.m_bmpDetect == null)
+					return 0;
+				gr.ResetDetect();
+				gx.FillRectangle(gr.m_brushFill != null ? gr.m_brushFill : Brushes.Black, AxisStrip(side, lineAt, thickness, a0, a1));
+				return gr.DetectCheck() ? LegendOptions.SCROLLBAR : 0;
+			}
+			PaintAxis(gr, gx, plot, side, lineAt, a0, a1, out section);
+			return 0;
+		}
+
+		// a tick of the axis: its value in the linear space (FL) and as the axis shows it, its pixel, and the label of a major one
+		private struct Tick
+		{
+			internal double linear;
+			internal double value;
+			internal int pixel;
+			internal bool major;
+			internal string label;
+		}
+
+		// interlaced bands, then for each tick in increasing order its grid line, tick mark and label (in the section
+		// it falls in), then the axis line
+		private void PaintAxis(ViewSettings gr, IGraphicsEx gx, Rectangle plot, int side, int lineAt, int a0, int a1, out AxisSection section)
+		{
+			section = null;
+			RenderContext ctx = gr as RenderContext;
+			bool horz = side == (int)AxisPosition.TOP || side == (int)AxisPosition.BOTTOM;
+			int dir = (side == (int)AxisPosition.LEFT || side == (int)AxisPosition.TOP) ? -1 : 1;
+			List<Tick> ticks = ComputeTicks();
+
+			// only the axis line and the labels are parts of the image map
+			object savedObject = gx.CurrentObject;
+			gx.CurrentObject = null;
+			if ((wj & AxisStyle.INTERLACE) != 0)
+				PaintInterlace(gx, plot, ticks, horz, a0, a1);
+
+			Font font0 = ass;
+			DrawText dt0 = new DrawText(display.GetElementColor(ElementColor.AxisText, textColor), StringAlignment.Center, StringAlignment.Center);
+			Color alternate0 = display.GetElementColor(ElementColor.AxisAlternateColor, alternateColor);
+			Pen linePen = CreateLinePen(wa, ElementColor.AxisGridLines);
+			Pen gridPen = CreateLinePen(gridLine, ElementColor.Grid);
+			Pen minorPen = CreateLinePen(minorGridLine, ElementColor.Grid);
+			int tickLen = display.XScrToPrn(4), minorLen = display.XScrToPrn(2), gap = display.XScrToPrn(2);
+			int labelAt = lineAt + dir * (((tickMark & TickMark.Outside) != 0 ? tickLen : 0) + gap);
+			bool staggered = (wj & AxisStyle.STAGGERED) != 0 && horz;
+			bool sections = xa != null && xa.Count != 0 && ctx != null;
+			if (sections)
+				xa.Initialize(this, false);
+			int row = 0;
+			foreach (Tick tick in ticks)
+			{
+				Font font = font0;
+				DrawText dt = dt0;
+				bool grid = tick.major ? gridlines : minorGridlines;
+				Pen pen = tick.major ? gridPen : minorPen;
+				TickMark tm = tick.major ? tickMark : minorTickMark;
+				Color alternate = alternate0;
+				AxisSection inSection = null;
+				if (sections)
+				{
+					inSection = xa.FindSection(ctx, tick.major, tick.value, ref font, ref dt, ref grid, ref pen, ref tm, ref alternate);
+					if (inSection != null)
+						section = inSection;
+					gx.CurrentObject = null;
+				}
+				int p = tick.pixel;
+				if (grid)
+				{
+					if (horz)
+						gx.DrawLine(pen, p, plot.Top, p, plot.Bottom - 1);
+					else
+						gx.DrawLine(pen, plot.Left, p, plot.Right - 1, p);
+				}
+				int len = tick.major ? tickLen : minorLen;
+				if ((tm & TickMark.Outside) != 0)
+					DrawTick(gx, linePen, horz, p, lineAt, lineAt + dir * len);
+				if ((tm & TickMark.Inside) != 0)
+					DrawTick(gx, linePen, horz, p, lineAt, lineAt - dir * len);
+				if (tick.major && tick.label != null && tick.label.Length != 0)
+				{
+					if (inSection != null)
+						gx.CurrentObject = inSection;
+					else
+						gx.CurrentObject = new AxisLinkWrapper(this, new LabelValuePair(tick.label, tick.value));
+					int offset = staggered && (row & 1) != 0 ? font.Height : 0;
+					DrawLabel(gx, tick.label, font, dt.Color, side, p, labelAt + dir * offset);
+					gx.CurrentObject = null;
+					row++;
+				}
+			}
+			if (sections)
+				xa.Release();
+
+			gx.CurrentObject = this;
+			if (horz)
+				gx.DrawLine(linePen, a0, lineAt, a1, lineAt);
+			else
+				gx.DrawLine(linePen, lineAt, a0, lineAt, a1);
+			gx.CurrentObject = savedObject;
+
+			dt0.Dispose();
+			linePen.Dispose();
+			gridPen.Dispose();
+			minorPen.Dispose();
+		}
+
+		// the ticks in the view, low to high: categories (labelled every step from FirstLabel), or the steps of the scale
+		// with the minor steps between them
+		private List<Tick> ComputeTicks()
+		{
+			List<Tick> ticks = new List<Tick>();
+			double lo = Math.Min(wg, wh), hi = Math.Max(wg, wh);
+			if (double.IsNaN(lo) || double.IsNaN(hi) || double.IsInfinity(hi - lo))
+				return ticks;
+
+			if (FS() && !display.HasValueData)
+			{
+				int points = display.OwnerChart.VN.pointCount;
+				double first = Math.Min(vo, vp) + 0.5;
+				int every = Math.Max(1, (int)Math.Round(Math.Abs(vq)));
+				int start = Math.Max(0, (int)Math.Ceiling(lo - first - 1e-9));
+				int end = Math.Min(points - 1, (int)Math.Floor(hi - first + 1e-9));
+				for (int i = start; i <= end; i++)
+				{
+					int k = i - vz;
+					Tick tick = NewTick(first + i, k >= 0 && k % every == 0);
+					if (tick.major)
+					{
+						string label = wl != null ? wl[i] : null;
+						if (label == null || label.Length == 0)
+							label = FormatLabel(tick.value);
+						tick.label = GetAxisLabel(label);
+					}
+					ticks.Add(tick);
+				}
+				return ticks;
+			}
+			if (hi <= lo)
+				return ticks;
+
+			IValueCalculator calc = Calculator();
+			double step = Math.Abs(vq);
+			if (step == 0 || double.IsNaN(step))
+				step = LinearScaler.NiceStep(hi - lo, 10);
+			double origin = Math.Min(FL(vo), FL(vp));
+			double eps = (hi - lo) * 1e-9;
+			bool changed = false;
+			double v = lo + calc.ComputeStep(true, lo, origin, step, ref changed);
+			double limit = hi - v, offset = 0, result = v;
+			List<double> majors = new List<double>();
+			for (int guard = 0; guard < 1000 && v <= hi + eps; guard++)
+			{
+				majors.Add(v);
+				bool bLabel, bInside;
+				double inc = calc.ComputeRange(offset, limit, out bLabel, out bInside, ref result);
+				if (!bInside || !(inc > 0))
+					break;
+				offset += inc;
+				double next = calc.DataDriven ? result : LinearScaler.Snap(v + inc, inc);
+				if (!(next > v))
+					break;
+				v = next;
+				result = v;
+			}
+
+			List<double> minors = new List<double>();
+			double minor = Math.Abs(vr);
+			bool wantMinors = minorTickMark != TickMark.NONE || minorGridlines || (xa != null && xa.Count != 0);
+			if (wantMinors && vv == 0 && minor > 0 && minor < step && (hi - lo) / minor < 2000)
+			{
+				for (double m = origin + RenderHelpers.CeilingWithTolerance((lo - origin) / minor) * minor; m <= hi + eps; m += minor)
+				{
+					double value = LinearScaler.Snap(m, minor);
+					bool onMajor = false;
+					foreach (double major in majors)
+					{
+						if (Math.Abs(major - value) < minor * 1e-6)
+						{
+							onMajor = true;
+							break;
+						}
+					}
+					if (!onMajor)
+						minors.Add(value);
+				}
+			}
+
+			int iMajor = 0, iMinor = 0;
+			while (iMajor < majors.Count || iMinor < minors.Count)
+			{
+				if (iMinor >= minors.Count || (iMajor < majors.Count && majors[iMajor] <= minors[iMinor]))
+				{
+					Tick tick = NewTick(majors[iMajor], true);
+					string label = wl != null ? wl[iMajor] : null;
+					if (label == null || label.Length == 0)
+						label = FormatLabel(tick.value);
+					tick.label = GetAxisLabel(label);
+					ticks.Add(tick);
+					iMajor++;
+				}
+				else
+					ticks.Add(NewTick(minors[iMinor++], false));
+			}
+			return ticks;
+		}
+
+		private Tick NewTick(double linear, bool major)
+		{
+			Tick tick;
+			tick.linear = linear;
+			tick.value = FromLinear(linear);
+			tick.pixel = PixelOf(linear);
+			tick.major = major;
+			tick.label = null;
+			return tick;
+		}
+
+		// the pixel of a value of the linear space
+		private int PixelOf(double linear)
+		{
+			double span = wh - wg;
+			if (span == 0 || pixelLength == 0)
+				return pixelStart;
+			return (int)Math.Round(pixelStart + (linear - wg) * pixelLength / span);
+		}
+
+		// every other band between the major ticks (the slots of the labelled categories), across the plot
+		private void PaintInterlace(IGraphicsEx gx, Rectangle plot, List<Tick> ticks, bool horz, int a0, int a1)
+		{
+			List<double> majors = new List<double>();
+			foreach (Tick tick in ticks)
+			{
+				if (tick.major)
+					majors.Add(tick.linear);
+			}
+			bool categories = FS() && !display.HasValueData;
+			int every = Math.Max(1, (int)Math.Round(Math.Abs(vq)));
+			Brush brush = new SolidBrush(display.GetElementColor(ElementColor.AxisAlternateColor, alternateColor));
+			for (int k = 1; k < majors.Count + (categories ? 0 : -1); k += 2)
+			{
+				double from = categories ? majors[k] - 0.5 : majors[k];
+				double to = categories ? from + every : majors[k + 1];
+				int p0 = Math.Max(a0, Math.Min(PixelOf(from), PixelOf(to)));
+				int p1 = Math.Min(a1, Math.Max(PixelOf(from), PixelOf(to)));
+				if (p1 <= p0)
+					continue;
+				if (horz)
+					gx.FillRectangle(brush, p0, plot.Top, p1 - p0, plot.Height);
+				else
+					gx.FillRectangle(brush, plot.Left, p0, plot.Width, p1 - p0);
+			}
+			brush.Dispose();
+		}
+
+		// a pen for a line setting, in the element's colour when the line has none of its own
+		private Pen CreateLinePen(Line line, ElementColor elem)
+		{
+			Color color = display.GetElementColor(elem, line != null ? line.lineInfo.Color : Color.Empty);
+			return line != null ? line.lineInfo.CreatePen(color) : new Pen(color);
+		}
+
+		private static void DrawTick(IGraphicsEx gx, Pen pen, bool horz, int pixel, int from, int to)
+		{
+			if (horz)
+				gx.DrawLine(pen, pixel, from, pixel, to);
+			else
+				gx.DrawLine(pen, from, pixel, to, pixel);
+		}
+
+		// a label beside the tick at pixel, starting at `at` across the axis (away from the plot), turned by LabelAngle
+		private void DrawLabel(IGraphicsEx gx, string text, Font font, Color color, int side, int pixel, int at)
+		{
+			SizeF size = gx.MeasureString(text, font);
+			float w = size.Width, h = size.Height;
+			bool turned = vy != 0;
+			RectangleF r;
+			switch ((AxisPosition)side)
+			{
+				case AxisPosition.LEFT:
+					r = new RectangleF(at - w, pixel - h / 2, w, h);
+					break;
+				case AxisPosition.RIGHT:
+					r = new RectangleF(at, pixel - h / 2, w, h);
+					break;
+				case AxisPosition.TOP:
+					r = turned ? new RectangleF(pixel, at - h / 2, w, h) : new RectangleF(pixel - w / 2, at - h, w, h);
+					break;
+				default:
+					r = turned ? new RectangleF(pixel - w, at - h / 2, w, h) : new RectangleF(pixel - w / 2, at, w, h);
+					break;
+			}
+			StringFormat format = new StringFormat(StringFormatFlags.NoWrap | StringFormatFlags.NoClip);
+			Brush brush = new SolidBrush(color);
+			bool horz = side == (int)AxisPosition.TOP || side == (int)AxisPosition.BOTTOM;
+			if (turned)
+				gx.DrawStringAngle(text, font, brush, r, format, -vy, horz ? new PointF(pixel, at) : new PointF(at, pixel));
+			else
+				gx.DrawString(text, font, brush, r, format);
+			brush.Dispose();
+			format.Dispose();
+		}
+
+		// the band of a side between the control and the plot
+		private static Rectangle SideBand(Rectangle plot, Rectangle control, int side)
+		{
+			switch ((AxisPosition)side)
+			{
+				case AxisPosition.LEFT:
+					return Rectangle.FromLTRB(control.Left, plot.Top, plot.Left, plot.Bottom);
+				case AxisPosition.TOP:
+					return Rectangle.FromLTRB(plot.Left, control.Top, plot.Right, plot.Top);
+				case AxisPosition.RIGHT:
+					return Rectangle.FromLTRB(plot.Right, plot.Top, control.Right, plot.Bottom);
+				default:
+					return Rectangle.FromLTRB(plot.Left, plot.Bottom, plot.Right, control.Bottom);
+			}
+		}
+
+		// the line of the band next to the plot (the plot's right and bottom edges are outside it)
+		private static int InnerEdge(Rectangle band, int side)
+		{
+			switch ((AxisPosition)side)
+			{
+				case AxisPosition.LEFT:
+					return band.Right - 1;
+				case AxisPosition.TOP:
+					return band.Bottom - 1;
+				case AxisPosition.RIGHT:
+					return band.Left;
+				default:
+					return band.Top;
+			}
+		}
+
+		// what is left of the band once the axis took its thickness next to the plot
+		private static Rectangle ShrinkBand(Rectangle band, int side, int thickness)
+		{
+			switch ((AxisPosition)side)
+			{
+				case AxisPosition.LEFT:
+					band.Width = Math.Max(0, band.Width - thickness);
+					break;
+				case AxisPosition.TOP:
+					band.Height = Math.Max(0, band.Height - thickness);
+					break;
+				case AxisPosition.RIGHT:
+					thickness = Math.Min(thickness, band.Width);
+					band.X += thickness;
+					band.Width -= thickness;
+					break;
+				default:
+					thickness = Math.Min(thickness, band.Height);
+					band.Y += thickness;
+					band.Height -= thickness;
+					break;
+			}
+			return band;
+		}
+
+		// the strip the axis covers: its thickness out from the line, along its pixels
+		private static Rectangle AxisStrip(int side, int lineAt, int thickness, int a0, int a1)
+		{
+			switch ((AxisPosition)side)
+			{
+				case AxisPosition.LEFT:
+					return Rectangle.FromLTRB(lineAt - thickness + 1, a0, lineAt + 1, a1 + 1);
+				case AxisPosition.TOP:
+					return Rectangle.FromLTRB(a0, lineAt - thickness + 1, a1 + 1, lineAt + 1);
+				case AxisPosition.RIGHT:
+					return Rectangle.FromLTRB(lineAt, a0, lineAt + thickness, a1 + 1);
+				default:
+					return Rectangle.FromLTRB(a0, lineAt, a1 + 1, lineAt + thickness);
+			}
 		}
 
 		#endregion

@@ -1,10 +1,12 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 using System.Web;
 using System.Web.UI;
+using System.Web.UI.WebControls;
 
 using SysaVo.ChartFX.Base;
 using SysaVo.ChartFX.Internet.Server.Design;
@@ -19,12 +21,15 @@ namespace SysaVo.ChartFX.Internet.Server
 	[Designer(typeof(ChartDesigner))]
 	[ToolboxData("<{0}:Chart runat=\"server\"></{0}:Chart>")]
 	[ParseChildren(true), PersistChildren(false)]
-	public class Chart : ChartCore
+	public class Chart : ChartCore, IPaintDCHost
 	{
 		// the folder the client-side chart downloads its files from
 		internal static string YB = "/ChartFX62/Download";
 		// the version of the client-side chart, when its files cannot be read
 		internal static readonly string YG = typeof(Chart).Assembly.GetName().Version.ToString();
+
+		const int DefaultWidth = 400;
+		const int DefaultHeight = 300;
 
 		private bool showWizard = true;
 		private string designTimeData;
@@ -121,11 +126,99 @@ namespace SysaVo.ChartFX.Internet.Server
 		}
 
 		/// <summary>
+		/// Writes the chart's picture into a file of the web application and the tags that show it:
+		/// the image map and the IMG.
+		/// </summary>
+		protected override void Render(HtmlTextWriter writer)
+		{
+			IOutputWriter outputWriter = new PngOutputWriter(ImageFormat.Png, "image/png", "png", "png");
+			OutputText output = new TextWriterOutput(writer);
+			Size size = ImageSize;
+			OutputInfo info = new OutputInfo();
+			info.sID = ClientID;
+			info.control = this;
+			info.chartServer = new ChartServer();
+			info.imgSettings = new ImageSettings(this, size.Width, size.Height);
+			info.flags = outputWriter.Flags;
+			info.extraTags = string.Format(CultureInfo.InvariantCulture, "width=\"{0}\" height=\"{1}\"", size.Width, size.Height);
+			outputWriter.InitInstance(this);
+			outputWriter.OnPreRender();
+			using (Stream stream = info.chartServer.CreateOutputStream(output, outputWriter, info))
+			using (Bitmap bitmap = new Bitmap(size.Width, size.Height))
+			{
+				outputWriter.StartStream(stream, output, info);
+				using (Graphics graphics = Graphics.FromImage(bitmap))
+				{
+					ImageMapGraphics gx = new ImageMapGraphics(graphics, output, WJ, info.sID);
+					gx.CurrentHost = this;
+					WJ |= ChartInternalFlag.Html;
+					try
+					{
+						Paint(gx, size);
+					}
+					finally
+					{
+						WJ &= ~ChartInternalFlag.Html;
+					}
+					gx.WriteMap();
+				}
+				info.bitmap = bitmap;
+				outputWriter.EndStream(stream, output, info);
+			}
+		}
+
+		/// <summary>
+		/// The size of the picture: the control's Width and Height in pixels.
+		/// </summary>
+		internal Size ImageSize
+		{
+			get
+			{
+				if (!ExportSize.IsEmpty)
+					return ExportSize;
+				int width = Width.Type == UnitType.Pixel && Width.Value > 0 ? (int)Width.Value : DefaultWidth;
+				int height = Height.Type == UnitType.Pixel && Height.Value > 0 ? (int)Height.Value : DefaultHeight;
+				return new Size(width, height);
+			}
+		}
+
+		IUIObject IPaintDCHost.BuildUIObject(object obj)
+		{
+			if (obj is System.Drawing.Point)
+			{
+				System.Drawing.Point point = (System.Drawing.Point)obj;
+				return new PointUIObject(this, point.X, point.Y);
+			}
+			return obj as IUIObject;
+		}
+
+		/// <summary>
 		/// Saves the chart, or its picture, in the given format.
 		/// </summary>
 		public void Export(FileFormat format, Stream stream)
 		{
-			throw new NotImplementedException("Export: J1, J12");
+			ImageFormat imageFormat;
+			switch (format)
+			{
+				case FileFormat.Png:
+					imageFormat = ImageFormat.Png;
+					break;
+				case FileFormat.Jpeg:
+					imageFormat = ImageFormat.Jpeg;
+					break;
+				case FileFormat.Bitmap:
+					imageFormat = ImageFormat.Bmp;
+					break;
+				default:
+					throw new NotImplementedException("Export: J12");
+			}
+			Size size = ImageSize;
+			using (Bitmap bitmap = new Bitmap(size.Width, size.Height))
+			{
+				using (IGraphicsEx gx = new GraphicsEx(Graphics.FromImage(bitmap)))
+					Paint(gx, size);
+				bitmap.Save(stream, imageFormat);
+			}
 		}
 
 		/// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Imaging;
 
 using SysaVo.ChartFX.Base;
 
@@ -47,6 +48,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			XH = new ListFrame(this);
 			RenderHelpers.SetDisplayInfoRecursive(XH, WP);
+			XH.Adornment = new DefaultBorder();
 			Engine3D = new Renderer3D();
 			W1 = new Palette();
 			XA = RenderHelpers.CreateDefaultFont();
@@ -214,7 +216,10 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void hn(IGraphicsEx gx, bool bPrint, ref Rectangle rMain)
 		{
-			throw new NotImplementedException("chart layout/paint: J1");
+			if (rMain.Width <= 0 || rMain.Height <= 0)
+				hp(gx, bPrint);
+			else
+				LayoutChart(gx, rMain);
 		}
 
 		/// <summary>
@@ -222,7 +227,31 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void hp(IGraphicsEx gx, bool bPrint)
 		{
-			throw new NotImplementedException("chart layout/paint: J1");
+			Rectangle rc = WP.m_rcControl;
+			if (rc.Width <= 0 || rc.Height <= 0)
+				rc = XH.ClientRect;
+			LayoutChart(gx, rc);
+		}
+
+		// lays the chart out in rc (the client rectangle the frame leaves), again when rc is not the last one
+		private void LayoutChart(IGraphicsEx gx, Rectangle rc)
+		{
+			if (rc.Width <= 0 || rc.Height <= 0)
+				return;
+			if (rc != (Rectangle)WP.m_rcControl)
+				WP.m_dwFlags |= ScaleFlags.LogInvalid;
+			WP.RenderLayers(gx, false, ref rc, 0);
+		}
+
+		/// <summary>
+		/// The chart painted into a new bitmap of that size (Chart.ImageSize: ExportSize, or the control's size).
+		/// </summary>
+		internal Bitmap PaintImage(Size size)
+		{
+			Bitmap bitmap = new Bitmap(Math.Max(1, size.Width), Math.Max(1, size.Height), PixelFormat.Format32bppArgb);
+			using (IGraphicsEx gx = new GraphicsEx(Graphics.FromImage(bitmap)))
+				Paint(gx, bitmap.Size);
+			return bitmap;
 		}
 
 		// IFrameClient: the frame asks the chart
@@ -261,15 +290,70 @@ namespace SysaVo.ChartFX.Internet.Server
 			info.toolBorder = ToolBorder.None;
 		}
 
+		// the chart takes the whole client; it is laid out once the bars took their parts (and again after the frame)
 		void IFrameClient.LayoutClient(BarLayoutEventArgs e, LayoutClientState state)
 		{
-			throw new NotImplementedException("chart layout/paint: J1");
+			if (state == ClientBeforeBars)
+				return;
+			LayoutChart(e.m_gx, e.m_rect);
 		}
 
+		// the plot's background, the axes (interlaced bands, grid lines, ticks, labels, lines), the titles, the series,
+		// and in trial the watermark; the chart's own background and border are the frame's
 		void IFrameClient.PaintClient(PaintBar paintBar, IGraphicsEx gx, ref Rectangle rClient)
 		{
-			throw new NotImplementedException("chart layout/paint: J1");
+			if (gx == null || rClient.Width <= 0 || rClient.Height <= 0)
+				return;
+			LayoutChart(gx, rClient);
+			object savedObject = gx.CurrentObject;
+			RenderContext vs = new RenderContext((Chart)this, false, true);
+			vs.m_gx = gx;
+			Rectangle plot = WP.m_rcChart;
+			vs.m_rcChart = plot;
+			vs.AreaColor = InsideColor;
+			vs.m_fontLabels = XA;
+
+			Rectangle control = WP.m_rcControl;
+			// the bands around the plot by DockArea (left, top, right, bottom), and the plot: the axes, then the titles use them up
+			Rectangle[] sides = new Rectangle[] {
+				Rectangle.FromLTRB(control.Left, plot.Top, plot.Left, plot.Bottom),
+				Rectangle.FromLTRB(plot.Left, control.Top, plot.Right, plot.Top),
+				Rectangle.FromLTRB(plot.Right, plot.Top, control.Right, plot.Bottom),
+				Rectangle.FromLTRB(plot.Left, plot.Bottom, plot.Right, control.Bottom),
+				plot
+			};
+
+			gx.CurrentObject = null;
+			if (hq(ChartTypeEx.Requires3D))
+			{
+				Color inside = InsideColor;
+				if (inside.A != 0 && plot.Width > 0 && plot.Height > 0)
+				{
+					Brush brush = new SolidBrush(inside);
+					gx.FillRectangle(brush, plot);
+					brush.Dispose();
+				}
+				WU.DrawAxes(vs, sides, LegendOptions.None);
+				gx.CurrentObject = null;
+			}
+			if (X1 != null && X1.Count != 0)
+			{
+				X1.LayoutAll(vs, sides);
+				gx.CurrentObject = null;
+			}
+
+			PaintSeries(gx);
+
+			gx.CurrentObject = null;
+			if (WL != null && WL.ExpirationEvent == RenderFlags.Trial && !WL.Exporting)
+				WP.DrawWatermark(gx, WatermarkOpacity);
+			gx.CurrentObject = savedObject;
 		}
+
+		private const LayoutClientState ClientBeforeBars = (LayoutClientState)0;
+
+		// how much the trial watermark shows over the chart
+		private const float WatermarkOpacity = 0.3f;
 
 		// IAdornmentHost: the border or the background changed
 

@@ -77,19 +77,36 @@ namespace SysaVo.ChartFX.Internet.Server
 		}
 
 		/// <summary>
+		/// Paints the whole chart, frame and client, into gx over a picture of the given size.
+		/// </summary>
+		internal void Paint(IGraphicsEx gx, System.Drawing.Size size)
+		{
+			System.Drawing.Rectangle rc = new System.Drawing.Rectangle(0, 0, size.Width, size.Height);
+			XH.ClientBounds = rc;
+			// the background and the docked bars, then the border and the client
+			XH.RenderFrame(gx, ref rc, (PaintBar)36);
+		}
+
+		/// <summary>
 		/// The chart painted into an image at ExportSize, for a preview inside the page.
 		/// </summary>
 		internal System.Drawing.Image __nd50aade27375357f547cd56c(object reference)
 		{
-			throw new NotImplementedException("chart image export: J1");
+			System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(ExportSize.Width, ExportSize.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+			using (IGraphicsEx gx = new GraphicsEx(System.Drawing.Graphics.FromImage(bitmap)))
+				Paint(gx, ExportSize);
+			return bitmap;
 		}
 
 		/// <summary>
-		/// The same picture through the plain bitmap path, when the first one fails.
+		/// The same picture without transparency, when the first one fails.
 		/// </summary>
 		internal System.Drawing.Image __ne50fc197594dc6c9cf9d28ff(object reference)
 		{
-			throw new NotImplementedException("chart image export: J1");
+			System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(ExportSize.Width, ExportSize.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			using (IGraphicsEx gx = new GraphicsEx(System.Drawing.Graphics.FromImage(bitmap)))
+				Paint(gx, ExportSize);
+			return bitmap;
 		}
 
 		sealed class ChartResourceSet : ResourceSet

@@ -20,6 +20,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal RenderContext(Chart chart, bool bDetecting, bool bPaint)
 		{
 			Owner = chart;
+			m_chart = chart;
 			m_bDetecting = bDetecting;
 			m_bPaint = bPaint;
 			m_scaleInfo = chart.WP;

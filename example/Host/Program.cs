@@ -73,6 +73,13 @@ namespace ChartFX.Example
 		}
 
 		public override string GetHttpVerbName() { return context.Request.HttpMethod; }
+		public override string GetUriPath() { return context.Request.Url.AbsolutePath; }
+		public override string GetFilePath() { return context.Request.Url.AbsolutePath; }
+		public override string GetPathInfo() { return ""; }
+		public override string GetFilePathTranslated()
+		{
+			return Path.Combine(HttpRuntime.AppDomainAppPath, context.Request.Url.AbsolutePath.TrimStart('/').Replace('/', Path.DirectorySeparatorChar));
+		}
 		public override string GetRawUrl() { return context.Request.RawUrl; }
 		public override string GetRemoteAddress() { return context.Request.RemoteEndPoint.Address.ToString(); }
 		public override byte[] GetPreloadedEntityBody() { return body; }

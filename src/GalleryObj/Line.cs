@@ -10,6 +10,9 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 	/// </summary>
 	public sealed class Line : IGalleryType
 	{
+		// the current series' point before this one, where the next segment starts
+		private int m_xPrev, m_yPrev;
+
 		/// <summary>
 		/// Initiates an instance of the <see cref="Line"/> class.
 		/// </summary>
@@ -31,6 +34,9 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 		GalleryProp IGalleryType.GetProperties(int gallery)
 		{
 			return
+				GalleryProp.XAxis |
+				GalleryProp.YAxis |
+				GalleryProp.Legend |
 				GalleryProp.HasMarker |
 				GalleryProp.HasLineStyle |
 				GalleryProp.Points3D |
@@ -51,9 +57,16 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 			return null;
 		}
 
+		// One point at a time, series by series: the segment from the point before, and the point's marker.
 		void IGalleryType.Paint(int gallery, PaintMarkBase pm, out int iIncX, out int iIncY)
 		{
-			throw new NotImplementedException("Lines gallery drawing: J4");
+			iIncX = 0;
+			iIncY = 1;
+			int x = pm.m_p3DMarker.x;
+			int y = pm.m_p3DMarker.y;
+			PaintSegment(pm, m_xPrev, m_yPrev, x, y, false);
+			m_xPrev = x;
+			m_yPrev = y;
 		}
 
 		#endregion
@@ -98,7 +111,50 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 		/// </summary>
 		internal static void PaintSegment(PaintMarkBase pm, int xPrev, int yPrev, int x, int y, bool curve2D)
 		{
-			throw new NotImplementedException("Lines gallery drawing: J4");
+			if (IsGap(pm.m_dValue) || pm.m_nHidden == 1)
+				return;
+			if (pm.m_bPaint && !curve2D && HasPointBefore(pm))
+			{
+				// the line is no hot spot of its own: the markers are
+				object current = pm.m_gx.CurrentObject;
+				pm.m_gx.CurrentObject = null;
+				if (pm.m_zWidth > 0)
+					Paint_3DLine(pm, xPrev, yPrev, x, y, true);
+				else
+					pm.m_gx.DrawLine(pm.m_penLine != null ? pm.m_penLine : pm.m_penBorder, xPrev, yPrev, x, y);
+				pm.m_gx.CurrentObject = current;
+			}
+			if (pm.m_bPaint && pm.m_nClipped == Outside.None && IsMarkerStep(pm))
+				pm.DrawMarker(x, y, pm.m_p3DMarker.z);
+		}
+
+		// a value that leaves a gap in the line
+		static bool IsGap(double value)
+		{
+			return value == double.MaxValue || ChartData.IsHiddenValue(value);
+		}
+
+		// the point before the current one, in drawing order, is drawn: the segment joins them
+		static bool HasPointBefore(PaintMarkBase pm)
+		{
+			int before = pm.m_nCurVal - pm.m_xyIncre;
+			if (before < Math.Min(pm.m_nFirstVal, pm.m_nLastVal) || before > Math.Max(pm.m_nFirstVal, pm.m_nLastVal))
+				return false;
+			IData data = pm.m_data;
+			return !IsGap(data.Values[data.GetDataIndex(pm.m_nCurSer, before)]);
+		}
+
+		// the series' marker step shows a marker on the current point (a negative step counts from its end)
+		static bool IsMarkerStep(PaintMarkBase pm)
+		{
+			int step = pm.m_attributesThis.m_nMarkerStep;
+			int n = pm.m_nCurVal;
+			if (step < 0)
+			{
+				step = -step;
+				n += step - 1;
+			}
+			return step <= 1 || n % step == 0;
 		}
 
 		#endregion

@@ -28,6 +28,14 @@ namespace SysaVo.ChartFX.Base
 		internal PointAttributes m_pointAttributes;
 		// hit testing: the pixel under the tested position; m_gx draws into it while m_bDetecting
 		internal Bitmap m_bmpDetect;
+		// the pen of the series' line (Lines, Curve), in the colour of the selected point
+		internal Pen m_penLine;
+		// each point has a colour of its own (pies, pyramids, multiple colours) rather than its series'
+		internal bool m_bPointColors;
+		// the lowest value of the category axis: category n is centred at m_dXLow + n + 0.5
+		internal double m_dXLow;
+		// the colour the drawing objects were made in (SelectObjects)
+		private Color selectedColor = Color.Empty;
 
 		#region geometry (pixels)
 
@@ -299,16 +307,26 @@ namespace SysaVo.ChartFX.Base
 		{
 			IData data = Data;
 			IDataArrayEx xValues = data != null ? data.XValues : null;
-			if (xValues != null && xValues.HasData && m_axisX != null)
+			if (xValues != null && xValues.HasData && m_axisX != null && m_chart.WP.HasValueData)
 			{
 				xValue = xValues[dataIndex];
 				return m_axisX.ValueToPixel(xValue);
 			}
 			xValue = point;
+			return CategoryPixel(point, 0.5);
+		}
+
+		/// <summary>
+		/// The pixel along the category axis at offset (0 the start of the slot, 0.5 its middle, 1 its end) in the
+		/// slot of a category.
+		/// </summary>
+		internal int CategoryPixel(int point, double offset)
+		{
+			if (m_axisX != null)
+				return m_axisX.ValueToPixel(m_dXLow + point + offset);
 			int sig = m_scaleInfo != null ? m_scaleInfo.m_iXsig : 1;
 			int start = sig > 0 ? m_xyXMin : m_xyXMax;
-			int first = Math.Min(m_nFirstVal, m_nLastVal);
-			return start + sig * ((point - first) * m_xyDist + m_xyDist / 2);
+			return start + sig * (int)Math.Round((point + offset) * m_xyDist);
 		}
 
 		IData Data
@@ -401,35 +419,189 @@ namespace SysaVo.ChartFX.Base
 		}
 
 		/// <summary>
-		/// Makes the brush and the pen of the selected point.
+		/// Makes the brush and the pens of the selected point (SelectPoint; the current point of the current series
+		/// when none is selected): its own colour, else its series' colour, or the palette's colour of the point when
+		/// each point has a colour of its own. Without force, the objects are kept when the colour is the same.
 		/// </summary>
 		public void SelectObjects(bool force)
 		{
-			throw new NotImplementedException("paint loop: J4");
+			int point = m_nOldSer == m_nCurSer && m_nOldVal >= 0 ? m_nOldVal : m_nCurVal;
+			Color color = PointColor(m_nCurSer, point);
+			if (!force && m_brushFill != null && color == selectedColor)
+				return;
+			ReleaseObjects();
+			selectedColor = color;
+
+			BorderEffect effect = m_attributesThis != null ? (BorderEffect)((int)m_attributesThis.m_nBorderEffect & 0xFFFF) : BorderEffect.None;
+			Color border = RenderHelpers.GetBorderColor(effect, color);
+			if (border.A == 0)
+				border = Color.FromArgb(color.A, color.R * 2 / 3, color.G * 2 / 3, color.B * 2 / 3);
+			Color tint, clipped;
+			RenderHelpers.GetTintColors(color, out tint, out clipped);
+
+			m_brushFill = new SolidBrush(color);
+			m_brushClipped = new SolidBrush(clipped);
+			m_penBorder = new Pen(border);
+			m_penLine = new Pen(color, Math.Max(1, XScrToPrn(1)));
+			if (m_px3D != null && m_gx != null)
+				m_px3D.SelectColor(m_gx, m_brushFill, color, effect);
+		}
+
+		// the colour a point is drawn in
+		Color PointColor(int series, int point)
+		{
+			PointAttributes own = m_pointAttributes;
+			if (own != null && own.GetAttribute(AttributeCode.Color) != null)
+				return own.Color;
+			ScaleInfoBase display = m_chart.WP;
+			if (m_bPointColors)
+				return display.GetSeriesColor(point);
+			Color color = m_attributesThis != null ? m_attributesThis.Color : Color.Empty;
+			return color.IsEmpty ? display.GetSeriesColor(series) : color;
 		}
 
 		/// <summary>
-		/// Draws the marker of the current point at the position (raising the chart's PaintMarker event).
+		/// Disposes the brushes and pens that SelectObjects made.
+		/// </summary>
+		internal void ReleaseObjects()
+		{
+			if (m_brushFill != null)
+				m_brushFill.Dispose();
+			if (m_brushClipped != null)
+				m_brushClipped.Dispose();
+			if (m_penBorder != null)
+				m_penBorder.Dispose();
+			if (m_penLine != null)
+				m_penLine.Dispose();
+			m_brushFill = m_brushClipped = null;
+			m_penBorder = m_penLine = null;
+			selectedColor = Color.Empty;
+		}
+
+		/// <summary>
+		/// Draws the marker of the current point at the position (raising the chart's PaintMarker event), in the
+		/// series' marker size.
 		/// </summary>
 		public void DrawMarker(int x, int y, int z)
 		{
-			throw new NotImplementedException("paint loop: J4");
+			DrawMarker(x, y, z, m_attributesThis != null ? m_attributesThis.m_nMarkerSize : 4);
 		}
 
 		/// <summary>
-		/// Draws the marker of the current point at the position, in the size given.
+		/// Draws the marker of the current point at the position, in the size given: the marker's shape reaches
+		/// size pixels from its centre. The chart's PaintMarker event may draw it instead.
 		/// </summary>
 		public void DrawMarker(int x, int y, int z, int size)
 		{
-			throw new NotImplementedException("paint loop: J4");
+			MarkerShape shape = m_attributesThis != null ? m_attributesThis.m_nMarkerShape : MarkerShape.Rect;
+			if (shape == MarkerShape.None || m_gx == null)
+				return;
+			Point3D p3D;
+			p3D.x = x;
+			p3D.y = y;
+			p3D.z = z;
+			Point pt = m_px3D != null ? m_px3D.Proyect(ref p3D) : new Point(x, y);
+			if (m_chart.RaisePaintValueMarker(m_gx, m_nCurSer, m_nCurVal, pt))
+				return;
+			if (m_brushFill == null)
+				SelectObjects(true);
+
+			int s = Math.Max(1, XScrToPrn(Math.Abs(size)));
+			int d = 2 * s;
+			switch (shape)
+			{
+				case MarkerShape.Circle:
+					m_gx.FillEllipse(m_brushFill, pt.X - s, pt.Y - s, d, d);
+					m_gx.DrawEllipse(m_penBorder, pt.X - s, pt.Y - s, d, d);
+					break;
+				case MarkerShape.Triangle:
+					DrawPolygonMarker(new Point[] { new Point(pt.X, pt.Y - s), new Point(pt.X + s, pt.Y + s), new Point(pt.X - s, pt.Y + s) });
+					break;
+				case MarkerShape.Diamond:
+					DrawPolygonMarker(new Point[] { new Point(pt.X, pt.Y - s), new Point(pt.X + s, pt.Y), new Point(pt.X, pt.Y + s), new Point(pt.X - s, pt.Y) });
+					break;
+				case MarkerShape.Cross:
+					m_gx.FillRectangle(m_brushFill, pt.X - s, pt.Y - 1, d + 1, 3);
+					m_gx.FillRectangle(m_brushFill, pt.X - 1, pt.Y - s, 3, d + 1);
+					break;
+				case MarkerShape.X:
+					using (Pen pen = new Pen(m_brushFill, 3))
+					{
+						m_gx.DrawLine(pen, pt.X - s, pt.Y - s, pt.X + s, pt.Y + s);
+						m_gx.DrawLine(pen, pt.X - s, pt.Y + s, pt.X + s, pt.Y - s);
+					}
+					break;
+				default:
+					m_gx.FillRectangle(m_brushFill, pt.X - s, pt.Y - s, d, d);
+					m_gx.DrawRectangle(m_penBorder, pt.X - s, pt.Y - s, d, d);
+					break;
+			}
+		}
+
+		void DrawPolygonMarker(Point[] points)
+		{
+			m_gx.FillPolygon(m_brushFill, points);
+			m_gx.DrawPolygon(m_penBorder, points);
 		}
 
 		/// <summary>
-		/// Draws the point label of the current point at the position.
+		/// True when the selected point shows its value as a label: its own setting, else its series', else the chart's.
+		/// </summary>
+		internal bool HasPointLabel()
+		{
+			object own = m_pointAttributes != null ? m_pointAttributes.GetAttribute(AttributeCode.Labels) : null;
+			if (own == null && m_attributesThis != null)
+				own = m_attributesThis.GetAttribute(AttributeCode.Labels);
+			if (own != null)
+				return (bool)own;
+			return m_chart.PointLabels;
+		}
+
+		/// <summary>
+		/// Draws the point label of the current point at the position, when the point shows labels: its value in the
+		/// value axis' data format, as the chart's GetPointLabel event leaves it. With outside the label stands clear
+		/// of the marker, above the point (beside it in a horizontal chart; below it or to its left for a value
+		/// under the baseline); else it is centred on the position.
 		/// </summary>
 		public void ShowPointLabel(ref Point position, bool outside)
 		{
-			throw new NotImplementedException("paint loop: J4");
+			if (m_gx == null || m_dValue == double.MaxValue || ChartData.IsHiddenValue(m_dValue) || !HasPointLabel())
+				return;
+			IAxisBase axis = m_attributesThis != null && m_attributesThis.m_axis != null ? m_attributesThis.m_axis : m_axis;
+			if (axis == null)
+				return;
+			IValueFormat format = axis.GetValueFormat(true);
+			string label = format != null ? format.FormatNumber(m_dValue) : m_dValue.ToString(m_cultureInfo);
+			label = axis.GetPointLabel(label, m_nCurSer, m_nCurVal);
+			if (label == null || label.Length == 0)
+				return;
+
+			bool horizontal = m_scaleInfo != null && m_scaleInfo.m_bHorizontal;
+			bool below = m_dValue < m_fZero;
+			StringAlignment across = StringAlignment.Center, down = StringAlignment.Center;
+			Point pt = position;
+			if (outside)
+			{
+				int gap = XScrToPrn(2) + (m_attributesThis != null && m_attributesThis.m_nMarkerShape != MarkerShape.None ? XScrToPrn(m_attributesThis.m_nMarkerSize) : 0);
+				if (horizontal)
+				{
+					across = below ? StringAlignment.Far : StringAlignment.Near;
+					pt.X += below ? -gap : gap;
+				}
+				else
+				{
+					down = below ? StringAlignment.Near : StringAlignment.Far;
+					pt.Y += below ? gap : -gap;
+				}
+			}
+			Color color = m_attributesThis != null ? m_attributesThis.m_clrLabel : Color.Black;
+			Font font = m_fontLabels != null ? m_fontLabels : m_chart.XA;
+			// the label is no hot spot of its own: the point's marker or bar is
+			object current = m_gx.CurrentObject;
+			m_gx.CurrentObject = null;
+			using (DrawText text = new DrawText(color, across, down))
+				text.DrawString(m_gx, font, label, pt);
+			m_gx.CurrentObject = current;
 		}
 
 		#endregion

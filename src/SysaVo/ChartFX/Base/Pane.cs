@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 
 using SysaVo.ChartFX.Internet.Server;
 
@@ -52,7 +53,24 @@ namespace SysaVo.ChartFX.Base
 		/// </summary>
 		internal void LM(ViewSettings gr)
 		{
-			throw new NotImplementedException("pane painting: J5");
+			if (akz == 0 || gr == null || gr.m_gx == null || gr.m_scaleInfo == null || gr.m_chart == null)
+				return;
+			ScaleInfoBase scale = gr.m_scaleInfo;
+			RECT rc = scale.m_rcChart;
+			Rectangle r;
+			if (scale.m_bHorizontal)
+				r = Rectangle.FromLTRB(rc.left + akx, rc.top, rc.right - aky, rc.bottom);
+			else
+				r = Rectangle.FromLTRB(rc.left, rc.top + aky, rc.right, rc.bottom - akx);
+			if (r.Width <= 1 || r.Height <= 1)
+				return;
+			// the frame of the pane, in the colour of the axes' lines
+			object savedObject = gr.m_gx.CurrentObject;
+			gr.m_gx.CurrentObject = null;
+			Pen pen = new Pen(gr.m_chart.WP.GetElementColor(ElementColor.AxisGridLines, Color.Empty));
+			gr.m_gx.DrawRectangle(pen, r.X, r.Y, r.Width - 1, r.Height - 1);
+			pen.Dispose();
+			gr.m_gx.CurrentObject = savedObject;
 		}
 	}
 }

@@ -59,8 +59,18 @@ namespace SysaVo.ChartFX.Base
 		/// </summary>
 		internal void LS(IGraphicsEx gx, ref Rectangle rcBounds, bool bSubDLL)
 		{
-			throw new NotImplementedException("plot area layout: J1");
+			m_dwFlags &= ~ScaleFlags.LogInvalid;
+			m_rcControl = new RECT(rcBounds.Left, rcBounds.Top, rcBounds.Right, rcBounds.Bottom);
+			LayoutPlot(gx, rcBounds, bSubDLL);
+			m_nValidated++;
 		}
+
+		/// <summary>
+		/// The chart's part of the layout, inside m_rcControl: the margins and the plot rectangle, the axes' pixels, the
+		/// categories and the drawing order. It sets <see cref="ScaleFlags.LogInvalid"/> again when the layout must be
+		/// done once more (the margins changed while it ran).
+		/// </summary>
+		internal abstract void LayoutPlot(IGraphicsEx gx, Rectangle rcBounds, bool bSubDLL);
 
 		/// <summary>
 		/// The text of a tooltip or a link for a series and point, with the mask's fields filled in.
