@@ -114,11 +114,6 @@ namespace SysaVo.ChartFX.Internet.Server
 			set { fileMask = value; }
 		}
 
-		internal CultureInfo m_outputFormat
-		{
-			get { return WF; }
-		}
-
 		internal HttpRequest jh()
 		{
 			HttpContext context = Context;

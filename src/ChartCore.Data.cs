@@ -168,11 +168,6 @@ namespace SysaVo.ChartFX.Internet.Server
 			get { return VN; }
 		}
 
-		internal CultureInfo CultureForFormats
-		{
-			get { return WF; }
-		}
-
 		internal LabelList SerLeg
 		{
 			get { return m_CommonLabels.SerLeg; }

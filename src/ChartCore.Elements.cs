@@ -56,11 +56,6 @@ namespace SysaVo.ChartFX.Internet.Server
 			get { return XG; }
 		}
 
-		internal CultureInfo CultureInfo
-		{
-			get { return WF; }
-		}
-
 		internal Font DefaultFont
 		{
 			get { return XA; }

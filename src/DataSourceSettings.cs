@@ -291,7 +291,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				 case TypeCode.Single:
 					return (float)v;
 				 case TypeCode.String:
-					return Double.Parse((string)v, m_Chart.CultureForFormats);
+					return Double.Parse((string)v, m_Chart.Culture);
 				 case TypeCode.UInt16:
 					return (ushort)v;
 				 case TypeCode.UInt32:

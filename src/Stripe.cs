@@ -85,7 +85,7 @@ namespace SysaVo.ChartFX.Internet.Server
 					return null;
 
 				case UIString.ElementName:
-					return string.Format(displayContext.OwnerChart.CultureInfo, "Stripe{0}", m_position);
+					return string.Format(displayContext.OwnerChart.Culture, "Stripe{0}", m_position);
 				default:
 					return null;
 			}

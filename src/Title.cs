@@ -62,7 +62,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				case UIString.ElementName:
 					if(m_titleNumber == -1)
 						return null;
-					return string.Format(((ChartDisplayInfo) DisplayInfo).OwnerChart.CultureInfo, "Title{0}", m_titleNumber);
+					return string.Format(((ChartDisplayInfo) DisplayInfo).OwnerChart.Culture, "Title{0}", m_titleNumber);
 				default:
 					return null;
 			}

@@ -265,7 +265,7 @@ namespace SysaVo.ChartFX.Internet.Server.Design
 						
 			//now use the converter
 			Chart chartControl = (Chart)this.Component;
-			StringBuilderOutput r = new StringBuilderOutput(128, chartControl.m_outputFormat);
+			StringBuilderOutput r = new StringBuilderOutput(128, chartControl.Culture);
 			chartControl.GeneratePreview (r, null, false, true, null);
 
 

@@ -12,7 +12,7 @@ namespace SysaVo.ChartFX.Base
 	{
 		const int BorderWidth = 1;
 
-		// IAdornment.Flags bits as BaseFrame reads them (BaseFrame.cs:649-651): the frame paints the
+		// IAdornment.Flags bits as BaseFrame reads them (BaseFrame.cs): the frame paints the
 		// background (BorderStyles.fillBack, BaseFrame.UpdateBorderFlag), and this adornment is a border.
 		const AdornmentFlag FillsBack = (AdornmentFlag)4;
 		const AdornmentFlag HasBorder = (AdornmentFlag)32;

@@ -13,10 +13,10 @@ namespace SysaVo.ChartFX.Base
 		StringAlignment alignment;
 		StringAlignment lineAlignment;
 		DT flags;
-		// Tenths of a degree, counter-clockwise, as Title.cs:154 (900 = left dock, reads upwards;
-		// 2700 = right dock, reads downwards) and ConstantLine.cs:251 give it.
+		// Tenths of a degree, counter-clockwise, as Title.cs (900 = left dock, reads upwards;
+		// 2700 = right dock, reads downwards) and ConstantLine.cs give it.
 		int escapement;
-		// Turn about the centre of the rectangle (Title.cs:203 and ConstantLine.cs:331 turn the
+		// Turn about the centre of the rectangle (Title.cs and ConstantLine.cs turn the
 		// rectangle by 90 degrees about its centre before they call DrawString); otherwise about
 		// its top left corner.
 		bool rotateAboutCenter;
@@ -41,7 +41,7 @@ namespace SysaVo.ChartFX.Base
 			this.rotateAboutCenter = rotateAboutCenter;
 		}
 
-		// The same drawer in another colour (DisplayBaseCollection.cs:394: an axis section's text colour).
+		// The same drawer in another colour (DisplayBaseCollection.cs: an axis section's text colour).
 		public DrawText(DrawText drawText, Color color)
 			: this(color, StringAlignment.Near, StringAlignment.Near)
 		{
@@ -56,7 +56,7 @@ namespace SysaVo.ChartFX.Base
 		}
 
 		// The alignments from Win32-style DT flags: LEFT / CENTER / RIGHT across, VCENTER down
-		// (DataEditor.cs:497, 598, 694).
+		// (DataEditor.cs).
 		public static DrawText FromDT(Color color, DT flags)
 		{
 			StringAlignment h = StringAlignment.Near;
@@ -70,7 +70,7 @@ namespace SysaVo.ChartFX.Base
 			return new DrawText(color, h, v, flags, 0, 0, false);
 		}
 
-		// GalleryImp.cs:799 recolours one drawer for each point.
+		// GalleryImp.cs recolours one drawer for each point.
 		public Color Color
 		{
 			get
@@ -90,8 +90,8 @@ namespace SysaVo.ChartFX.Base
 			DrawString(gx, font, text, ref r, Color.Empty);
 		}
 
-		// clr, unless empty, draws this string in another colour (DataEditor.cs:548: the highlighted cell).
-		// The rectangle is not changed (ChartDisplayInfo.cs:97-101 draws twice into the same one).
+		// clr, unless empty, draws this string in another colour (DataEditor.cs: the highlighted cell).
+		// The rectangle is not changed (ChartDisplayInfo.cs draws twice into the same one).
 		public void DrawString(IGraphicsEx gx, Font font, string text, ref Rectangle r, Color clr)
 		{
 			if (text == null || text.Length == 0)
@@ -115,7 +115,7 @@ namespace SysaVo.ChartFX.Base
 		}
 
 		// Around the point: Near starts the text at it, Center centres the text on it, Far ends the
-		// text at it, across and down (Pie.cs:600-646, GalleryImp.cs:223-239).
+		// text at it, across and down (Pie.cs, GalleryImp.cs).
 		public void DrawString(IGraphicsEx gx, Font font, string text, Point pt)
 		{
 			if (text == null || text.Length == 0)
@@ -200,7 +200,7 @@ namespace SysaVo.ChartFX.Base
 		}
 
 		// No word wrap (none of the flags asks for it: the callers size their rectangles to the
-		// unwrapped text, Title.cs:257, ConstantLine.cs:300); clipped to the rectangle unless NoClip.
+		// unwrapped text, Title.cs, ConstantLine.cs); clipped to the rectangle unless NoClip.
 		StringFormat GetFormat()
 		{
 			if (format == null)

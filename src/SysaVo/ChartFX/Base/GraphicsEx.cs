@@ -24,9 +24,9 @@ namespace SysaVo.ChartFX.Base
 			this.graphics = graphics;
 		}
 
-		// GDI+ draws antialiased (Curve.cs:254 then lets GDI+ draw the curve) and fills paths
-		// (Curve.cs:255); it draws polygons itself, so the "polygons as separate lines" bit
-		// (Renderer3D.cs:292, bit 4) stays off, and DoubleBuffered, which ImageMapGraphics masks off
+		// GDI+ draws antialiased (Curve.cs then lets GDI+ draw the curve) and fills paths
+		// (Curve.cs); it draws polygons itself, so the "polygons as separate lines" bit
+		// (Renderer3D.cs, bit 4) stays off, and DoubleBuffered, which ImageMapGraphics masks off
 		// and nothing reads, is not claimed.
 		public GraphicsExCaps Caps
 		{
@@ -49,7 +49,7 @@ namespace SysaVo.ChartFX.Base
 		}
 
 		// Lines <-> SmoothingMode, Text <-> TextRenderingHint. The getter reads the Graphics, so that
-		// a caller that saves Smooth and sets it back (Curve.cs:532-569) leaves the Graphics as it was.
+		// a caller that saves Smooth and sets it back (Curve.cs) leaves the Graphics as it was.
 		public SmoothFlags Smooth
 		{
 			get
@@ -114,7 +114,7 @@ namespace SysaVo.ChartFX.Base
 			}
 		}
 
-		// A null region removes the clip (Curve.cs:367 and Bubble.cs:123 set m_regionFull back).
+		// A null region removes the clip (Curve.cs and Bubble.cs set m_regionFull back).
 		public Region Clip
 		{
 			get
@@ -208,7 +208,7 @@ namespace SysaVo.ChartFX.Base
 			graphics.DrawRectangle(pen, r.X, r.Y, r.Width, r.Height);
 		}
 
-		// The height of a line of text (DataEditor.cs:964 sizes its cells with it).
+		// The height of a line of text (DataEditor.cs sizes its cells with it).
 		public float GetFontHeight(Font font)
 		{
 			return font.GetHeight(graphics);
@@ -250,7 +250,7 @@ namespace SysaVo.ChartFX.Base
 			graphics.Restore(state);
 		}
 
-		// As ImageMapGraphics.DrawStringAngle (ChartFX.Internet.pdb.cs:210) has it: about the rect's location.
+		// As ImageMapGraphics.DrawStringAngle (ChartFX.Internet.pdb.cs) has it: about the rect's location.
 		public void DrawStringAngle(string s, Font font, Brush brush, RectangleF rect, StringFormat format, float angle)
 		{
 			DrawStringAngle(s, font, brush, rect, format, angle, rect.Location);
@@ -318,7 +318,7 @@ namespace SysaVo.ChartFX.Base
 			graphics.DrawEllipse(pen, x, y, w, h);
 		}
 
-		// x2, y2 are the width and height of the ellipse (Renderer3D.cs:1279 passes r.Width, r.Height).
+		// x2, y2 are the width and height of the ellipse (Renderer3D.cs passes r.Width, r.Height).
 		public void DrawArc(Pen pen, int x, int y, int x2, int y2, double dStartAngle, double dSweepAngle)
 		{
 			if (x2 <= 0 || y2 <= 0)
