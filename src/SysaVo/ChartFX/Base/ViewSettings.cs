@@ -24,7 +24,7 @@ namespace SysaVo.ChartFX.Base
 		/// </summary>
 		internal Color ApplyHighlight(Color color, int series, int point, bool border)
 		{
-			throw new NotImplementedException("highlighted colours: J1");
+			throw new NotImplementedException("highlighted colours: J6, J13");
 		}
 
 		/// <summary>
@@ -32,7 +32,7 @@ namespace SysaVo.ChartFX.Base
 		/// </summary>
 		internal Color SetupForeColor(Color color, int series, int point, bool border)
 		{
-			throw new NotImplementedException("highlighted colours: J1");
+			throw new NotImplementedException("highlighted colours: J6, J13");
 		}
 
 		/// <summary>
