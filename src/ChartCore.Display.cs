@@ -333,8 +333,13 @@ namespace SysaVo.ChartFX.Internet.Server
 					gx.FillRectangle(brush, plot);
 					brush.Dispose();
 				}
+				if (WZ != null)
+					WZ.DrawAll(vs);
 				WU.DrawAxes(vs, sides, LegendOptions.None);
 				gx.CurrentObject = null;
+				// the constant lines drawn behind the series (DisableLine), then the others in front of them
+				if (X0 != null)
+					X0.RenderAll(vs, true);
 			}
 			if (X1 != null && X1.Count != 0)
 			{
@@ -343,6 +348,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 
 			PaintSeries(gx);
+			if (X0 != null && hq(ChartTypeEx.Requires3D))
+				X0.RenderAll(vs, false);
 
 			gx.CurrentObject = null;
 			if (WL != null && WL.ExpirationEvent == RenderFlags.Trial && !WL.Exporting)
