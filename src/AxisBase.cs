@@ -982,6 +982,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				gx.FillRectangle(gr.m_brushFill != null ? gr.m_brushFill : Brushes.Black, AxisStrip(side, lineAt, thickness, a0, a1));
 				return gr.DetectCheck() ? LegendOptions.SCROLLBAR : 0;
 			}
+			display.OwnerChart.RaisePaintAxis(this);
 			PaintAxis(gr, gx, plot, side, lineAt, a0, a1, out section);
 			return 0;
 		}

@@ -15,12 +15,17 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Raised for each axis label of an axis whose Notify is set; the handler may change the label.
 		/// </summary>
-		public event AxisLabelEventHandler GetAxisLabel;
+		public event AxisLabelEventHandler OnPaintAxisLabel;
 
 		/// <summary>
 		/// Raised for each point label of the series of an axis whose Notify is set; the handler may change the label, or hide it with Handled.
 		/// </summary>
-		public event PointLabelEventHandler GetPointLabel;
+		public event PointLabelEventHandler OnPaintPointLabel;
+
+		/// <summary>
+		/// Raised before each axis is painted.
+		/// </summary>
+		public event AxisEventHandler OnPaintAxis;
 
 		/// <summary>
 		/// Creates the X axis and the primary Y axis and the collection that holds them.
@@ -113,16 +118,23 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		protected internal virtual void OnGetAxisLabel(AxisLabelEventArgs e)
 		{
-			AxisLabelEventHandler handler = GetAxisLabel;
+			AxisLabelEventHandler handler = OnPaintAxisLabel;
 			if (handler != null)
 				handler(this, e);
 		}
 
 		protected internal virtual void OnGetPointLabel(PointLabelEventArgs e)
 		{
-			PointLabelEventHandler handler = GetPointLabel;
+			PointLabelEventHandler handler = OnPaintPointLabel;
 			if (handler != null)
 				handler(this, e);
+		}
+
+		internal void RaisePaintAxis(AxisBase axis)
+		{
+			AxisEventHandler handler = OnPaintAxis;
+			if (handler != null && axis is Axis)
+				handler(this, new AxisEventArgs((Axis)axis));
 		}
 
 		/// <summary>

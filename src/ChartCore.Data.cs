@@ -17,6 +17,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		// the series legends and keys
 		internal CommonLabels m_CommonLabels;
 		private DataSourceSettings dataSourceSettings;
+		private bool sampleDataIfEmpty;
 
 		// state flags: data being bound (DATA_MODIFIED), bar widths to compute again (BarsWidthCalculation)
 		internal PrintOptions m_Modified;
@@ -156,6 +157,74 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			get { return dataSourceSettings.DataSource; }
 			set { dataSourceSettings.DataSource = value; }
+		}
+
+		/// <summary>
+		/// How the data source is read: which columns are values, labels or X values (DataType), the layout
+		/// of the data (DataStyle), the separator of labels made of several columns.
+		/// </summary>
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public DataSourceSettings DataSourceSettings
+		{
+			get { return dataSourceSettings; }
+		}
+
+		/// <summary>
+		/// Binds the data source (DataBind): a source that setting it did not bind (a DataSet, a table that had no
+		/// rows, a dynamic provider) is read now.
+		/// </summary>
+		protected override void OnDataBinding(EventArgs e)
+		{
+			base.OnDataBinding(e);
+			dataSourceSettings.BindIfPending();
+		}
+
+		/// <summary>
+		/// When the chart has no data, it shows random data fitting its gallery (as it does at design time).
+		/// </summary>
+		[DefaultValue(false)]
+		public bool SampleDataIfEmpty
+		{
+			get { return sampleDataIfEmpty; }
+			set { sampleDataIfEmpty = value; }
+		}
+
+		/// <summary>
+		/// Brings the data up to date before the chart is laid out: a data source that is not bound yet is bound,
+		/// and an empty chart that fills itself (design time, SampleDataIfEmpty) gets its sample data.
+		/// </summary>
+		internal void PrepareData()
+		{
+			dataSourceSettings.BindIfPending();
+			ChartData data = VM;
+			if ((IsDesignMode || sampleDataIfEmpty) && (data.dataFlags & DrawOptions.UseSeriesLabels) == 0)
+				data.RequestRefresh(ItemStates.IfEmpty);
+			if ((data.dataFlags & DrawOptions.UpdateAfterData) != 0)
+				data.ApplyPending(ItemStates.UpdateScale);
+		}
+
+		/// <summary>
+		/// The real-time loop-position line: when the buffer is shown in its own order (RealTimeStyle.RawOrder),
+		/// a line across the plot at the start of the category the next point is written to.
+		/// </summary>
+		internal void PaintLoopPos(IGraphicsEx gx)
+		{
+			ChartData data = VM;
+			if (data.bufferSize == 0 || (data.realTimeStyle & RealTimeStyle.RawOrder) == 0 || data.pointCount <= 0 || WP.HasValueData)
+				return;
+			double low, high;
+			WT.GetMinMax(out low, out high, false);
+			int pixel = WT.ValueToPixel(low + data.GetValueIndexFromOffset(data.pointCount));
+			System.Drawing.Rectangle plot = WP.m_rcChart;
+			if (WP.m_bHorizontal ? pixel < plot.Top || pixel > plot.Bottom : pixel < plot.Left || pixel > plot.Right)
+				return;
+			using (System.Drawing.Pen pen = RealTimeSettings.LoopPos.CreatePen(System.Drawing.Color.Empty))
+			{
+				if (WP.m_bHorizontal)
+					gx.DrawLine(pen, plot.Left, pixel, plot.Right, pixel);
+				else
+					gx.DrawLine(pen, pixel, plot.Top, pixel, plot.Bottom);
+			}
 		}
 
 		internal ChartData m_Data
@@ -355,7 +424,16 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			if (!ht(pms, MultiFlag.YAxis))
 				return WS;
-			return WU[hu(pms, series, MultiFlag.YAxis).YAxis];
+			Axis axis = WU[hu(pms, series, MultiFlag.YAxis).YAxis];
+			if (axis != null && axis.vj == 0)
+			{
+				// an extra axis comes into use with the first series on it: shown on the right, scaled from its series
+				axis.vj = 1;
+				axis.wb = AxisPosition.RIGHT;
+				axis.ResetScale();
+				OnSetProp(SetPropFlag.AllScales | SetPropFlag.AllMargins);
+			}
+			return axis;
 		}
 
 		/// <summary>

@@ -230,6 +230,9 @@ namespace SysaVo.ChartFX.Internet.Server
 			Rectangle rc = WP.m_rcControl;
 			if (rc.Width <= 0 || rc.Height <= 0)
 				rc = XH.ClientRect;
+			// the first paint: the frame has placed nothing yet, the picture's bounds stand for its client
+			if (rc.Width <= 0 || rc.Height <= 0)
+				rc = XH.ClientBounds;
 			LayoutChart(gx, rc);
 		}
 
@@ -238,6 +241,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			if (rc.Width <= 0 || rc.Height <= 0)
 				return;
+			PrepareData();
 			if (rc != (Rectangle)WP.m_rcControl)
 				WP.m_dwFlags |= ScaleFlags.LogInvalid;
 			WP.RenderLayers(gx, false, ref rc, 0);
@@ -304,7 +308,27 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			if (gx == null || rClient.Width <= 0 || rClient.Height <= 0)
 				return;
+			if (WL != null && !WL.AllowsChart)
+			{
+				// a bad or expired licence: its message instead of the chart
+				string code;
+				string message = string.Format(WF, ic(WP.GetLicenseStatus(WL.ExpirationEvent, out code)), code);
+				using (DrawText text = new DrawText(Color.Black, StringAlignment.Center, StringAlignment.Center))
+					text.DrawString(gx, XA, message, ref rClient);
+				return;
+			}
+			if (XH.BackAdornmentObject is DevStudioLogo)
+				return;	// the promo, with a picture of the chart in it, takes the chart's place
+			// each point takes the attributes of the first condition it meets, as the data and the conditions are now
+			if (X4 != null)
+				X4.Recalculate();
 			LayoutChart(gx, rClient);
+			if (Engine3D.Show3D)
+			{
+				// the turned view (View3D) fits the plot's box, as deep as the series, into the plot
+				RECT scene = WP.m_rcChart;
+				Engine3D.SelectView(ref scene, ref scene, 0, WP.m_zMax > 0 ? WP.m_zMax : VV);
+			}
 			object savedObject = gx.CurrentObject;
 			RenderContext vs = new RenderContext((Chart)this, false, true);
 			vs.m_gx = gx;
@@ -324,15 +348,17 @@ namespace SysaVo.ChartFX.Internet.Server
 			};
 
 			gx.CurrentObject = null;
-			if (hq(ChartTypeEx.Requires3D))
+			// the page's handlers may paint the plot's background, or the workspace (axes, titles, series), themselves
+			Color inside = InsideColor;
+			if (!((Chart)this).RaisePaintWorkspace(true, gx) && hq(ChartTypeEx.Requires3D) && inside.A != 0 && plot.Width > 0 && plot.Height > 0)
 			{
-				Color inside = InsideColor;
-				if (inside.A != 0 && plot.Width > 0 && plot.Height > 0)
-				{
-					Brush brush = new SolidBrush(inside);
-					gx.FillRectangle(brush, plot);
-					brush.Dispose();
-				}
+				Brush brush = new SolidBrush(inside);
+				gx.FillRectangle(brush, plot);
+				brush.Dispose();
+			}
+			bool ownWorkspace = ((Chart)this).RaisePaintWorkspace(false, gx);
+			if (hq(ChartTypeEx.Requires3D) && !ownWorkspace)
+			{
 				if (WZ != null)
 					WZ.DrawAll(vs);
 				WU.DrawAxes(vs, sides, LegendOptions.None);
@@ -341,14 +367,17 @@ namespace SysaVo.ChartFX.Internet.Server
 				if (X0 != null)
 					X0.RenderAll(vs, true);
 			}
-			if (X1 != null && X1.Count != 0)
+			if (X1 != null && X1.Count != 0 && !ownWorkspace)
 			{
 				X1.LayoutAll(vs, sides);
 				gx.CurrentObject = null;
 			}
 
-			PaintSeries(gx);
-			if (X0 != null && hq(ChartTypeEx.Requires3D))
+			if (!ownWorkspace)
+				PaintSeries(gx);
+			if (!ownWorkspace)
+				PaintLoopPos(gx);
+			if (X0 != null && hq(ChartTypeEx.Requires3D) && !ownWorkspace)
 				X0.RenderAll(vs, false);
 
 			gx.CurrentObject = null;

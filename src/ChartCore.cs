@@ -32,6 +32,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			InitElements();
 			InitGalleries();
 			InitAttributes();
+			ResetToDefaults();
 		}
 
 		/// <summary>
@@ -92,10 +93,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal System.Drawing.Image __nd50aade27375357f547cd56c(object reference)
 		{
-			System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(ExportSize.Width, ExportSize.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-			using (IGraphicsEx gx = new GraphicsEx(System.Drawing.Graphics.FromImage(bitmap)))
-				Paint(gx, ExportSize);
-			return bitmap;
+			return ExportPicture(System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 		}
 
 		/// <summary>
@@ -103,9 +101,20 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal System.Drawing.Image __ne50fc197594dc6c9cf9d28ff(object reference)
 		{
-			System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(ExportSize.Width, ExportSize.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			return ExportPicture(System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+		}
+
+		// paints at ExportSize, then lays the frame out again at its own size: the export may run inside a paint
+		private System.Drawing.Image ExportPicture(System.Drawing.Imaging.PixelFormat format)
+		{
+			System.Drawing.Rectangle bounds = XH.ClientBounds;
+			System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(ExportSize.Width, ExportSize.Height, format);
 			using (IGraphicsEx gx = new GraphicsEx(System.Drawing.Graphics.FromImage(bitmap)))
+			{
 				Paint(gx, ExportSize);
+				XH.ClientBounds = bounds;
+				XH.RecalcLayout(gx, (LayoutFlag)3);
+			}
 			return bitmap;
 		}
 

@@ -15,7 +15,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		RadialGraph = 0x04000000,
 
-		Requires3D = 0x00000200,	// == GalleryProp.YAxis
+		Requires3D = 0x00010280,	// the chart has axes: GalleryProp.YAxis, CanExpandX (Curve, Bubble, HiLow) or HasPoints (Surface); Pie, Pyramid and Radar have none
 
 		PolarOrBollinger = 0x00001000,	// == GalleryProp.HasXYData
 

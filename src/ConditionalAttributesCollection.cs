@@ -116,7 +116,10 @@ namespace SysaVo.ChartFX.Internet.Server
             set
             {
                 m_fUserLegend = value;
-                RefreshLegend();
+                if (value)
+                    RefreshLegend();
+                else if (m_chart != null)
+                    m_chart.UserLegendBoxObj.Clear();
             }
         }
 #endregion WriteProp

@@ -403,6 +403,14 @@ namespace SysaVo.ChartFX.Internet.Server
 			m_Chart.OnSetProp(NOTIFY.DataBinding);
 		}
 
+		// binds the source when it has not been bound since it was set or since its list was reset
+		// (Control.DataBind, or the chart before it is laid out)
+		internal void BindIfPending()
+		{
+			if(m_DataSource != null && (m_State & SourceFlags.Requested) == 0)
+				RefreshData(true);
+		}
+
 		private void PerformDataBinding()
 		{
 			if(m_DataSource == null) return;

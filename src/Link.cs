@@ -68,7 +68,42 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		string ILink.FinalUrl
 		{
-			get { return url; }
+			get
+			{
+				ChartDisplayInfo chartDisplay = display as ChartDisplayInfo;
+				if (handlePostbackEvent && chartDisplay != null)
+				{
+					string args = PostBackArgs(chartDisplay.OwnerChart);
+					if (args != null)
+						return chartDisplay.GetPostBackURL(args);
+				}
+				return url;
+			}
+		}
+
+		// what the click on the owner posts back, as MouseEventArgsX reads it: "T,n", "S,n", "C,n" (points: ChartCore.il)
+		private string PostBackArgs(ChartCore chart)
+		{
+			int index = -1;
+			char kind = '\0';
+			if (owner is Title && chart.X1 != null)
+			{
+				kind = 'T';
+				index = chart.X1.IndexOf((Title)owner);
+			}
+			else if (owner is Stripe && chart.WZ != null)
+			{
+				kind = 'S';
+				index = chart.WZ.IndexOf((Stripe)owner);
+			}
+			else if (owner is ConstantLine && chart.X0 != null)
+			{
+				kind = 'C';
+				index = chart.X0.IndexOf((ConstantLine)owner);
+			}
+			if (index < 0)
+				return null;
+			return string.Format(chart.WF, "{0},{1}", kind, index);
 		}
 
 		bool ILink.Reload

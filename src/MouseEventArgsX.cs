@@ -30,6 +30,8 @@ namespace SysaVo.ChartFX.Internet.Server
 				return;
 			}
 			int num = int.Parse(sa[1], chart.WF);
+			m_nSeries = -1;
+			m_nPoint = -1;
 			switch (args[0])
 			{
 				case 'Q':
@@ -39,6 +41,8 @@ namespace SysaVo.ChartFX.Internet.Server
 					m_nSeries = num;
 					m_nPoint = int.Parse(sa[2], chart.WF);
 					uio = new PointUIObject(chart, m_nSeries, m_nPoint);
+					if (m_nSeries >= 0 && m_nSeries < chart.VN.Series && m_nPoint >= 0 && m_nPoint < chart.VN.Points)
+						m_value = chart.Values[m_nSeries, m_nPoint];
 					break;
 				case 'C':
 					if (chart.X0 != null && num < chart.X0.Count)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Drawing;
 
 using SysaVo.ChartFX.Base;
@@ -40,12 +41,25 @@ namespace SysaVo.ChartFX.Internet.Server
 			return line.lineInfo.CreatePen(color);
 		}
 
+		// what the painting changes and Restore puts back: the object drawn, the clip, the series' marker sizes
+		private object savedObject;
+		private Region savedClip;
+		private Hashtable savedMarkerSizes;
+
 		/// <summary>
-		/// Makes the context ready to draw into m_gx.
+		/// Makes the context ready to draw into m_gx: the chart's data, layout and fonts, the 3D engine started.
 		/// </summary>
 		internal void BeginPaint(bool bPrint)
 		{
-			throw new NotImplementedException("data editor painting: J13");
+			m_data = m_chart.VisualDataValues;
+			m_scaleInfo = Owner.WP;
+			m_fontLabels = Owner.XA;
+			m_nCurSer = m_nCurVal = 0;
+			m_nOldSer = m_nOldVal = -1;
+			savedObject = m_gx.CurrentObject;
+			savedClip = m_gx.Clip;
+			if (m_px3D != null)
+				m_px3D.BeginPaint(m_gx);
 		}
 
 		/// <summary>
@@ -53,15 +67,29 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void EndPaint()
 		{
-			throw new NotImplementedException("data editor painting: J13");
+			ReleaseObjects();
 		}
 
 		/// <summary>
-		/// Puts the graphics back as BeginPaint found them.
+		/// Puts the graphics back as BeginPaint found them, and the marker sizes the legend markers were drawn in.
 		/// </summary>
 		internal void Restore()
 		{
-			throw new NotImplementedException("data editor painting: J13");
+			if (savedMarkerSizes != null)
+			{
+				foreach (DictionaryEntry entry in savedMarkerSizes)
+					((SeriesAttributes)entry.Key).m_nMarkerSize = (short)entry.Value;
+				savedMarkerSizes = null;
+			}
+			if (m_gx == null)
+				return;
+			m_gx.CurrentObject = savedObject;
+			if (savedClip != null)
+			{
+				m_gx.Clip = savedClip;
+				savedClip.Dispose();
+				savedClip = null;
+			}
 		}
 
 		/// <summary>
@@ -69,7 +97,10 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void KH(int series)
 		{
-			throw new NotImplementedException("data editor painting: J13");
+			m_nCurSer = series;
+			m_attributesThis = m_chart.hu(this, series, MultiFlag.UseDefaults);
+			KeepMarkerSize();
+			m_gx.CurrentObject = null;
 		}
 
 		/// <summary>
@@ -77,15 +108,57 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void KI(int point)
 		{
-			throw new NotImplementedException("data editor painting: J13");
+			m_nCurVal = point;
+			if (m_attributesThis == null)
+				m_attributesThis = m_chart.hu(this, m_nCurSer, MultiFlag.UseDefaults);
+			KeepMarkerSize();
+			m_gx.CurrentObject = null;
+		}
+
+		// the legend markers are sized through m_attributesThis: its own size is put back by Restore
+		private void KeepMarkerSize()
+		{
+			if (savedMarkerSizes == null)
+				savedMarkerSizes = new Hashtable();
+			if (!savedMarkerSizes.ContainsKey(m_attributesThis))
+				savedMarkerSizes[m_attributesThis] = m_attributesThis.m_nMarkerSize;
 		}
 
 		/// <summary>
-		/// Draws the selected series' or point's marker centred on (x, y), as the legend shows it.
+		/// Draws the selected series' or point's marker centred on (x, y), reaching size pixels from the centre, as the
+		/// legend shows it: in the series' marker shape, a square for a series without markers.
 		/// </summary>
 		internal void DrawMarkerAsLegend(int x, int y, int size, int shape, bool border)
 		{
-			throw new NotImplementedException("data editor painting: J13");
+			if (m_gx == null)
+				return;
+			if (m_brushFill == null)
+				SelectObjects(true);
+			MarkerShape marker = m_attributesThis != null ? m_attributesThis.m_nMarkerShape : MarkerShape.Rect;
+			int s = Math.Max(1, size), d = 2 * s;
+			Point[] polygon = null;
+			if (marker == MarkerShape.Triangle)
+				polygon = new Point[] { new Point(x, y - s), new Point(x + s, y + s), new Point(x - s, y + s) };
+			else if (marker == MarkerShape.Diamond)
+				polygon = new Point[] { new Point(x, y - s), new Point(x + s, y), new Point(x, y + s), new Point(x - s, y) };
+			if (polygon != null)
+			{
+				m_gx.FillPolygon(m_brushFill, polygon);
+				if (border)
+					m_gx.DrawPolygon(m_penBorder, polygon);
+			}
+			else if (marker == MarkerShape.Circle)
+			{
+				m_gx.FillEllipse(m_brushFill, x - s, y - s, d, d);
+				if (border)
+					m_gx.DrawEllipse(m_penBorder, x - s, y - s, d, d);
+			}
+			else
+			{
+				m_gx.FillRectangle(m_brushFill, x - s, y - s, d, d);
+				if (border)
+					m_gx.DrawRectangle(m_penBorder, x - s, y - s, d, d);
+			}
 		}
 	}
 }

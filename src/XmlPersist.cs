@@ -57,9 +57,9 @@ sealed internal class XmlPersistWriter : IPersistBase
             string sLine;
 
             if( sName != null )
-                sLine = string.Format( _cultureInfo, "<{2}{0}>{1}</{2}{0}>", sName.ToUpper( _cultureInfo ), SecurityElement.Escape( value.ToString() ), _sWrapper );
+                sLine = string.Format( _cultureInfo, "<{2}{0}>{1}</{2}{0}>", sName.ToUpper( _cultureInfo ), SecurityElement.Escape( Convert.ToString( value, _cultureInfo ) ), _sWrapper );
             else
-                sLine = string.Format( _cultureInfo, "{0}", SecurityElement.Escape( value.ToString() ) );
+                sLine = string.Format( _cultureInfo, "{0}", SecurityElement.Escape( Convert.ToString( value, _cultureInfo ) ) );
 
             WriteLineIndented( "{0}", sLine );
             return true;
@@ -316,7 +316,7 @@ sealed internal class XmlPersistWriter : IPersistBase
                 _sWrapper = sSaveWrapper;
         }
 
-        if( ( flags & ( ObjFlags.Collection | ObjFlags.IndexedCollection ) ) != 0 )
+        if( ( flags & ( ObjFlags.Collection | ObjFlags.IndexedCollection ) ) != 0 || obj is Array )
         {
             IEnumerable enumerable = obj as IEnumerable;
             IListPersist listPersist = obj as IListPersist;

@@ -1,3 +1,4 @@
+using System.Drawing;
 using SysaVo.ChartFX.Base;
 using SysaVo.ChartFX.Internet.Server;
 using Xunit;
@@ -145,6 +146,81 @@ namespace ChartFX.Internet.Tests
 			chart.AxisY.ZoomOff();
 
 			AssertView(chart.AxisY, 0, 90);
+		}
+
+		// in the picture
+
+		static bool IsBar(Color c)
+		{
+			return c.A > 200 && c.B > 150 && c.R < 120;
+		}
+
+		// the first row from the top in the column that holds a pixel of a bar, or -1
+		static int BarTop(Bitmap bitmap, int x)
+		{
+			for (int y = 0; y < bitmap.Height; y++)
+				if (IsBar(bitmap.GetPixel(x, y)))
+					return y;
+			return -1;
+		}
+
+		[Fact]
+		public void AZoomedValueAxisKeepsTheBarsInsideThePlot()
+		{
+			Chart chart = ChartWith(12, 87, 45);
+			chart.Gallery = Gallery.Bar;
+			chart.AxisY.Zoom(21, 59);
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				Rectangle plot = chart.WP.m_rcChart;
+				// the bar of 87 stops at the top of the plot, the one of 45 at its value
+				Assert.InRange(BarTop(bitmap, chart.AxisX.ValueToPixel(1)), plot.Top - 1, plot.Top + 1);
+				Assert.InRange(BarTop(bitmap, chart.AxisX.ValueToPixel(2)), chart.AxisY.ValueToPixel(45) - 1, chart.AxisY.ValueToPixel(45) + 1);
+			}
+		}
+
+		[Fact]
+		public void AScrolledCategoryAxisPaintsThePointsOfItsView()
+		{
+			Chart chart = ChartWith(10, 20, 30, 40, 50, 60, 70, 80);
+			chart.Gallery = Gallery.Bar;
+			chart.AxisX.SetScrollView(4, 6);
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				Assert.Equal(3, chart.WP.m_nNumMark);
+				int first = chart.AxisX.ValueToPixel(4), last = chart.AxisX.ValueToPixel(6);
+				Assert.InRange(BarTop(bitmap, first), chart.AxisY.ValueToPixel(50) - 1, chart.AxisY.ValueToPixel(50) + 1);
+				Assert.InRange(BarTop(bitmap, last), chart.AxisY.ValueToPixel(70) - 1, chart.AxisY.ValueToPixel(70) + 1);
+			}
+		}
+
+		[Fact]
+		public void ASeriesOnASecondYAxisGetsItsScaleAndItsLabelsRightOfThePlot()
+		{
+			Chart chart = new Chart();
+			chart.hu(null, 1, MultiFlag.UseDefaults).YAxis = 1;
+			chart.OpenData(COD.Values, 2, 4);
+			for (int i = 0; i < 4; i++)
+			{
+				chart.Values[0, i] = 10 + i;
+				chart.Values[1, i] = 1000 * (i + 1);
+			}
+			chart.CloseData(COD.Values);
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				Axis second = chart.Axes[1];
+				Assert.True(second.Max >= 4000 && second.Max < 8000 && chart.AxisY.Max < 100, second.Max + " " + chart.AxisY.Max);
+				Rectangle plot = chart.WP.m_rcChart;
+				int labels = 0;
+				for (int y = plot.Top; y < plot.Bottom; y++)
+					for (int x = plot.Right + 3; x < bitmap.Width - 2; x++)
+					{
+						Color c = bitmap.GetPixel(x, y);
+						if (c.A > 40 && c.R + c.G + c.B < 200)
+							labels++;
+					}
+				Assert.True(labels > 50, labels.ToString());
+			}
 		}
 	}
 }

@@ -7,6 +7,9 @@ using System.Text;
 using SysaVo.ChartFX.Internet.Server;
 using Xunit;
 
+// libgdiplus is not safe to drive from several threads at once
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ChartFX.Internet.Tests
 {
 	public class ChunkFilterStreamTests

@@ -1,4 +1,6 @@
+using System.Drawing;
 using System.Web.UI;
+using SysaVo.ChartFX.Borders;
 using SysaVo.ChartFX.Base;
 using SysaVo.ChartFX.Internet.Server;
 using SysaVo.ChartFX.Internet.Server.GalleryObj;
@@ -109,6 +111,69 @@ namespace ChartFX.Internet.Tests
 			chart.Extensions.Remove(mine);
 			Assert.Equal(Gallery.Lines, chart.Gallery);
 			Assert.IsType<SysaVo.ChartFX.Internet.Server.GalleryObj.Line>(chart.GalleryObj);
+		}
+
+		static Chart Filled(Gallery gallery)
+		{
+			Chart chart = new Chart();
+			chart.Gallery = gallery;
+			chart.OpenData(COD.Values, 4, 6);
+			for (int s = 0; s < 4; s++)
+				for (int i = 0; i < 6; i++)
+					chart.Values[s, i] = 10 + 5 * s + i;
+			chart.CloseData(COD.Values);
+			return chart;
+		}
+
+		// J4: the galleries that stand on axes draw their labels left of the plot; Pie and Pyramid draw no axes
+		[Theory]
+		[InlineData(Gallery.Curve, true)]
+		[InlineData(Gallery.Bubble, true)]
+		[InlineData(Gallery.HighLow, true)]
+		[InlineData(Gallery.Surface, true)]
+		[InlineData(Gallery.Pie, false)]
+		[InlineData(Gallery.Pyramid, false)]
+		public void TheGalleriesOnAxesDrawTheirLabelsBesideThePlot(Gallery gallery, bool axes)
+		{
+			Chart chart = Filled(gallery);
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				Rectangle plot = chart.WP.m_rcChart;
+				bool ink = false;
+				for (int y = plot.Top; y < plot.Bottom && !ink; y++)
+					for (int x = 2; x < plot.Left - 2 && !ink; x++)
+					{
+						Color c = bitmap.GetPixel(x, y);
+						ink = c.A > 40 && c.R + c.G + c.B < 200;
+					}
+				Assert.Equal(axes, ink);
+			}
+		}
+
+		// J15: a border and a background in the Extensions markup become the chart's and frame its picture
+		[Fact]
+		public void ABorderAndABackgroundOfTheExtensionsMarkupFrameThePicture()
+		{
+			Chart chart = Filled(Gallery.Bar);
+			ImageBorder border = new ImageBorder();
+			border.Width = 8;
+			border.Color = Color.DarkGreen;
+			GradientBackground back = new GradientBackground();
+			back.Color = Color.White;
+			back.Color2 = Color.Navy;
+			((IParserAccessor)chart.Extensions).AddParsedSubObject(border);
+			((IParserAccessor)chart.Extensions).AddParsedSubObject(back);
+			Assert.Same(border, chart.BorderObject);
+			Assert.Same(back, chart.BackObject);
+
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				Assert.Equal(Color.DarkGreen.ToArgb(), bitmap.GetPixel(3, 150).ToArgb());
+				Assert.Equal(Color.DarkGreen.ToArgb(), bitmap.GetPixel(396, 150).ToArgb());
+				// inside the border, the margin fades from white at the top to navy at the bottom
+				Color top = bitmap.GetPixel(10, 11), bottom = bitmap.GetPixel(10, 288);
+				Assert.True(top.R > 200 && bottom.R < 80 && bottom.B > 100, top + " " + bottom);
+			}
 		}
 	}
 }

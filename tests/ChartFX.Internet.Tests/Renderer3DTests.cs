@@ -31,5 +31,56 @@ namespace ChartFX.Internet.Tests
 					Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(outside.X, outside.Y).ToArgb());
 			}
 		}
+
+		// the pixels where two pictures differ
+		static int Differences(Bitmap a, Bitmap b)
+		{
+			int n = 0;
+			for (int y = 0; y < a.Height; y++)
+				for (int x = 0; x < a.Width; x++)
+					if (a.GetPixel(x, y) != b.GetPixel(x, y))
+						n++;
+			return n;
+		}
+
+		// J8: the turned view fits the bars into the plot; the angles and the perspective change the picture
+		[Fact]
+		public void TheTurnedViewFitsThePlotAndItsAnglesAndPerspectiveChangeIt()
+		{
+			Chart chart = new Chart();
+			chart.Gallery = Gallery.Bar;
+			chart.OpenData(COD.Values, 2, 5);
+			for (int i = 0; i < 5; i++)
+			{
+				chart.Values[0, i] = 10 + 5 * i;
+				chart.Values[1, i] = 40 - 5 * i;
+			}
+			chart.CloseData(COD.Values);
+			chart.Chart3D = true;
+			chart.View3D = true;
+			chart.Engine3D.AngleX = 30;
+			chart.Engine3D.AngleY = 45;
+			Size size = new Size(400, 300);
+			using (Bitmap turned = chart.PaintImage(size))
+			{
+				Rectangle plot = chart.WP.m_rcChart;
+				plot.Inflate(2, 2);
+				for (int y = 0; y < size.Height; y++)
+					for (int x = 0; x < size.Width; x++)
+					{
+						Color c = turned.GetPixel(x, y);
+						if (c.A > 200 && (c.B > 150 && c.R < 120 || c.R > 150 && c.G < 60))
+							Assert.True(plot.Contains(x, y), x + "," + y + " " + plot);
+					}
+				chart.Engine3D.Perspective = 60;
+				using (Bitmap perspective = chart.PaintImage(size))
+				{
+					Assert.True(Differences(turned, perspective) > 500);
+					chart.Engine3D.AngleY = 20;
+					using (Bitmap turnedLess = chart.PaintImage(size))
+						Assert.True(Differences(perspective, turnedLess) > 500);
+				}
+			}
+		}
 	}
 }

@@ -5,7 +5,7 @@ namespace SysaVo.ChartFX.Base
 	[Flags]
 	public enum DataProviderFlags
 	{
-		FirstRowAsNames = 0x0001,
+		FirstRowAsNames = 0x0002,	// == HasLabels: the text provider sets it for a header row, the binding reads HasLabels
 
 		HasLabels = 0x0002,
 

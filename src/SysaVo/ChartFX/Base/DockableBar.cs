@@ -205,10 +205,15 @@ namespace SysaVo.ChartFX.Base
 			get { return (docked & Docked.Floating) != 0; }
 		}
 
-		// the room the bar takes across its side: its height on the top or bottom, its width on the left or right
+		// the room the bar takes across its side: its height on the top or bottom, its width on the left or right;
+		// none when that is 0 (an auto-sized client with nothing to show)
 		int DockedSize
 		{
-			get { return ((docked & Docked.Horizontal) != 0 ? height : width) + externalGap; }
+			get
+			{
+				int size = (docked & Docked.Horizontal) != 0 ? height : width;
+				return size > 0 ? size + externalGap : 0;
+			}
 		}
 
 		public void AddToFrame(IFrame frame, bool bKnown)
@@ -226,12 +231,49 @@ namespace SysaVo.ChartFX.Base
 		public int BarEvent(BarEvent nEvent, object param)
 		{
 			if (nEvent == EventGetSize)
-				return visible && !IsFloating ? DockedSize : 0;
+			{
+				if (!visible || IsFloating)
+					return 0;
+				// an auto-sized bar measures itself here, so that the chart's margins keep room for its new size
+				if (autoSize && !FrameSize.IsEmpty)
+				{
+					using (IGraphicsEx gx = new GraphicsEx(CreateGraphics()))
+						FitClient(gx, FrameSize);
+					// measuring laid the chart out without the bar's room: it is laid out again
+					RecalcFrameLayout(false);
+				}
+				return DockedSize;
+			}
 			if (nEvent == EventGetOrder)
 				return 0;
 			if (client != null)
 				return client.BarEvent(nEvent, param);
 			return 0;
+		}
+
+		// the size of the chart's frame (Empty when the frame does not tell it)
+		Size FrameSize
+		{
+			get
+			{
+				SysaVo.ChartFX.Internet.Server.ListFrame listFrame = frame as SysaVo.ChartFX.Internet.Server.ListFrame;
+				return listFrame != null ? listFrame.ClientBounds.Size : Size.Empty;
+			}
+		}
+
+		// the client's best size for the room there is becomes the bar's size
+		void FitClient(IGraphicsEx gx, Size total)
+		{
+			if (client == null)
+				return;
+			BarBestSize best = new BarBestSize();
+			best.gx = gx;
+			best.nDockPos = docked;
+			best.sizeAvail = total;
+			best.rTotal = total;
+			client.BarEvent(SysaVo.ChartFX.Base.BarEvent.BestSize, best);
+			width = Math.Max(0, best.size.Width);
+			height = Math.Max(0, best.size.Height);
 		}
 
 		public bool PaintTest(PaintBar paintBar)
@@ -252,21 +294,8 @@ namespace SysaVo.ChartFX.Base
 			if (!visible)
 				return;
 			Rectangle r = e.m_rect;
-			if (autoSize && client != null)
-			{
-				BarBestSize best = new BarBestSize();
-				best.gx = e.m_gx;
-				best.nDockPos = docked;
-				best.sizeAvail = r.Size;
-				best.rTotal = r.Size;
-				object box = best;
-				client.BarEvent(SysaVo.ChartFX.Base.BarEvent.BestSize, box);
-				best = (BarBestSize)box;
-				if (best.size.Width > 0)
-					width = best.size.Width;
-				if (best.size.Height > 0)
-					height = best.size.Height;
-			}
+			if (autoSize && FrameSize.IsEmpty)
+				FitClient(e.m_gx, r.Size);
 			if (IsFloating)
 			{
 				bounds = new Rectangle(r.X, r.Y, width, height);
@@ -314,8 +343,13 @@ namespace SysaVo.ChartFX.Base
 		/// </summary>
 		public Graphics CreateGraphics()
 		{
-			return Graphics.FromImage(new Bitmap(1, 1));
+			if (measureBitmap == null)
+				measureBitmap = new Bitmap(1, 1);
+			return Graphics.FromImage(measureBitmap);
 		}
+
+		// the pixel the measuring graphics draw on
+		Bitmap measureBitmap;
 
 		/// <summary>
 		/// The bar's contents changed: the chart is painted again.

@@ -37,6 +37,14 @@ namespace SysaVo.ChartFX.Base
 		}
 
 		/// <summary>
+		/// False when the licence is bad or has expired: the chart shows the licence message instead of itself.
+		/// </summary>
+		internal bool AllowsChart
+		{
+			get { return ExpirationEvent == RenderFlags.Success || ExpirationEvent == RenderFlags.Warning || ExpirationEvent == RenderFlags.Trial; }
+		}
+
+		/// <summary>
 		/// The serial number that the watermark prints.
 		/// </summary>
 		internal string N2()

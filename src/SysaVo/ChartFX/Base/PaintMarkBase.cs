@@ -224,7 +224,7 @@ namespace SysaVo.ChartFX.Base
 			if (axis != null)
 			{
 				m_axis = axis;
-				axis.GetMinMax(out m_dMin, out m_dMax, false);
+				axis.GetMinMax(out m_dMin, out m_dMax, true);
 			}
 			m_dTotalSeries = 0;
 			IData data = Data;

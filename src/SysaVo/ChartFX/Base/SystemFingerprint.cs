@@ -106,8 +106,7 @@ namespace SysaVo.ChartFX.Base
 			if(nIndex != -1) 
 			{
 				int nIndex2 = mc.LastIndexOf('.', nIndex - 1);
-				if(nIndex2 != -1)
-					nIndex = nIndex2;
+				nIndex = nIndex2;
 				nIndex++;
 				dn = mc.Substring(nIndex);
 			}
@@ -204,7 +203,7 @@ namespace SysaVo.ChartFX.Base
 					break;
 				}
 			}
-			for(i=0;i<FirstIPKey;i++)
+			for(i=0;i<FirstIPKey && (p_flags & RenderFlags.WebHostLicense) == 0;i++)
 			{
 				string parsedData = keys[i];
                 for (int j = 0; j < FirstIPData; j++)

@@ -1,0 +1,73 @@
+using System;
+using System.Drawing;
+using SysaVo.ChartFX.Base;
+using SysaVo.ChartFX.Internet.Server;
+using Xunit;
+
+namespace ChartFX.Internet.Tests
+{
+	// J13: the data editor's grid drawn in the picture beside the plot
+	public class DataEditorTests
+	{
+		static Chart BarChart()
+		{
+			Chart chart = new Chart();
+			chart.Gallery = Gallery.Bar;
+			chart.OpenData(COD.Values, 2, 3);
+			for (int p = 0; p < 3; p++)
+			{
+				chart.Values[0, p] = 10 + p;
+				chart.Values[1, p] = 20 + p;
+			}
+			chart.CloseData(COD.Values);
+			return chart;
+		}
+
+		static int Count(Bitmap bitmap, Rectangle area, Func<Color, bool> test)
+		{
+			int n = 0;
+			for (int x = Math.Max(0, area.Left); x < Math.Min(bitmap.Width, area.Right); x++)
+				for (int y = Math.Max(0, area.Top); y < Math.Min(bitmap.Height, area.Bottom); y++)
+					if (test(bitmap.GetPixel(x, y)))
+						n++;
+			return n;
+		}
+
+		static bool Dark(Color c)
+		{
+			return c.R + c.G + c.B < 200;
+		}
+
+		[Fact]
+		public void TheGridIsDrawnBelowThePlotWithHeadersMarkersAndValues()
+		{
+			Chart plain = BarChart();
+			using (plain.PaintImage(new Size(400, 300)))
+			{
+			}
+			int plotBottom = ((Rectangle)plain.WP.m_rcChart).Bottom;
+
+			Chart chart = BarChart();
+			short markerSize = chart.hv(0, MultiFlag.UseDefaults).m_nMarkerSize;
+			chart.DataEditor.Visible = true;
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				Rectangle grid = ((DockableBar)chart.XD).Bounds;
+				// the plot moved up to make room for the grid at the bottom
+				Assert.True(((Rectangle)chart.WP.m_rcChart).Bottom < plotBottom);
+				Assert.True(grid.Height > 20 && grid.Bottom >= 290 && grid.Top > ((Rectangle)chart.WP.m_rcChart).Bottom);
+				// the column headers' background, the series' markers in the row headers, the values' text
+				Color header = chart.DataEditor.BackColorHeader;
+				Assert.True(Count(bitmap, grid, c => c.ToArgb() == header.ToArgb()) > 50);
+				for (int s = 0; s < 2; s++)
+				{
+					Color series = chart.WP.GetSeriesColor(s);
+					Assert.True(Count(bitmap, grid, c => c.ToArgb() == series.ToArgb()) > 4, "no marker of series " + s);
+				}
+				Assert.True(Count(bitmap, grid, Dark) > 150);
+			}
+			// the markers were drawn in the grid's size without changing the series' own
+			Assert.Equal(markerSize, chart.hv(0, MultiFlag.UseDefaults).m_nMarkerSize);
+		}
+	}
+}

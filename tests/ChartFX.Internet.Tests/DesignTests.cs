@@ -1,0 +1,115 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Text.RegularExpressions;
+using SysaVo.ChartFX.Base;
+using SysaVo.ChartFX.Internet.Server;
+using Xunit;
+
+namespace ChartFX.Internet.Tests
+{
+	// J16: what the designer asks of the chart. Mono's ControlDesigner cannot be created (its constructor throws
+	// NotImplementedException), so these go through the chart's members the way ChartDesigner calls them.
+	public class DesignTests
+	{
+		static string Preview(Chart chart)
+		{
+			StringBuilderOutput r = new StringBuilderOutput(128, chart.Culture);
+			chart.GeneratePreview(r, null, false, true, null);
+			return r.ToString();
+		}
+
+		static string PreviewFile(string html)
+		{
+			Match match = Regex.Match(html, "<IMG SRC=\"([^\"]+)\" width=\"(\\d+)\" height=\"(\\d+)\"");
+			Assert.True(match.Success, html);
+			return new Uri(match.Groups[1].Value).LocalPath;
+		}
+
+		[Fact]
+		public void DesignTimeHtmlShowsThePictureOfTheChart()
+		{
+			Chart chart = new Chart();
+			chart.Width = 320;
+			chart.Height = 240;
+			chart.Gallery = Gallery.Bar;
+			chart.InsideColor = Color.Yellow;
+
+			string html = Preview(chart);
+
+			Assert.Contains("width=\"320\" height=\"240\"", html);
+			string file = PreviewFile(html);
+			using (Bitmap expected = chart.PaintImage(new Size(320, 240)))
+			using (Bitmap shown = new Bitmap(file))
+			{
+				Assert.Equal(expected.Size, shown.Size);
+				for (int y = 0; y < shown.Height; y += 3)
+					for (int x = 0; x < shown.Width; x += 3)
+						Assert.Equal(expected.GetPixel(x, y).ToArgb(), shown.GetPixel(x, y).ToArgb());
+			}
+		}
+
+		[Fact]
+		public void EachPreviewIsANewFileAndThePreviousOneIsRemoved()
+		{
+			Chart chart = new Chart();
+			string first = PreviewFile(Preview(chart));
+			string second = PreviewFile(Preview(chart));
+
+			Assert.NotEqual(first, second);
+			Assert.False(File.Exists(first));
+			Assert.True(File.Exists(second));
+		}
+
+		// the wizard's snapshot: Export(Binary) with every attribute, then a new chart made by its constructor
+		// Imports it; the designer then compares each property that has a DefaultValue
+		[Fact]
+		public void TheWizardsSnapshotGivesBackEveryPropertyThatTheDesignerCompares()
+		{
+			Chart chart = new Chart();
+			chart.Gallery = Gallery.Area;
+			chart.PointLabels = true;
+			chart.InsideColor = Color.Gainsboro;
+			chart.Chart3D = true;
+			chart.View3D = true;
+			chart.ShowWizard = false;
+			chart.DesignTimeData = "1;2;3";
+			chart.FileMask |= FileMask.DontUseDllAttributes;
+			MemoryStream ms = new MemoryStream();
+			chart.Export(FileFormat.Binary, ms);
+			Hashtable before = new Hashtable();
+			foreach (PropertyDescriptor property in Compared(chart))
+				before[property.Name] = property.GetValue(chart);
+
+			// the wizard edits the live chart
+			chart.Gallery = Gallery.Pie;
+			chart.PointLabels = false;
+			chart.ShowWizard = true;
+
+			Chart snapshot = (Chart)chart.GetType().GetConstructor(new Type[0]).Invoke(new object[0]);
+			ms.Seek(0, SeekOrigin.Begin);
+			snapshot.Import(FileFormat.Binary, ms);
+
+			Assert.True(before.Count >= 6);
+			foreach (PropertyDescriptor property in Compared(snapshot))
+				Assert.True(Equals(before[property.Name], property.GetValue(snapshot)), property.Name);
+		}
+
+		// the chart's own properties that the designer compares: those with a DefaultValue, but FileMask, which
+		// the designer sets itself before the export
+		static ArrayList Compared(Chart chart)
+		{
+			ArrayList list = new ArrayList();
+			foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(chart))
+			{
+				if (property.Attributes[typeof(DefaultValueAttribute)] == null || property.IsReadOnly || property.Name == "FileMask")
+					continue;
+				if (property.ComponentType == typeof(Chart) || property.ComponentType == typeof(ChartCore))
+					list.Add(property);
+			}
+			return list;
+		}
+	}
+}

@@ -1,0 +1,90 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using SysaVo.ChartFX.Base;
+using SysaVo.ChartFX.Internet.Server;
+using Xunit;
+
+namespace ChartFX.Internet.Tests
+{
+	// J18: a chart without data that fills itself shows random data fitting its gallery
+	public class SampleDataTests
+	{
+		// the pixels of the plot area that have the series' colour
+		static int SeriesPixels(Chart chart, Bitmap bitmap, int series)
+		{
+			int color = chart.WP.GetSeriesColor(series).ToArgb(), count = 0;
+			Rectangle plot = chart.WP.m_rcChart;
+			for (int x = plot.Left; x < plot.Right; x++)
+				for (int y = plot.Top; y < plot.Bottom; y++)
+					if (bitmap.GetPixel(x, y).ToArgb() == color)
+						count++;
+			return count;
+		}
+
+		[Fact]
+		public void AnEmptyChartSetToFillItselfPaintsRandomSeriesOfItsGallery()
+		{
+			Chart chart = new Chart();
+			chart.SampleDataIfEmpty = true;
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				Assert.Equal(2, chart.VM.Series);
+				Assert.Equal(5, chart.VM.Points);
+				Assert.True(SeriesPixels(chart, bitmap, 0) > 20);
+				Assert.True(SeriesPixels(chart, bitmap, 1) > 20);
+			}
+
+			// a candlestick chart gets its group of series (low, open, close, high) on each point
+			chart = new Chart();
+			chart.Gallery = Gallery.Candlestick;
+			chart.SampleDataIfEmpty = true;
+			chart.PaintImage(new Size(400, 300)).Dispose();
+			ChartData data = chart.VM;
+			Assert.Equal(4, data.Series);
+			Assert.Equal(5, data.Points);
+			for (int p = 0; p < 5; p++)
+			{
+				double low = chart.Values[0, p], high = chart.Values[3, p];
+				Assert.True(low < high);
+				Assert.InRange(chart.Values[1, p], low, high);
+				Assert.InRange(chart.Values[2, p], low, high);
+			}
+		}
+
+		[Fact]
+		public void DataOfItsOwnOrNoSettingLeaveTheChartAsItIs()
+		{
+			Chart chart = new Chart();
+			chart.SampleDataIfEmpty = true;
+			chart.OpenData(COD.Values, 1, 3);
+			chart.Values[0, 2] = 42;
+			chart.CloseData(COD.Values);
+			chart.PaintImage(new Size(400, 300)).Dispose();
+			Assert.Equal(1, chart.VM.Series);
+			Assert.Equal(42, chart.Values[0, 2]);
+
+			chart = new Chart();
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				Assert.Equal(0, chart.VM.Series);
+				Assert.Equal(0, SeriesPixels(chart, bitmap, 0));
+			}
+
+			// in the designer an empty chart fills itself
+			chart = new Chart();
+			chart.Site = new DesignSite();
+			chart.PaintImage(new Size(400, 300)).Dispose();
+			Assert.Equal(2, chart.VM.Series);
+		}
+
+		sealed class DesignSite : ISite
+		{
+			public IComponent Component { get { return null; } }
+			public IContainer Container { get { return null; } }
+			public bool DesignMode { get { return true; } }
+			public string Name { get; set; }
+			public object GetService(Type serviceType) { return null; }
+		}
+	}
+}
