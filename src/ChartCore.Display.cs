@@ -113,6 +113,73 @@ namespace SysaVo.ChartFX.Internet.Server
 		}
 
 		/// <summary>
+		/// The turn of the 3D view about the horizontal axis, in degrees (steps of 5, -90 to 90).
+		/// </summary>
+		[Category("3D"), DefaultValue(30)]
+		public int AngleX
+		{
+			get { return Engine3D.AngleX; }
+			set { Engine3D.AngleX = value; OnSetProp(SetPropFlag.AllMargins | SetPropFlag.Repaint); }
+		}
+
+		/// <summary>
+		/// The turn of the 3D view about the vertical axis, in degrees (steps of 5).
+		/// </summary>
+		[Category("3D"), DefaultValue(30)]
+		public int AngleY
+		{
+			get { return Engine3D.AngleY; }
+			set { Engine3D.AngleY = value; OnSetProp(SetPropFlag.AllMargins | SetPropFlag.Repaint); }
+		}
+
+		/// <summary>
+		/// The perspective of the turned 3D view; 0 draws it without.
+		/// </summary>
+		[Category("3D"), DefaultValue(0)]
+		public int Perspective
+		{
+			get { return Engine3D.Perspective; }
+			set { Engine3D.Perspective = value; OnSetProp(SetPropFlag.Repaint); }
+		}
+
+		/// <summary>
+		/// How the faces of the 3D chart are shaded.
+		/// </summary>
+		[Category("3D"), DefaultValue(typeof(Shadow), "Simple")]
+		public Shadow Shadow
+		{
+			get { return Engine3D.Shadow; }
+			set { Engine3D.Shadow = value; OnSetProp(SetPropFlag.Repaint); }
+		}
+
+		/// <summary>
+		/// How the series are stacked on one another.
+		/// </summary>
+		[DefaultValue(typeof(Stacked), "None")]
+		public Stacked Stacked
+		{
+			get { return WV.m_nStacked; }
+			set { WV.m_nStacked = value; OnSetProp(SetPropFlag.AllScales | SetPropFlag.InitZero | SetPropFlag.Redraw); }
+		}
+
+		/// <summary>
+		/// Draws the categories down the vertical axis and the values across (horizontal bars).
+		/// </summary>
+		[DefaultValue(false)]
+		public bool Horizontal
+		{
+			get { return WV.IsType(HorizontalType); }
+			set
+			{
+				WV.m_nType = value ? WV.m_nType | HorizontalType : WV.m_nType & ~HorizontalType;
+				OnSetProp(SetPropFlag.AllScales | SetPropFlag.AllMargins | SetPropFlag.Redraw);
+			}
+		}
+
+		// the horizontal chart, as ChartDisplayInfo tests it
+		private const ChartType HorizontalType = (ChartType)512;
+
+		/// <summary>
 		/// The categories can be scrolled (the view shows part of them).
 		/// </summary>
 		internal bool Scrollable

@@ -108,6 +108,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (visibleSeries == 0)
 				return;
 			bool b3D = Engine3D.Show3D;
+			// a 3D pie is seen from the camera below its top (Pie tests the chart type's BottomMode)
+			WV.m_nType = b3D ? WV.m_nType | ChartType.BottomMode : WV.m_nType & ~ChartType.BottomMode;
 			// the places of the series that the loop gives them (m_nSide, the rows of a 3D chart)
 			display.m_nSideBySide = sideBySide ? slots : 1;
 			display.m_nDepth = b3D && !sideBySide ? slots : 1;

@@ -82,5 +82,51 @@ namespace ChartFX.Internet.Tests
 				}
 			}
 		}
+
+		// the rectangle of the pixels that are not white
+		static Rectangle Drawn(Bitmap bitmap, Rectangle area)
+		{
+			int left = int.MaxValue, top = int.MaxValue, right = -1, bottom = -1;
+			for (int y = area.Top; y < area.Bottom; y++)
+				for (int x = area.Left; x < area.Right; x++)
+				{
+					Color c = bitmap.GetPixel(x, y);
+					if (c.A > 200 && (c.R < 230 || c.G < 230 || c.B < 230))
+					{
+						left = System.Math.Min(left, x);
+						top = System.Math.Min(top, y);
+						right = System.Math.Max(right, x);
+						bottom = System.Math.Max(bottom, y);
+					}
+				}
+			return right < 0 ? Rectangle.Empty : Rectangle.FromLTRB(left, top, right + 1, bottom + 1);
+		}
+
+		// J8: a 3D pie is tilted, the more so the larger AngleX of the turned view
+		[Fact]
+		public void AThreeDPieIsTiltedByTheViewsAngle()
+		{
+			Chart chart = new Chart();
+			chart.Gallery = Gallery.Pie;
+			chart.OpenData(COD.Values, 1, 4);
+			for (int i = 0; i < 4; i++)
+				chart.Values[0, i] = 10 + 5 * i;
+			chart.CloseData(COD.Values);
+			Size size = new Size(400, 300);
+			Rectangle inside = new Rectangle(20, 20, 360, 260);
+			Rectangle flat, tilted, turned;
+			using (Bitmap bitmap = chart.PaintImage(size))
+				flat = Drawn(bitmap, inside);
+			chart.Chart3D = true;
+			using (Bitmap bitmap = chart.PaintImage(size))
+				tilted = Drawn(bitmap, inside);
+			chart.View3D = true;
+			chart.Engine3D.AngleX = 60;
+			using (Bitmap bitmap = chart.PaintImage(size))
+				turned = Drawn(bitmap, inside);
+			Assert.InRange(flat.Height * 100 / flat.Width, 95, 105);
+			Assert.True(tilted.Height * 100 / tilted.Width < 80, tilted.ToString());
+			Assert.True(turned.Height * 100 / turned.Width < tilted.Height * 100 / tilted.Width, turned + " " + tilted);
+		}
 	}
 }

@@ -137,6 +137,36 @@ namespace ChartFX.Internet.Tests
 		}
 
 		[Fact]
+		public void StackedBarsStandOnTheSeriesBelowAndHorizontalBarsRunAcross()
+		{
+			Chart chart = ChartWith(Gallery.Bar, new double[] { 20, 40 }, new double[] { 30, 10 });
+			chart.Stacked = Stacked.Normal;
+			using (Bitmap bitmap = Paint(chart))
+			{
+				// one bar a category: series 1 from the top of series 0 to their sum
+				int x = X(chart, 0);
+				AssertColor(SeriesColor(chart, 0), bitmap, x, Y(chart, 20) + 2);
+				AssertColor(SeriesColor(chart, 1), bitmap, x, Y(chart, 20) - 2);
+				AssertColor(SeriesColor(chart, 1), bitmap, x, Y(chart, 50) + 2);
+				AssertNotColor(SeriesColor(chart, 1), bitmap, x, Y(chart, 50) - 2);
+			}
+
+			chart = ChartWith(Gallery.Bar, new double[] { 20, 80 });
+			chart.Horizontal = true;
+			using (Bitmap bitmap = Paint(chart))
+			{
+				// the values run along the horizontal axis: the bar of 80 ends at its pixel
+				Rectangle plot = chart.WP.m_rcChart;
+				int end = chart.AxisY.ValueToPixel(80);
+				Assert.True(end > plot.Left + plot.Width / 2);
+				bool found = false;
+				for (int y = plot.Top; y < plot.Bottom && !found; y++)
+					found = bitmap.GetPixel(end - 2, y).ToArgb() == SeriesColor(chart, 0).ToArgb() && bitmap.GetPixel(end + 2, y).ToArgb() != SeriesColor(chart, 0).ToArgb();
+				Assert.True(found);
+			}
+		}
+
+		[Fact]
 		public void AHiddenSeriesIsNotPaintedAndTheOthersTakeItsPlace()
 		{
 			Chart chart = ChartWith(Gallery.Bar,
