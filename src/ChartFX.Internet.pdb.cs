@@ -556,7 +556,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (info.sImgTags != null) {
 				output.Write(info.sImgTags);
 			}
-			output.Write(">");
+			output.WriteLine(">");
 		}
 		
 		protected ImageFormat imageFormat;

@@ -94,5 +94,15 @@ namespace ChartFX.Internet.Tests
 			Assert.Throws<ArgumentException>(() => chart.RenderFormat = "tiff");
 			Assert.Equal(".net", chart.RenderFormat);
 		}
+
+		[Fact]
+		public void ScriptWrapperAroundAPngClosesTheDocumentWriteOfItsImg()
+		{
+			Chart chart = ImageMapTests.SalesChart();
+			chart.ScriptWrapper = true;
+			Match script = Regex.Match(ImageMapTests.Html(chart), "<script src=\"/ChartFXTemp/([^\"/]+\\.js)\"></script>");
+			string js = File.ReadAllText(TempFile(script.Groups[1].Value));
+			Assert.Matches("^function cfx_replaceSales\\(\\) \\{\r?\ndocument\\.write\\('<IMG SRC=\"[^\"']+\\.png\"[^']*>'\\);\r?\n\\}\r?\n$", js);
+		}
 	}
 }
