@@ -126,6 +126,12 @@ namespace SysaVo.ChartFX.Internet.Server
 			wa = (Line)persist.Serialize("Line", wa, "Line", ObjFlags.None);
 			m_ValuesFormat = (ValueFormat)persist.Serialize("LabelsFormat", m_ValuesFormat, "ValueFormat", ObjFlags.None);
 			wn = (ValueFormat)persist.Serialize("DataFormat", wn, "ValueFormat", ObjFlags.None);
+			if ((persist.FileMask & ChartCore.NoData) == 0)
+			{
+				if (wl == null)
+					wl = new LabelList(display, FS());
+				wl.Serialize(saving, persist, "Labels");
+			}
 			if (!saving)
 			{
 				vq = step;

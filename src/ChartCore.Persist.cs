@@ -65,7 +65,10 @@ namespace SysaVo.ChartFX.Internet.Server
 			p.Serialize("ConditionalAttributes", conditionalAttributes, null, ObjFlags.Collection);
 			p.Serialize("Point", saving ? WY : Point, null, ObjFlags.Collection);
 			if ((p.FileMask & NoData) == 0)
+			{
 				p.Serialize("ChartData", VM, "ChartData", ObjFlags.None);
+				SerLeg.Serialize(saving, p, "SeriesLegend");
+			}
 
 			if (saving)
 				return;
@@ -109,6 +112,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			WU.Axes = axes;
 			DefaultPersister defaults = new DefaultPersister();
 			defaults.FileVersion = PersistVersion;
+			defaults.FileMask = fileMask;
 			((IPersistable)axes[0]).Serialize(false, defaults);
 			((IPersistable)axes[2]).Serialize(false, defaults);
 		}

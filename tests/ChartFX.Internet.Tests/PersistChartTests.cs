@@ -252,6 +252,16 @@ namespace ChartFX.Internet.Tests
 		}
 
 		[Fact]
+		public void SeriesLegendsAndAxisLabelsComeBackInTheTooltips()
+		{
+			foreach (FileFormat format in new FileFormat[] { FileFormat.XML, FileFormat.Binary })
+			{
+				Chart loaded = Import(Export(ImageMapTests.SalesChart(), format), format);
+				Assert.Contains("ALT=\"South\nMar: 40.00\"", ImageMapTests.Html(loaded));
+			}
+		}
+
+		[Fact]
 		public void AStreamThatIsNotAChartIsRefused()
 		{
 			Chart chart = new Chart();

@@ -106,6 +106,21 @@ namespace SysaVo.ChartFX.Base
 			return new Size(width, height);
 		}
 
+		/// <summary>
+		/// Writes the labels as an array by index (indexes without a label left out), beside the data they name;
+		/// reading puts back what the array holds, none when it is absent.
+		/// </summary>
+		internal void Serialize(bool saving, IPersistBase persist, string name)
+		{
+			string[] values = (string[])persist.Serialize(name, saving ? labels.ToArray() : null, null, ObjFlags.IndexedCollection);
+			if (saving)
+				return;
+			labels.Clear();
+			if (values != null)
+				labels.AddRange(values);
+			Changed();
+		}
+
 		internal void Attach(IDisplayInfo display)
 		{
 			this.display = display;
