@@ -71,7 +71,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		internal bool ShouldSerializeBorderObject()
 		{
-			return XH.Adornment != null;
+			return XH.Adornment != null && !(XH.Adornment is DefaultBorder);
 		}
 
 		internal bool ShouldSerializeBackObject()

@@ -152,7 +152,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// The object the chart takes its data from when it is bound: a DataTable, DataView, DataSet,
 		/// IDataReader or IDataProvider.
 		/// </summary>
-		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public object DataSource
 		{
 			get { return dataSourceSettings.DataSource; }

@@ -3,9 +3,13 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Text;
 using System.Text.RegularExpressions;
 using SysaVo.ChartFX.Base;
 using SysaVo.ChartFX.Internet.Server;
+using SysaVo.ChartFX.Internet.Server.Design;
 using Xunit;
 
 namespace ChartFX.Internet.Tests
@@ -95,6 +99,48 @@ namespace ChartFX.Internet.Tests
 			Assert.True(before.Count >= 6);
 			foreach (PropertyDescriptor property in Compared(snapshot))
 				Assert.True(Equals(before[property.Name], property.GetValue(snapshot)), property.Name);
+		}
+
+		// a ChartDesigner without its (Mono-throwing) base constructor, for its methods that only read the chart
+		static ChartDesigner Designer()
+		{
+			return (ChartDesigner)FormatterServices.GetUninitializedObject(typeof(ChartDesigner));
+		}
+
+		// the Extensions block of the inner markup, as GetPersistInnerHtml writes it for the border
+		static string BorderMarkup(Chart chart)
+		{
+			StringBuilder sb = new StringBuilder();
+			typeof(ChartDesigner).GetMethod("PersistExtensions", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(Designer(), new object[] { chart.BorderObject, chart.ShouldSerializeBorderObject(), null, sb, false });
+			return sb.ToString();
+		}
+
+		[Fact]
+		public void OnlyABorderOtherThanTheDefaultIsWrittenIntoTheMarkup()
+		{
+			Chart chart = new Chart();
+			Assert.Equal("", BorderMarkup(chart));
+
+			DefaultBorder red = new DefaultBorder();
+			red.Color = Color.Red;
+			chart.BorderObject = red;
+			Assert.Contains("<Extensions><SysaVo.ChartFX.Base.DefaultBorder Color=\"Red\">", BorderMarkup(chart));
+		}
+
+		// PreFilterProperties replaces DataSource with the designer's binding expression, keeping the chart's attributes
+		[Fact]
+		public void TheDesignersDataSourceIsABrowsableBindingExpression()
+		{
+			Hashtable properties = new Hashtable();
+			foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(new Chart()))
+				properties[property.Name] = property;
+
+			DesignerHelpers.ReplacePropertyDescriptor(Designer(), properties, "DataSource", null, true, null);
+
+			PropertyDescriptor dataSource = (PropertyDescriptor)properties["DataSource"];
+			Assert.Equal(typeof(string), dataSource.PropertyType);
+			Assert.True(dataSource.IsBrowsable);
 		}
 
 		// the chart's own properties that the designer compares: those with a DefaultValue, but FileMask, which

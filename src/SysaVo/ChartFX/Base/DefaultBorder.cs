@@ -24,6 +24,7 @@ namespace SysaVo.ChartFX.Base
 		{
 		}
 
+		[System.ComponentModel.DefaultValue(typeof(Color), "Black")]
 		public Color Color
 		{
 			get
