@@ -82,6 +82,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void Paint(IGraphicsEx gx, System.Drawing.Size size)
 		{
+			// a DevStudio edition (its licence's settings name the product) shows the promo in the chart's place
+			if (WL != null && WL.aoz != null && WL.aoz.IndexOf("DSN=") != -1 && !WL.Exporting && !(XH.BackAdornmentObject is DevStudioLogo))
+				new DevStudioLogo(this).Attach();
 			System.Drawing.Rectangle rc = new System.Drawing.Rectangle(0, 0, size.Width, size.Height);
 			XH.ClientBounds = rc;
 			// the background and the docked bars, then the border and the client

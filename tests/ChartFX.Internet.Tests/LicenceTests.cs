@@ -161,18 +161,20 @@ namespace ChartFX.Internet.Tests
 			return c.A > 200 && c.B > 150 && c.R < 120;
 		}
 
+		// the chart attaches the promo when its licence's settings name a DevStudio product (DSN), and only then
 		[Fact]
-		public void TheDevStudioPromoDrawsItsMessageAndAPictureOfTheChartWhenAttached()
+		public void TheDevStudioPromoDrawsItsMessageAndAPictureOfTheChartWhenTheLicenceNamesTheProduct()
 		{
 			Chart chart = BarChart();
 			Rectangle all = new Rectangle(0, 0, Width, Height);
+			chart.WL.aoz = "DSU=www.contoso.example/studio/";
 			using (Bitmap plain = chart.PaintImage(new Size(Width, Height)))
 				Assert.True(Bounds(plain, all, IsBar).Height > Height / 2);
 
-			new DevStudioLogo(chart).Attach();
-			Assert.Equal((ImgMap)16, chart.WJ & (ImgMap)16);
+			chart.WL.aoz += ";DSN=Contoso Studio";
 			using (Bitmap promo = chart.PaintImage(new Size(Width, Height)))
 			{
+				Assert.Equal((ImgMap)16, chart.WJ & (ImgMap)16);
 				// the chart only as a small picture in the middle, the title above it, the message at the bottom
 				Rectangle bars = Bounds(promo, all, IsBar);
 				Assert.False(bars.IsEmpty);
