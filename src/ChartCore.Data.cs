@@ -17,7 +17,6 @@ namespace SysaVo.ChartFX.Internet.Server
 		// the series legends and keys
 		internal CommonLabels m_CommonLabels;
 		private DataSourceSettings dataSourceSettings;
-		private bool sampleDataIfEmpty;
 
 		// state flags: data being bound (DATA_MODIFIED), bar widths to compute again (BarsWidthCalculation)
 		internal PrintOptions m_Modified;
@@ -180,24 +179,14 @@ namespace SysaVo.ChartFX.Internet.Server
 		}
 
 		/// <summary>
-		/// When the chart has no data, it shows random data fitting its gallery (as it does at design time).
-		/// </summary>
-		[DefaultValue(false)]
-		public bool SampleDataIfEmpty
-		{
-			get { return sampleDataIfEmpty; }
-			set { sampleDataIfEmpty = value; }
-		}
-
-		/// <summary>
 		/// Brings the data up to date before the chart is laid out: a data source that is not bound yet is bound,
-		/// and an empty chart that fills itself (design time, SampleDataIfEmpty) gets its sample data.
+		/// and an empty chart that fills itself (design time) gets its sample data.
 		/// </summary>
 		internal void PrepareData()
 		{
 			dataSourceSettings.BindIfPending();
 			ChartData data = VM;
-			if ((IsDesignMode || sampleDataIfEmpty) && (data.dataFlags & DrawOptions.UseSeriesLabels) == 0)
+			if (IsDesignMode && (data.dataFlags & DrawOptions.UseSeriesLabels) == 0)
 				data.RequestRefresh(ItemStates.IfEmpty);
 			if ((data.dataFlags & DrawOptions.UpdateAfterData) != 0)
 				data.ApplyPending(ItemStates.UpdateScale);

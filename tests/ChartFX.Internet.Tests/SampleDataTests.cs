@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J18: a chart without data that fills itself shows random data fitting its gallery
+	// J18: a chart without data at design time shows random data fitting its gallery
 	public class SampleDataTests
 	{
 		// the pixels of the plot area that have the series' colour
@@ -22,11 +22,13 @@ namespace ChartFX.Internet.Tests
 			return count;
 		}
 
+		// in the designer (a site in design mode) an empty chart fills itself; out of it, it stays empty
 		[Fact]
-		public void AnEmptyChartSetToFillItselfPaintsRandomSeriesOfItsGallery()
+		public void AnEmptyChartInTheDesignerPaintsRandomSeriesOfItsGallery()
 		{
+			Assert.Null(typeof(Chart).GetProperty("SampleDataIfEmpty"));
 			Chart chart = new Chart();
-			chart.SampleDataIfEmpty = true;
+			chart.Site = new DesignSite();
 			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
 			{
 				Assert.Equal(2, chart.VM.Series);
@@ -38,7 +40,7 @@ namespace ChartFX.Internet.Tests
 			// a candlestick chart gets its group of series (low, open, close, high) on each point
 			chart = new Chart();
 			chart.Gallery = Gallery.Candlestick;
-			chart.SampleDataIfEmpty = true;
+			chart.Site = new DesignSite();
 			chart.PaintImage(new Size(400, 300)).Dispose();
 			ChartData data = chart.VM;
 			Assert.Equal(4, data.Series);
@@ -50,32 +52,10 @@ namespace ChartFX.Internet.Tests
 				Assert.InRange(chart.Values[1, p], low, high);
 				Assert.InRange(chart.Values[2, p], low, high);
 			}
-		}
-
-		[Fact]
-		public void DataOfItsOwnOrNoSettingLeaveTheChartAsItIs()
-		{
-			Chart chart = new Chart();
-			chart.SampleDataIfEmpty = true;
-			chart.OpenData(COD.Values, 1, 3);
-			chart.Values[0, 2] = 42;
-			chart.CloseData(COD.Values);
-			chart.PaintImage(new Size(400, 300)).Dispose();
-			Assert.Equal(1, chart.VM.Series);
-			Assert.Equal(42, chart.Values[0, 2]);
 
 			chart = new Chart();
-			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
-			{
-				Assert.Equal(0, chart.VM.Series);
-				Assert.Equal(0, SeriesPixels(chart, bitmap, 0));
-			}
-
-			// in the designer an empty chart fills itself
-			chart = new Chart();
-			chart.Site = new DesignSite();
 			chart.PaintImage(new Size(400, 300)).Dispose();
-			Assert.Equal(2, chart.VM.Series);
+			Assert.Equal(0, chart.VM.Series);
 		}
 
 		sealed class DesignSite : ISite
