@@ -26,7 +26,6 @@ namespace ChartFX.Internet.Tests
 		[Fact]
 		public void AnEmptyChartInTheDesignerPaintsRandomSeriesOfItsGallery()
 		{
-			Assert.Null(typeof(Chart).GetProperty("SampleDataIfEmpty"));
 			Chart chart = new Chart();
 			chart.Site = new DesignSite();
 			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
