@@ -1011,7 +1011,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			object savedObject = gx.CurrentObject;
 			gx.CurrentObject = null;
 			if ((wj & AxisStyle.INTERLACE) != 0)
-				PaintInterlace(gx, plot, ticks, horz, a0, a1);
+				PaintInterlace(gr, plot, ticks, horz, a0, a1);
 
 			Font font0 = ass;
 			DrawText dt0 = new DrawText(display.GetElementColor(ElementColor.AxisText, textColor), StringAlignment.Center, StringAlignment.Center);
@@ -1046,15 +1046,15 @@ namespace SysaVo.ChartFX.Internet.Server
 				if (grid)
 				{
 					if (horz)
-						gx.DrawLine(pen, p, plot.Top, p, plot.Bottom - 1);
+						gr.WallLine(pen, p, plot.Top, p, plot.Bottom - 1);
 					else
-						gx.DrawLine(pen, plot.Left, p, plot.Right - 1, p);
+						gr.WallLine(pen, plot.Left, p, plot.Right - 1, p);
 				}
 				int len = tick.major ? tickLen : minorLen;
 				if ((tm & TickMark.Outside) != 0)
-					DrawTick(gx, linePen, horz, p, lineAt, lineAt + dir * len);
+					DrawTick(gr, linePen, horz, p, lineAt, lineAt + dir * len);
 				if ((tm & TickMark.Inside) != 0)
-					DrawTick(gx, linePen, horz, p, lineAt, lineAt - dir * len);
+					DrawTick(gr, linePen, horz, p, lineAt, lineAt - dir * len);
 				if (tick.major && tick.label != null && tick.label.Length != 0)
 				{
 					if (inSection != null)
@@ -1062,7 +1062,9 @@ namespace SysaVo.ChartFX.Internet.Server
 					else
 						gx.CurrentObject = new AxisLinkWrapper(this, new LabelValuePair(tick.label, tick.value));
 					int offset = staggered && (row & 1) != 0 ? font.Height : 0;
-					DrawLabel(gx, tick.label, font, dt.Color, side, p, labelAt + dir * offset);
+					// in the turned view the label goes where the view shows the axis' front edge
+					Point at = horz ? gr.Front(p, labelAt + dir * offset) : gr.Front(labelAt + dir * offset, p);
+					DrawLabel(gx, tick.label, font, dt.Color, side, horz ? at.X : at.Y, horz ? at.Y : at.X);
 					gx.CurrentObject = null;
 					row++;
 				}
@@ -1071,10 +1073,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				xa.Release();
 
 			gx.CurrentObject = this;
-			if (horz)
-				gx.DrawLine(linePen, a0, lineAt, a1, lineAt);
-			else
-				gx.DrawLine(linePen, lineAt, a0, lineAt, a1);
+			DrawTick(gr, linePen, !horz, lineAt, a0, a1);
 			gx.CurrentObject = savedObject;
 
 			dt0.Dispose();
@@ -1204,7 +1203,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		}
 
 		// every other band between the major ticks (the slots of the labelled categories), across the plot
-		private void PaintInterlace(IGraphicsEx gx, Rectangle plot, List<Tick> ticks, bool horz, int a0, int a1)
+		private void PaintInterlace(ViewSettings gr, Rectangle plot, List<Tick> ticks, bool horz, int a0, int a1)
 		{
 			List<double> majors = new List<double>();
 			foreach (Tick tick in ticks)
@@ -1224,9 +1223,9 @@ namespace SysaVo.ChartFX.Internet.Server
 				if (p1 <= p0)
 					continue;
 				if (horz)
-					gx.FillRectangle(brush, p0, plot.Top, p1 - p0, plot.Height);
+					gr.FillWall(brush, new Rectangle(p0, plot.Top, p1 - p0, plot.Height));
 				else
-					gx.FillRectangle(brush, plot.Left, p0, plot.Width, p1 - p0);
+					gr.FillWall(brush, new Rectangle(plot.Left, p0, plot.Width, p1 - p0));
 			}
 			brush.Dispose();
 		}
@@ -1238,12 +1237,11 @@ namespace SysaVo.ChartFX.Internet.Server
 			return line != null ? line.lineInfo.CreatePen(color) : new Pen(color);
 		}
 
-		private static void DrawTick(IGraphicsEx gx, Pen pen, bool horz, int pixel, int from, int to)
+		// a line across the axis at pixel, from `from` to `to` (in the turned view at the front of the plot's box)
+		private static void DrawTick(ViewSettings gr, Pen pen, bool horz, int pixel, int from, int to)
 		{
-			if (horz)
-				gx.DrawLine(pen, pixel, from, pixel, to);
-			else
-				gx.DrawLine(pen, from, pixel, to, pixel);
+			Point a = horz ? gr.Front(pixel, from) : gr.Front(from, pixel), b = horz ? gr.Front(pixel, to) : gr.Front(to, pixel);
+			gr.m_gx.DrawLine(pen, a.X, a.Y, b.X, b.Y);
 		}
 
 		// a label beside the tick at pixel, starting at `at` across the axis (away from the plot), turned by LabelAngle

@@ -420,7 +420,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (!((Chart)this).RaisePaintWorkspace(true, gx) && hq(ChartTypeEx.Requires3D) && inside.A != 0 && plot.Width > 0 && plot.Height > 0)
 			{
 				Brush brush = new SolidBrush(inside);
-				gx.FillRectangle(brush, plot);
+				vs.FillWall(brush, plot);
 				brush.Dispose();
 			}
 			bool ownWorkspace = ((Chart)this).RaisePaintWorkspace(false, gx);

@@ -83,6 +83,56 @@ namespace ChartFX.Internet.Tests
 			}
 		}
 
+		// J8: the turned view turns the axes with the bars: the grid moves with AngleY, and a bar of 12 reaches the grid line at 12
+		[Fact]
+		public void TheTurnedViewTurnsTheAxesWithTheBars()
+		{
+			Chart chart = new Chart();
+			chart.Gallery = Gallery.Bar;
+			chart.OpenData(COD.Values, 1, 3);
+			chart.Values[0, 0] = 12;
+			chart.Values[0, 1] = 20;
+			chart.Values[0, 2] = 6;
+			chart.CloseData(COD.Values);
+			chart.AxisY.Min = 0;
+			chart.AxisY.Max = 24;
+			chart.AxisY.Step = 12;
+			chart.AxisY.Gridlines = true;
+			chart.AxisY.Grid.Color = Color.Red;
+			chart.Chart3D = true;
+			chart.View3D = true;
+			chart.AngleX = 20;
+			Point[] firstRed = new Point[2];
+			for (int i = 0; i < 2; i++)
+			{
+				chart.AngleY = 30 + 30 * i;
+				using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+				{
+					int barX = -1, barTop = -1, gridAbove = -1;
+					for (int y = 0; y < 300; y++)
+						for (int x = 0; x < 400; x++)
+						{
+							Color c = bitmap.GetPixel(x, y);
+							if (c.R > 200 && c.G < 80 && firstRed[i].IsEmpty)
+								firstRed[i] = new Point(x, y);
+							if (c.B > 150 && c.R < 120 && (barX < 0 || x < barX))
+								barX = x;
+						}
+					// down the middle of the first bar: its top, and the grid line nearest above it
+					for (int y = 0; y < 300 && barTop < 0; y++)
+					{
+						Color c = bitmap.GetPixel(barX + 20, y);
+						if (c.R > 200 && c.G < 80)
+							gridAbove = y;
+						else if (c.B > 150 && c.R < 120)
+							barTop = y;
+					}
+					Assert.InRange(barTop - gridAbove, 0, 4);
+				}
+			}
+			Assert.NotEqual(firstRed[0], firstRed[1]);
+		}
+
 		// the rectangle of the pixels that are not white
 		static Rectangle Drawn(Bitmap bitmap, Rectangle area)
 		{
