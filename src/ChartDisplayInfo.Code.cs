@@ -61,6 +61,9 @@ namespace SysaVo.ChartFX.Internet.Server
 				PendingSetProps |= SetPropFlag.AllMargins;
 			}
 			m_zMax = XScrToPrn(depth);
+			// the turned view fits the whole scene into the plot: there each series of a surface is a row that deep
+			if (((GalleryProp)chart.WV.m_dwTypeProp & GalleryProp.HasPoints) != 0 && chart.View3D)
+				m_zMax *= Math.Max(1, data.seriesCount);
 
 			// the plot area: the control less the margins
 			Size nearMargins = Size.Empty, farMargins = Size.Empty;

@@ -133,6 +133,36 @@ namespace ChartFX.Internet.Tests
 			Assert.NotEqual(firstRed[0], firstRed[1]);
 		}
 
+		// J8: in the turned view each series of a surface is a row as deep as a 3D chart's: a flat sheet of five rows shows its depth
+		[Fact]
+		public void ASurfacesRowsGiveItDepthInTheTurnedView()
+		{
+			Chart chart = new Chart();
+			chart.Gallery = Gallery.Surface;
+			chart.OpenData(COD.Values, 5, 6);
+			for (int s = 0; s < 5; s++)
+				for (int p = 0; p < 6; p++)
+					chart.Values[s, p] = 10;
+			chart.CloseData(COD.Values);
+			chart.AxisY.Min = 0;
+			chart.AxisY.Max = 20;
+			chart.Chart3D = true;
+			chart.View3D = true;
+			chart.AngleX = 20;
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				int deep = 0;
+				for (int y = 0; y < 300; y++)
+				{
+					Color c = bitmap.GetPixel(200, y);
+					if (c.B > 150 && c.R < 120)
+						deep++;
+				}
+				// five rows of 24 pixels seen from 20 degrees above (one row's 24 pixels would show 8)
+				Assert.True(deep > 20, deep.ToString());
+			}
+		}
+
 		// the rectangle of the pixels that are not white
 		static Rectangle Drawn(Bitmap bitmap, Rectangle area)
 		{
