@@ -110,6 +110,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			bool b3D = Engine3D.Show3D;
 			// a 3D pie is seen from the camera below its top (Pie tests the chart type's BottomMode)
 			WV.m_nType = b3D ? WV.m_nType | ChartType.BottomMode : WV.m_nType & ~ChartType.BottomMode;
+			// the point labels of the galleries that label their points' shares (Pie, Pyramid, Radar)
+			WV.m_nType = PointLabels ? WV.m_nType | ChartType.PercentageLabel : WV.m_nType & ~ChartType.PercentageLabel;
 			// the places of the series that the loop gives them (m_nSide, the rows of a 3D chart)
 			display.m_nSideBySide = sideBySide ? slots : 1;
 			display.m_nDepth = b3D && !sideBySide ? slots : 1;
@@ -188,6 +190,7 @@ namespace SysaVo.ChartFX.Internet.Server
 						pm.m_xyMin = pm.m_axis.ValueToPixel(pm.m_dMin);
 						pm.m_xyMax = pm.m_axis.ValueToPixel(pm.m_dMax);
 						pm.m_fZero = Math.Max(pm.m_dMin, Math.Min(pm.m_dMax, 0));
+						pm.m_rcChart = SeriesRect(display.m_rcChart, props, visible, series);
 						selected = series;
 					}
 					pm.m_bFirst = !started[series];
@@ -199,6 +202,14 @@ namespace SysaVo.ChartFX.Internet.Server
 					if (pm.SelectPoint(series, point, false) || newSeries)
 						pm.SelectObjects(newSeries);
 					Engine3D.SelectMarker(gx, series, point);
+					// a gallery that draws a group of series as one point (HiLow) says whose attributes draw this part of it
+					object drawn = group > 1 ? gallery.GetAttr(galleryIndex, GalleryAttribute.Components, series, pm) : null;
+					if (drawn is int && (int)drawn != series)
+					{
+						pm.m_attributesThis = hu(pm, (int)drawn, MultiFlag.UseDefaults);
+						pm.SelectObjects(true);
+						selected = -1;
+					}
 
 					int valuesBefore = pm.m_nValues;
 					int incSer, incVal;
@@ -286,6 +297,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			pm.m_nHidden = 0;
 			pm.m_dFactor = 1;
 			pm.BeginLoop();
+			// the running sum counts the points a gallery loads itself (Pyramid, Pie), not this one
+			pm.m_dAcumMax = 0;
 
 			int center;
 			if (xData)
@@ -312,6 +325,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			else
 			{
 				double value = pm.m_dValue, bottom = pm.m_fZero, top = value;
+				if ((pm.m_attributesThis.atg & GalleryProp.Initial) != 0)
+					bottom = data.iniArray[pm.m_nIndex];
 				if (pm.m_attributesThis.m_nStacked != Stacked.None)
 				{
 					double total;
@@ -341,6 +356,32 @@ namespace SysaVo.ChartFX.Internet.Server
 				pm.m_p3DMarker.y = pm.m_xyValue;
 			}
 			return hidden;
+		}
+
+		// the rectangle of a series that the gallery draws whole in the plot (Pie): several series each get a cell of a
+		// table of the plot (GalleryProp.UseForTables); stacked (GalleryProp.Simple), each is a ring inside the one before
+		static Rectangle SeriesRect(Rectangle plot, GalleryProp props, bool[] visible, int series)
+		{
+			int index = 0, count = 0;
+			for (int s = 0; s < visible.Length; s++)
+				if (visible[s])
+				{
+					if (s < series)
+						index++;
+					count++;
+				}
+			if (count < 2 || (props & (GalleryProp.UseForTables | GalleryProp.Simple)) == 0)
+				return plot;
+			if ((props & GalleryProp.Simple) != 0)
+			{
+				int inset = index * Math.Min(plot.Width, plot.Height) / (2 * count);
+				plot.Inflate(-inset, -inset);
+				return plot;
+			}
+			int columns = (int)Math.Ceiling(Math.Sqrt(count)), rows = (count + columns - 1) / columns;
+			int column = index % columns, row = index / columns;
+			return Rectangle.FromLTRB(plot.Left + column * plot.Width / columns, plot.Top + row * plot.Height / rows,
+				plot.Left + (column + 1) * plot.Width / columns, plot.Top + (row + 1) * plot.Height / rows);
 		}
 
 		// the pixel of a value on the series' axis, inside the axis' range; a value out of it clips the point

@@ -136,7 +136,12 @@ namespace SysaVo.ChartFX.Internet.Server
 			get
 			{
 				IGalleryType type = GalleryType;
-				return type != null ? type.GetProperties(globalAttributes.m_nGalleryIndex) : GalleryProp.None;
+				GalleryProp props = type != null ? type.GetProperties(globalAttributes.m_nGalleryIndex) : GalleryProp.None;
+				// the galleries drawn from a base (bars, areas) start at the initial values, where the data has some
+				ChartData data = globalAttributes.aiv.VN;
+				if ((props & GalleryProp.Faces) != 0 && data != null && data.iniArray.HasData)
+					props |= GalleryProp.Initial;
+				return props;
 			}
 		}
 

@@ -229,7 +229,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 				yDetectLast,
 				pm.m_p3DMarker.x,
 				pm.m_p3DMarker.y,
-				!pm.IsType(ChartType.ThreeDeeLine) && pm.m_attributesThis.m_nGallery == Gallery.Curve);
+				!pm.IsType(ChartType.ThreeDeeLine) && (pm.m_attributesThis.m_nGallery == Gallery.Curve || pm.m_attributesThis.m_nGallery == Gallery.CurveArea));
 
 			if (pm.m_dValue != double.MaxValue)
 				m_nBorder++;

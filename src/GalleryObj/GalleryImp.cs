@@ -499,7 +499,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 						paint.BeginLoop();
 						paint.SelectObjects(true);
 
-						if (!goIfInvalidPoint(paint,x,y,z,initialX,initialY,initialZ,nSer,dataPoints,dataPoints,initialIsNull,cx,cy,ref calloutSer,ref calloutVal)) {
+						if (!goIfInvalidPoint(paint,x,y,z,initialX,initialY,initialZ,nSer,dataPoints,dataPoints-1,initialIsNull,cx,cy,ref calloutSer,ref calloutVal)) {
 							deselected=true;
 							break;
 						}

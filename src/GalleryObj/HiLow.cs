@@ -94,18 +94,17 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 						m_bBadData = false;
 					}
 
+					if (pm.IsMulti(MultiFlag.HiLowClose))
+						m_bBadData = m_iMin + nGalleriesSeries > pm.m_nSerie;
+					else
+						m_bBadData = ((m_iMin + nGalleriesSeries) > pm.m_nSerie) || ((m_iMin % nGalleriesSeries) != 0);
+
 					if (gallery == 9)
 						nDraw = m_iMin;
 					else 
 					{
 						pmData = pm.m_data;
 						data = pmData.Values;
-
-						if (pm.IsMulti(MultiFlag.HiLowClose))
-							m_bBadData = m_iMin + nGalleriesSeries > pm.m_nSerie;
-						else
-							m_bBadData = ((m_iMin + nGalleriesSeries) > pm.m_nSerie) || ((m_iMin % nGalleriesSeries) != 0);
-
 
 						if (!m_bBadData)
 						{

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Web.UI;
 using SysaVo.ChartFX.Borders;
@@ -147,6 +148,94 @@ namespace ChartFX.Internet.Tests
 						ink = c.A > 40 && c.R + c.G + c.B < 200;
 					}
 				Assert.Equal(axes, ink);
+			}
+		}
+
+		static Chart WithValues(Gallery gallery, params double[][] series)
+		{
+			Chart chart = new Chart();
+			chart.Gallery = gallery;
+			chart.OpenData(COD.Values, series.Length, series[0].Length);
+			for (int s = 0; s < series.Length; s++)
+				for (int p = 0; p < series[s].Length; p++)
+					chart.Values[s, p] = series[s][p];
+			chart.CloseData(COD.Values);
+			return chart;
+		}
+
+		[Fact]
+		public void TheFinancialTooltipsNameEachValueAndARadarsLastPointHasItsOwn()
+		{
+			// the gallery's series: low, close, high
+			string map = ImageMapTests.Html(WithValues(Gallery.HighLow, new double[] { 30 }, new double[] { 33 }, new double[] { 38 }));
+			Assert.Contains("High: 38.00\nLow: 30.00\nClose: 33.00", map);
+			map = ImageMapTests.Html(WithValues(Gallery.Radar, new double[] { 10, 20, 30, 40 }));
+			Assert.Contains(": 40.00\"", map);
+		}
+
+		static Color At(Bitmap bitmap, double x, double y, Rectangle plot)
+		{
+			return bitmap.GetPixel(plot.Left + (int)(x * plot.Width), plot.Top + (int)(y * plot.Height));
+		}
+
+		[Fact]
+		public void SeveralPiesEachGetACellOfThePlotOrStackedARingOfOnePie()
+		{
+			// each series is one whole slice of its point's colour
+			Chart chart = WithValues(Gallery.Pie, new double[] { 1, 0, 0 }, new double[] { 0, 1, 0 }, new double[] { 0, 0, 1 });
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				Rectangle plot = chart.WP.m_rcChart;
+				Color back = At(bitmap, 0.75, 0.75, plot);
+				Assert.Equal(chart.WP.GetSeriesColor(0).ToArgb(), At(bitmap, 0.25, 0.25, plot).ToArgb());
+				Assert.Equal(chart.WP.GetSeriesColor(1).ToArgb(), At(bitmap, 0.75, 0.25, plot).ToArgb());
+				Assert.Equal(chart.WP.GetSeriesColor(2).ToArgb(), At(bitmap, 0.25, 0.75, plot).ToArgb());
+				Assert.Equal(back.ToArgb(), At(bitmap, 0.5, 0.5, plot).ToArgb());
+			}
+			((Pie)chart.GalleryObj).Stacked = true;
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				Rectangle plot = chart.WP.m_rcChart;
+				int r = plot.Height / 2;
+				for (int s = 0; s < 3; s++)
+					Assert.Equal(chart.WP.GetSeriesColor(s).ToArgb(), At(bitmap, 0.5 + (5 - 2 * s) * r / 6.0 / plot.Width, 0.5, plot).ToArgb());
+			}
+		}
+
+		static int DarkPixels(Chart chart)
+		{
+			int dark = 0;
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+				for (int x = 0; x < 400; x++)
+					for (int y = 20; y < 280; y++)
+					{
+						Color c = bitmap.GetPixel(x, y);
+						dark += c.R + c.G + c.B < 150 ? 1 : 0;
+					}
+			return dark;
+		}
+
+		[Fact]
+		public void APiesPointLabelsShowItsPercentages()
+		{
+			Chart chart = WithValues(Gallery.Pie, new double[] { 10, 20, 30, 40 });
+			int without = DarkPixels(chart);
+			chart.PointLabels = true;
+			Assert.True(DarkPixels(chart) > without + 50);
+		}
+
+		[Fact]
+		public void APyramidsSlicesHaveAreasInProportionToTheirValues()
+		{
+			Chart chart = WithValues(Gallery.Pyramid, new double[] { 40, 30, 20, 10 });
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				// from the apex down, slice n ends where the area above holds the share of the points up to n
+				Rectangle plot = chart.WP.m_rcChart;
+				double[] ends = { 0, Math.Sqrt(0.4), Math.Sqrt(0.7), Math.Sqrt(0.9), 1 };
+				for (int p = 0; p < 4; p++)
+					Assert.Equal(chart.WP.GetSeriesColor(p).ToArgb(), At(bitmap, 0.5, (ends[p] + ends[p + 1]) / 2, plot).ToArgb());
+				Assert.NotEqual(chart.WP.GetSeriesColor(3).ToArgb(), bitmap.GetPixel(plot.Left + plot.Width / 2, plot.Bottom + 3).ToArgb());
 			}
 		}
 

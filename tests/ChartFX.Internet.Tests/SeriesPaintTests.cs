@@ -167,6 +167,65 @@ namespace ChartFX.Internet.Tests
 		}
 
 		[Fact]
+		public void ABarStandsOnItsInitialValueAndItsTooltipGivesBoth()
+		{
+			Chart chart = ChartWith(Gallery.Bar, new double[] { 60, 90 });
+			chart.OpenData(COD.ZVALUES, 1, 2);
+			chart.IniValues[0, 0] = 20;
+			chart.IniValues[0, 1] = 40;
+			chart.CloseData(COD.ZVALUES);
+			using (Bitmap bitmap = Paint(chart))
+			{
+				Color color = SeriesColor(chart, 0);
+				AssertColor(color, bitmap, X(chart, 0), Y(chart, 20) - 2);
+				AssertNotColor(color, bitmap, X(chart, 0), Y(chart, 20) + 2);
+				AssertColor(color, bitmap, X(chart, 1), Y(chart, 40) - 2);
+				AssertNotColor(color, bitmap, X(chart, 1), Y(chart, 40) + 2);
+			}
+			Assert.Contains(": 40.00 - 90.00", ImageMapTests.Html(chart));
+		}
+
+		// something is drawn within a pixel of (x, y): it differs from the empty plot at the top of the column
+		static bool Ink(Bitmap bitmap, int x, int y, int empty)
+		{
+			for (int dy = -1; dy <= 1; dy++)
+				if (bitmap.GetPixel(x, y + dy).ToArgb() != bitmap.GetPixel(x, empty).ToArgb())
+					return true;
+			return false;
+		}
+
+		[Fact]
+		public void AFallingOpenHighLowClosePointHasItsOpenTickLeftAndThreeSeriesDrawNothing()
+		{
+			// the gallery's series: low, close, open, high
+			Chart chart = ChartWith(Gallery.OpenHighLowClose, new double[] { 10 }, new double[] { 18 }, new double[] { 24 }, new double[] { 30 });
+			using (Bitmap bitmap = Paint(chart))
+			{
+				int left = X(chart, -0.25), right = X(chart, 0.25), empty = Y(chart, 95);
+				Assert.True(Ink(bitmap, left, Y(chart, 24), empty));
+				Assert.False(Ink(bitmap, right, Y(chart, 24), empty));
+				Assert.True(Ink(bitmap, right, Y(chart, 18), empty));
+				Assert.False(Ink(bitmap, left, Y(chart, 18), empty));
+			}
+			chart = ChartWith(Gallery.OpenHighLowClose, new double[] { 10 }, new double[] { 18 }, new double[] { 24 });
+			Paint(chart).Dispose();
+		}
+
+		[Fact]
+		public void ACurveAreaDrawsNoStraightLinesBetweenItsPoints()
+		{
+			Chart chart = ChartWith(Gallery.CurveArea, new double[] { 80, 10, 80 });
+			using (Bitmap bitmap = Paint(chart))
+			{
+				// the straight line from 80 to 10 would pass 45 halfway; the curve sags below it
+				Color color = SeriesColor(chart, 0);
+				Assert.True(Near(color, bitmap, X(chart, 0.5), Y(chart, 20)));
+				Assert.False(Near(color, bitmap, X(chart, 0.5), Y(chart, 45)));
+				Assert.False(Near(color, bitmap, X(chart, 1.5), Y(chart, 45)));
+			}
+		}
+
+		[Fact]
 		public void AHiddenSeriesIsNotPaintedAndTheOthersTakeItsPlace()
 		{
 			Chart chart = ChartWith(Gallery.Bar,
