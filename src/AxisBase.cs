@@ -291,7 +291,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		// the scale runs from its high value to its low one
 		private bool IsReversed
 		{
-			get { return vm != double.MaxValue && vm > vn; }
+			get { return vm != double.MaxValue && (wj & AxisStyle.INVERTED) != 0; }
 		}
 
 		#endregion

@@ -296,16 +296,13 @@ namespace SysaVo.ChartFX.Internet.Server
 			int sectionCount = this.items.Count;
 			bool bFound = true;
 
-			// Save original values. Note that these are the cumulative values from previous sections
-			if( this.sectionIndex == -1 )
-			{
-				this.savedFont		= font;
-				this.savedDrawText		= dt;
-				this.savedPen		= penLine;
-				this.savedItalic		= bItalic;
-				this.savedTickMark		= tickMark;
-				this.savedLabelColor	= labelColor;
-			}
+			// Save original values: the caller passes the axis' values for each tick (major or minor)
+			this.savedFont		= font;
+			this.savedDrawText		= dt;
+			this.savedPen		= penLine;
+			this.savedItalic		= bItalic;
+			this.savedTickMark		= tickMark;
+			this.savedLabelColor	= labelColor;
 
 			int	nInverse = ( this.inverted ? -1 : 1 );
 			axisValue *= nInverse;
@@ -322,8 +319,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				bFound = false;
 			else if( axisValue <= this.sectionTo )
 			{
-				// no change on Section ranges
-				return this.currentSection;
+				// no change on Section ranges: the current section's style applies to this tick too
 			}
 			else
 			{

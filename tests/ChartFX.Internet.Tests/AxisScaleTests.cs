@@ -90,6 +90,19 @@ namespace ChartFX.Internet.Tests
 		}
 
 		[Fact]
+		public void MinSetAboveTheOldMaxGivesThatRangeUpright()
+		{
+			Chart chart = new Chart();
+			chart.AxisY.Min = 200;
+			chart.AxisY.Max = 300;
+			Fill(chart, 250, 280);
+
+			Assert.Equal(200, chart.AxisY.Min, 9);
+			Assert.Equal(300, chart.AxisY.Max, 9);
+			AssertView(chart.AxisY, 200, 300);
+		}
+
+		[Fact]
 		public void MinSetByCodeKeepsTheScaleWhenTheDataChanges()
 		{
 			Chart chart = ChartWith(12, 87, 45);
@@ -191,6 +204,27 @@ namespace ChartFX.Internet.Tests
 				int first = chart.AxisX.ValueToPixel(4), last = chart.AxisX.ValueToPixel(6);
 				Assert.InRange(BarTop(bitmap, first), chart.AxisY.ValueToPixel(50) - 1, chart.AxisY.ValueToPixel(50) + 1);
 				Assert.InRange(BarTop(bitmap, last), chart.AxisY.ValueToPixel(70) - 1, chart.AxisY.ValueToPixel(70) + 1);
+			}
+		}
+
+		[Fact]
+		public void EveryTickInsideASectionTakesTheSectionsGrid()
+		{
+			Chart chart = ChartWith(40, 180, 60);
+			chart.AxisY.Min = 0;
+			chart.AxisY.Max = 200;
+			chart.AxisY.Step = 25;
+			AxisSection section = new AxisSection();
+			chart.AxisY.Sections.Add(section);
+			section.From = 100;
+			section.To = 150;
+			section.Gridlines = true;
+			section.Grid.Color = Color.Magenta;
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				int x = ((Rectangle)chart.WP.m_rcChart).Left + 3;
+				foreach (double value in new double[] { 100, 125, 150 })
+					Assert.Equal(Color.Magenta.ToArgb(), bitmap.GetPixel(x, chart.AxisY.ValueToPixel(value)).ToArgb());
 			}
 		}
 
