@@ -60,6 +60,24 @@ namespace ChartFX.Internet.Tests
 		}
 
 		[Fact]
+		public void APointColouredForAllSeriesIsThatColourInEach()
+		{
+			Chart chart = BarChart(40, 60, 80);
+			chart.OpenData(COD.Values, 2, 3);
+			chart.Values[1, 1] = 50;
+			chart.CloseData(COD.Values);
+			chart.Point[1].Color = Color.Lime;
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				int lime = 0, y = chart.AxisY.ValueToPixel(20);
+				for (int x = 0; x < bitmap.Width; x++)
+					if (bitmap.GetPixel(x, y).ToArgb() == Color.Lime.ToArgb() && (x == 0 || bitmap.GetPixel(x - 1, y).ToArgb() != Color.Lime.ToArgb()))
+						lime++;
+				Assert.Equal(2, lime);
+			}
+		}
+
+		[Fact]
 		public void AConditionColoursTheBarsItMatchesAndTheLegendListsIt()
 		{
 			Chart chart = BarChart(30, 70, 40, 90);

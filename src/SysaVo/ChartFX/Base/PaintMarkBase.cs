@@ -278,7 +278,7 @@ namespace SysaVo.ChartFX.Base
 			bool hadOwn = m_pointAttributes != null;
 			m_nOldSer = series;
 			m_nOldVal = point;
-			m_pointAttributes = m_chart.WY != null ? m_chart.WY.FindPointAttributes(series, point) : null;
+			m_pointAttributes = m_chart.WY != null ? m_chart.WY.FindPointAttributes(series, point) ?? m_chart.WY.FindPointAttributes(-1, point) : null;
 			return force || hadOwn || m_pointAttributes != null || m_chart.WV.J5();
 		}
 
