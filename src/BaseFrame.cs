@@ -453,7 +453,7 @@ namespace SysaVo.ChartFX.Internet.Server
 							this.DockInsets.top = num;
 							break;
 						case Docked.Right:
-							this.DockInsets.right = num;
+							this.DockInsets.right = Math.Max(this.DockInsets.right, num);
 							break;
 						case Docked.Bottom:
 							this.DockInsets.bottom = num;

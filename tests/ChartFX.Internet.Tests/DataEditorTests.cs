@@ -69,5 +69,18 @@ namespace ChartFX.Internet.Tests
 			// the markers were drawn in the grid's size without changing the series' own
 			Assert.Equal(markerSize, chart.hv(0, MultiFlag.UseDefaults).m_nMarkerSize);
 		}
+
+		[Fact]
+		public void DockedRightTheGridSitsBesideThePlot()
+		{
+			Chart chart = BarChart();
+			chart.DataEditor.Visible = true;
+			chart.DataEditor.Docked = Docked.Right;
+			using (chart.PaintImage(new Size(600, 300)))
+			{
+				Rectangle grid = ((DockableBar)chart.XD).Bounds;
+				Assert.True(grid.Width > 20 && ((Rectangle)chart.WP.m_rcChart).Right < grid.Left, grid + " " + (Rectangle)chart.WP.m_rcChart);
+			}
+		}
 	}
 }
