@@ -1107,7 +1107,7 @@ namespace SysaVo.ChartFX.Internet.Server
 					{
 						string label = wl != null ? wl[i] : null;
 						if (label == null || label.Length == 0)
-							label = FormatLabel(tick.value);
+							label = FormatLabel(tick.value + display.OwnerChart.VM.dataOffset);
 						tick.label = GetAxisLabel(label);
 					}
 					ticks.Add(tick);

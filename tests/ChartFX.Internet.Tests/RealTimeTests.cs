@@ -48,6 +48,21 @@ namespace ChartFX.Internet.Tests
 		}
 
 		[Fact]
+		public void TheXLabelsFollowTheScroll()
+		{
+			Chart chart = new Chart();
+			chart.RealTimeSettings.BufferSize = 10;
+			Append(chart, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16);
+			System.Collections.Generic.List<string> labels = new System.Collections.Generic.List<string>();
+			chart.AxisX.Notify = true;
+			chart.OnPaintAxisLabel += delegate(object sender, AxisLabelEventArgs e) { labels.Add(e.Label); };
+			using (chart.PaintImage(new Size(400, 300)))
+			{
+			}
+			Assert.Equal(new string[] { "6", "7", "8", "9", "10", "11", "12", "13", "14", "15" }, labels.ToArray());
+		}
+
+		[Fact]
 		public void TheLoopPositionLineIsDrawnAtTheCategoryTheNextPointGoesTo()
 		{
 			Chart chart = new Chart();
