@@ -309,6 +309,16 @@ namespace SysaVo.ChartFX.Internet.Server
 		#region Attributes
 
 		/// <summary>
+		/// The settings of each series, by series index: whether it is shown, stacked, on which Y axis (an index in
+		/// <see cref="Axes"/>), its gallery, its marker, its colour.
+		/// </summary>
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public SeriesAttributesCollection Series
+		{
+			get { return WX; }
+		}
+
+		/// <summary>
 		/// The attributes of single points, by [series, point], or by [point] for the point in every series.
 		/// </summary>
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]

@@ -36,10 +36,32 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void PaintSeries(IGraphicsEx gx)
 		{
+			galleryPass = null;
+			if (ht(null, MultiFlag.OuterMark))
+			{
+				// some series have galleries of their own: a pass of the loop for each gallery, in the order of the series,
+				// the galleries of markers (lines, scatter) over the others
+				List<Gallery> painted = new List<Gallery>();
+				for (int s = 0; s < 2 * VN.Series; s++)
+				{
+					galleryPass = hu(null, s % VN.Series, MultiFlag.OuterMark);
+					if (painted.Contains(galleryPass.Gallery) || ((galleryPass.atg & GalleryProp.HasMarker) != 0) != (s >= VN.Series))
+						continue;
+					painted.Add(galleryPass.Gallery);
+					RenderContext pass = new RenderContext((Chart)this, false, true);
+					pass.m_gx = gx;
+					PaintSeries(pass);
+				}
+				galleryPass = null;
+				return;
+			}
 			RenderContext pm = new RenderContext((Chart)this, false, true);
 			pm.m_gx = gx;
 			PaintSeries(pm);
 		}
+
+		// while series have galleries of their own: a series of the gallery the loop's pass draws
+		SeriesAttributes galleryPass;
 
 		/// <summary>
 		/// The paint loop: runs the visible series, point by point, through the gallery's IGalleryType.Paint with pm,
@@ -55,13 +77,13 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </remarks>
 		internal void PaintSeries(RenderContext pm)
 		{
-			IGalleryType gallery = WV.m_pGalleryType;
+			IGalleryType gallery = galleryPass != null ? galleryPass.GalleryType : WV.m_pGalleryType;
 			ChartData data = VN;
 			if (gallery == null || data == null || data.Series <= 0 || data.Points <= 0 || pm.m_gx == null)
 				return;
 			IGraphicsEx gx = pm.m_gx;
 			ChartDisplayInfo display = WP;
-			int galleryIndex = WV.m_nGalleryIndex;
+			int galleryIndex = galleryPass != null ? galleryPass.GalleryIndex : WV.m_nGalleryIndex;
 			GalleryProp props = gallery.GetProperties(galleryIndex);
 			int nSeries = data.Series;
 
@@ -87,7 +109,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			for (int s = 0; s < nSeries; s++)
 			{
 				SeriesAttributes attributes = hu(null, s, MultiFlag.UseDefaults);
-				visible[s] = attributes.Visible;
+				visible[s] = attributes.Visible && (galleryPass == null || attributes.Gallery == galleryPass.Gallery);
 				if (!visible[s])
 					continue;
 				bool newSlot;

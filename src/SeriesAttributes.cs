@@ -18,6 +18,10 @@ namespace SysaVo.ChartFX.Internet.Server
 		private bool stacked;
 		private int yAxis;
 		private Color alternateColor;
+		// the series' own gallery (MultiFlag.OuterMark), its object and the number the object draws it under
+		private Gallery gallery;
+		private IGalleryType galleryType;
+		private int galleryIndex;
 
 		// how the galleries draw the series
 		internal Face m_nBorderEffect = (Face)BorderEffect.None;
@@ -96,12 +100,53 @@ namespace SysaVo.ChartFX.Internet.Server
 		}
 
 		/// <summary>
-		/// The gallery the series is drawn with.
+		/// The gallery the series is drawn with; when not set, the chart's gallery.
 		/// </summary>
 		[Browsable(false)]
 		public Gallery Gallery
 		{
-			get { return globalAttributes != null ? globalAttributes.m_nGallery : default(Gallery); }
+			get
+			{
+				if ((setFlags & MultiFlag.OuterMark) != 0)
+					return gallery;
+				return globalAttributes != null ? globalAttributes.m_nGallery : default(Gallery);
+			}
+			set
+			{
+				galleryType = globalAttributes.aiv.GetGalleryObject(value, out galleryIndex);
+				if (galleryType == null)
+					throw new ArgumentOutOfRangeException("value", value, "No gallery has that number.");
+				gallery = value;
+				Set(MultiFlag.OuterMark, SetPropFlag.AllScales | SetPropFlag.Legend | SetPropFlag.AllMargins | SetPropFlag.Redraw);
+			}
+		}
+
+		/// <summary>
+		/// The shape of the series' markers.
+		/// </summary>
+		[DefaultValue(MarkerShape.Rect), NotifyParentProperty(true)]
+		public MarkerShape MarkerShape
+		{
+			get { return m_nMarkerShape; }
+			set
+			{
+				m_nMarkerShape = value;
+				SetProp(SetPropFlag.AnyAppearance | SetPropFlag.Redraw);
+			}
+		}
+
+		/// <summary>
+		/// The size of the series' markers, in pixels from the centre.
+		/// </summary>
+		[DefaultValue((short)4), NotifyParentProperty(true)]
+		public short MarkerSize
+		{
+			get { return m_nMarkerSize; }
+			set
+			{
+				m_nMarkerSize = value;
+				SetProp(SetPropFlag.AnyAppearance | SetPropFlag.Redraw);
+			}
 		}
 
 		internal Gallery m_nGallery
@@ -127,7 +172,18 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		internal IGalleryType GalleryType
 		{
-			get { return globalAttributes != null ? globalAttributes.m_pGalleryType : null; }
+			get
+			{
+				if ((setFlags & MultiFlag.OuterMark) != 0)
+					return galleryType;
+				return globalAttributes != null ? globalAttributes.m_pGalleryType : null;
+			}
+		}
+
+		// the number the series' gallery object draws it under
+		internal int GalleryIndex
+		{
+			get { return (setFlags & MultiFlag.OuterMark) != 0 ? galleryIndex : globalAttributes.m_nGalleryIndex; }
 		}
 
 		// the properties of the series' gallery
@@ -136,7 +192,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			get
 			{
 				IGalleryType type = GalleryType;
-				return type != null ? type.GetProperties(globalAttributes.m_nGalleryIndex) : GalleryProp.None;
+				return type != null ? type.GetProperties(GalleryIndex) : GalleryProp.None;
 			}
 		}
 
@@ -160,7 +216,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			IGalleryType type = GalleryType;
 			if (type == null)
 				return 1;
-			return Math.Max(1, type.GetNumSeries(globalAttributes.m_nGalleryIndex));
+			return Math.Max(1, type.GetNumSeries(GalleryIndex));
 		}
 
 		private void Set(MultiFlag flag, SetPropFlag change)

@@ -232,7 +232,7 @@ namespace ChartFX.Internet.Tests
 		public void ASeriesOnASecondYAxisGetsItsScaleAndItsLabelsRightOfThePlot()
 		{
 			Chart chart = new Chart();
-			chart.hu(null, 1, MultiFlag.UseDefaults).YAxis = 1;
+			chart.Series[1].YAxis = 1;
 			chart.OpenData(COD.Values, 2, 4);
 			for (int i = 0; i < 4; i++)
 			{

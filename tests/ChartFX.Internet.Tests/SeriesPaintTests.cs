@@ -167,6 +167,36 @@ namespace ChartFX.Internet.Tests
 		}
 
 		[Fact]
+		public void ASeriesTakesItsOwnMarkerShapeAndSize()
+		{
+			Chart chart = ChartWith(Gallery.Lines, new double[] { 50, 50, 50 });
+			chart.Series[0].MarkerShape = MarkerShape.Circle;
+			chart.Series[0].MarkerSize = 8;
+			using (Bitmap bitmap = Paint(chart))
+			{
+				int x = X(chart, 1), y = Y(chart, 50);
+				// the marker reaches 8 pixels up, and a circle leaves the corners of its square empty
+				AssertColor(SeriesColor(chart, 0), bitmap, x, y - 6);
+				AssertNotColor(SeriesColor(chart, 0), bitmap, x - 6, y - 6);
+			}
+		}
+
+		[Fact]
+		public void ASeriesWithAGalleryOfItsOwnIsDrawnWithIt()
+		{
+			Chart chart = ChartWith(Gallery.Lines, new double[] { 20, 20, 20 }, new double[] { 60, 60, 60 });
+			chart.Series[1].Gallery = Gallery.Bar;
+			using (Bitmap bitmap = Paint(chart))
+			{
+				// series 1 is a bar from the zero line up to its value, series 0 a line drawn over it
+				AssertColor(SeriesColor(chart, 1), bitmap, X(chart, 1) + 6, Y(chart, 40));
+				AssertColor(SeriesColor(chart, 1), bitmap, X(chart, 1) + 6, Y(chart, 5));
+				AssertNotColor(SeriesColor(chart, 1), bitmap, X(chart, 1.5), Y(chart, 40));
+				Assert.True(Near(SeriesColor(chart, 0), bitmap, X(chart, 1) + 6, Y(chart, 20)));
+			}
+		}
+
+		[Fact]
 		public void AHiddenSeriesIsNotPaintedAndTheOthersTakeItsPlace()
 		{
 			Chart chart = ChartWith(Gallery.Bar,
