@@ -297,7 +297,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		// the scale runs from its high value to its low one
 		private bool IsReversed
 		{
-			get { return vm != double.MaxValue && vm > vn; }
+			get { return vm != double.MaxValue && (wj & AxisStyle.INVERTED) != 0; }
 		}
 
 		#endregion
@@ -1112,7 +1112,7 @@ namespace SysaVo.ChartFX.Internet.Server
 					{
 						string label = wl != null ? wl[i] : null;
 						if (label == null || label.Length == 0)
-							label = FormatLabel(tick.value);
+							label = FormatLabel(tick.value + display.OwnerChart.VM.dataOffset);
 						tick.label = GetAxisLabel(label);
 					}
 					ticks.Add(tick);
