@@ -151,25 +151,13 @@ namespace ChartFX.Internet.Tests
 			}
 		}
 
-		static Chart WithValues(Gallery gallery, params double[][] series)
-		{
-			Chart chart = new Chart();
-			chart.Gallery = gallery;
-			chart.OpenData(COD.Values, series.Length, series[0].Length);
-			for (int s = 0; s < series.Length; s++)
-				for (int p = 0; p < series[s].Length; p++)
-					chart.Values[s, p] = series[s][p];
-			chart.CloseData(COD.Values);
-			return chart;
-		}
-
 		[Fact]
 		public void TheFinancialTooltipsNameEachValueAndARadarsLastPointHasItsOwn()
 		{
 			// the gallery's series: low, close, high
-			string map = ImageMapTests.Html(WithValues(Gallery.HighLow, new double[] { 30 }, new double[] { 33 }, new double[] { 38 }));
+			string map = ImageMapTests.Html(SeriesPaintTests.WithValues(Gallery.HighLow, new double[] { 30 }, new double[] { 33 }, new double[] { 38 }));
 			Assert.Contains("High: 38.00\nLow: 30.00\nClose: 33.00", map);
-			map = ImageMapTests.Html(WithValues(Gallery.Radar, new double[] { 10, 20, 30, 40 }));
+			map = ImageMapTests.Html(SeriesPaintTests.WithValues(Gallery.Radar, new double[] { 10, 20, 30, 40 }));
 			Assert.Contains(": 40.00\"", map);
 		}
 
@@ -182,7 +170,7 @@ namespace ChartFX.Internet.Tests
 		public void SeveralPiesEachGetACellOfThePlotOrStackedARingOfOnePie()
 		{
 			// each series is one whole slice of its point's colour
-			Chart chart = WithValues(Gallery.Pie, new double[] { 1, 0, 0 }, new double[] { 0, 1, 0 }, new double[] { 0, 0, 1 });
+			Chart chart = SeriesPaintTests.WithValues(Gallery.Pie, new double[] { 1, 0, 0 }, new double[] { 0, 1, 0 }, new double[] { 0, 0, 1 });
 			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
 			{
 				Rectangle plot = chart.WP.m_rcChart;
@@ -218,7 +206,7 @@ namespace ChartFX.Internet.Tests
 		[Fact]
 		public void APiesPointLabelsShowItsPercentages()
 		{
-			Chart chart = WithValues(Gallery.Pie, new double[] { 10, 20, 30, 40 });
+			Chart chart = SeriesPaintTests.WithValues(Gallery.Pie, new double[] { 10, 20, 30, 40 });
 			int without = DarkPixels(chart);
 			chart.PointLabels = true;
 			Assert.True(DarkPixels(chart) > without + 50);
@@ -227,7 +215,7 @@ namespace ChartFX.Internet.Tests
 		[Fact]
 		public void APyramidsSlicesHaveAreasInProportionToTheirValues()
 		{
-			Chart chart = WithValues(Gallery.Pyramid, new double[] { 40, 30, 20, 10 });
+			Chart chart = SeriesPaintTests.WithValues(Gallery.Pyramid, new double[] { 40, 30, 20, 10 });
 			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
 			{
 				// from the apex down, slice n ends where the area above holds the share of the points up to n

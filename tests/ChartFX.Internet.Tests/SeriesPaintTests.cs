@@ -14,6 +14,15 @@ namespace ChartFX.Internet.Tests
 		// a chart of the gallery with the series' values, on a Y axis from 0 to 100
 		static Chart ChartWith(Gallery gallery, params double[][] series)
 		{
+			Chart chart = WithValues(gallery, series);
+			chart.AxisY.Min = 0;
+			chart.AxisY.Max = 100;
+			return chart;
+		}
+
+		// a chart of the gallery with the series' values
+		internal static Chart WithValues(Gallery gallery, params double[][] series)
+		{
 			Chart chart = new Chart();
 			chart.Gallery = gallery;
 			chart.OpenData(COD.Values, series.Length, series[0].Length);
@@ -21,8 +30,6 @@ namespace ChartFX.Internet.Tests
 				for (int p = 0; p < series[s].Length; p++)
 					chart.Values[s, p] = series[s][p];
 			chart.CloseData(COD.Values);
-			chart.AxisY.Min = 0;
-			chart.AxisY.Max = 100;
 			return chart;
 		}
 
