@@ -67,7 +67,7 @@ namespace SysaVo.ChartFX.Internet.Server {
           // Add custom parameters
           string newExtra = string.Format("Label={0}&Value={1}",
                                           RenderHelpers.EncodeInfoString(CultureInfo.InvariantCulture, element.name, GetInfoStringFlag.SUBSTITUTE_LABEL_TAGS | GetInfoStringFlag.SUBSTITUTE_PARAMETER_TAGS),
-                                          element.value);
+                                          RenderHelpers.EncodeInfoString(CultureInfo.InvariantCulture, element.value.ToString(CultureInfo.InvariantCulture), GetInfoStringFlag.SUBSTITUTE_LABEL_TAGS | GetInfoStringFlag.SUBSTITUTE_PARAMETER_TAGS));
           href = RenderHelpers.AppendQueryString(href, newExtra);
         }
         return href;

@@ -61,8 +61,9 @@ namespace SysaVo.ChartFX.Internet.Server
 				if (gallery == null)
 				{
 					if (type != null)
-						galleryObjects.Remove(type);
-					gallery = GetGalleryObject(WV.m_nGallery);
+						galleryObjects[type] = gallery = (IGalleryType)Activator.CreateInstance(type);
+					else
+						gallery = GetGalleryObject(WV.m_nGallery);
 				}
 				else
 					galleryObjects[gallery.GetType()] = gallery;

@@ -112,11 +112,19 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			System.Drawing.Rectangle bounds = XH.ClientBounds;
 			System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(ExportSize.Width, ExportSize.Height, format);
-			using (IGraphicsEx gx = new GraphicsEx(System.Drawing.Graphics.FromImage(bitmap)))
+			try
 			{
-				Paint(gx, ExportSize);
-				XH.ClientBounds = bounds;
-				XH.RecalcLayout(gx, (LayoutFlag)3);
+				using (IGraphicsEx gx = new GraphicsEx(System.Drawing.Graphics.FromImage(bitmap)))
+				{
+					Paint(gx, ExportSize);
+					XH.ClientBounds = bounds;
+					XH.RecalcLayout(gx, (LayoutFlag)3);
+				}
+			}
+			catch
+			{
+				bitmap.Dispose();
+				throw;
 			}
 			return bitmap;
 		}

@@ -520,7 +520,7 @@ namespace SysaVo.ChartFX.Internet.Server
 									}
 								}
 								if (newTag != null)
-									sb.Append(newTag.ToString());
+									sb.Append(RenderHelpers.EncodeInfoString(OwnerChart.WF, newTag.ToString(), flags));
 							}
 							break;
 

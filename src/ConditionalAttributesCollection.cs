@@ -116,7 +116,7 @@ namespace SysaVo.ChartFX.Internet.Server
             set
             {
                 m_fUserLegend = value;
-                if (value)
+                if (value && m_chart != null)
                     RefreshLegend();
                 else if (m_chart != null)
                     m_chart.UserLegendBoxObj.Clear();
@@ -175,6 +175,7 @@ namespace SysaVo.ChartFX.Internet.Server
             if (m_chart != null)
             {
                 m_chart.Point.Clear();
+                m_chart.UserLegendBoxObj.Clear();
                 m_chart.OnAttributesChanged(EventArgs.Empty);
             }
             Recalculate();
@@ -185,7 +186,9 @@ namespace SysaVo.ChartFX.Internet.Server
         public override void RemoveAt(int index)
         {
             base.RemoveAt(index);
-            if (m_chart != null)
+            if (Count == 0)
+                Clear();
+            else if (m_chart != null)
                m_chart.OnAttributesChanged(EventArgs.Empty);
             Recalculate();
         }

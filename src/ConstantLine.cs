@@ -441,7 +441,7 @@ namespace SysaVo.ChartFX.Internet.Server
             set
             {
                 m_flags = value;
-                Recalculate();
+                UpdateAreaContent();
             }
         }
 

@@ -244,7 +244,7 @@ namespace SysaVo.ChartFX.Internet.Server
 							int index;
 							int nRet = FindGalleryIndex(item as IGalleryType, out index);
 							int nRange = GalleryHelper.GetRange(gallery);
-							for (int i = 0; i < nRange; i ++)
+							for (int i = 0; nRet != GalleryHelper.NotFound && i < nRange; i ++)
 							{
 								GalleryEntry entry = (GalleryEntry) m_htGalleries[nRet + i];
 								entry.gallery = gallery;

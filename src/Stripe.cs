@@ -69,6 +69,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if(p_persist.FileVersion >= 24)
 			{
 				p_persist.Serialize("Series", ref m_seriesBack, -3);
+				p_persist.Serialize("Point", ref m_pointBack, -3);
 			}
 		}
 

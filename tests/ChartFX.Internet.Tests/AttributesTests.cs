@@ -107,6 +107,30 @@ namespace ChartFX.Internet.Tests
 		}
 
 		[Fact]
+		public void RemovingTheLastConditionTakesBackItsColourAndItsLegend()
+		{
+			Chart chart = BarChart(30, 70);
+			chart.ConditionalAttributes[0].Color = Color.Red;
+			chart.ConditionalAttributes[0].Condition.From = 50;
+			chart.ConditionalAttributes[0].Legend = "Above fifty";
+			chart.PaintImage(new Size(400, 300)).Dispose();
+			chart.ConditionalAttributes.RemoveAt(0);
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				Assert.Equal(chart.WP.GetSeriesColor(0).ToArgb(), BarPixel(chart, bitmap, 1, 70).ToArgb());
+				Assert.Equal(0, CountInk(bitmap, BarX(chart, 1) + 35, Color.Red));
+			}
+		}
+
+		[Fact]
+		public void ACollectionWithoutAChartTakesTheUserLegendSetting()
+		{
+			ConditionalAttributesCollection conditions = new ConditionalAttributesCollection();
+			conditions.UserLegend = true;
+			Assert.True(conditions.UserLegend);
+		}
+
+		[Fact]
 		public void AConditionSetBeforeTheDataColoursTheMarkersOfTheValuesItMatches()
 		{
 			Chart chart = new Chart();

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using SysaVo.ChartFX.Base;
@@ -113,6 +115,36 @@ namespace ChartFX.Internet.Tests
 			map = Map(Html(chart));
 			Assert.DoesNotContain("ALT=", map);
 			Assert.Contains("HREF=\"target.aspx\"", map);
+		}
+
+		[Fact]
+		public void APointsTagGoesIntoItsLinkEncodedLikeTheOtherFields()
+		{
+			Chart chart = SalesChart();
+			chart.Link.Url = "detail.aspx?t=%L";
+			chart.Point[1, 2] = new PointAttributes();
+			chart.Point[1, 2].Tag = "Tom & Jerry";
+			Assert.Contains("HREF=\"detail.aspx?t=Tom+%26+Jerry\"", Map(Html(chart)));
+		}
+
+		[Fact]
+		public void AnAxisLinksValueIsTheSameInEveryCulture()
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Chart chart = SalesChart();
+				chart.AxisY.Min = 0;
+				chart.AxisY.Max = 1;
+				chart.AxisY.Step = 0.5;
+				chart.AxisY.Link.Url = "axis.aspx";
+				Assert.Contains("&amp;Value=0.5\"", Map(Html(chart)));
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 	}
 }
