@@ -427,6 +427,10 @@ namespace SysaVo.ChartFX.Internet.Server
 			paintInfo.r = place;
 			this.PaintBars(paintFlags, ref paintInfo);
 			place = this.ClientRect;
+			if (flag2)
+			{
+				((IDisposable)adornment).Dispose();
+			}
 			return result;
 		}
 
@@ -447,16 +451,16 @@ namespace SysaVo.ChartFX.Internet.Server
 						switch (docked)
 						{
 						case Docked.Left:
-							this.DockInsets.left = num;
+							this.DockInsets.left = Math.Max(this.DockInsets.left, num);
 							break;
 						case Docked.Top:
-							this.DockInsets.top = num;
+							this.DockInsets.top = Math.Max(this.DockInsets.top, num);
 							break;
 						case Docked.Right:
 							this.DockInsets.right = Math.Max(this.DockInsets.right, num);
 							break;
 						case Docked.Bottom:
-							this.DockInsets.bottom = num;
+							this.DockInsets.bottom = Math.Max(this.DockInsets.bottom, num);
 							break;
 						}
 					}

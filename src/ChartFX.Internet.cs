@@ -413,6 +413,10 @@ namespace SysaVo.ChartFX.Internet.Server
                 this.DrawText( graphicsex, textRect, titleTop, titleFontSize, title, textColor, offset );
                 this.DrawText( graphicsex, textRect, -1, messageFontSize, message, textColor, offset );
             }
+            else if (imageAttributes != null)
+            {
+                imageAttributes.Dispose();
+            }
             graphicsex.Graphics.ResetClip();
             return ( SysaVo.ChartFX.Base.AdornmentFlags ) 1;
         }

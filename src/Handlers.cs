@@ -124,6 +124,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				catch(IOException) {}	// File not found, or unable to read.
 				catch(System.UnauthorizedAccessException) {}	// Can't access this folder or file.
 				catch(System.Security.SecurityException) {}		// Same as above.
+				catch(System.Security.Policy.PolicyException) {}	// Refused by the security policy.
 				catch(BadImageFormatException) {}	// Not a DLL but otherwise readable.
 
 			}	// foreach path in string[] of found filenames
@@ -268,9 +269,12 @@ namespace SysaVo.ChartFX.Internet.Server
 				return;
 			
 
-			GraphicsPath gpTemp = new GraphicsPath(gp.PathPoints, gp.PathTypes);
-			gpTemp.Flatten(new Matrix(), m_lse);
-			AddPolygonF(gpTemp.PathPoints);
+			using(GraphicsPath gpTemp = new GraphicsPath(gp.PathPoints, gp.PathTypes))
+			using(Matrix matrix = new Matrix())
+			{
+				gpTemp.Flatten(matrix, m_lse);
+				AddPolygonF(gpTemp.PathPoints);
+			}
 		}
 
 		internal void AddCircle(int x, int y, int w, int h)

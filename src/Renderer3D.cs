@@ -1373,6 +1373,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 					gp.AddArc(rHole.Left - 1, rHole.Top - 1, rHole.Width + 2, rHole.Height + 2, (float)dStartAngle, (float)dSweepAngle);
 					gp.AddArc(r2.Left - 1, r2.Top - 1, r2.Width + 2, r2.Height + 2, (float)(dStartAngle + dSweepAngle), (float)(-dSweepAngle));
 					gp.CloseFigure();
+					gx.FillPath(brushUsed, gp);
 					if (((int)flag3D & Flag3DOutline) != 0)
 						gx.DrawPath(pen, gp);
 					else {
@@ -1380,7 +1381,6 @@ namespace SysaVo.ChartFX.Internet.Server {
 						gx.DrawArc(pen, rHole.Left, rHole.Top, rHole.Width, rHole.Height,
 							dStartAngle + dSweepAngle, -dSweepAngle);
 					}
-					gx.FillPath(brushUsed, gp);
 					gp.Dispose();
 				}
 			}

@@ -114,6 +114,8 @@ namespace SysaVo.ChartFX.Internet.Server
 				streamWriter.Write("document.write('");
 				bStartLine = false;
 			}
+			if (s != null) // the markup goes into a single-quoted script string
+				s = s.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
 			streamWriter.Write(s);
 		}
 

@@ -297,7 +297,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		internal static object GetResourceObjectFromSet(ResourceSet resources, string name, bool ignoreCase)
 		{
-			object obj = resources.GetObject(name, true);
+			object obj = resources.GetObject(name, ignoreCase);
 			if( obj == null )
 				return null;
 			return obj;
@@ -855,7 +855,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <returns>A string representation containing the formatted text</returns>
 		internal static string EncodeInfoString(CultureInfo culture, string src, GetInfoStringFlag flags)
 		{
-			if( (flags & (GetInfoStringFlag.SubstituteSpace | GetInfoStringFlag.EncodeHexHtml | GetInfoStringFlag.EncodeHtml)) == 0)
+			if( (flags & (GetInfoStringFlag.SubstituteSpace | GetInfoStringFlag.EncodeHexHtml | GetInfoStringFlag.EncodeHtml | GetInfoStringFlag.NewlineFormat)) == 0)
 				return src;
 
 			int len = src.Length;
@@ -941,13 +941,16 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal static object CreateInstanceFromTypeName(string s)
 		{
 			string[] strSplit = s.Split(new Char[] { ',' });
+			if(strSplit.Length < 2) return null;
 
 			try 
 			{		
 				Assembly assem = System.Reflection.Assembly.LoadWithPartialName(strSplit[1].Trim());
+				if(assem == null) return null;
 				Type type = assem.GetType(strSplit[0].Trim(), false, true);
 				if(type == null) return null;
 				ConstructorInfo constInfo = type.GetConstructor(Type.EmptyTypes);
+				if(constInfo == null) return null;
 				return constInfo.Invoke(BindingFlags.Default, null, null, CultureInfo.CurrentCulture); 
 			}
 			catch(IOException) 
@@ -1076,6 +1079,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 
 			gfx.Graphics.DrawImage(image, rtDest, 0, 0, imShT, imShK, GraphicsUnit.Pixel, ia);
+			ia.Dispose();
 		}
 
 		internal static double LogBase(double var, double org)

@@ -252,5 +252,15 @@ namespace ChartFX.Internet.Tests
 				Assert.True(top.R > 200 && bottom.R < 80 && bottom.B > 100, top + " " + bottom);
 			}
 		}
+
+		// J15: an object named by "type, assembly", or null where there is none to make
+		[Fact]
+		public void ATypeNameGivesItsObjectOrNull()
+		{
+			Assert.IsType<ImageBorder>(RenderHelpers.CreateInstanceFromTypeName("SysaVo.ChartFX.Borders.ImageBorder, " + typeof(ImageBorder).Assembly.GetName().Name));
+			Assert.Null(RenderHelpers.CreateInstanceFromTypeName("SysaVo.ChartFX.Borders.ImageBorder"));
+			Assert.Null(RenderHelpers.CreateInstanceFromTypeName("System.String, mscorlib"));
+			Assert.Null(RenderHelpers.CreateInstanceFromTypeName("Some.Type, NoSuchAssembly"));
+		}
 	}
 }

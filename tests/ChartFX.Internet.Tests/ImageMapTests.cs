@@ -114,5 +114,11 @@ namespace ChartFX.Internet.Tests
 			Assert.DoesNotContain("ALT=", map);
 			Assert.Contains("HREF=\"target.aspx\"", map);
 		}
+
+		[Fact]
+		public void NewlineFormatAloneTurnsLineBreaksIntoBr()
+		{
+			Assert.Equal("North<br>Mar", RenderHelpers.EncodeInfoString(System.Globalization.CultureInfo.InvariantCulture, "North\r\nMar", GetInfoStringFlag.NewlineFormat));
+		}
 	}
 }

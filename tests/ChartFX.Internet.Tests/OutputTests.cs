@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
+using SysaVo.ChartFX.Base;
 using SysaVo.ChartFX.Internet.Server;
 using Xunit;
 
@@ -103,6 +104,21 @@ namespace ChartFX.Internet.Tests
 			Match script = Regex.Match(ImageMapTests.Html(chart), "<script src=\"/ChartFXTemp/([^\"/]+\\.js)\"></script>");
 			string js = File.ReadAllText(TempFile(script.Groups[1].Value));
 			Assert.Matches("^function cfx_replaceSales\\(\\) \\{\r?\ndocument\\.write\\('<IMG SRC=\"[^\"']+\\.png\"[^']*>'\\);\r?\n\\}\r?\n$", js);
+		}
+
+		[Fact]
+		public void ScriptWrapperEscapesQuotesBackslashesAndLineBreaksOfTheMarkup()
+		{
+			IOutputWriter wrapper = new ScriptWrapperWriter(new ImageOutputWriter());
+			OutputInfo info = new OutputInfo();
+			info.sID = "Sales";
+			info.chartServer = new ChartServer();
+			StringWriter page = new StringWriter();
+			wrapper.StartStream(null, new TextWriterOutput(page), info);
+			((OutputText)wrapper).WriteLine("<IMG ALT=\"Bob's\r\nC:\\tmp\">");
+			wrapper.EndStream(null, new TextWriterOutput(page), info);
+			string js = File.ReadAllText(TempFile(Regex.Match(page.ToString(), "[^\"/]+\\.js").Value));
+			Assert.Contains("document.write('<IMG ALT=\"Bob\\'s\\r\\nC:\\\\tmp\">');", js);
 		}
 	}
 }
