@@ -146,5 +146,11 @@ namespace ChartFX.Internet.Tests
 				Thread.CurrentThread.CurrentCulture = culture;
 			}
 		}
+
+		[Fact]
+		public void NewlineFormatAloneTurnsLineBreaksIntoBr()
+		{
+			Assert.Equal("North<br>Mar", RenderHelpers.EncodeInfoString(CultureInfo.InvariantCulture, "North\r\nMar", GetInfoStringFlag.NewlineFormat));
+		}
 	}
 }
