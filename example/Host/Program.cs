@@ -73,12 +73,12 @@ namespace ChartFX.Example
 		}
 
 		public override string GetHttpVerbName() { return context.Request.HttpMethod; }
-		public override string GetUriPath() { return context.Request.Url.AbsolutePath; }
-		public override string GetFilePath() { return context.Request.Url.AbsolutePath; }
+		public override string GetUriPath() { return context.Request.Url.LocalPath; }
+		public override string GetFilePath() { return context.Request.Url.LocalPath; }
 		public override string GetPathInfo() { return ""; }
 		public override string GetFilePathTranslated()
 		{
-			return Path.Combine(HttpRuntime.AppDomainAppPath, context.Request.Url.AbsolutePath.TrimStart('/').Replace('/', Path.DirectorySeparatorChar));
+			return Path.Combine(HttpRuntime.AppDomainAppPath, context.Request.Url.LocalPath.TrimStart('/').Replace('/', Path.DirectorySeparatorChar));
 		}
 		public override string GetRawUrl() { return context.Request.RawUrl; }
 		public override string GetRemoteAddress() { return context.Request.RemoteEndPoint.Address.ToString(); }
@@ -122,7 +122,7 @@ namespace ChartFX.Example
 			if (string.Equals(name, "Content-Type", StringComparison.OrdinalIgnoreCase))
 				context.Response.ContentType = value;
 			else
-				context.Response.Headers[name] = value;
+				context.Response.AppendHeader(name, value);
 		}
 
 		public override void SendResponseFromMemory(byte[] data, int length)

@@ -484,7 +484,7 @@ namespace SysaVo.ChartFX.Internet.Server.Design
 			}
 			
 			//add the string statement
-			sb.AppendFormat (" {0}=\"{1}\"", propName, objValue.ToString ());
+			sb.AppendFormat (" {0}=\"{1}\"", propName, System.Web.HttpUtility.HtmlAttributeEncode (objValue.ToString ()));
 		}
 		
 		bool PersistData (XmlNode node, Object objInstance, StringBuilder sb, int collectionIndex, string addPrefix)
@@ -604,6 +604,8 @@ namespace SysaVo.ChartFX.Internet.Server.Design
 					if (this.PersistData (subNode, objValue, sb, currentIndex, persistNameString))
 					{
 						bReturn = true;
+						//the parent's opening tag is written now
+						persistNameString = null;
 					}
 					//increment the index of the collection
 					currentIndex++;

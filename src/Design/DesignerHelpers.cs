@@ -147,6 +147,7 @@ struct DesignerHelpers
 		p.StartInfo.FileName = sFile;
 		p.StartInfo.UseShellExecute = true;
 		p.Start();
+		p.Dispose();
 	}
 
 	/// <summary>

@@ -58,7 +58,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 			}
 
 			double bd = data[0];
-			double bg = bd + (r.NextDouble() + m_increment);
+			double bg = bd + (r.NextDouble() * m_increment);
 			data[iValue1] = bd;
 			data[iValue2] = bg;
 			data[iNotRandomValue] = bd + r.NextDouble() * (bg - bd);

@@ -612,7 +612,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 				Point3D p;
 				p.x = fromX;
 				p.y = fromY;
-				p.z = toZ;
+				p.z = fromZ;
 				Point ps = paint.m_px3D.Proyect(ref p);
 				paint.ShowPointLabel(ref ps, index != nVal);
 			}

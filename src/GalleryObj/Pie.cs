@@ -175,7 +175,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
             }
         }
         
-        [EldevexDescription("Pie.DoughnutThickness"), DefaultValue(50), NotifyParentProperty(true)]
+        [EldevexDescription("Pie.DoughnutThickness"), DefaultValue((short)50), NotifyParentProperty(true)]
         public short DoughnutThickness {
             get {
                 return m_sDoughnutPercentage;
@@ -186,7 +186,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
             }
         }
 
-        [EldevexDescription("Pie.LineBreak"), DefaultValue(10), NotifyParentProperty(true)]
+        [EldevexDescription("Pie.LineBreak"), DefaultValue((short)10), NotifyParentProperty(true)]
         public short LineBreak {
             get {
                 return m_sDoughnutLineBreak;
@@ -650,6 +650,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
             }
             if( bClipRegion ) {
                 pm.m_gx.Clip = rgnOld;
+                rgnOld.Dispose();
                 rgnClip.Dispose();
             }
             pm.m_nValues -= nPoints - 1;
@@ -719,8 +720,8 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
                             RenderHelpers.GetPolarPointRounded( a, szH + ppOffX, szV + ppOffY, 0, 0, out x1, out y1 );
                             distanceO = (int)Math.Sqrt( (double) (x1*x1 + y1*y1) );
                             if( nGallery == (int) Gallery.Doughnut ) {
-                                ppOffX += szH * (int) m_sDoughnutPercentage / 100;
-                                ppOffY += szV * (int) m_sDoughnutPercentage / 100;
+                                ppOffX += szH - szH * (int) m_sDoughnutPercentage / 100;
+                                ppOffY += szV - szV * (int) m_sDoughnutPercentage / 100;
                             }
                             if( ppOffX != 0 || ppOffY != 0 ) {
                                 RenderHelpers.GetPolarPointRounded( a, ppOffX, ppOffY, 0, 0, out x1, out y1 );

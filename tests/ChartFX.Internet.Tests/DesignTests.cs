@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml;
 using SysaVo.ChartFX.Base;
 using SysaVo.ChartFX.Internet.Server;
 using SysaVo.ChartFX.Internet.Server.Design;
@@ -126,6 +127,38 @@ namespace ChartFX.Internet.Tests
 			red.Color = Color.Red;
 			chart.BorderObject = red;
 			Assert.Contains("<Extensions><SysaVo.ChartFX.Base.DefaultBorder Color=\"Red\">", BorderMarkup(chart));
+		}
+
+		// one element of the page's inner markup, as GetPersistInnerHtml reads it as XML and writes it back
+		static string InnerMarkup(Chart chart, string xml)
+		{
+			ChartDesigner designer = Designer();
+			designer.tagPrefix = "chartfx:";
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml(xml);
+			StringBuilder sb = new StringBuilder();
+			typeof(ChartDesigner).GetMethod("PersistData", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(designer, new object[] { doc.DocumentElement, chart, sb, 0, null });
+			return sb.ToString();
+		}
+
+		[Fact]
+		public void AValueIsWrittenBackIntoTheMarkupAsItWasRead()
+		{
+			Chart chart = new Chart();
+			chart.Titles[0].Text = "Sales & \"costs\"";
+			Assert.Contains("<chartfx:TitleDockable Text=\"Sales &amp; &quot;costs&quot;\">",
+				InnerMarkup(chart, "<Titles><TitleDockable Text=\"Sales &amp; &quot;costs&quot;\" /></Titles>"));
+		}
+
+		[Fact]
+		public void ASubObjectWithTwoWrittenChildrenIsOpenedOnce()
+		{
+			Chart chart = new Chart();
+			chart.AxisY.Grid.Color = Color.Red;
+			chart.AxisY.MinorGrid.Color = Color.Blue;
+			Assert.Equal("\r\n<AxisY><Grid Color=\"Red\"></Grid>\r\n<MinorGrid Color=\"Blue\"></MinorGrid>\r\n</AxisY>\r\n",
+				InnerMarkup(chart, "<AxisY><Grid Color=\"Red\" /><MinorGrid Color=\"Blue\" /></AxisY>"));
 		}
 
 		// PreFilterProperties replaces DataSource with the designer's binding expression, keeping the chart's attributes

@@ -190,6 +190,24 @@ namespace ChartFX.Internet.Tests
 			}
 		}
 
+		// a click in a doughnut's hole hits no slice, a click on its ring hits one, whatever the ring's thickness
+		[Fact]
+		public void ADoughnutsHitTestFindsTheRingItPaints()
+		{
+			Chart chart = SeriesPaintTests.WithValues(Gallery.Doughnut, new double[] { 10, 20, 30, 40 });
+			IGalleryTypeHitTest pie = (Pie)chart.GalleryObj;
+			((Pie)pie).DoughnutThickness = 20;
+			chart.PaintImage(new Size(400, 300)).Dispose();
+			Rectangle plot = chart.WP.m_rcChart;
+			RenderContext pm = new RenderContext(chart, true, false);
+			pm.m_rcChart = plot;
+			pm.SelectSeries(0);
+			int x = plot.Left + plot.Width / 2, y = plot.Top + plot.Height / 2, r = plot.Height / 2;
+			IUIObject uio = null;
+			Assert.False(pie.HitTest((int)Gallery.Doughnut, pm, x + r / 2, y, ref uio));
+			Assert.True(pie.HitTest((int)Gallery.Doughnut, pm, x + r * 9 / 10, y, ref uio));
+		}
+
 		static int DarkPixels(Chart chart)
 		{
 			int dark = 0;
