@@ -269,7 +269,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				iNewNumSeries = seriesCount;
 				maxPoint = pointCount;
 				dataFlags |= DrawOptions.PointLabelUseCount;
-				iNewNumPoints = pointCount + n2;
+				iNewNumPoints = pointCount + (n2 == -1 ? iNewNumPoints : n2);
 			}
 
 			if ((uDataOperation & COD.OptimizeNoRefresh) == 0) 

@@ -572,6 +572,7 @@ namespace SysaVo.ChartFX.Internet.Server
             //
             rcLine.Y=m_rShown.Bottom;
             gx.FillRectangle(gridBrush,rcLine);
+            if(drawTextAlternate!=drawText)drawTextAlternate.Dispose();
             drawText.Dispose();
             gridBrush.Dispose();
             if(alternateBrush!=null)alternateBrush.Dispose();
@@ -614,7 +615,7 @@ namespace SysaVo.ChartFX.Internet.Server
                     if(rcMain.X>rClip.Right)break;
                     //
                     rcLine.X=rcMain.X;
-                    if(m_interlaced==Interlaced.Vertical && nColumn%2==0)
+                    if(m_interlaced==Interlaced.Vertical && nColumn%2==1)
                         gx.FillRectangle(alternateBrush,rcLine.X+1,m_rShown.Y+1,m_nCellWidth,m_rShown.Height-1);
                     //
                     gx.FillRectangle(gridBrush,rcLine);

@@ -138,6 +138,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				if(provider != null)
 				{
 					// IDataProvider
+					UnsetDataHandler();
 					m_DataSource = value;
 					if((provider.Flags & DataProviderFlags.Dynamic) == 0)
 						RefreshData(true);
@@ -254,8 +255,8 @@ namespace SysaVo.ChartFX.Internet.Server
 							dt = DataKind.X;
 					}
 					else if((m_DataStyle & DataStyle.First2ValuesXY) != 0)
-						if((nValueCount&1) == 0)
-							dt = DataKind.Z;
+						if(nValueCount == 0)
+							dt = DataKind.X;
 					nValueCount++;
 				}
 				f_short_hand[i] = tc;
@@ -714,6 +715,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			m_Chart.CloseData(COD.VALUES|declare_userbuff);
 			if(xCount > 0)
 				m_Chart.CloseData(COD.XVALUES|declare_userbuff);
+			if(zCount > 0)
+				m_Chart.CloseData(COD.ZVALUES|declare_userbuff);
 
 			if(m_Chart.DataArray != null)
 			{

@@ -118,7 +118,7 @@ public class TextProvider : IDataProvider
 			dateFormat = culture.DateTimeFormat.ShortDatePattern;
 
 		m_sLine = m_reader.ReadLine();
-		char c = m_sLine[0];
+		char c = String.IsNullOrEmpty(m_sLine) ? '\0' : m_sLine[0];
 		foreach(char cSep in m_rgSeparators)
 		{
 			if (c == cSep)
@@ -130,7 +130,7 @@ public class TextProvider : IDataProvider
 
 		ArrayList al = new ArrayList();
 		bool bAllStrings = true;
-		nEnd = m_sLine.Length;
+		nEnd = m_sLine == null ? 0 : m_sLine.Length;
 		nPos = 0;
 		int nField = 0;
 		if (bHeaders)
@@ -159,7 +159,7 @@ public class TextProvider : IDataProvider
 		if (bAllStrings || m_bHeaders)
 		{
 			m_sLine = m_reader.ReadLine();
-			nEnd = m_sLine.Length;
+			nEnd = m_sLine == null ? 0 : m_sLine.Length;
 			nPos = 0;
 			nField = 0;
 			if (bHeaders)
@@ -168,7 +168,7 @@ public class TextProvider : IDataProvider
 				nField ++;
 			}
 			Type x;
-			while (nField < m_nFields)
+			while (m_sLine != null && nField < m_nFields)
 			{
 				ct = ReadField(m_sLine, nEnd, ref nPos, true);
 				x = GetFieldType(ct);

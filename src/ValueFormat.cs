@@ -51,6 +51,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				if (!serializing)
 				{
 					customFormatString = null;
+					m_f &= ~FormatFlags.HasCustomFormat;
 					m_iformatIndex = -1;
 				}
 				parent.Serialize("CustomFormat", ref customFormatString, null);

@@ -343,7 +343,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			return type != null ? ReflectionHelper.CreateObject(type, createDelegate) : null;
 		}
 
-		// a type by its full name, or by a short name of the chart's or the Base namespace
+		// a type by its full name, or by a short name of the chart's or the Base namespace; only a type that the chart's
+		// documents name is given (IsChartType)
 		private Type FindType(string typeName, string assemblyName)
 		{
 			if (typeName == null || typeName.Length == 0)
@@ -359,7 +360,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				{
 					Type loaded = Type.GetType(typeName + ", " + assemblyName, false);
 					if (loaded != null)
-						return loaded;
+						return IsChartType(loaded) ? loaded : null;
 				}
 			}
 			Type type = ReflectionHelper.FindType(assembly, typeName);
@@ -369,7 +370,23 @@ namespace SysaVo.ChartFX.Internet.Server
 				type = ReflectionHelper.FindType(assembly, typeof(IPersistable).Namespace + "." + typeName);
 			if (type == null)
 				type = Type.GetType(typeName, false);
-			return type;
+			return type != null && IsChartType(type) ? type : null;
+		}
+
+		// a type of this library (its Base types and the borders too), a value or a string of the framework or an array
+		// of them, or a type made for the chart (it implements an interface of this library, as an adornment does)
+		private static bool IsChartType(Type type)
+		{
+			Assembly library = typeof(XmlPersistReader).Assembly;
+			Type element = type.IsArray ? type.GetElementType() : type;
+			if (element.Assembly == library || (element.Assembly == typeof(object).Assembly && (element.IsValueType || element == typeof(string))))
+				return true;
+			foreach (Type face in element.GetInterfaces())
+			{
+				if (face.Assembly == library)
+					return true;
+			}
+			return false;
 		}
 	}
 }

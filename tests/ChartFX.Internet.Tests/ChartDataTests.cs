@@ -59,6 +59,22 @@ namespace ChartFX.Internet.Tests
 		}
 
 		[Fact]
+		public void PointsAppendedWithoutACountFollowTheOldOnes()
+		{
+			Chart chart = new Chart();
+			chart.OpenData(COD.Values, 1, 2);
+			chart.Values[0, 0] = 1;
+			chart.Values[0, 1] = 2;
+			chart.CloseData(COD.Values);
+			chart.OpenData(COD.Values | COD.Append, 1, -1);
+			chart.Values[0, 0] = 3;
+			chart.CloseData(COD.Values);
+
+			Assert.Equal(3, chart.VN.Points);
+			Assert.Equal(new double[] { 1, 2, 3 }, new[] { chart.Values[0, 0], chart.Values[0, 1], chart.Values[0, 2] });
+		}
+
+		[Fact]
 		public void HiddenValuesStayHidden()
 		{
 			Chart chart = new Chart();

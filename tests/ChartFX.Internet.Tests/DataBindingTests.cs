@@ -79,6 +79,44 @@ namespace ChartFX.Internet.Tests
 			AssertSales(chart);
 		}
 
+		// a gallery of the page's own that is told of each channel of data closed
+		class ChannelsGallery : IGalleryType, IGalleryTypeEx
+		{
+			public System.Collections.Generic.List<COD> Closed = new System.Collections.Generic.List<COD>();
+			public bool ConvertData(int index, COD channel) { Closed.Add(channel); return false; }
+			public void Reset() { }
+			public int GetNumSeries(int index) { return 0; }
+			public GalleryProp GetProperties(int index) { return GalleryProp.None; }
+			public object GetAttr(int index, GalleryAttribute attr, int n, PaintMarkBase pm) { return null; }
+			public void Paint(int index, PaintMarkBase pm, out int nextSeries, out int nextPoint) { nextSeries = 0; nextPoint = 1; }
+		}
+
+		[Fact]
+		public void TheFirstValueColumnIsXAndAZColumnIsClosedLikeTheOthers()
+		{
+			// First2ValuesXY: the first number column is the X of every series, the others are the series
+			DataTable table = new DataTable();
+			table.Columns.Add("X", typeof(double));
+			table.Columns.Add("A", typeof(double));
+			table.Columns.Add("B", typeof(double));
+			table.Rows.Add(1.5, 10.0, 20.0);
+			table.Rows.Add(2.5, 11.0, 21.0);
+			Chart chart = new Chart();
+			chart.DataSourceSettings.DataStyle = DataStyle.First2ValuesXY;
+			chart.DataSource = table;
+			Assert.Equal(2, chart.VN.Series);
+			Assert.Equal(new double[] { 11, 21, 2.5, 2.5 }, new[] { chart.Values[0, 1], chart.Values[1, 1], chart.XValues[0, 1], chart.XValues[1, 1] });
+
+			// a column typed Z fills the initial values, and its channel is closed as the values' is
+			ChannelsGallery gallery = new ChannelsGallery();
+			chart = new Chart();
+			chart.GalleryObj = gallery;
+			chart.DataSourceSettings.DataType[0] = DataType.Z;
+			chart.DataSource = table;
+			Assert.Equal(2.5, chart.IniValues[0, 1]);
+			Assert.Equal(new[] { COD.VALUES, COD.ZVALUES }, gallery.Closed.ToArray());
+		}
+
 		[Fact]
 		public void ColumnTypesNullsAndAResetTableFollowTheSettings()
 		{

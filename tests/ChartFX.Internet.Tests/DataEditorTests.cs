@@ -71,6 +71,29 @@ namespace ChartFX.Internet.Tests
 		}
 
 		[Fact]
+		public void InterlacedColumnsGetTheAlternateBackgroundAndTextTogether()
+		{
+			Chart chart = BarChart();
+			chart.DataEditor.Visible = true;
+			chart.DataEditor.Interlaced = Interlaced.Vertical;
+			chart.DataEditor.BackColorDataAlternate = Color.Yellow;
+			chart.DataEditor.TextColorDataAlternate = Color.Magenta;
+			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
+			{
+				Rectangle grid = ((DockableBar)chart.XD).Bounds;
+				int magenta = 0;
+				for (int x = grid.Left; x < grid.Right; x++)
+				{
+					Rectangle column = new Rectangle(x, grid.Top, 1, grid.Height);
+					int n = Count(bitmap, column, c => c.R > 200 && c.G < 80 && c.B > 200);
+					magenta += n;
+					Assert.True(n == 0 || Count(bitmap, column, c => c.ToArgb() == Color.Yellow.ToArgb()) > 0, "alternate text off the alternate background at x " + x);
+				}
+				Assert.True(magenta > 10);
+			}
+		}
+
+		[Fact]
 		public void DockedRightTheGridSitsBesideThePlot()
 		{
 			Chart chart = BarChart();

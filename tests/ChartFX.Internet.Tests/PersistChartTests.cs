@@ -142,6 +142,7 @@ namespace ChartFX.Internet.Tests
 			Chart target = Customized();
 			target.Titles[1].Text = "Second";
 			target.PointLabels = true;
+			target.AxisY.LabelsFormat.CustomFormat = "0.000";
 			byte[] xml = Export(new Chart(), FileFormat.XML);
 
 			target.Import(FileFormat.XML, new MemoryStream(xml));
@@ -152,6 +153,30 @@ namespace ChartFX.Internet.Tests
 			Assert.Equal(Gallery.Lines, target.Gallery);
 			Assert.Equal(100, target.AxisY.Max);
 			Assert.Equal(0, target.VM.Series);
+			Assert.Equal(new Chart().AxisY.LabelsFormat.FormatNumber(1.5), target.AxisY.LabelsFormat.FormatNumber(1.5));
+		}
+
+		// a border of the page's own, and a class that is not made for the chart
+		public class PageBorder : SysaVo.ChartFX.Borders.ImageBorder
+		{
+		}
+
+		public class Probe
+		{
+			public static int Made;
+			public Probe() { Made++; }
+		}
+
+		[Fact]
+		public void TheReaderCreatesOnlyTypesMadeForTheChart()
+		{
+			Chart chart = new Chart();
+			chart.BorderObject = new PageBorder();
+			Assert.IsType<PageBorder>(Import(Export(chart, FileFormat.XML), FileFormat.XML).BorderObject);
+
+			string xml = "<ChartFX><_ADORNMENT type=\"" + typeof(Probe) + "\" assembly=\"" + typeof(Probe).Assembly.GetName().Name + "\"/></ChartFX>";
+			Import(Encoding.UTF8.GetBytes(xml), FileFormat.XML);
+			Assert.Equal(0, Probe.Made);
 		}
 
 		[Fact]

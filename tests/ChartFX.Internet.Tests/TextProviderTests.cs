@@ -30,5 +30,13 @@ namespace ChartFX.Internet.Tests
 			Assert.Equal(new object[] { "Jan", 10.5, 5.0 }, rows[0]);
 			Assert.Equal(new object[] { "Feb, late", 20.0, -7.0 }, rows[1]);
 		}
+
+		[Fact]
+		public void AFileOfHeadersAloneGivesAnEmptyChart()
+		{
+			Chart chart = new Chart();
+			chart.DataSource = new TextProvider(new StringReader("Sales,Costs\n"));
+			Assert.Equal(0, chart.VN.Points);
+		}
 	}
 }
