@@ -52,6 +52,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal int dataOffset;
 		internal int labelOffset;
 		internal int maxPoint;
+		private int appendBase;	// the points there were before an append that is not real-time
 		internal int pendingSeries;
 		internal int pendingPoints;
 		private ItemStates pendingEffects;
@@ -267,7 +268,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			{
 				addedPoints = iNewNumPoints;
 				iNewNumSeries = seriesCount;
-				maxPoint = pointCount;
+				maxPoint = appendBase = pointCount;
 				dataFlags |= DrawOptions.PointLabelUseCount;
 				iNewNumPoints = pointCount + (n2 == -1 ? iNewNumPoints : n2);
 			}
@@ -441,7 +442,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				return nPointNow;
 			}
 			if ((dataFlags & DrawOptions.PointLabelUseCount) != 0) 
-				nPointNow += maxPoint;
+				nPointNow += appendBase;
 			return nPointNow;
 		}
 

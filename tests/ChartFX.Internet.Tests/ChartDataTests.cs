@@ -68,10 +68,11 @@ namespace ChartFX.Internet.Tests
 			chart.CloseData(COD.Values);
 			chart.OpenData(COD.Values | COD.Append, 1, -1);
 			chart.Values[0, 0] = 3;
+			chart.Values[0, 1] = 4;
 			chart.CloseData(COD.Values);
 
-			Assert.Equal(3, chart.VN.Points);
-			Assert.Equal(new double[] { 1, 2, 3 }, new[] { chart.Values[0, 0], chart.Values[0, 1], chart.Values[0, 2] });
+			Assert.Equal(4, chart.VN.Points);
+			Assert.Equal(new double[] { 1, 2, 3, 4 }, new[] { chart.Values[0, 0], chart.Values[0, 1], chart.Values[0, 2], chart.Values[0, 3] });
 		}
 
 		[Fact]
