@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J7: a point's own colour, the first matching condition's attributes, and the user legend of the conditions
+	// a point's own colour, the first matching condition's attributes, and the user legend of the conditions
 	public class AttributesTests
 	{
 		static Chart BarChart(params double[] values)

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J5: the scale of the axes, as the data and the code set it (no picture needed)
+	// the scale of the axes, as the data and the code set it (no picture needed)
 	public class AxisScaleTests
 	{
 		static Chart ChartWith(params double[] values)

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J2: data put in by code through the chart
+	// data put in by code through the chart
 	public class ChartDataTests
 	{
 		static Chart ChartWithData()

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J3: a data source bound to the chart becomes series, labels and X values
+	// a data source bound to the chart becomes series, labels and X values
 	public class DataBindingTests
 	{
 		static DataTable SalesTable()

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J13: the data editor's grid drawn in the picture beside the plot
+	// the data editor's grid drawn in the picture beside the plot
 	public class DataEditorTests
 	{
 		static Chart BarChart()

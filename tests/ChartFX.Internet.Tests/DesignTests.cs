@@ -15,7 +15,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J16: what the designer asks of the chart. Mono's ControlDesigner cannot be created (its constructor throws
+	// what the designer asks of the chart. Mono's ControlDesigner cannot be created (its constructor throws
 	// NotImplementedException), so these go through the chart's members the way ChartDesigner calls them.
 	public class DesignTests
 	{

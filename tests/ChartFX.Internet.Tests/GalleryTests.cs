@@ -126,7 +126,7 @@ namespace ChartFX.Internet.Tests
 			return chart;
 		}
 
-		// J4: the galleries that stand on axes draw their labels left of the plot; Pie and Pyramid draw no axes
+		// the galleries that stand on axes draw their labels left of the plot; Pie and Pyramid draw no axes
 		[Theory]
 		[InlineData(Gallery.Curve, true)]
 		[InlineData(Gallery.Bubble, true)]
@@ -245,7 +245,7 @@ namespace ChartFX.Internet.Tests
 			}
 		}
 
-		// J15: a border and a background in the Extensions markup become the chart's and frame its picture
+		// a border and a background in the Extensions markup become the chart's and frame its picture
 		[Fact]
 		public void ABorderAndABackgroundOfTheExtensionsMarkupFrameThePicture()
 		{
@@ -271,7 +271,7 @@ namespace ChartFX.Internet.Tests
 			}
 		}
 
-		// J15: an object named by "type, assembly", or null where there is none to make
+		// an object named by "type, assembly", or null where there is none to make
 		[Fact]
 		public void ATypeNameGivesItsObjectOrNull()
 		{

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J9: the image map gives each point and title with a link or tooltip an AREA with its coordinates, link and ALT text
+	// the image map gives each point and title with a link or tooltip an AREA with its coordinates, link and ALT text
 	public class ImageMapTests
 	{
 		internal static Chart SalesChart()

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J1 and J5: the chart painted into a picture: the plot area inside the margins, the axes and their labels in the
+	// the chart painted into a picture: the plot area inside the margins, the axes and their labels in the
 	// margins at the pixels of their scale, and the trial watermark
 	public class LayoutTests
 	{

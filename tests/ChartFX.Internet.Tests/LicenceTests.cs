@@ -14,7 +14,7 @@ namespace ChartFX.Internet.Tests
 	{
 	}
 
-	// J17: the licence a chart gets from the key beside the application, the fingerprints a key is bound to, and the
+	// the licence a chart gets from the key beside the application, the fingerprints a key is bound to, and the
 	// DevStudio promo
 	[Collection("Licence file")]
 	public class LicenceTests

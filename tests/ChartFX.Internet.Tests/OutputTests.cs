@@ -11,7 +11,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J11: the chosen writer's tag and file: a JPEG picture with its IMG, the client charts' OBJECT tags with their data
+	// the chosen writer's tag and file: a JPEG picture with its IMG, the client charts' OBJECT tags with their data
 	public class OutputTests
 	{
 		static string TempFile(string url)

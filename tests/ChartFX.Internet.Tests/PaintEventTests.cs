@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J14: the page's handlers draw on the picture or change its labels; Handled skips the chart's own drawing
+	// the page's handlers draw on the picture or change its labels; Handled skips the chart's own drawing
 	public class PaintEventTests
 	{
 		static readonly Size ImageSize = new Size(300, 180);

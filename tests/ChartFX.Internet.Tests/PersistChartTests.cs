@@ -10,7 +10,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J12: the chart saved and loaded (Export / Import), and reset to its defaults
+	// the chart saved and loaded (Export / Import), and reset to its defaults
 	public class PersistChartTests
 	{
 		static Chart Customized()

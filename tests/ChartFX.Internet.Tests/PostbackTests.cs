@@ -9,7 +9,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J10: a click on an area posts back, and the chart's Click event gets the series, point and hit type;
+	// a click on an area posts back, and the chart's Click event gets the series, point and hit type;
 	// the personalization arguments raise Personalized and reset the chart
 	public class PostbackTests
 	{

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J19: a real-time buffer keeps the last points; the loop-position line marks where the next one goes
+	// a real-time buffer keeps the last points; the loop-position line marks where the next one goes
 	public class RealTimeTests
 	{
 		// appends the values to series 0 and 1 (the second series holds the value + 100)

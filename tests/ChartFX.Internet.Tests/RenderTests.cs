@@ -10,7 +10,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J1: a page's chart gives an IMG with its MAP, and the IMG's file is a PNG of the chart
+	// a page's chart gives an IMG with its MAP, and the IMG's file is a PNG of the chart
 	public class RenderTests
 	{
 		[Fact]

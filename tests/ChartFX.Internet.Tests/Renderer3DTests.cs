@@ -43,7 +43,7 @@ namespace ChartFX.Internet.Tests
 			return n;
 		}
 
-		// J8: the turned view fits the bars into the plot; the angles and the perspective change the picture
+		// the turned view fits the bars into the plot; the angles and the perspective change the picture
 		[Fact]
 		public void TheTurnedViewFitsThePlotAndItsAnglesAndPerspectiveChangeIt()
 		{
@@ -83,7 +83,7 @@ namespace ChartFX.Internet.Tests
 			}
 		}
 
-		// J8: the turned view turns the axes with the bars: the grid moves with AngleY, and a bar of 12 reaches the grid line at 12
+		// the turned view turns the axes with the bars: the grid moves with AngleY, and a bar of 12 reaches the grid line at 12
 		[Fact]
 		public void TheTurnedViewTurnsTheAxesWithTheBars()
 		{
@@ -133,7 +133,7 @@ namespace ChartFX.Internet.Tests
 			Assert.NotEqual(firstRed[0], firstRed[1]);
 		}
 
-		// J8: in the turned view each series of a surface is a row as deep as a 3D chart's: a flat sheet of five rows shows its depth
+		// in the turned view each series of a surface is a row as deep as a 3D chart's: a flat sheet of five rows shows its depth
 		[Fact]
 		public void ASurfacesRowsGiveItDepthInTheTurnedView()
 		{
@@ -182,7 +182,7 @@ namespace ChartFX.Internet.Tests
 			return right < 0 ? Rectangle.Empty : Rectangle.FromLTRB(left, top, right + 1, bottom + 1);
 		}
 
-		// J8: a 3D pie is tilted, the more so the larger AngleX of the turned view
+		// a 3D pie is tilted, the more so the larger AngleX of the turned view
 		[Fact]
 		public void AThreeDPieIsTiltedByTheViewsAngle()
 		{

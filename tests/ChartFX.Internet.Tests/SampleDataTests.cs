@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J18: a chart without data at design time shows random data fitting its gallery
+	// a chart without data at design time shows random data fitting its gallery
 	public class SampleDataTests
 	{
 		// the pixels of the plot area that have the series' colour

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J4 (Lines, Bar) and J5: the series painted through their gallery at the pixels the axes give their values
+	// the series (Lines, Bar) painted through their gallery at the pixels the axes give their values
 	public class SeriesPaintTests
 	{
 		const int Width = 400, Height = 300;

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ChartFX.Internet.Tests
 {
-	// J6: stripes and constant lines drawn where their values put them on the Y axis
+	// stripes and constant lines drawn where their values put them on the Y axis
 	public class StripeConstantLineTests
 	{
 		[Fact]
