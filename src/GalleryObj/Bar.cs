@@ -16,15 +16,15 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 			return 1;
 		}
 
-		GalleryProp IGalleryType.GetProperties (int bPrimary) {
-			switch (bPrimary) {
-				case 2:
+		GalleryProp IGalleryType.GetProperties (int gallery) {
+			switch (gallery) {
+				case (int) Gallery.Bar:
 					return GalleryProp.XAxis | GalleryProp.YAxis | GalleryProp.InnerMarkers | GalleryProp.Legend 
 							| GalleryProp.Faces | GalleryProp.Borders | GalleryProp.MultiColor;
-				case 12:
+				case (int) Gallery.Cube:
 					return GalleryProp.YAxis | GalleryProp.InnerMarkers | GalleryProp.Legend 
 						| GalleryProp.Faces  | GalleryProp.MultiColor;
-				case 20:
+				case (int) Gallery.Gantt:
 					return GalleryProp.XAxis | GalleryProp.YAxis | GalleryProp.InnerMarkers 
 							| GalleryProp.Legend | GalleryProp.RoundedBars 
 							| GalleryProp.Faces | GalleryProp.Borders 

@@ -121,7 +121,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 		
 		GalleryProp IGalleryType.GetProperties (int nGallery) 
 		{
-			if (nGallery == 6)
+			if (nGallery == (int) Gallery.CurveArea)
 				return
 					GalleryProp.Filled |
 					GalleryProp.HasMarker |

@@ -36,7 +36,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 			return 1;
 		}
 		GalleryProp SysaVo.ChartFX.Base.IGalleryType.GetProperties(int index) {
-			return (GalleryProp)0x4E;
+			return GalleryProp.HasLineStyle | GalleryProp.Filled | GalleryProp.NeedsAllPoints | GalleryProp.Legend;
 		}
 		object SysaVo.ChartFX.Base.IGalleryType.GetAttr(int index,GalleryAttribute attr,int subtype,PaintMarkBase paint) {
 			switch (attr) {
@@ -681,7 +681,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 			return 1;
 		}
 		GalleryProp SysaVo.ChartFX.Base.IGalleryType.GetProperties(int index) {
-			return (GalleryProp)0x08C20901;
+			return GalleryProp.Expression | GalleryProp.Faces | GalleryProp.Points3D | GalleryProp.MultiColor | GalleryProp.Allows3D | GalleryProp.InnerMarkers | GalleryProp.Borders;
 		}
 		object SysaVo.ChartFX.Base.IGalleryType.GetAttr(int index,GalleryAttribute attr,int subtype,PaintMarkBase paint) {
 			switch (attr) {
@@ -826,7 +826,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 			return 1;
 		}
 		GalleryProp IGalleryType.GetProperties(int index){
-			return (GalleryProp)0x1660;
+			return GalleryProp.XAxis | GalleryProp.Legend | GalleryProp.YAxis | GalleryProp.HasMarker | GalleryProp.HasXYData;
 		}
 		object IGalleryType.GetAttr(int index,GalleryAttribute attr,int subtype,PaintMarkBase paint){
 			switch (attr) {

@@ -99,7 +99,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 					else
 						m_bBadData = ((m_iMin + nGalleriesSeries) > pm.m_nSerie) || ((m_iMin % nGalleriesSeries) != 0);
 
-					if (gallery == 9)
+					if (gallery == (int) Gallery.HighLow)
 						nDraw = m_iMin;
 					else 
 					{

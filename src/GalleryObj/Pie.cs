@@ -73,7 +73,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
         }
 
         GalleryProp IGalleryType.GetProperties( int nGallery ) {
-            return 	(GalleryProp)0x28420001 |
+            return 	GalleryProp.Expression | GalleryProp.MultiColor | GalleryProp.Allows3D | GalleryProp.Borders | GalleryProp.CanRotate |
                 ( ( m_flags & PieOptions.Stacked2 ) != 0 ? ( GalleryProp.Simple | GalleryProp.Elements ) : GalleryProp.UseForTables );
         }
 

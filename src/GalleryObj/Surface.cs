@@ -100,7 +100,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 		SysaVo.ChartFX.Base.GalleryProp
 		SysaVo.ChartFX.Base.IGalleryType.GetProperties( int nSeries )
 		{
-			if(nSeries == 10)
+			if(nSeries == (int) SysaVo.ChartFX.Base.Gallery.Surface)
 				return SysaVo.ChartFX.Base.GalleryProp.HasPoints | SysaVo.ChartFX.Base.GalleryProp.BordersStyle | SysaVo.ChartFX.Base.GalleryProp.BordersColor;
 			else
 				return SysaVo.ChartFX.Base.GalleryProp.HasPoints | SysaVo.ChartFX.Base.GalleryProp.Borders | SysaVo.ChartFX.Base.GalleryProp.BordersStyle | SysaVo.ChartFX.Base.GalleryProp.BordersColor;
