@@ -116,7 +116,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 				x1--;
 				xm--;
 				lFlags = (lFlags & ~(Face.XFace|Face.XFace2)) 
-					| (Face)(((uint)lFlags >> 2) & 0x000C0000) | (Face)(((uint) lFlags << 2) & 0x00300000);
+					| ((Face)((uint)lFlags >> 2) & Face.XFace) | ((Face)((uint) lFlags << 2) & Face.XFace2);
 			}
 			else {
 				if  (isPyramid) {

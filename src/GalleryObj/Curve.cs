@@ -252,8 +252,8 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 			else 
 			{
 				GraphicsExCaps gxa = pm.m_gx.Caps;
-				bGdiSmooth = (((int)gxa & (int)GraphicsExCaps.Antialiasing) != 0);
-				bFill      = (((int)gxa & (int)GraphicsExCaps.Path) != 0);
+				bGdiSmooth = ((gxa & GraphicsExCaps.Antialiasing) != 0);
+				bFill      = ((gxa & GraphicsExCaps.Path) != 0);
 			}
 			if (!m_bNative)
 				bGdiSmooth = false;
@@ -300,8 +300,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 
 			if (nDetectValue != m_nBorder)
 			{
-				int value = bDetection ? 1 : 0;
-				alClip.Add(value);	
+				alClip.Add(bDetection ? 1 : 0);	
 				alClip.Add(iClipStart);
 				alClip.Add(nDetectValue);
 				alClip.Add(m_nBorder);
@@ -597,8 +596,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 			double dYValue = dVar * polySeries[iPoints+1].Y + (1.0 - dVar) * polySeries[iPoints].Y;
 			double dCount = CalSlope(iPoints);
 			double dPow = dCount*dCount*(SplineValue(dVar) * splineKc[iPoints+1] + SplineValue(1.0 - dVar) * splineKc[iPoints]) / 6.0;
-			int iValue = (int) (dYValue + dPow);
-			return iValue;
+			return (int) (dYValue + dPow);
 		}
 
 	} // class Curve

@@ -718,7 +718,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 			int y0     	= rect.Top;
 			int y      	= 0;
 
-			Face face = (Face)((int)Face.Border|(int)paint.m_attributesThis.m_nBorderEffect);
+			Face face = Face.Border|paint.m_attributesThis.m_nBorderEffect;
 
 			int lastPlotY = rect.Height, lastPlotX = rect.Width;
 			int paX  = (rect.Right + rect.Left)/2;

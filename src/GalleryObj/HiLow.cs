@@ -111,7 +111,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 							nInd1 = pmData.GetDataIndex(1+m_iMin, pm.m_nCurVal);
 							nInd2 = pmData.GetDataIndex(2+m_iMin, pm.m_nCurVal);
 
-							m_bRising = ((double) data[nInd2] >= (double) data[nInd1]);
+							m_bRising = (data[nInd2] >= data[nInd1]);
 						}
 
 						if ((!bReverse && pm.m_nCurSer == m_iMin+2) || (bReverse && pm.m_nCurSer == m_iMin+1))
@@ -224,31 +224,31 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 						case Ohlc.Close:
 							if (bReverse) 
 							{
-								if ((double) values[iIndex2] > (double) values[iIndex3])
+								if (values[iIndex2] > values[iIndex3])
 									pm.m_nIndex = iIndex2;	// open
 								else
 									pm.m_nIndex = iIndex1;	// high
 							}
 							else
 								pm.m_nIndex = iIndex3;	// low
-							pm.m_dValue = Math.Max((double) values[iIndex2], (double) values[iIndex3]);
+							pm.m_dValue = Math.Max(values[iIndex2], values[iIndex3]);
 							break;
 
 						case Ohlc.Open:
 							if (bReverse)
 								pm.m_nIndex = iIndex2;	// open
 							else 
-								if ((double) values[iIndex2] < (double) values[iIndex3])
+								if (values[iIndex2] < values[iIndex3])
 								pm.m_nIndex = iIndex1;	// high
 							else
 								pm.m_nIndex = iIndex2;	// open
-							pm.m_dValue = Math.Min((double) values[iIndex3], (double) values[iIndex2]);
+							pm.m_dValue = Math.Min(values[iIndex3], values[iIndex2]);
 							break;
 
 						case Ohlc.Low:
 							if (!bReverse)
 								pm.m_nIndex = iIndex3;	// low
-							pm.m_dValue = Math.Min((double) values[iIndex], (double) values[iIndex1]);
+							pm.m_dValue = Math.Min(values[iIndex], values[iIndex1]);
 							break;
 
 						default:

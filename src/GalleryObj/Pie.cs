@@ -460,7 +460,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 
                 System.String percLabel = null;
                 if( pm.IsType( ChartType.PercentageLabel ) ) {
-                    percLabel = (System.String)pm.GetPercentageLabel( percInfo, (double) dMarkerV); 
+                    percLabel = pm.GetPercentageLabel( percInfo, dMarkerV); 
                     percLabel = pm.m_attributesThis.m_axis.GetPointLabel( percLabel, pm.m_nCurSer, pm.m_nCurVal );
                 }
                 if( percLabel != null ) {
@@ -707,7 +707,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 
             for( int pos = first, points = data.Points; pos < points; pos ++ ) {
                         int pieSep;
-                        double value = (double) data.NoHiddenValue( data.GetDataIndex( pm.m_nCurSer, pos ) );
+                        double value = data.NoHiddenValue( data.GetDataIndex( pm.m_nCurSer, pos ) );
                         angle1 -= Math.Abs( value / pm.m_dTotalSeries * 2 * Math.PI );
                         if ( angle1 < angle2 ) {
                             int distanceO = 0, distanceI = 0, ppOffX = 0, ppOffY = 0, x1, y1;
@@ -720,8 +720,8 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
                             RenderHelpers.GetPolarPointRounded( a, szH + ppOffX, szV + ppOffY, 0, 0, out x1, out y1 );
                             distanceO = (int)Math.Sqrt( (double) (x1*x1 + y1*y1) );
                             if( nGallery == (int) Gallery.Doughnut ) {
-                                ppOffX += szH - szH * (int) m_sDoughnutPercentage / 100;
-                                ppOffY += szV - szV * (int) m_sDoughnutPercentage / 100;
+                                ppOffX += szH - szH * m_sDoughnutPercentage / 100;
+                                ppOffY += szV - szV * m_sDoughnutPercentage / 100;
                             }
                             if( ppOffX != 0 || ppOffY != 0 ) {
                                 RenderHelpers.GetPolarPointRounded( a, ppOffX, ppOffY, 0, 0, out x1, out y1 );
