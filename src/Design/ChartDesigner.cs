@@ -48,8 +48,7 @@ namespace SysaVo.ChartFX.Internet.Server.Design
 		override protected void PreFilterProperties(System.Collections.IDictionary properties)
 		{
 			base.PreFilterProperties (properties);
-			Attribute[] origValueAttributes = null;
-			DesignerHelpers.ReplacePropertyDescriptor (this, properties, "DataSource", origValueAttributes, true, null);
+			DesignerHelpers.ReplacePropertyDescriptor (this, properties, "DataSource", null, true, null);
 			DesignerHelpers.ReplacePropertyDescriptor (this, properties, "BorderObject", null, true, null);
 			DesignerHelpers.ReplacePropertyDescriptor (this, properties, "BackObject", null, true, null);
 			DesignerHelpers.ReplacePropertyDescriptor (this, properties, "GalleryObj", null, true, null);
@@ -392,8 +391,8 @@ namespace SysaVo.ChartFX.Internet.Server.Design
 					
 					if (mi != null)
 					{
-						bool ss = (bool) mi.Invoke (pd.Target, null);
-						if (!ss)
+						bool shouldSerialize = (bool) mi.Invoke (pd.Target, null);
+						if (!shouldSerialize)
 							return;
 					}
 				}
@@ -629,7 +628,7 @@ namespace SysaVo.ChartFX.Internet.Server.Design
 		}
 		void PersistExtensions (object srcObj, bool bSerialize, string nodeName, StringBuilder sb, ref bool firstTag)
 		{
-			bool pendingRadioThis = false;
+			bool tagOpened = false;
 			//return if invalid source object
 			if (srcObj == null)
 				return;
@@ -658,8 +657,8 @@ namespace SysaVo.ChartFX.Internet.Server.Design
 					}
 					else
 					{
-						PersistOut (ref pd, pi, null, null, ref pendingRadioThis);
-						if (pendingRadioThis)
+						PersistOut (ref pd, pi, null, null, ref tagOpened);
+						if (tagOpened)
 						{
 							pd.Indent = "";
 						}
@@ -668,14 +667,14 @@ namespace SysaVo.ChartFX.Internet.Server.Design
 				catch {}
 			}
 
-			if (pendingRadioThis || bSerialize)
+			if (tagOpened || bSerialize)
 			{
 				if (propAssembly != null)
 				{
 					pd.Flags &= ~SerializationFlags.ShouldSerializeCheck;
-					PersistOut (ref pd, propAssembly, null, null, ref pendingRadioThis);
+					PersistOut (ref pd, propAssembly, null, null, ref tagOpened);
 				}
-				else if (!pendingRadioThis)
+				else if (!tagOpened)
 				{
 					sb.Append (pd.Indent);
 					sb.AppendFormat ("<{0}", nodeName);
@@ -735,17 +734,17 @@ namespace SysaVo.ChartFX.Internet.Server.Design
 			}
 			{
 				//first we need to persist any custom properties that may exist
-				bool pendingRadioThis = false;
+				bool extensionsOpened = false;
 				
-				PersistExtensions (chart.BorderObject, chart.ShouldSerializeBorderObject(), null, sb, ref pendingRadioThis);
-				PersistExtensions (chart.BackObject, chart.ShouldSerializeBackObject(), null, sb, ref pendingRadioThis);
+				PersistExtensions (chart.BorderObject, chart.ShouldSerializeBorderObject(), null, sb, ref extensionsOpened);
+				PersistExtensions (chart.BackObject, chart.ShouldSerializeBackObject(), null, sb, ref extensionsOpened);
 				if (chart.m_pGalleryMan.m_pGalleryType.GetAttr (0, GalleryAttribute.BuiltIn, 0, null) == null)
 				{
-					PersistExtensions (chart.m_pGalleryMan.m_pGalleryType, false, null, sb, ref pendingRadioThis);
+					PersistExtensions (chart.m_pGalleryMan.m_pGalleryType, false, null, sb, ref extensionsOpened);
 				}
 
 				//now check if we've persisted out have created an extensions tag
-				if (pendingRadioThis)
+				if (extensionsOpened)
 				{
 					sb.Append ("</Extensions>");
 				}

@@ -20,8 +20,7 @@ internal sealed class ChartDesignerVerbs
 	public ChartDesignerVerbs(EventHandler wizardHandler) 
 	{
 		// Create the designer host object
-		object objKeyHost = null;
-		objKeyHost = DesignerHelpers.CreateDesignerInstance("ChartDesigner");
+		object objKeyHost = DesignerHelpers.CreateDesignerInstance("ChartDesigner");
 
 		if (objKeyHost != null)
 			externalDesigner = CreateExternalDesigner(objKeyHost);

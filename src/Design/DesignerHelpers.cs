@@ -40,8 +40,7 @@ struct DesignerHelpers
 				return null;
 
 			string sType = "SysaVo.ChartFX.Designer." + sName;
-			object ob = m_asmDesigner.CreateInstance(sType);
-			return ob;
+			return m_asmDesigner.CreateInstance(sType);
 		}
 		catch{}
 		return null;
