@@ -57,13 +57,13 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 					return;
 			}
 
-			double bd = data[0];
-			double bg = bd + (r.NextDouble() * m_increment);
-			data[iValue1] = bd;
-			data[iValue2] = bg;
-			data[iNotRandomValue] = bd + r.NextDouble() * (bg - bd);
+			double low = data[0];
+			double high = low + (r.NextDouble() * m_increment);
+			data[iValue1] = low;
+			data[iValue2] = high;
+			data[iNotRandomValue] = low + r.NextDouble() * (high - low);
 			if (iValue3 != -1)
-				data[iValue3] = bd + r.NextDouble() * (bg - bd);
+				data[iValue3] = low + r.NextDouble() * (high - low);
 		}//GetRandomData
 
 

@@ -726,7 +726,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 			DrawText dt = new DrawText(paint.m_attributesThis.m_clrLabel,StringAlignment.Near,StringAlignment.Center);
 
 			Point3D p = new Point3D(), x0y0z0= new Point3D();
-			Flag3D s3 = 0;
+			Flag3D flags3D = 0;
 			bool deselected = false;
 
 
@@ -768,8 +768,8 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 					x0y0z0.z = paint.m_scaleInfo.m_zMax;
 
 					if (paint.IsType(ChartType.Lines3d))
-						s3 |= Flag3D.Lineal3d;
-					else s3 &= ~Flag3D.Lineal3d;
+						flags3D |= Flag3D.Lineal3d;
+					else flags3D &= ~Flag3D.Lineal3d;
 
 					paint.SelectPoint(paint.m_nCurSer,nSer,false);
 					paint.SelectObjects(true);
@@ -777,7 +777,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 					paint.m_px3D.SelectMarker(paint.m_gx,paint.m_nCurSer,nSer);
 					paint.m_px3D.Cylinder(paint.m_gx, p, x0y0z0, paint.m_brushFill, paint.m_penBorder , null,
 						Math.Max(Math.Abs(paint.m_attributesThis.m_nCylSides) ,4),
-						(nSer<dataPoints-1? face:face|Face.Top),s3,lastPlotY, y);
+						(nSer<dataPoints-1? face:face|Face.Top),flags3D,lastPlotY, y);
 
 					// detection code
 					if (paint.m_bDetecting) {

@@ -134,8 +134,8 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 		{
 			int iIndex, iNow, xyValue;
 			int nMark;
-			int m_xyZ2 = pm.m_zWidth;
-			int m_xyZ1 = 0;
+			int zWidth = pm.m_zWidth;
+			int zOffset = 0;
 			int iThird, iFourth;
 			int nGalleriesSeries = GetGallerySeries((int) pm.m_attributesThis.m_nGallery);
 			int iEnd;
@@ -204,8 +204,8 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 				if (bPlus || pm.m_attributesThis.m_nGallery != Gallery.Candlestick) 
 				{
 					maxBarWidthInPixels /= 3;
-					m_xyZ2 = pm.m_zWidth / 3;
-					m_xyZ1 += m_xyZ2;
+					zWidth = pm.m_zWidth / 3;
+					zOffset += zWidth;
 				}
 
 				bool bPointNotRepeated =	(pm.m_attributesThis.m_nGallery != Gallery.HighLow) || 
@@ -284,12 +284,12 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 							int yZero			=  bReverse ? m_xyZero : xyValue;
 							int nFourthMarkerX	=  m_bRising ? nMark - width : nMark + maxBarWidthInPixels;
 							iFourth = yZero;
-							Bar.PaintBar(pm, nFourthMarkerX, iFourth, width, yValue, pm.m_p3DMarker.z+m_xyZ1, m_xyZ2, Face.left | Face.right, double.MaxValue );
+							Bar.PaintBar(pm, nFourthMarkerX, iFourth, width, yValue, pm.m_p3DMarker.z+zOffset, zWidth, Face.left | Face.right, double.MaxValue );
 						}
 
 						if (!bPlus || (m_xyZero != xyValue) || pm.IsType(ChartType.ThreeDeeLine) ) 
 						{
-							Bar.PaintBar(pm, nMark, xyValue, maxBarWidthInPixels, m_xyZero, pm.m_p3DMarker.z+m_xyZ1, m_xyZ2, Face.allSides, double.MaxValue);
+							Bar.PaintBar(pm, nMark, xyValue, maxBarWidthInPixels, m_xyZero, pm.m_p3DMarker.z+zOffset, zWidth, Face.allSides, double.MaxValue);
 						}
 
 						if (!bAlreadyClipped && !bPlus && (pm.m_attributesThis.m_nGallery != Gallery.Candlestick))
@@ -298,7 +298,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 							int yEnd			= bReverse ? xyValue				: m_xyZero - (pm.m_bBorders ? 0:1);
 							int nThirdMarkerX	= m_bRising ? nMark + maxBarWidthInPixels			: nMark - width;
 							iThird = yStart;
-							Bar.PaintBar(pm, nThirdMarkerX, yEnd, width, iThird, pm.m_p3DMarker.z+m_xyZ1, m_xyZ2, Face.left | Face.right, double.MaxValue );
+							Bar.PaintBar(pm, nThirdMarkerX, yEnd, width, iThird, pm.m_p3DMarker.z+zOffset, zWidth, Face.left | Face.right, double.MaxValue );
 						}
 					}
 					m_xyZero					= xyValue;	// m_xyZero is really the previous coordinate (in this gallery)
@@ -340,7 +340,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 			}
 			pm.m_xyIndex = iNow;
 			pm.GetPointPos();
-			pm.m_p3DMarker.z = pm.m_p3DMarker.z + m_xyZ1;
+			pm.m_p3DMarker.z = pm.m_p3DMarker.z + zOffset;
 
 			iIncX = 1;
 			iIncY = 0;

@@ -319,7 +319,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
             bool fbForceExterior, bExternalPercs;
             Rectangle rcChart, rcClip, rcHole;
             int ppx, ppy, szH, szV;
-            Flag3D d3 = 0;
+            Flag3D flags3D = 0;
             Region rgnOld = null, rgnClip = null;
             bool bClipRegion;
             int acumYLeft = 0, acumYRight = 0;
@@ -360,7 +360,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
             if( pm.m_attributesThis.m_nGallery == Gallery.Doughnut ) {
                 rcHole = rcChart;
                 rcHole.Inflate( -( szH * m_sDoughnutPercentage / 100 ), -( szV * m_sDoughnutPercentage / 100 ) );
-                d3 |= Flag3D.Hide;
+                flags3D |= Flag3D.Hide;
             } else {
                 rcHole = Rectangle.Empty;
             }
@@ -420,9 +420,9 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
                 }
 
                 if( pm.IsType( ChartType.Doughnut ) || bExternalPercs ) {
-                    d3 |= Flag3D.DoubleSurface;
+                    flags3D |= Flag3D.DoubleSurface;
                 } else {
-                    d3 &= ~Flag3D.DoubleSurface;
+                    flags3D &= ~Flag3D.DoubleSurface;
                 }
 
                 pm.m_px3D.SelectMarker( pm.m_gx, pm.m_nCurSer, nNdx );
@@ -455,7 +455,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
                     applyOffset = false;
                 }
 
-                pm.m_px3D.PieSlice( pm.m_gx, ref hor, startAngle, sweepAngle2, pm.m_brushFill, pm.m_penBorder, d3, nDepth, ref hir, bExternalPercs, applyOffset );
+                pm.m_px3D.PieSlice( pm.m_gx, ref hor, startAngle, sweepAngle2, pm.m_brushFill, pm.m_penBorder, flags3D, nDepth, ref hir, bExternalPercs, applyOffset );
                     
 
                 System.String percLabel = null;

@@ -138,13 +138,13 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 				if(m_pointArray == null || m_pointArray.Length != m.m_nSerie+1)
 					m_pointArray = new IntPoint[m.m_nSerie+1];
 
-				double dtemp, dtemp1;
-				m.m_axis.GetMinMax(out dtemp, out dtemp1, false);
+				double dMin, dMax;
+				m.m_axis.GetMinMax(out dMin, out dMax, false);
 				double dMinor = m.m_axis.MinorStep;
 				if(dMinor == 0)
-					dMinor = (dtemp1-dtemp)/10;
+					dMinor = (dMax-dMin)/10;
 
-				m_zSeries = (int)System.Math.Abs(System.Math.Ceiling((dtemp1-dtemp)/dMinor));
+				m_zSeries = (int)System.Math.Abs(System.Math.Ceiling((dMax-dMin)/dMinor));
 			}
 
 			if(m.m_nCurSer == 0 && m.m_nCurVal == m.m_nFirstVal)
@@ -180,18 +180,18 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 			if(xy1 == -1 || xy2 == -1 || xyUpper == -1 || xyLower == -1)
 				return;
 			
-			int zFace, gs, k, xyFrom, xyTo;
+			int zFace, nCount, k, xyFrom, xyTo;
 			SysaVo.ChartFX.Base.Point3D[] fp;
 			SysaVo.ChartFX.Base.Point3D[] pp;
 			bool front;
-			double ve, st, vs;
+			double dStep, dMin, dMax;
 
 			SysaVo.ChartFX.Base.IAxisBase a = m.m_axis;
 			SysaVo.ChartFX.Base.I3DX px3D = m.m_px3D;
-			a.GetMinMax(out st, out vs, false);
-			ve = System.Math.Abs(a.MinorStep);
-			if(ve <= 0)
-				ve = System.Math.Abs((vs-st)/10);
+			a.GetMinMax(out dMin, out dMax, false);
+			dStep = System.Math.Abs(a.MinorStep);
+			if(dStep <= 0)
+				dStep = System.Math.Abs((dMax-dMin)/10);
 
 			fp = new SysaVo.ChartFX.Base.Point3D[4];
 			pp = new SysaVo.ChartFX.Base.Point3D[8];
@@ -216,35 +216,35 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 			front = (fp[0].y > fp[1].y && fp[0].y > fp[3].y && fp[2].y > fp[1].y && fp[2].y > fp[3].y) || 
 					(fp[0].y < fp[1].y && fp[0].y < fp[3].y && fp[2].y < fp[1].y && fp[2].y < fp[3].y);
 
-			if(st > vs)
+			if(dMin > dMax)
 			{
-				ve = -ve;
+				dStep = -dStep;
 				zFace = -1;
 			}
 			else
 				zFace = 1;
 
 			xyTo = m.m_xyMin;
-			double df = st;
+			double dBand = dMin;
 			for(int face = 0; face < m_zSeries;++face)
 			{
 				Brush b = new SolidBrush(GetSeriesColor(face));
 				Pen p = (m_bBorders) ? m_penBorder : new Pen(b);
 
-				df += ve;
+				dBand += dStep;
 				if(zFace < 0)
 				{
-					if(df < vs)
-						df = vs;
+					if(dBand < dMax)
+						dBand = dMax;
 				}
 				else
 				{
-					if(df > vs)
-						df = vs;
+					if(dBand > dMax)
+						dBand = dMax;
 				}
 
 				xyFrom = xyTo;
-				xyTo = a.ValueToPixel(df);
+				xyTo = a.ValueToPixel(dBand);
 				xyFrom++;
 
 				if(front)
@@ -252,17 +252,17 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 					fp[1].x = z2;
 					fp[1].y = xyUpper;
 					fp[1].z = frontz;
-					if((gs = Renderer3D.ClipPolygonToBand(fp, pp, xyTo, xyFrom, 3)) != 0)
-						px3D.Polygon3D(m.m_gx, pp, gs, b, p);
+					if((nCount = Renderer3D.ClipPolygonToBand(fp, pp, xyTo, xyFrom, 3)) != 0)
+						px3D.Polygon3D(m.m_gx, pp, nCount, b, p);
 
 					fp[1].x = z1;
 					fp[1].y = xy1;
 					fp[1].z = backz;
-					if((gs = Renderer3D.ClipPolygonToBand(fp, pp, xyTo, xyFrom, 3)) != 0)
-						px3D.Polygon3D(m.m_gx, pp, gs, b, p);
+					if((nCount = Renderer3D.ClipPolygonToBand(fp, pp, xyTo, xyFrom, 3)) != 0)
+						px3D.Polygon3D(m.m_gx, pp, nCount, b, p);
 				}
-				else if((gs = Renderer3D.ClipPolygonToBand(fp, pp, xyTo, xyFrom, 4)) != 0)
-					px3D.Polygon3D(m.m_gx, pp, gs, b, p);
+				else if((nCount = Renderer3D.ClipPolygonToBand(fp, pp, xyTo, xyFrom, 4)) != 0)
+					px3D.Polygon3D(m.m_gx, pp, nCount, b, p);
 
 				b.Dispose();
 				if(!m_bBorders) p.Dispose();
