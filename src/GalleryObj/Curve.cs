@@ -346,7 +346,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 			if (pm.m_regionClip != null)
 				pm.m_gx.Clip = pm.m_regionClip;
 			nEndClip = Math.Min(iaClip.Length, nEndClip);
-			int nDetectValue;
+			int nSegments;
 			for (int i = nInitClip; i < nEndClip; ) 
 			{
 				// nIsDetection = iaClip[i]
@@ -357,10 +357,10 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 				i++;
 				int nEnd = iaClip[i];
 				i++;
-				nDetectValue = Math.Abs(nEnd - nStart) - 1;
-				if (nDetectValue < 1)
+				nSegments = Math.Abs(nEnd - nStart) - 1;
+				if (nSegments < 1)
 					continue;
-				if (!XorClip(pm, nStart, nDetectValue, nClipStart))
+				if (!XorClip(pm, nStart, nSegments, nClipStart))
 					break;
 			}
 			if (pm.m_regionClip != null)
