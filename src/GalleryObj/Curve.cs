@@ -121,7 +121,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 		
 		GalleryProp IGalleryType.GetProperties (int nGallery) 
 		{
-			if (nGallery == 6)
+			if (nGallery == (int) Gallery.CurveArea)
 				return
 					GalleryProp.Filled |
 					GalleryProp.HasMarker |
@@ -252,8 +252,8 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 			else 
 			{
 				GraphicsExCaps gxa = pm.m_gx.Caps;
-				bGdiSmooth = (((int)gxa & (int)GraphicsExCaps.Antialiasing) != 0);
-				bFill      = (((int)gxa & (int)GraphicsExCaps.Path) != 0);
+				bGdiSmooth = ((gxa & GraphicsExCaps.Antialiasing) != 0);
+				bFill      = ((gxa & GraphicsExCaps.Path) != 0);
 			}
 			if (!m_bNative)
 				bGdiSmooth = false;
@@ -300,8 +300,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 
 			if (nDetectValue != m_nBorder)
 			{
-				int value = bDetection ? 1 : 0;
-				alClip.Add(value);	
+				alClip.Add(bDetection ? 1 : 0);	
 				alClip.Add(iClipStart);
 				alClip.Add(nDetectValue);
 				alClip.Add(m_nBorder);
@@ -347,7 +346,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 			if (pm.m_regionClip != null)
 				pm.m_gx.Clip = pm.m_regionClip;
 			nEndClip = Math.Min(iaClip.Length, nEndClip);
-			int nDetectValue;
+			int nSegments;
 			for (int i = nInitClip; i < nEndClip; ) 
 			{
 				// nIsDetection = iaClip[i]
@@ -358,10 +357,10 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 				i++;
 				int nEnd = iaClip[i];
 				i++;
-				nDetectValue = Math.Abs(nEnd - nStart) - 1;
-				if (nDetectValue < 1)
+				nSegments = Math.Abs(nEnd - nStart) - 1;
+				if (nSegments < 1)
 					continue;
-				if (!XorClip(pm, nStart, nDetectValue, nClipStart))
+				if (!XorClip(pm, nStart, nSegments, nClipStart))
 					break;
 			}
 			if (pm.m_regionClip != null)
@@ -597,8 +596,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 			double dYValue = dVar * polySeries[iPoints+1].Y + (1.0 - dVar) * polySeries[iPoints].Y;
 			double dCount = CalSlope(iPoints);
 			double dPow = dCount*dCount*(SplineValue(dVar) * splineKc[iPoints+1] + SplineValue(1.0 - dVar) * splineKc[iPoints]) / 6.0;
-			int iValue = (int) (dYValue + dPow);
-			return iValue;
+			return (int) (dYValue + dPow);
 		}
 
 	} // class Curve

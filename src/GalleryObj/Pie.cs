@@ -73,7 +73,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
         }
 
         GalleryProp IGalleryType.GetProperties( int nGallery ) {
-            return 	(GalleryProp)0x28420001 |
+            return 	GalleryProp.Expression | GalleryProp.MultiColor | GalleryProp.Allows3D | GalleryProp.Borders | GalleryProp.CanRotate |
                 ( ( m_flags & PieOptions.Stacked2 ) != 0 ? ( GalleryProp.Simple | GalleryProp.Elements ) : GalleryProp.UseForTables );
         }
 
@@ -319,7 +319,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
             bool fbForceExterior, bExternalPercs;
             Rectangle rcChart, rcClip, rcHole;
             int ppx, ppy, szH, szV;
-            Flag3D d3 = 0;
+            Flag3D flags3D = 0;
             Region rgnOld = null, rgnClip = null;
             bool bClipRegion;
             int acumYLeft = 0, acumYRight = 0;
@@ -360,7 +360,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
             if( pm.m_attributesThis.m_nGallery == Gallery.Doughnut ) {
                 rcHole = rcChart;
                 rcHole.Inflate( -( szH * m_sDoughnutPercentage / 100 ), -( szV * m_sDoughnutPercentage / 100 ) );
-                d3 |= Flag3D.Hide;
+                flags3D |= Flag3D.Hide;
             } else {
                 rcHole = Rectangle.Empty;
             }
@@ -420,9 +420,9 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
                 }
 
                 if( pm.IsType( ChartType.Doughnut ) || bExternalPercs ) {
-                    d3 |= Flag3D.DoubleSurface;
+                    flags3D |= Flag3D.DoubleSurface;
                 } else {
-                    d3 &= ~Flag3D.DoubleSurface;
+                    flags3D &= ~Flag3D.DoubleSurface;
                 }
 
                 pm.m_px3D.SelectMarker( pm.m_gx, pm.m_nCurSer, nNdx );
@@ -455,12 +455,12 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
                     applyOffset = false;
                 }
 
-                pm.m_px3D.PieSlice( pm.m_gx, ref hor, startAngle, sweepAngle2, pm.m_brushFill, pm.m_penBorder, d3, nDepth, ref hir, bExternalPercs, applyOffset );
+                pm.m_px3D.PieSlice( pm.m_gx, ref hor, startAngle, sweepAngle2, pm.m_brushFill, pm.m_penBorder, flags3D, nDepth, ref hir, bExternalPercs, applyOffset );
                     
 
                 System.String percLabel = null;
                 if( pm.IsType( ChartType.PercentageLabel ) ) {
-                    percLabel = (System.String)pm.GetPercentageLabel( percInfo, (double) dMarkerV); 
+                    percLabel = pm.GetPercentageLabel( percInfo, dMarkerV); 
                     percLabel = pm.m_attributesThis.m_axis.GetPointLabel( percLabel, pm.m_nCurSer, pm.m_nCurVal );
                 }
                 if( percLabel != null ) {
@@ -707,7 +707,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 
             for( int pos = first, points = data.Points; pos < points; pos ++ ) {
                         int pieSep;
-                        double value = (double) data.NoHiddenValue( data.GetDataIndex( pm.m_nCurSer, pos ) );
+                        double value = data.NoHiddenValue( data.GetDataIndex( pm.m_nCurSer, pos ) );
                         angle1 -= Math.Abs( value / pm.m_dTotalSeries * 2 * Math.PI );
                         if ( angle1 < angle2 ) {
                             int distanceO = 0, distanceI = 0, ppOffX = 0, ppOffY = 0, x1, y1;
@@ -720,8 +720,8 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
                             RenderHelpers.GetPolarPointRounded( a, szH + ppOffX, szV + ppOffY, 0, 0, out x1, out y1 );
                             distanceO = (int)Math.Sqrt( (double) (x1*x1 + y1*y1) );
                             if( nGallery == (int) Gallery.Doughnut ) {
-                                ppOffX += szH - szH * (int) m_sDoughnutPercentage / 100;
-                                ppOffY += szV - szV * (int) m_sDoughnutPercentage / 100;
+                                ppOffX += szH - szH * m_sDoughnutPercentage / 100;
+                                ppOffY += szV - szV * m_sDoughnutPercentage / 100;
                             }
                             if( ppOffX != 0 || ppOffY != 0 ) {
                                 RenderHelpers.GetPolarPointRounded( a, ppOffX, ppOffY, 0, 0, out x1, out y1 );
