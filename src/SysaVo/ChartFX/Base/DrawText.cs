@@ -24,7 +24,7 @@ namespace SysaVo.ChartFX.Base
 		StringFormat format;
 
 		public DrawText(Color color, StringAlignment alignment, StringAlignment lineAlignment)
-			: this(color, alignment, lineAlignment, (DT)0, 0, 0, false)
+			: this(color, alignment, lineAlignment, 0, 0, 0, false)
 		{
 		}
 
@@ -60,12 +60,12 @@ namespace SysaVo.ChartFX.Base
 		public static DrawText FromDT(Color color, DT flags)
 		{
 			StringAlignment h = StringAlignment.Near;
-			if ((flags & DT.CENTER) == DT.CENTER && DT.CENTER != 0)
+			if ((flags & DT.CENTER) == DT.CENTER)
 				h = StringAlignment.Center;
-			else if ((flags & DT.RIGHT) == DT.RIGHT && DT.RIGHT != 0)
+			else if ((flags & DT.RIGHT) == DT.RIGHT)
 				h = StringAlignment.Far;
 			StringAlignment v = StringAlignment.Near;
-			if ((flags & DT.VCENTER) == DT.VCENTER && DT.VCENTER != 0)
+			if ((flags & DT.VCENTER) == DT.VCENTER)
 				v = StringAlignment.Center;
 			return new DrawText(color, h, v, flags, 0, 0, false);
 		}

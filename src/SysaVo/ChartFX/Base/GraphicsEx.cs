@@ -231,7 +231,7 @@ namespace SysaVo.ChartFX.Base
 
 		public void DrawString(string s, Font font, Brush brush, int x, int y, StringFormat format)
 		{
-			graphics.DrawString(s, font, brush, (float)x, (float)y, format);
+			graphics.DrawString(s, font, brush, x, y, format);
 		}
 
 		// The text is laid out in rect with the format's alignments, then turned by angle degrees
@@ -358,7 +358,7 @@ namespace SysaVo.ChartFX.Base
 
 		public void DrawImage(Image image, float x, float y)
 		{
-			graphics.DrawImage(image, x, y, (float)image.Width, (float)image.Height);
+			graphics.DrawImage(image, x, y, image.Width, image.Height);
 		}
 
 		public void DrawImage(Image image, RectangleF r)
