@@ -6,8 +6,8 @@ using System.Drawing.Imaging;
 namespace SysaVo.ChartFX.Base
 {
 	/// <summary>
-	/// A bitmap to paint into off the screen (BaseFrame.RenderToBitmap): JE makes the bitmap and
-	/// returns its Graphics, JF hands back the finished bitmap.
+	/// A bitmap to paint into off the screen (BaseFrame.RenderToBitmap): CreateGraphics makes the bitmap
+	/// and returns its Graphics, GetBitmap hands back the finished bitmap.
 	/// </summary>
 	public class OffscreenSurface : IOffscreenSurface
 	{
