@@ -14,7 +14,7 @@ namespace SysaVo.ChartFX.Base
 
 		UL = 3,
 
-		ConstLines_Def = 3,	// == UL: the real-time loop line is a constant line
+		ConstLines_Def = 3,	// == ConstLine: the real-time loop line is a constant line
 
 		ConstLineText = 4,
 
