@@ -634,9 +634,9 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		private const LayoutFlag LayoutNoRecalc = (LayoutFlag)128;
 
-		private const AdornmentItem ItemFrame = (AdornmentItem)0;
+		private const AdornmentItem ItemFrame = AdornmentItem.Frame;
 
-		private const AdornmentItem ItemBack = (AdornmentItem)3;
+		private const AdornmentItem ItemBack = AdornmentItem.BackFrame;
 
 		private const LayoutClientState ClientBeforeBars = (LayoutClientState)0;
 
@@ -654,9 +654,9 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		private const AdornmentFlag AdornmentHasBorder = (AdornmentFlag)32;
 
-		private const ObjFlags ObjBarContents = (ObjFlags)8;
+		private const ObjFlags ObjBarContents = ObjFlags.AsNew;
 
-		private const ObjFlags ObjAdornment = (ObjFlags)72;
+		private const ObjFlags ObjAdornment = ObjFlags.AssemblyInfo | ObjFlags.AsNew;
 
 		internal RECT DockInsets;
 

@@ -14,8 +14,8 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal const double HiddenValue = 1e+108;
 		internal const COD ChannelMask = (COD)15;
 
-		internal const COD XChannelId = (COD)6;
-		internal const COD IniChannelId = (COD)5;
+		internal const COD XChannelId = COD.XVALUES;
+		internal const COD IniChannelId = COD.ZVALUES;
 
 		internal DrawOptions dataFlags;
 		internal int pointCount;

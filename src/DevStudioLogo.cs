@@ -418,7 +418,7 @@ namespace SysaVo.ChartFX.Internet.Server
                 imageAttributes.Dispose();
             }
             graphicsex.Graphics.ResetClip();
-            return ( SysaVo.ChartFX.Base.AdornmentFlags ) 1;
+            return SysaVo.ChartFX.Base.AdornmentFlag.Default;
         }
 
         void System.IDisposable.Dispose()
@@ -430,7 +430,7 @@ namespace SysaVo.ChartFX.Internet.Server
         {
             get
             {
-                return ( HitType ) 0;
+                return HitType.None;
             }
         }
 
