@@ -718,7 +718,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				nPoints = pointCount <= 0 ? 5 : pointCount;
 
 			Random rnd;
-			if (((int)chart.VR & 0x10000) != 0)
+			if ((chart.VR & 0x10000) != 0)
 				rnd = new Random(0);
 			else
 				rnd = new Random();

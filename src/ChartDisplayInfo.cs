@@ -602,7 +602,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		public int XScrToPrn(int n)
 		{
 			if ((m_dwFlags & ScaleFlags.PrnLogInvalid) != 0 && m_nLogX != 0)
-				return RenderHelpers.MulDiv(n, (int)m_nLogX, InitState);
+				return RenderHelpers.MulDiv(n, m_nLogX, InitState);
 			return n;
 		}
 

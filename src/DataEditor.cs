@@ -160,7 +160,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			//
 			if(r.FileVersion>=24)
 			{
-				m_highlightGridSetup=(HighlightGridSettings)r.Serialize("Highlight",m_highlightGridSetup,(string)null,ObjFlags.None);
+				m_highlightGridSetup=(HighlightGridSettings)r.Serialize("Highlight",m_highlightGridSetup,null,ObjFlags.None);
 			}
 			//
 			if(r.FileVersion >= 29)
@@ -911,7 +911,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				}
 			}
 			//
-			axis=chartDisplay.OwnerChart.WU[(int)chartDisplay.OwnerChart.hu(null,nSeries,MultiFlag.YAxis).YAxis];
+			axis=chartDisplay.OwnerChart.WU[chartDisplay.OwnerChart.hu(null,nSeries,MultiFlag.YAxis).YAxis];
 			return ((IDataArray)seriesData.valueArray)[nSeries,nPoint];
 		}
 
@@ -966,7 +966,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			size=new Size(0,0);
 			//
 			Size extent;
-			foreach(Axis axis in (IEnumerable)ch.WU)
+			foreach(Axis axis in ch.WU)
 			{
 				if(axis!=null && axis.vj>0)
 				{
@@ -1095,8 +1095,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			do
 			{
 				nRows=m_bShowHeader ? m_nRowCount+1 : m_nRowCount;
-				dColumns=((double)(m_nColumnCount*m_nCellWidth+m_nHeaderWidth)-(double)nWidth)/m_nCellWidth;
-				dRows=((double)(nRows*m_nCellHeight)-(double)nHeight)/m_nCellHeight;
+				dColumns=((double)(m_nColumnCount*m_nCellWidth+m_nHeaderWidth)-nWidth)/m_nCellWidth;
+				dRows=((double)(nRows*m_nCellHeight)-nHeight)/m_nCellHeight;
 				dColumns=Math.Max(dColumns,0d);
 				dRows=Math.Max(dRows,0d);
 				//

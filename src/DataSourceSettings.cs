@@ -446,7 +446,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 			IDataProviderEx pe = prov as IDataProviderEx;
 			if(pe != null)
-				adt = (DataType[])pe.GetObjectEx(DataProviderEx.Properties);
+				adt = pe.GetObjectEx(DataProviderEx.Properties);
 
 			if(m_DataTypeCollection != null && (lf & DataProviderFlags.UserTypes) == 0)
 			{
@@ -454,7 +454,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				int nCount = Math.Min(nToRead, ((ICollection)m_DataTypeCollection).Count);
 				for (i = 0; i < nCount; i++)
 				{
-					if((int)m_DataTypeCollection[i] != 0)
+					if(m_DataTypeCollection[i] != 0)
 						adt[i] = m_DataTypeCollection[i];
 				}
 			}

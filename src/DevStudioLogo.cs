@@ -517,7 +517,7 @@ namespace SysaVo.ChartFX.Internet.Server
             {
                 return 0;
             }
-            font = new System.Drawing.Font( "Verdana", ( ( float ) iSize ) );
+            font = new System.Drawing.Font( "Verdana", iSize );
             if ( strText == null )
             {
                 height = ( int ) font.GetHeight( gr.Graphics );
@@ -540,7 +540,7 @@ namespace SysaVo.ChartFX.Internet.Server
             {
                 return;
             }
-            font = new System.Drawing.Font( "Verdana", ( ( float ) iSize ) );
+            font = new System.Drawing.Font( "Verdana", iSize );
             brush = new System.Drawing.SolidBrush( clr );
             format = new System.Drawing.StringFormat();
             textSize = gr.MeasureString( strText, font ).ToSize();

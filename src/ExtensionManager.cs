@@ -100,7 +100,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 			IExtensionX ext = obj as IExtensionX;
 			if (ext != null)
-				ext.Attach((IContainerX) null);
+				ext.Attach(null);
 			IGalleryType gt = obj as IGalleryType;
 			if (gt != null)
 			{
@@ -324,7 +324,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <param name="bar">The command bar.</param>
 		internal void InitializeCommands(CommandBar bar)
 		{
-			ICommandBar cb = bar as ICommandBar;
+			ICommandBar cb = bar;
 			bool bIgnoreDirty = cb.IgnoreDirty;
 			cb.IgnoreDirty = true;
 			foreach (object oj in m_listAll)
@@ -360,7 +360,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				{
 					IExtensionX ext = item as IExtensionX;
 					if (ext != null) 
-						ext.Attach((IContainerX) null);
+						ext.Attach(null);
 				}
 				if (unattachChart != null && m_htGalleries != null)
 				{

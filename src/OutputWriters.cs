@@ -101,7 +101,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			return graphicsEx.GetFontHeight(font);
 		}
 		public SizeF MeasureString(string s, System.Drawing.Font font) {
-			return (SizeF)graphicsEx.MeasureString(s, font);
+			return graphicsEx.MeasureString(s, font);
 		}
 	
 		public void DrawString(string s, System.Drawing.Font font, System.Drawing.Brush brush, System.Drawing.RectangleF r, System.Drawing.StringFormat format) {
@@ -116,30 +116,30 @@ namespace SysaVo.ChartFX.Internet.Server
 		public void DrawString(string s, System.Drawing.Font font, System.Drawing.Brush brush, int x, int y, System.Drawing.StringFormat format) {
 			if (uiSource != null) {
 				Size sz = graphicsEx.MeasureString(s, font).ToSize();
-				int ek = x;
-				int ej = y;
+				int left = x;
+				int top = y;
 
 				switch (format.Alignment) {
 
 					case StringAlignment.Center:
-						ek = x - (sz.Width / 2);
+						left = x - (sz.Width / 2);
 						break;
 
 					case StringAlignment.Far:
-						ek = x - sz.Width;
+						left = x - sz.Width;
 						break;
 				}
 
 				switch (format.LineAlignment) {
 					case StringAlignment.Center:
-						ej = y - (sz.Height / 2);
+						top = y - (sz.Height / 2);
 						break;
 
 					case StringAlignment.Far:
-						ej = y - sz.Height;
+						top = y - sz.Height;
 						break;
 				}
-				AddRectArea(ek, ej, sz.Width, sz.Height);
+				AddRectArea(left, top, sz.Width, sz.Height);
 			}
 			graphicsEx.DrawString(s, font, brush, x, y, format);
 
@@ -508,7 +508,7 @@ namespace SysaVo.ChartFX.Internet.Server
 					int i=0;
 					aEncParams = new EncoderParameter[cEncParams];
 					if (info.imgSettings.Quality != 0) {
-						aEncParams[i++] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)info.imgSettings.Quality);
+						aEncParams[i++] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, info.imgSettings.Quality);
 					}
 				}
 			}

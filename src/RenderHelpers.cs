@@ -475,15 +475,15 @@ namespace SysaVo.ChartFX.Internet.Server
 			if( x1 == 0 || y1 == 0 )
 				return Math.Max(w, h);
 
-			v = (double) y1 / (double) x1;
+			v = (double) y1 / x1;
 			tang = Math.Atan(v);
 
 			double sin = Math.Sin(tang);
 			double cos = Math.Cos(tang);
-			double pw2 = (double) w * (double) w;
-			double ph2 = (double) h * (double) h;
+			double pw2 = (double) w * w;
+			double ph2 = (double) h * h;
 			double marg = Math.Sqrt(  (pw2 * ph2)  /   (pw2 * sin * sin + ph2 * cos * cos));
-			double bound = Math.Sqrt(  (double) (x1 * x1 + y1 * y1)  );
+			double bound = Math.Sqrt(  x1 * x1 + y1 * y1  );
 			return (marg - bound);
 		}
 
@@ -1057,28 +1057,28 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 			ia.SetColorMatrix(cm, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
 
-			int imShT = image.Width;
-			int imShK = image.Height;
-			int shT = clip.Width;
-			int shK = clip.Height;
+			int imageWidth = image.Width;
+			int imageHeight = image.Height;
+			int clipWidth = clip.Width;
+			int clipHeight = clip.Height;
 
 			Rectangle rtDest = new Rectangle(0, 0, 0, 0);
-			if( shT * imShK <= shK * imShT ) // match the width
+			if( clipWidth * imageHeight <= clipHeight * imageWidth ) // match the width
 			{
-				rtDest.X = clip.X + shT/10;
-				rtDest.Width = shT - shT/5;
-				rtDest.Height = rtDest.Width * imShK / imShT;
-				rtDest.Y = clip.Y + (shK - rtDest.Height)/2;
+				rtDest.X = clip.X + clipWidth/10;
+				rtDest.Width = clipWidth - clipWidth/5;
+				rtDest.Height = rtDest.Width * imageHeight / imageWidth;
+				rtDest.Y = clip.Y + (clipHeight - rtDest.Height)/2;
 			}
 			else // match the height
 			{
-				rtDest.Y = clip.Y + shK/10;
-				rtDest.Height = shK - shK/5;
-				rtDest.Width = rtDest.Height * imShT / imShK;
-				rtDest.X = clip.X + (shT - rtDest.Width)/2;
+				rtDest.Y = clip.Y + clipHeight/10;
+				rtDest.Height = clipHeight - clipHeight/5;
+				rtDest.Width = rtDest.Height * imageWidth / imageHeight;
+				rtDest.X = clip.X + (clipWidth - rtDest.Width)/2;
 			}
 
-			gfx.Graphics.DrawImage(image, rtDest, 0, 0, imShT, imShK, GraphicsUnit.Pixel, ia);
+			gfx.Graphics.DrawImage(image, rtDest, 0, 0, imageWidth, imageHeight, GraphicsUnit.Pixel, ia);
 			ia.Dispose();
 		}
 

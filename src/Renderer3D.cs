@@ -93,7 +93,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 			ipp.Serialize("AngleX", ref AngleXIndex, 6);
 			ipp.Serialize("AngleY", ref AngleYIndex, 6);
 			ipp.Serialize("Perspective", ref PerspectiveAmount, 0);
-			ShadowMode = (Shadow)ipp.Serialize("Shadow", (Enum)ShadowMode, (Enum)Shadow.Simple);
+			ShadowMode = (Shadow)ipp.Serialize("Shadow", ShadowMode, Shadow.Simple);
 		}
 		#endregion
 
@@ -796,8 +796,8 @@ namespace SysaVo.ChartFX.Internet.Server {
 			int i;
 			for (i=0; i<nSides; i++) {
 				p3D[i].y = yCenter;
-				p3D[i].x = (int)Math.Floor((double)nDiameterX * fY + 0.5) + xCenter;
-				p3D[i].z = (int)Math.Floor((double)nDiameterZ * fX1 + 0.5) + zCenter;
+				p3D[i].x = (int)Math.Floor(nDiameterX * fY + 0.5) + xCenter;
+				p3D[i].z = (int)Math.Floor(nDiameterZ * fX1 + 0.5) + zCenter;
 				
 				double fTemp = fX1*fCos + fY*fSin;
 				fY = fY*fCos - fX1*fSin;
@@ -902,7 +902,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 			if (PerspectiveAmount != 0 && MaxDepth - MinDepth != 0) {
 				double fCurAngle;
 				double fPerspectivePerc = PerspectiveAmount / 200.0;
-				fCurAngle = (1.0 - (double)(p3D.z - MinDepth) * fPerspectivePerc / (MaxDepth - MinDepth));
+				fCurAngle = (1.0 - (p3D.z - MinDepth) * fPerspectivePerc / (MaxDepth - MinDepth));
 				p3D.x = (int)(p3D.x *fCurAngle);
 				p3D.y = (int)(p3D.y *fCurAngle);
 			}
@@ -1179,7 +1179,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 					i = ii;
 			}
 
-			if (!Use3DFaces && ((int)flag3D & Flag3DOutline) == 0 && ((int)border != 0 || pen.Color != Color.Transparent)) {
+			if (!Use3DFaces && ((int)flag3D & Flag3DOutline) == 0 && (border != 0 || pen.Color != Color.Transparent)) {
 				if (pt != null) {
 					Pen penTemp;
 					if (border == BorderEffect.NonAmbientHighlight) {
@@ -1309,7 +1309,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 					Blend brush2;
 					if (((int)flag3D & Flag3DHole) != 0) {
 						brush2 = new Blend(5);
-						float h = (float)(r.Width - rHole.Width) / (float)r.Width;
+						float h = (float)(r.Width - rHole.Width) / r.Width;
 						brush2.Factors[0] = 1;
 						brush2.Factors[1] = 0;
 						brush2.Factors[2] = 0;

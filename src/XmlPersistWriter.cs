@@ -125,7 +125,7 @@ sealed internal class XmlPersistWriter : IPersistBase
 
     public bool Serialize( string sName, ref string s )
     {
-        return Serialize( sName, ref s, (string) null );
+        return Serialize( sName, ref s, null );
     }
 
     public bool Serialize( string sName, ref Image img )
