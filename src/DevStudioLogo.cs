@@ -14,16 +14,13 @@ namespace SysaVo.ChartFX.Internet.Server
         private static System.Threading.Mutex imageMutex;
 
         public DevStudioLogo( ChartCore chart )
-            : base()
         {
             this.chart = chart;
-            return;
         }
 
         static DevStudioLogo()
         {
             DevStudioLogo.imageMutex = new System.Threading.Mutex();
-            return;
         }
 
         internal void Attach()
@@ -34,7 +31,6 @@ namespace SysaVo.ChartFX.Internet.Server
             frame.BackAdornmentObject = this;
             this.OnAttach(frame);
             this.chart.WJ |= (ImgMap)16;
-            return;
         }
 
         internal void Detach()
@@ -45,39 +41,32 @@ namespace SysaVo.ChartFX.Internet.Server
             }
             this.ResetState();
             this.chart.ik(this.previousBackAdornment, false);
-            return;
         }
 
         internal void PrepareForExport( ListFrame frame )
         {
-            return;
         }
 
         internal void RestoreAfterExport( ListFrame frame )
         {
-            return;
         }
 
         internal void OnAttach( ListFrame frame )
         {
-            return;
         }
 
         internal void ResetState()
         {
-            return;
         }
 
         void SysaVo.ChartFX.Base.IAdornment.RecalcLayout( SysaVo.ChartFX.Base.AdornmentItem dataType, ref System.Drawing.Rectangle ptBounds, ref System.Drawing.Rectangle rc, int iData )
         {
-            return;
         }
 
         void SysaVo.ChartFX.Base.IAdornment.GetInternalOffset( SysaVo.ChartFX.Base.IAdornment target, SysaVo.ChartFX.Base.InternalBorder dataType, out int x, out int y )
         {
             x = 0;
             y = 0;
-            return;
         }
 
         SysaVo.ChartFX.Base.AdornmentFlags SysaVo.ChartFX.Base.IAdornment.Flags
@@ -97,7 +86,6 @@ namespace SysaVo.ChartFX.Internet.Server
             set
             {
                 this.host = value;
-                return;
             }
         }
 
@@ -109,13 +97,11 @@ namespace SysaVo.ChartFX.Internet.Server
             }
             set
             {
-                return;
             }
         }
 
         void SysaVo.ChartFX.Base.IAdornment.Draw( System.Drawing.Graphics g, System.Drawing.Rectangle rc, System.Drawing.Color backColor )
         {
-            return;
         }
 
         private System.Drawing.Image LoadImage( string strName )
@@ -423,7 +409,6 @@ namespace SysaVo.ChartFX.Internet.Server
 
         void System.IDisposable.Dispose()
         {
-            return;
         }
 
         HitType SysaVo.ChartFX.Base.IUIObject.HitType
@@ -460,7 +445,6 @@ namespace SysaVo.ChartFX.Internet.Server
 
         void SysaVo.ChartFX.Base.IUIObject.OnCommandEvent( object item, SysaVo.ChartFX.Base.CommandsEventArgs args )
         {
-            return;
         }
 
         string SysaVo.ChartFX.Base.IUIObject.GetString( SysaVo.ChartFX.Base.UIString value )
@@ -561,7 +545,6 @@ namespace SysaVo.ChartFX.Internet.Server
             format.Dispose();
             brush.Dispose();
             font.Dispose();
-            return;
         }
     }
 }
