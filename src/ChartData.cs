@@ -14,8 +14,8 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal const double HiddenValue = 1e+108;
 		internal const COD ChannelMask = (COD)15;
 
-		internal const COD XChannelId = (COD)6;
-		internal const COD IniChannelId = (COD)5;
+		internal const COD XChannelId = COD.XVALUES;
+		internal const COD IniChannelId = COD.ZVALUES;
 
 		internal DrawOptions dataFlags;
 		internal int pointCount;
@@ -718,7 +718,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				nPoints = pointCount <= 0 ? 5 : pointCount;
 
 			Random rnd;
-			if (((int)chart.VR & 0x10000) != 0)
+			if ((chart.VR & 0x10000) != 0)
 				rnd = new Random(0);
 			else
 				rnd = new Random();
