@@ -1,290 +1,232 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+
+using SysaVo.ChartFX.Base;
+
 namespace SysaVo.ChartFX.Internet.Server
 {
-	using System;
-	using System.Drawing;
-	using System.Collections;
-	using System.ComponentModel.Design;
-	using SysaVo.ChartFX.Base;
-	using SysaVo.ChartFX.Internet.Server.Design;
-
 	/// <summary>
-	/// <para>Represents a collection of <see cref="PointAttributes"/> used for modifying the individual
-	/// characteristics of each point in the Chart.</para>
+	/// The settings of one point (or of one point in every series) that replace the settings of its series.
+	/// Only the attributes that have been set are kept; the others come from the series and the chart.
 	/// </summary>
-	/// <see cref="PointAttributes"/>
-	public sealed class PointAttributesCollection : MarshalByRefObject , IListPersist, IRequiresDisplayInfo, IDisposable, ICollection
+	public class PointAttributes : AttributesBase, IPersistable, IRequiresDisplayInfo, IDisposable
 	{
-		private Hashtable htb = null;
-		internal GlobalAttributes globalAttributes = null;
+		// the attributes that have been set, by AttributeCode, and their bits (GlobalAttributes.IY)
+		private Hashtable attributes = new Hashtable();
+		private int mask;
+		private object tag;
 
-		public PointAttributesCollection()
+		internal GlobalAttributes globalAttributes;
+		// the chart the attributes are attached to (null until attached)
+		internal ChartDisplayInfo um;
+		// the series and the point they belong to (-1: all series, or not in a collection)
+		internal int un = -1;
+		internal int uo = -1;
+
+		/// <summary>
+		/// Creates attributes that set nothing; assign them to a point of <see cref="ChartCore.Point"/>.
+		/// </summary>
+		public PointAttributes()
 		{
-			htb = new Hashtable();
 		}
 
-		internal PointAttributesCollection(GlobalAttributes globalAttributes)
+		internal PointAttributes(GlobalAttributes globalAttributes)
 		{
-			htb = new Hashtable();
 			this.globalAttributes = globalAttributes;
 		}
 
-        void IDisposable.Dispose()
-        {
-            if (htb != null)
-                foreach (DictionaryEntry de in htb)
-                    ((IDisposable)de.Value).Dispose();
-        }
-		
-		void IRequiresDisplayInfo.SetDisplayInfo(IDisplayInfo di)
-		{
-			globalAttributes = ((ChartDisplayInfo)di).OwnerChart.WV;
-			foreach (DictionaryEntry de in htb)
-				((IRequiresDisplayInfo)de.Value).SetDisplayInfo(di);
-		}
-		
-		IEnumerator IEnumerable.GetEnumerator() { return htb.GetEnumerator(); }
-		int  ICollection.Count { get { return htb.Count; } }
-		void ICollection.CopyTo(System.Array array, int index) { htb.CopyTo(array, index); }
-		object ICollection.SyncRoot { get { return htb.SyncRoot; } }
-		bool ICollection.IsSynchronized { get { return htb.IsSynchronized; } }
-		
-		internal bool HasAttributeFor(int series, int point, AttributesBase attrsShared)
-		{
-			Point Position = new Point(-1, point);
-			bool hasAttrs = false;
-			
-			PointAttributes attrsPoint = (PointAttributes)htb[Position];
-			if (attrsPoint != null)
-				hasAttrs = attrsPoint.E4(attrsShared);
-			
-			Position.X = series;
-			attrsPoint = (PointAttributes)htb[Position];
-			if (attrsPoint != null)
-				hasAttrs = attrsPoint.E4(attrsShared) ? true : hasAttrs;
-				
-			return hasAttrs;
-		}
-		
-		internal PointAttributes FindPointAttributes(int series, int point)
-		{
-			Point Position = new Point(series, point);
-			return (PointAttributes)htb[Position];
-		}
-		
-		internal void SetPointAttributes(int series, int point, PointAttributes attrib)
-		{
-			Point Position = new Point(series, point);
-			if (attrib != null) {
-				if (attrib.um == null && globalAttributes != null)
-					attrib.DY(globalAttributes.aiv.WP);
-				attrib.un = series; attrib.uo = point;
-				htb[Position] = attrib;
-			} else
-				htb.Remove(Position);
-			if (globalAttributes != null) globalAttributes.aiv.OnAttributesChanged(EventArgs.Empty);
-		}
-		
-		public PointAttributes this[int series, int point]
+		/// <summary>
+		/// The colour of the point; Color.Empty when the point takes the colour of its series.
+		/// </summary>
+		[NotifyParentProperty(true)]
+		public Color Color
 		{
 			get
 			{
-				Point Position = new Point(series, point);
-				
-				PointAttributes attrib = (PointAttributes)htb[Position];
-				if (attrib != null)
-					return attrib;
-					
-				attrib = new PointAttributes(globalAttributes);
-				SetPointAttributes(series, point, attrib);
-				return attrib;
+				object color = GetAttribute(AttributeCode.Color);
+				return color != null ? (Color)color : DefaultColor;
 			}
-			set { SetPointAttributes(series, point, value); }
-		}
-		
-		public PointAttributes this[int point]
-			{ get { return this[-1, point]; } set { this[-1, point] = value; } }
-				
-		internal bool ResetAttribute(SysaVo.ChartFX.Base.AttributeCode code)
-		{
-			int found = 0;
-			
-			foreach (DictionaryEntry de in htb) {
-				PointAttributes attrib = (PointAttributes)de.Value;
-				if (attrib == null || attrib.SetAttribute(code, null))
-					++found;
-			}
-				
-			GlobalAttributes attrs = globalAttributes;
-			attrs.ait &= ~GlobalAttributes.IY(code);
-			
-			return found == htb.Count;
+			set { SetAttribute(AttributeCode.Color, value.IsEmpty ? null : (object)value); }
 		}
 
 		/// <summary>
-		/// Clears <see cref="PointAttributesCollection"/>.
+		/// The link of the point in the image map; asking for it gives the point a link of its own.
 		/// </summary>
-		public void Clear() { htb.Clear(); }
-		
-		int IListPersist.GetIndexes(out string[] names)
-			{ names = new string[2] {"series", "point"}; return 2; }
-		object IListPersist.AddNewItem(int[] indexes)
-			{ return this[indexes[0], indexes[1]]; }
-		void IListPersist.AddNewItem(int[] indexes, object obj)
-			{ SetPointAttributes(indexes[0], indexes[1], (PointAttributes)obj); }
-		
-		void IListPersist.EnumaratedItemToIndex(object enumHolder, out int[] indexes, out object attrs)
+		[NotifyParentProperty(true), DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		public Link Link
 		{
-			if (enumHolder == null) {
-				attrs = null;
-				indexes = new int[2];
-				return;
-			}
-			DictionaryEntry de = (DictionaryEntry)enumHolder;
-			attrs = de.Value;
-			Point Position = (Point)de.Key;
-			
-			indexes = new int[2] {Position.X, Position.Y};
-		}
-
-		/// <summary>
-		/// Copies the collection elements, starting at the specified index, to a specified one-dimensional
-		/// array of <see cref="PointAttributes"/> objects.
-		/// </summary>
-		public void CopyTo(PointAttributes[] items, int index) { htb.Values.CopyTo(items, index); }
-	}
-
-	internal sealed class PointUIObject : SysaVo.ChartFX.Base.ILink, SysaVo.ChartFX.Base.IUIObject
-	{
-		private ChartCore core;
-		private ChartDisplayInfo displayInfo;
-		private PointAttributes[] attributeSets;
-		internal int seriesIndex;
-		internal int pointIndex;
-		internal HitType hitType;
-		
-		public PointUIObject(ChartCore chart, int nSeries, int nPoint)
-		{
-			core = chart; displayInfo = chart.WP;
-			seriesIndex = nSeries; pointIndex = nPoint; hitType = HitType.Bar;
-			
-			bool pattr = core.WX != null && !core.WV.J5();
-			if (core.WY != null || pattr) {
-				int ci = 0;
-				attributeSets = new PointAttributes[4];
-				if (core.WY != null && nPoint != -1) {
-					if (nSeries != -1) attributeSets[ci++] = core.WY.FindPointAttributes(nSeries, nPoint);
-					attributeSets[ci++] = core.WY.FindPointAttributes(-1, nPoint);
+			get
+			{
+				Link link = GetAttribute(AttributeCode.Link) as Link;
+				if (link == null)
+				{
+					link = new Link(this, um, false);
+					SetAttribute(AttributeCode.Link, link);
 				}
-				if (pattr && nSeries != -1) attributeSets[ci++] = core.WX.J8(nSeries);
+				return link;
 			}
-		}
-		
-		private object GetAttributeValue(SysaVo.ChartFX.Base.AttributeCode code)
-		{
-			if (attributeSets != null)
-				foreach (PointAttributes pattrs in attributeSets)
-					if (pattrs != null) {
-						object obj = pattrs.GetAttribute(code);
-						if (obj != null)
-							return obj;
-					}
-			
-			switch (code) {
-				case SysaVo.ChartFX.Base.AttributeCode.Link:
-					return core.WG;
-				case SysaVo.ChartFX.Base.AttributeCode.Color:
-					return displayInfo.GetSeriesColor(core.WV.J5() ? pointIndex : seriesIndex);
-				case SysaVo.ChartFX.Base.AttributeCode.Labels:
-					return core.PointLabels;
-
-				default:
-					return null;
-			}
+			set { SetAttribute(AttributeCode.Link, value); }
 		}
 
-		public string GetString(UIString nType)
-		{
-			switch (nType) {
-				case UIString.Info:
-					if (seriesIndex < 0 || pointIndex < 0)
-						return null;
-					return displayInfo.GetInfoString(core.WQ, core.WA, hitType, seriesIndex, pointIndex, (GetInfoStringFlag)1, null);
-			}
-			return null;
-		}
-    
-		int SysaVo.ChartFX.Base.IUIObject.GetCommandMenu(object objSender, int pos, int id)
-		{
-			SysaVo.ChartFX.Base.ICommandBar com = displayInfo.OwnerChart.Commands;
-			com.GetCommandFromPos((int)CommandID.PointKeepOutChartArea).Enabled
-				= core.hr(ChartStyle.KeepOutChartArea);
-			com.GetCommandFromPos((int)CommandID.Labels).Checked
-				= (bool)GetAttributeValue(SysaVo.ChartFX.Base.AttributeCode.Labels);
-			return (int)DefaultContextMenu.Point;
-		}
-		
-		HitType SysaVo.ChartFX.Base.IUIObject.HitType { get { return hitType; } }
-		object SysaVo.ChartFX.Base.IUIObject.GetValue(UIValue nType)
-		{
-			switch (nType) {
-				case UIValue.OwnerObject:
-					return this;
-				case UIValue.CatIndex:
-					return pointIndex;
-				case UIValue.SerIndex:
-					return seriesIndex;
-				case UIValue.Color:
-					return (Color)GetAttributeValue(SysaVo.ChartFX.Base.AttributeCode.Color);
-			}
-			return null;
-		}
-
-		void SysaVo.ChartFX.Base.IUIObject.OnCommandEvent(object objSender, CommandsEventArgs e)
-		{
-		}
-		
-		bool SysaVo.ChartFX.Base.IUIObject.MouseTrack(int x, int y)
-		{
-			return false;
-		}
-		
-		string ILink.Target
+		/// <summary>
+		/// Whether the point shows its value as a label; when not set, the chart's setting applies.
+		/// </summary>
+		[NotifyParentProperty(true)]
+		public bool PointLabels
 		{
 			get
 			{
-				ILink ilink = GetAttributeValue(SysaVo.ChartFX.Base.AttributeCode.Link) as ILink;
-				if (ilink == null)
-					return null;
-				return ilink.Target;
+				object labels = GetAttribute(AttributeCode.Labels);
+				if (labels != null)
+					return (bool)labels;
+				return um != null && um.OwnerChart != null && um.OwnerChart.PointLabels;
 			}
-			set
-			{
-				ILink ilink = core.Link;
-				if (ilink != null) ilink.Target = value;
-			}
+			set { SetAttribute(AttributeCode.Labels, value); }
 		}
 
-        string ILink.FinalUrl
+		/// <summary>
+		/// Any object the page keeps with the point; the %L field of a tooltip shows it.
+		/// </summary>
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public object Tag
 		{
-			get
-			{
-				Link l = GetAttributeValue(SysaVo.ChartFX.Base.AttributeCode.Link) as Link;
-				string url = core.il(l, seriesIndex, pointIndex);
-				if (url != null) return url;
-				if (l != null) return ((ILink)l).FinalUrl;
-				return null;
-			}
+			get { return tag; }
+			set { tag = value; }
 		}
-		
-		bool ILink.Reload
+
+		internal virtual Color DefaultColor
 		{
-			get
+			get { return Color.Empty; }
+		}
+
+		/// <summary>
+		/// The value of the attribute, or null when it is not set here.
+		/// </summary>
+		internal object GetAttribute(AttributeCode code)
+		{
+			return attributes[code];
+		}
+
+		/// <summary>
+		/// Sets the attribute (null removes it); true when its value changed.
+		/// </summary>
+		internal bool SetAttribute(AttributeCode code, object value)
+		{
+			object old = attributes[code];
+			int bit = GlobalAttributes.IY(code);
+			if (value == null)
 			{
-				ILink ilink = GetAttributeValue(SysaVo.ChartFX.Base.AttributeCode.Link) as ILink;
-				if (ilink == null)
+				if (old == null)
 					return false;
-				return ilink.Reload;
+				attributes.Remove(code);
+				mask &= ~bit;
 			}
+			else
+			{
+				if (value.Equals(old))
+					return false;
+				attributes[code] = value;
+				mask |= bit;
+				if (globalAttributes != null)
+					globalAttributes.ait |= bit;
+			}
+			SetProp(SetPropFlag.AnyAppearance);
+			return true;
+		}
+
+		/// <summary>
+		/// True when this sets any of the attributes that <paramref name="attrs"/> sets.
+		/// </summary>
+		internal bool E4(AttributesBase attrs)
+		{
+			PointAttributes other = attrs as PointAttributes;
+			if (other == null)
+				return mask != 0;
+			return (mask & other.mask) != 0;
+		}
+
+		/// <summary>
+		/// Attaches the attributes to a chart.
+		/// </summary>
+		internal void DY(ChartDisplayInfo display)
+		{
+			um = display;
+			if (display != null && display.OwnerChart != null)
+				globalAttributes = display.OwnerChart.WV;
+			Link link = attributes[AttributeCode.Link] as Link;
+			if (link != null)
+				link.Attach(this, display);
+		}
+
+		internal void SetDisplayInfo(IDisplayInfo display)
+		{
+			DY(display as ChartDisplayInfo);
+		}
+
+		void IRequiresDisplayInfo.SetDisplayInfo(IDisplayInfo display)
+		{
+			SetDisplayInfo(display);
+		}
+
+		/// <summary>
+		/// Tells the chart that an attribute changed.
+		/// </summary>
+		internal void SetProp(SetPropFlag flags)
+		{
+			if (um != null && um.OwnerChart != null)
+				um.OwnerChart.OnSetProp(flags);
+		}
+
+		internal void SerializeAttributes(bool write, IPersistBase pb)
+		{
+			object color = attributes[AttributeCode.Color];
+			Color clr = color != null ? (Color)color : Color.Empty;
+			pb.Serialize("Color", ref clr, Color.Empty);
+
+			object link = pb.Serialize("Link", attributes[AttributeCode.Link], "Link", ObjFlags.None);
+
+			object labels = attributes[AttributeCode.Labels];
+			int nLabels = labels == null ? -1 : ((bool)labels ? 1 : 0);
+			pb.Serialize("PointLabels", ref nLabels, -1);
+
+			if (!write)
+			{
+				Put(AttributeCode.Color, clr.IsEmpty ? null : (object)clr);
+				Put(AttributeCode.Link, link);
+				Put(AttributeCode.Labels, nLabels == -1 ? null : (object)(nLabels != 0));
+			}
+		}
+
+		// sets an attribute as it was read, without telling the chart
+		private void Put(AttributeCode code, object value)
+		{
+			int bit = GlobalAttributes.IY(code);
+			if (value == null)
+			{
+				attributes.Remove(code);
+				mask &= ~bit;
+			}
+			else
+			{
+				attributes[code] = value;
+				mask |= bit;
+				if (globalAttributes != null)
+					globalAttributes.ait |= bit;
+			}
+		}
+
+		void IPersistable.Serialize(bool write, IPersistBase pb)
+		{
+			SerializeAttributes(write, pb);
+		}
+
+		void IDisposable.Dispose()
+		{
+			attributes.Clear();
+			mask = 0;
+			um = null;
 		}
 	}
 }
