@@ -116,7 +116,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			persist.Serialize("LogBase", ref vv, 0d);
 			persist.Serialize("ScaleUnit", ref vw, 1d);
 			persist.Serialize("LabelValue", ref vx, 1d);
-			persist.Serialize("LabelAngle", ref vy, (short)0);
+			persist.Serialize("LabelAngle", ref vy, 0);
 			persist.Serialize("FirstLabel", ref vz, 0);
 			persist.Serialize("Separation", ref wc, 0);
 			persist.Serialize("PixPerUnit", ref vs, 0d);

@@ -242,17 +242,16 @@ namespace SysaVo.ChartFX.Internet.Server {
           Axis axis = e.items[i];
           if (axis != null) {
             AxisSection axisSection;
-            LegendOptions d = axis.FV(gr, rcPane, ref flags, LegendOptions.ALLAXIS, out axisSection);
-            LegendOptions ar = d;
-            if ((ar & LegendOptions.SCROLLBAR) != 0) {
+            LegendOptions part = axis.FV(gr, rcPane, ref flags, LegendOptions.ALLAXIS, out axisSection);
+            if ((part & LegendOptions.SCROLLBAR) != 0) {
               double v = axis.PixelToValue(axis.Horizontal ? iMouseX : iMouseY);
               if (axis.FJ(gr))
                 v -= 0.5;
               oResult = v;
               return (axisSection != null ? (IUIObject)axisSection : axis);
-            } else if ((ar & LegendOptions.AXIS) != 0) {
+            } else if ((part & LegendOptions.AXIS) != 0) {
               return axis.wk;
-            } else if ((ar & LegendOptions.AXISRESIZE) != 0) {
+            } else if ((part & LegendOptions.AXISRESIZE) != 0) {
               axis.wy = true;
               return axis;
             }

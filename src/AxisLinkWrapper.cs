@@ -33,7 +33,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 
     object IUIObject.GetValue(UIValue valueId) {
       if (valueId == UIValue.OBJECT_LINK) {
-        return this as ILink; // We implement this interface
+        return this; // We implement this interface
       }
 
       // Only OBJECT_LINK is implemented here.

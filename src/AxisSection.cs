@@ -38,8 +38,8 @@ namespace SysaVo.ChartFX.Internet.Server {
 
     // IREQUIRESDISPLAYINFO
 
-    void IRequiresDisplayInfo.SetDisplayInfo(IDisplayInfo ifX) {
-      Attach(ifX);
+    void IRequiresDisplayInfo.SetDisplayInfo(IDisplayInfo di) {
+      Attach(di);
     }
 
     // IUIOBJECT

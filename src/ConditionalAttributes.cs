@@ -38,7 +38,7 @@ namespace SysaVo.ChartFX.Internet.Server
         {
             SerializeAttributes(fSaving, p);
 
-            p.Serialize("Label",        ref m_strLegend, (string) null);
+            p.Serialize("Label",        ref m_strLegend, null);
             p.Serialize("Series",  ref m_iSeries, -1);
             condition = (Condition) p.Serialize("Condition", condition,
                 "Condition", ObjFlags.None);

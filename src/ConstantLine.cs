@@ -208,9 +208,9 @@ namespace SysaVo.ChartFX.Internet.Server
             return m_strText;
         }
 
-        internal void Render(ViewSettings E, bool bReverse)
+        internal void Render(ViewSettings gr, bool bReverse)
         {
-            IGraphicsEx gx = E.m_gx;
+            IGraphicsEx gx = gr.m_gx;
 
             if ((m_flags & ConstantFlag.Hidden) != 0)
                 return;
@@ -235,15 +235,15 @@ namespace SysaVo.ChartFX.Internet.Server
                 && (m_flags & ConstantFlag.DisableLine) == 0)
                 || (bReverse &&
                 (((m_flags & ConstantFlag.DisableLine) != 0)
-                || E.IsType(ChartType.Pareto))))
+                || gr.IsType(ChartType.Pareto))))
             {
-                iTmpValue   = E.TempValueMarker(bReverse, m_dbValue, m_axis,
+                iTmpValue   = gr.TempValueMarker(bReverse, m_dbValue, m_axis,
                     bHorz, this,
                     ElementColor.UL, (m_flags & ConstantFlag.ShowLine) == 0,
                     m_series, m_point);
             }
 
-            if (!E.m_b3DViewVal
+            if (!gr.m_b3DViewVal
                 && (m_flags & ConstantFlag.DisableText) == 0
                 && iTmpValue != -1)
             {
@@ -252,22 +252,22 @@ namespace SysaVo.ChartFX.Internet.Server
 
                 Color color;
 
-                if (E.IsTypeEx(ChartTypeEx.White))
+                if (gr.IsTypeEx(ChartTypeEx.White))
                     color   = Color.Black;
                 else
                     color   = ((m_flags & ConstantFlag.UseLineColor) != 0)
                         ? lineInfo.Color
                         : TextColor;
 
-                if (E.m_modeHighlight != HighlightModes.Normal)
-                    color   = E.SetupForeColor(color,
+                if (gr.m_modeHighlight != HighlightModes.Normal)
+                    color   = gr.SetupForeColor(color,
                         m_series, m_point, false);
 
                 StringAlignment h   = m_alignment;
 
                 Rectangle      rect;
                 if ((m_flags & ConstantFlag.OutsideText) !=
-                    (ConstantFlag) 0 && m_alignment != StringAlignment.Center)
+                    ConstantFlag.None && m_alignment != StringAlignment.Center)
                 {
                     Rectangle[] rectAxisPositions = m_chart.GetControlRects();
 
@@ -315,7 +315,7 @@ namespace SysaVo.ChartFX.Internet.Server
                     rect.Inflate(-ScaleFactor, 0);
                 }
 
-                if (E.m_bDetecting)
+                if (gr.m_bDetecting)
                 {
                     if (bHorz)
                         RenderHelpers.SwapSizeDimensions(ref sizeText);
@@ -323,7 +323,7 @@ namespace SysaVo.ChartFX.Internet.Server
                         bHorz ? m_lineAlignment : h,
                         bHorz ? h : m_lineAlignment, bHorz, false);
 
-                    gx.FillRectangle(E.m_brushFill, rectText);
+                    gx.FillRectangle(gr.m_brushFill, rectText);
                 }
                 else
                 {
@@ -579,7 +579,7 @@ namespace SysaVo.ChartFX.Internet.Server
             {
                 if (value)
                     m_flags =
-                        (ConstantFlag) (m_flags
+                        (m_flags
                                         & ~ConstantFlag.DisableText);
                 else
                     m_flags |= ConstantFlag.DisableText ;
@@ -603,7 +603,7 @@ namespace SysaVo.ChartFX.Internet.Server
             {
                 if (value)
                     m_flags =
-                        (ConstantFlag) (m_flags
+                        (m_flags
                                         & ~ConstantFlag.ShowLine);
                 else
                     m_flags |= ConstantFlag.ShowLine ;
@@ -621,7 +621,7 @@ namespace SysaVo.ChartFX.Internet.Server
         {
             get
             {
-                return (m_flags & ConstantFlag.OutsideText) != (ConstantFlag) 0;
+                return (m_flags & ConstantFlag.OutsideText) != ConstantFlag.None;
             }
             set
             {
@@ -629,7 +629,7 @@ namespace SysaVo.ChartFX.Internet.Server
                     m_flags |= ConstantFlag.OutsideText ;
                 else
                     m_flags =
-                        (ConstantFlag) (m_flags
+                        (m_flags
                                         & ~ConstantFlag.OutsideText);
                 UpdateAreaContent();
             }
@@ -734,27 +734,27 @@ namespace SysaVo.ChartFX.Internet.Server
             return new ConstantLine();
         }
         #endregion boilerplate code
-        internal void RenderAll(ViewSettings E, bool bReverse)
+        internal void RenderAll(ViewSettings gr, bool bReverse)
         {
-            foreach (ConstantLine A in List)
+            foreach (ConstantLine line in List)
             {
-                A.Render(E, bReverse);
+                line.Render(gr, bReverse);
             }
         }
         internal void MeasureBounds(SetPropFlag flags, ref Rectangle area,
             IGraphicsEx gx)
         {
-            foreach (ConstantLine A in List)
+            foreach (ConstantLine line in List)
             {
-                if (A == null)
+                if (line == null)
                     continue;
 
-                SetPropFlag            flagsTest   = A.ComputeSetPropFlags();
+                SetPropFlag            flagsTest   = line.ComputeSetPropFlags();
                 if ((flagsTest & flags) != SetPropFlag.None)
                 {
                     Rectangle rectText   = new Rectangle( 0, 0,0, 0);
-                    Size sizeText = gx.MeasureString(A.BuildLabel(),
-                        A.ResolvedFont).ToSize();
+                    Size sizeText = gx.MeasureString(line.BuildLabel(),
+                        line.ResolvedFont).ToSize();
                     // add a little padding
                     RenderHelpers.OffsetRectEdge(ref rectText,
                         flagsTest,

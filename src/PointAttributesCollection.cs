@@ -114,8 +114,7 @@ namespace SysaVo.ChartFX.Internet.Server
 					++found;
 			}
 				
-			GlobalAttributes attrs = globalAttributes;
-			attrs.ait &= ~GlobalAttributes.IY(code);
+			globalAttributes.ait &= ~GlobalAttributes.IY(code);
 			
 			return found == htb.Count;
 		}
@@ -208,7 +207,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				case UIString.Info:
 					if (seriesIndex < 0 || pointIndex < 0)
 						return null;
-					return displayInfo.GetInfoString(core.WQ, core.WA, hitType, seriesIndex, pointIndex, (GetInfoStringFlag)1, null);
+					return displayInfo.GetInfoString(core.WQ, core.WA, hitType, seriesIndex, pointIndex, GetInfoStringFlag.Html, null);
 			}
 			return null;
 		}

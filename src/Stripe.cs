@@ -125,9 +125,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		}
 
 
-		internal void DrawStripe(ViewSettings m_pi, bool p_doObject)
+		internal void DrawStripe(ViewSettings gr, bool p_doObject)
 		{
-			IGraphicsEx gx = m_pi.m_gx;
+			IGraphicsEx gx = gr.m_gx;
 			
 			if(!m_visible)
 				return;
@@ -148,15 +148,15 @@ namespace SysaVo.ChartFX.Internet.Server
 			Color runtimeColor;
 
 			Brush brush;
-			if (m_pi.IsTypeEx(ChartTypeEx.Threed))
+			if (gr.IsTypeEx(ChartTypeEx.Threed))
 				runtimeColor = Color.LightGray;
 			else
 			{
 				runtimeColor = Color;
 			}
 
-			if(m_pi.m_modeHighlight != 0)
-				runtimeColor = m_pi.ApplyHighlight(runtimeColor, m_seriesBack, m_pointBack, false);
+			if(gr.m_modeHighlight != 0)
+				runtimeColor = gr.ApplyHighlight(runtimeColor, m_seriesBack, m_pointBack, false);
 
 			double dFrom = FromValue;
 			double dTo = ToValue;
@@ -173,26 +173,26 @@ namespace SysaVo.ChartFX.Internet.Server
 			if(dFrom != dTo)
 			{
 				brush = new SolidBrush(runtimeColor);
-				m_pi.m_px3D.SelectColor(gx, brush, runtimeColor, BorderEffect.Bottom);
+				gr.m_px3D.SelectColor(gx, brush, runtimeColor, BorderEffect.Bottom);
 
 				int pxFrom = ResolvedAxis.ValueToPixel(dTo);
 				int pxTo = ResolvedAxis.ValueToPixel(dFrom) - 1;
 
 				if(ResolvedAxis.IsVertical())
-					m_pi.XZYStripeArea(brush, pxFrom, pxTo);
+					gr.XZYStripeArea(brush, pxFrom, pxTo);
 				else
-					m_pi.XYStripeArea(brush, pxFrom, pxTo);
+					gr.XYStripeArea(brush, pxFrom, pxTo);
 
 				brush.Dispose();
 			}
 			gx.CurrentObject = oldObj;
 		}
-		internal void SetRangeAndDraw(ViewSettings m_pi, double p_from, double p_to, bool p_doObject)
+		internal void SetRangeAndDraw(ViewSettings gr, double p_from, double p_to, bool p_doObject)
 		{
 			FromValue = p_from;
 			ToValue = p_to;
 
-			DrawStripe(m_pi, p_doObject);
+			DrawStripe(gr, p_doObject);
 		}
 		internal AxisBase AxisObject
 		{
@@ -419,11 +419,11 @@ namespace SysaVo.ChartFX.Internet.Server
 			return new Stripe();
 		}
 
-		internal void DrawAll(ViewSettings m_pi)
+		internal void DrawAll(ViewSettings gr)
 		{
 			foreach(Stripe _stripe in List)
 			{
-				_stripe.DrawStripe(m_pi, true);
+				_stripe.DrawStripe(gr, true);
 			}
 		}
 

@@ -114,17 +114,17 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 		}
 
-		internal void DrawTitle(ViewSettings m_pi, Rectangle[] p_rcItem, ref Rectangle p_rcPosition, bool p_doObjects)
+		internal void DrawTitle(ViewSettings gr, Rectangle[] p_rcItem, ref Rectangle p_rcPosition, bool p_doObjects)
 		{
 			Rectangle rcItem;
 			Rectangle rc;
 
 			TitleFlag flagToCheck = p_doObjects ? TitleFlag.NoObjects : TitleFlag.NoPaint;
 
-			if(((TitleFlag) FlagsValue & flagToCheck) != 0)
+			if((FlagsValue & flagToCheck) != 0)
 				return;
 
-			m_pi.m_gx.CurrentObject = this;
+			gr.m_gx.CurrentObject = this;
 
 			int dirIndex = (int) Dock;
 			bool isVertical = Dock == DockArea.Right || Dock == DockArea.Left;
@@ -150,7 +150,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			else
 				rc = p_rcPosition;
 
-			Size size = MeasureTitle(m_pi.m_gx, true);
+			Size size = MeasureTitle(gr.m_gx, true);
 			int rotateAngle = Dock == DockArea.Left ? 900 : (Dock == DockArea.Right ? 2700 : 0);
 			rcItem = RenderHelpers.AlignRect(ref rc, ref size, (Dock == DockArea.Left || Dock == DockArea.Right) ? LineAlignment2 : AlignmentValue, 
 					(Dock == DockArea.Left || Dock == DockArea.Right) ? AlignmentValue : LineAlignment2,
@@ -171,14 +171,14 @@ namespace SysaVo.ChartFX.Internet.Server
 				rc.Width -= 2 * Spacing.Width;
 			}
 
-			if(m_pi.m_bDetecting)
-				m_pi.m_gx.FillRectangle(m_pi.m_brushFill, rcItem);
+			if(gr.m_bDetecting)
+				gr.m_gx.FillRectangle(gr.m_brushFill, rcItem);
 			else
 			{
 				Color textC = TextColor;
 				Color backC = BackColor;
 
-				if (m_pi.IsTypeEx(ChartTypeEx.Threed))
+				if (gr.IsTypeEx(ChartTypeEx.Threed))
 				{
 					if (backC != Color.Transparent) 
 					{
@@ -193,7 +193,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				if (backC != Color.Transparent)
 				{
 					Brush b = new SolidBrush(backC);
-					m_pi.m_gx.FillRectangle(b, rc);
+					gr.m_gx.FillRectangle(b, rc);
 					b.Dispose();
 				}
 
@@ -203,7 +203,7 @@ namespace SysaVo.ChartFX.Internet.Server
 					RenderHelpers.RotateRectNinety(ref rc);
 				
 				DrawText dt = new DrawText(textC, AlignmentValue, StringAlignment.Near, DT.End, rotateAngle, rotateAngle, true);
-				dt.DrawString(m_pi.m_gx, ResolvedFont, TextValue, ref rc);
+				dt.DrawString(gr.m_gx, ResolvedFont, TextValue, ref rc);
 				dt.Dispose();
 			}
 			if(p_rcItem != null)
@@ -249,7 +249,7 @@ namespace SysaVo.ChartFX.Internet.Server
 					}
 				}
 			}
-			m_pi.m_gx.CurrentObject = null;
+			gr.m_gx.CurrentObject = null;
 		}
 
 		internal Size MeasureTitle(IGraphicsEx p_gs, bool p_swapSize)
@@ -439,9 +439,9 @@ namespace SysaVo.ChartFX.Internet.Server
 			set
 			{
 				if(value)
-					FlagsValue = (TitleFlag) (FlagsValue | TitleFlag.IncludeMargin);
+					FlagsValue = FlagsValue | TitleFlag.IncludeMargin;
 				else
-					FlagsValue =  (TitleFlag) (FlagsValue & ~TitleFlag.IncludeMargin);
+					FlagsValue =  FlagsValue & ~TitleFlag.IncludeMargin;
 				UpdateDisplay();
 			}
 		}

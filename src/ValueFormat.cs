@@ -38,7 +38,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		}
 		void IPersistable.Serialize(bool serializing, IPersistBase parent)
 		{
-			formatKind = (AxisFormat) parent.Serialize("Format", (Enum) formatKind, (Enum) AxisFormat.Number);
+			formatKind = (AxisFormat) parent.Serialize("Format", formatKind, AxisFormat.Number);
 			int n = owningAxis != null ? (owningAxis.FS() ? 0 : 2) : 2;
 			parent.Serialize("Decimals", ref decimalPlaces, n);
 			if (serializing && (m_f & FormatFlags.HasCustomFormat) == 0)
