@@ -21,10 +21,10 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal bool vk;
 		internal AxisStyle wj;
 
-		// min and max as set or as collected from the data (vm == double.MaxValue while collecting), and the scale in use
+		// min and max as set or as collected from the data (minValue == double.MaxValue while collecting), and the scale in use
 		internal double vm, vn;
 		internal double vo, vp;
-		// the visible part of the scale (after FL), pixels per unit (0 = the view fills the axis), scroll size and position in pixels
+		// the visible part of the scale (after ToLinear), pixels per unit (0 = the view fills the axis), scroll size and position in pixels
 		internal double wg, wh;
 		internal double vs;
 		internal int vt, vu;
@@ -51,7 +51,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		// the pixel of the view's first value and the signed pixel length to its last value (negative upwards)
 		private int pixelStart, pixelLength;
-		// the thickness measured by F5 since the last F4
+		// the thickness measured by GrowMargins since the last StartMeasure
 		private int measuredThickness;
 
 		private static Font fallbackFont;
@@ -364,7 +364,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			return Math.Log(Math.Max(value, double.Epsilon), vv);
 		}
 
-		// the inverse of FL
+		// the inverse of ToLinear
 		private double FromLinear(double value)
 		{
 			if (vv == 0)
@@ -648,11 +648,11 @@ namespace SysaVo.ChartFX.Internet.Server
 		}
 
 		/// <summary>
-		/// Steps, view, scroll size and pixels per unit for the layout; adr is the axis length in pixels, 0 for the plot's.
+		/// Steps, view, scroll size and pixels per unit for the layout; axisLength in pixels, 0 for the plot's.
 		/// </summary>
-		internal void EW(ViewSettings gr, int adr)
+		internal void EW(ViewSettings gr, int axisLength)
 		{
-			Place(adr);
+			Place(axisLength);
 			int len = Math.Abs(pixelLength);
 			if (len == 0)
 				return;
@@ -718,8 +718,8 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		#region Pixels
 
-		// the pixels of the axis from the plot rectangle: adr is its length, 0 for the plot's extent
-		private void Place(int adr)
+		// the pixels of the axis from the plot rectangle, axisLength long (0 for the plot's extent)
+		private void Place(int axisLength)
 		{
 			if (display == null)
 				return;
@@ -728,30 +728,30 @@ namespace SysaVo.ChartFX.Internet.Server
 			{
 				int inset = vk ? wp : 0;
 				pixelStart = rc.left + inset;
-				pixelLength = adr > 0 ? adr : Math.Max(0, rc.right - rc.left - inset - (vk ? wq : 0));
+				pixelLength = axisLength > 0 ? axisLength : Math.Max(0, rc.right - rc.left - inset - (vk ? wq : 0));
 			}
 			else
 			{
 				int inset = vk ? wp : 0;
 				pixelStart = rc.bottom - inset;
-				pixelLength = -(adr > 0 ? adr : Math.Max(0, rc.bottom - rc.top - inset - (vk ? wq : 0)));
+				pixelLength = -(axisLength > 0 ? axisLength : Math.Max(0, rc.bottom - rc.top - inset - (vk ? wq : 0)));
 			}
 		}
 
 		/// <summary>
-		/// Places the axis on the plot (adr: the axis length in pixels, 0 for the plot's).
+		/// Places the axis on the plot (axisLength in pixels, 0 for the plot's).
 		/// </summary>
-		internal void FR(int adr)
+		internal void FR(int axisLength)
 		{
-			Place(adr);
+			Place(axisLength);
 		}
 
 		/// <summary>
 		/// Settles the mapping between values and pixels once the view is known.
 		/// </summary>
-		internal void F3(int adr)
+		internal void F3(int axisLength)
 		{
-			Place(adr);
+			Place(axisLength);
 			if (wg == wh)
 			{
 				wg = FL(vo);
@@ -993,7 +993,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			return 0;
 		}
 
-		// a tick of the axis: its value in the linear space (FL) and as the axis shows it, its pixel, and the label of a major one
+		// a tick of the axis: its value in the linear space (ToLinear) and as the axis shows it, its pixel, and the label of a major one
 		private struct Tick
 		{
 			internal double linear;

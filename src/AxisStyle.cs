@@ -17,6 +17,6 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		Crossover = 0x0020,	// 0x0040 is AxisInternalFlag.StartFromZero
 
-		AUTOSCALE = 0x1000	// ChartData.GenerateData tests (int)wj & 0x1000
+		AUTOSCALE = 0x1000	// ChartData.GenerateData tests (int)styleFlags & 0x1000
 	}
 }

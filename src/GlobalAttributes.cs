@@ -12,7 +12,7 @@ namespace SysaVo.ChartFX.Internet.Server
 	{
 		// the chart
 		internal ChartCore aiv;
-		// the attributes (bits of IY) that some point sets
+		// the attributes (bits of AttributeBit) that some point sets
 		internal int ait;
 
 		internal IGalleryType m_pGalleryType;

@@ -13,7 +13,7 @@ namespace SysaVo.ChartFX.Internet.Server
 	/// </summary>
 	public class PointAttributes : AttributesBase, IPersistable, IRequiresDisplayInfo, IDisposable
 	{
-		// the attributes that have been set, by AttributeCode, and their bits (GlobalAttributes.IY)
+		// the attributes that have been set, by AttributeCode, and their bits (GlobalAttributes.AttributeBit)
 		private Hashtable attributes = new Hashtable();
 		private int mask;
 		private object tag;
