@@ -53,7 +53,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 
 				WriteDataParams(stmOutput, outText, outInfo);
 
-				outText.WriteLine("<PARAM NAME=\"DownloadPath\" VALUE=\"{0}\" >", Chart.YB);
+				outText.WriteLine("<PARAM NAME=\"DownloadPath\" VALUE=\"{0}\" >", Chart.DownloadPath);
 				outText.WriteLine("</object>");
 			}
 		}

@@ -322,7 +322,7 @@ namespace SysaVo.ChartFX.Internet.Server {
         display.OwnerChart.OnSetProp(SetPropFlag.ALLAXES);
 
         if (display.OwnerChart.IsDesignMode)
-          display.OwnerChart.VN.RequestRefresh(ItemStates.PANE);
+          display.OwnerChart.m_VisualData.RequestRefresh(ItemStates.PANE);
       }
     }
 

@@ -377,7 +377,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void FD(out int n)
 		{
-			n = (FS() && display != null && !display.OwnerChart.VN.xArray.HasData) ? 1 : 0;
+			n = (FS() && display != null && !display.OwnerChart.m_VisualData.xArray.HasData) ? 1 : 0;
 		}
 
 		#endregion
@@ -437,7 +437,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				// nothing collected: the categories start at 0 (ChartDisplayInfo.ComputeAxisBounds spans the points)
 				if (!vk)
 				{
-					if (display == null || display.OwnerChart.WU == null || display.OwnerChart.WT != this)
+					if (display == null || display.OwnerChart.m_Axes == null || display.OwnerChart.PrimaryXAxis != this)
 					{
 						SetScale(0, 0);
 						return;
@@ -1099,7 +1099,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 			if (FS() && !display.HasValueData)
 			{
-				int points = display.OwnerChart.VN.pointCount;
+				int points = display.OwnerChart.m_VisualData.pointCount;
 				double first = Math.Min(vo, vp) + 0.5;
 				int every = Math.Max(1, (int)Math.Round(Math.Abs(vq)));
 				int start = Math.Max(0, (int)Math.Ceiling(lo - first - 1e-9));
@@ -1112,7 +1112,7 @@ namespace SysaVo.ChartFX.Internet.Server
 					{
 						string label = wl != null ? wl[i] : null;
 						if (label == null || label.Length == 0)
-							label = FormatLabel(tick.value + display.OwnerChart.VM.dataOffset);
+							label = FormatLabel(tick.value + display.OwnerChart.m_ChartData.dataOffset);
 						tick.label = GetAxisLabel(label);
 					}
 					ticks.Add(tick);

@@ -95,7 +95,7 @@ namespace SysaVo.ChartFX.Internet.Server {
     internal void CalculateAxisLayout(ViewSettings gr, int iAdr, int iAdrPanes) {
       int adr;
 
-      PaneCollection panes = ScaleData.OwnerChart.X2;
+      PaneCollection panes = ScaleData.OwnerChart.ExistingPanes;
       int nPanes = panes == null ? 0 : panes.Count;
 
       for (int i = 0; i < Axes.Length; ++i) {
@@ -151,7 +151,7 @@ namespace SysaVo.ChartFX.Internet.Server {
     // Delegate this call down to the panes:
 
     internal void AssignAxesToPanes() {
-      PaneCollection panes = ScaleData.OwnerChart.X2;
+      PaneCollection panes = ScaleData.OwnerChart.ExistingPanes;
       int nPanes = 0;
       if (panes != null) {
         panes.LP(Axes.Length);

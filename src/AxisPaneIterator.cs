@@ -9,7 +9,7 @@ namespace SysaVo.ChartFX.Internet.Server {
     internal Axis[] items;
 
     internal AxisPaneIterator(AxisCollection axisCollection) {
-      panes = axisCollection.ScaleData.OwnerChart.X2;
+      panes = axisCollection.ScaleData.OwnerChart.ExistingPanes;
       numPanes = panes == null ? 0 : panes.Count;
 
       if (numPanes == 0) {

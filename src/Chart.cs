@@ -24,9 +24,9 @@ namespace SysaVo.ChartFX.Internet.Server
 	public class Chart : ChartCore, IPaintDCHost, IPostBackEventHandler
 	{
 		// the folder the client-side chart downloads its files from
-		internal static string YB = "/ChartFX62/Download";
+		internal static string DownloadPath = "/ChartFX62/Download";
 		// the version of the client-side chart, when its files cannot be read
-		internal static readonly string YG = typeof(Chart).Assembly.GetName().Version.ToString();
+		internal static readonly string ClientVersion = typeof(Chart).Assembly.GetName().Version.ToString();
 
 		const int DefaultWidth = 400;
 		const int DefaultHeight = 300;
@@ -41,7 +41,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		public Chart()
 		{
 			WL = (LicenseInfo)LicenseManager.Validate(typeof(Chart), this);
-			WJ |= ImgMap.OutputAlts;
+			m_ImageMapFlags |= ImgMap.OutputAlts;
 		}
 
 		/// <summary>
@@ -115,7 +115,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			set { fileMask = value; }
 		}
 
-		internal HttpRequest jh()
+		internal HttpRequest GetRequest()
 		{
 			HttpContext context = Context;
 			return context != null ? context.Request : null;
@@ -152,16 +152,16 @@ namespace SysaVo.ChartFX.Internet.Server
 				outputWriter.StartStream(stream, output, info);
 				using (Graphics graphics = Graphics.FromImage(bitmap))
 				{
-					ImageMapGraphics gx = new ImageMapGraphics(graphics, output, WJ, info.sID);
+					ImageMapGraphics gx = new ImageMapGraphics(graphics, output, m_ImageMapFlags, info.sID);
 					gx.CurrentHost = this;
-					WJ |= ChartInternalFlag.Html;
+					m_ImageMapFlags |= ChartInternalFlag.Html;
 					try
 					{
 						Paint(gx, size);
 					}
 					finally
 					{
-						WJ &= ~ChartInternalFlag.Html;
+						m_ImageMapFlags &= ~ChartInternalFlag.Html;
 					}
 					writingMap = true;
 					try
@@ -182,7 +182,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		private void RenderObject(IOutputWriter outputWriter, OutputText output, OutputInfo info)
 		{
 			info.extraTags = " " + info.extraTags;
-			info.sClient = YB + "/" + ClientControl;
+			info.sClient = DownloadPath + "/" + ClientControl;
 			info.sLicense = WL != null ? WL.LicenseKey : null;
 			byte[] data;
 			using (MemoryStream memory = new MemoryStream())
@@ -263,13 +263,13 @@ namespace SysaVo.ChartFX.Internet.Server
 		[DefaultValue(true)]
 		public bool ToolTips
 		{
-			get { return (WJ & ImgMap.OutputAlts) != 0; }
+			get { return (m_ImageMapFlags & ImgMap.OutputAlts) != 0; }
 			set
 			{
 				if (value)
-					WJ |= ImgMap.OutputAlts;
+					m_ImageMapFlags |= ImgMap.OutputAlts;
 				else
-					WJ &= ~(ImgMap.OutputAlts | ImgMap.SearchWithAlt);
+					m_ImageMapFlags &= ~(ImgMap.OutputAlts | ImgMap.SearchWithAlt);
 			}
 		}
 
@@ -279,7 +279,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (format == "auto")
 			{
 				BrowserProbe probe = new BrowserProbe();
-				HttpRequest request = jh();
+				HttpRequest request = GetRequest();
 				format = probe.GetRuntimeTag(request);
 				if (format == null)
 					format = probe.GetImageFormat(request);

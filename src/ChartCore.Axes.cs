@@ -8,7 +8,7 @@ namespace SysaVo.ChartFX.Internet.Server
 	public partial class ChartCore
 	{
 		// the axes: slot 0 the primary Y axis, 2 the X axis, 1 and 3 extra axes made when asked for
-		internal AxisCollection WU;
+		internal AxisCollection m_Axes;
 		private PaneCollection panes;
 		private AxisItemList axisItems;
 
@@ -34,23 +34,23 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			Axis axisX = new Axis(false);
 			Axis axisY = new Axis(true);
-			WU = new AxisCollection(WP, axisX, axisY);
+			m_Axes = new AxisCollection(WP, axisX, axisY);
 		}
 
 		// the primary Y axis
-		internal Axis WS
+		internal Axis PrimaryYAxis
 		{
-			get { return WU.Axes[0]; }
+			get { return m_Axes.Axes[0]; }
 		}
 
 		// the X axis
-		internal Axis WT
+		internal Axis PrimaryXAxis
 		{
-			get { return WU.Axes[2]; }
+			get { return m_Axes.Axes[2]; }
 		}
 
 		// the panes, null until asked for
-		internal PaneCollection X2
+		internal PaneCollection ExistingPanes
 		{
 			get { return panes; }
 		}
@@ -61,7 +61,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public Axis AxisX
 		{
-			get { return WT; }
+			get { return PrimaryXAxis; }
 		}
 
 		/// <summary>
@@ -70,7 +70,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public Axis AxisY
 		{
-			get { return WS; }
+			get { return PrimaryYAxis; }
 		}
 
 		/// <summary>
@@ -79,7 +79,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public Axis AxisZ
 		{
-			get { return WU[3]; }
+			get { return m_Axes[3]; }
 		}
 
 		/// <summary>
@@ -88,7 +88,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public AxisCollection Axes
 		{
-			get { return WU; }
+			get { return m_Axes; }
 		}
 
 		/// <summary>
@@ -156,15 +156,15 @@ namespace SysaVo.ChartFX.Internet.Server
 
 			internal AxisBase this[int index]
 			{
-				get { return chart.WU[index]; }
+				get { return chart.m_Axes[index]; }
 			}
 
 			// the axis of an existing slot, or null
 			internal AxisBase GetWithDefault(int index)
 			{
-				if (index < 0 || index >= chart.WU.Count)
+				if (index < 0 || index >= chart.m_Axes.Count)
 					return null;
-				return chart.WU.GetOrCreateAxis(index);
+				return chart.m_Axes.GetOrCreateAxis(index);
 			}
 		}
 	}

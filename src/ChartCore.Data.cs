@@ -9,31 +9,31 @@ namespace SysaVo.ChartFX.Internet.Server
 	public partial class ChartCore
 	{
 		// the data the page writes, and the data the chart shows (the same unless a gallery converts it)
-		internal ChartData VM;
-		internal ChartData VN;
+		internal ChartData m_ChartData;
+		internal ChartData m_VisualData;
 
 		// the chart-wide settings that series and points inherit (gallery, stacking, chart type)
-		internal GlobalAttributes WV;
+		internal GlobalAttributes m_GlobalAttributes;
 		// the series legends and keys
 		internal CommonLabels m_CommonLabels;
 		private DataSourceSettings dataSourceSettings;
 
 		// state flags: data being bound (DATA_MODIFIED), bar widths to compute again (BarsWidthCalculation)
 		internal PrintOptions m_Modified;
-		internal PrintOptions W7;
+		internal PrintOptions m_PendingCalc;
 		// behaviour flags: 0x10000 makes the sample data the same each time
-		internal int VR;
+		internal int m_BehaviorFlags;
 
 		// the settings of each series, of single points, and the conditional attributes
-		internal SeriesAttributesCollection WX;
-		internal PointAttributesCollection WY;
+		internal SeriesAttributesCollection m_SeriesAttributes;
+		internal PointAttributesCollection m_PointAttributes;
 		private ConditionalAttributesCollection conditionalAttributes;
 		private UserLegendBox userLegendBox;
 		private Link link;
 		private bool pointLabels;
 		private ChartStyle chartStyle;
 		// the tooltip mask of the points (null: the default mask of the gallery)
-		internal string WA;
+		internal string m_ToolTipMask;
 
 		/// <summary>
 		/// Raised for each point when the conditional attributes are applied: the handler can pick other
@@ -46,9 +46,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void InitData()
 		{
-			VM = new ChartData(this);
-			VN = VM;
-			WV = new GlobalAttributes(this);
+			m_ChartData = new ChartData(this);
+			m_VisualData = m_ChartData;
+			m_GlobalAttributes = new GlobalAttributes(this);
 			m_CommonLabels = new CommonLabels(this);
 			dataSourceSettings = new DataSourceSettings(this);
 		}
@@ -58,8 +58,8 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void InitAttributes()
 		{
-			WX = new SeriesAttributesCollection(WV);
-			RenderHelpers.SetDisplayInfoRecursive(WX, WP);
+			m_SeriesAttributes = new SeriesAttributesCollection(m_GlobalAttributes);
+			RenderHelpers.SetDisplayInfoRecursive(m_SeriesAttributes, WP);
 			conditionalAttributes = new ConditionalAttributesCollection();
 			RenderHelpers.SetDisplayInfoRecursive(conditionalAttributes, WP);
 			userLegendBox = new UserLegendBox(this);
@@ -74,7 +74,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public ChartDataObj Values
 		{
-			get { return VM.valuesObj; }
+			get { return m_ChartData.valuesObj; }
 		}
 
 		/// <summary>
@@ -83,7 +83,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public ChartDataObj XValues
 		{
-			get { return VM.xObj; }
+			get { return m_ChartData.xObj; }
 		}
 
 		/// <summary>
@@ -92,7 +92,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public ChartDataObj IniValues
 		{
-			get { return VM.iniObj; }
+			get { return m_ChartData.iniObj; }
 		}
 
 		/// <summary>
@@ -101,7 +101,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		public void OpenData(COD channel, int series, int points)
 		{
-			VM.OpenData(channel, series, points);
+			m_ChartData.OpenData(channel, series, points);
 		}
 
 		/// <summary>
@@ -109,7 +109,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		public void CloseData(COD channel)
 		{
-			VM.CloseData(channel);
+			m_ChartData.CloseData(channel);
 		}
 
 		/// <summary>
@@ -118,9 +118,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		public void ClearData(ClearDataFlag channels)
 		{
-			VM.ClearData(channels);
-			if (VN != VM)
-				VN.ClearData(channels);
+			m_ChartData.ClearData(channels);
+			if (m_VisualData != m_ChartData)
+				m_VisualData.ClearData(channels);
 			OnSetProp(SetPropFlag.Scales | SetPropFlag.AllScales | SetPropFlag.Redraw);
 		}
 
@@ -141,9 +141,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			get
 			{
-				if (VM.realTimeSettings == null)
-					VM.realTimeSettings = new RealTimeSettings(VM);
-				return VM.realTimeSettings;
+				if (m_ChartData.realTimeSettings == null)
+					m_ChartData.realTimeSettings = new RealTimeSettings(m_ChartData);
+				return m_ChartData.realTimeSettings;
 			}
 		}
 
@@ -185,7 +185,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal void PrepareData()
 		{
 			dataSourceSettings.BindIfPending();
-			ChartData data = VM;
+			ChartData data = m_ChartData;
 			if (IsDesignMode && (data.dataFlags & DrawOptions.UseSeriesLabels) == 0)
 				data.RequestRefresh(ItemStates.IfEmpty);
 			if ((data.dataFlags & DrawOptions.UpdateAfterData) != 0)
@@ -198,12 +198,12 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void PaintLoopPos(IGraphicsEx gx)
 		{
-			ChartData data = VM;
+			ChartData data = m_ChartData;
 			if (data.bufferSize == 0 || (data.realTimeStyle & RealTimeStyle.RawOrder) == 0 || data.pointCount <= 0 || WP.HasValueData)
 				return;
 			double low, high;
-			WT.GetMinMax(out low, out high, false);
-			int pixel = WT.ValueToPixel(low + data.GetValueIndexFromOffset(data.pointCount));
+			PrimaryXAxis.GetMinMax(out low, out high, false);
+			int pixel = PrimaryXAxis.ValueToPixel(low + data.GetValueIndexFromOffset(data.pointCount));
 			System.Drawing.Rectangle plot = WP.m_rcChart;
 			if (WP.m_bHorizontal ? pixel < plot.Top || pixel > plot.Bottom : pixel < plot.Left || pixel > plot.Right)
 				return;
@@ -218,12 +218,12 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		internal ChartData m_Data
 		{
-			get { return VM; }
+			get { return m_ChartData; }
 		}
 
 		internal IData VisualDataValues
 		{
-			get { return VN; }
+			get { return m_VisualData; }
 		}
 
 		internal LabelList SerLeg
@@ -239,21 +239,21 @@ namespace SysaVo.ChartFX.Internet.Server
 		// the point labels and point keys: the labels of the X axis
 		internal LabelList Legend
 		{
-			get { return WT.Label; }
+			get { return PrimaryXAxis.Label; }
 		}
 
 		internal LabelList KeyLeg
 		{
-			get { return WT.KeyLabel; }
+			get { return PrimaryXAxis.KeyLabel; }
 		}
 
 		// the series legends and keys, null while no series has one
-		internal ILabelList XB
+		internal ILabelList ExistingSeriesLegend
 		{
 			get { return m_CommonLabels.serLeg; }
 		}
 
-		internal ILabelList XC
+		internal ILabelList ExistingSeriesKey
 		{
 			get { return m_CommonLabels.serKey; }
 		}
@@ -262,9 +262,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// Receives the state of the data after OpenData and after CloseData of the values; moves the
 		/// start of a real-time buffer when appended or inserted points wrap around it.
 		/// </summary>
-		internal void hx(DrawOptions flags)
+		internal void AdjustRealTimeBuffer(DrawOptions flags)
 		{
-			ChartData data = VM;
+			ChartData data = m_ChartData;
 			if (data == null || data.bufferSize == 0)
 				return;
 			DrawOptions batch = flags & (DrawOptions.PointLabelUseCount | DrawOptions.PointLabelBackwardCalc);
@@ -304,7 +304,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public SeriesAttributesCollection Series
 		{
-			get { return WX; }
+			get { return m_SeriesAttributes; }
 		}
 
 		/// <summary>
@@ -315,9 +315,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			get
 			{
-				if (WY == null)
-					WY = new PointAttributesCollection(WV);
-				return WY;
+				if (m_PointAttributes == null)
+					m_PointAttributes = new PointAttributesCollection(m_GlobalAttributes);
+				return m_PointAttributes;
 			}
 		}
 
@@ -342,7 +342,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		}
 
 		// applied to each value written, while there are conditions
-		internal ConditionalAttributesCollection X4
+		internal ConditionalAttributesCollection ActiveConditionalAttributes
 		{
 			get { return conditionalAttributes != null && conditionalAttributes.Count > 0 ? conditionalAttributes : null; }
 		}
@@ -361,7 +361,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			get { return link; }
 		}
 
-		internal object WG
+		internal object LinkObject
 		{
 			get { return link; }
 		}
@@ -380,7 +380,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 		}
 
-		internal bool hr(ChartStyle style)
+		internal bool HasChartStyle(ChartStyle style)
 		{
 			return (chartStyle & style) != 0;
 		}
@@ -388,42 +388,42 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// True when some series sets the setting itself (its own visibility, stacking, Y axis).
 		/// </summary>
-		internal bool ht(PaintMarkBase pms, MultiFlag flags)
+		internal bool AnySeriesHasOwn(PaintMarkBase pms, MultiFlag flags)
 		{
-			return WX != null && WX.HasOwn(flags);
+			return m_SeriesAttributes != null && m_SeriesAttributes.HasOwn(flags);
 		}
 
 		/// <summary>
 		/// The settings of the series: those it sets itself, the chart's for the others.
 		/// </summary>
-		internal SeriesAttributes hu(PaintMarkBase pms, int series, MultiFlag flags)
+		internal SeriesAttributes GetSeriesAttributes(PaintMarkBase pms, int series, MultiFlag flags)
 		{
-			if (WX == null)
+			if (m_SeriesAttributes == null)
 			{
-				WX = new SeriesAttributesCollection(WV);
-				RenderHelpers.SetDisplayInfoRecursive(WX, WP);
+				m_SeriesAttributes = new SeriesAttributesCollection(m_GlobalAttributes);
+				RenderHelpers.SetDisplayInfoRecursive(m_SeriesAttributes, WP);
 			}
-			return WX[series];
+			return m_SeriesAttributes[series];
 		}
 
-		internal SeriesAttributes hv(int series, MultiFlag flags)
+		internal SeriesAttributes GetSeriesAttributes(int series, MultiFlag flags)
 		{
-			return hu(null, series, flags);
+			return GetSeriesAttributes(null, series, flags);
 		}
 
 		internal SeriesAttributes GetAttributes(int series, MultiFlag flags)
 		{
-			return hu(null, series, flags);
+			return GetSeriesAttributes(null, series, flags);
 		}
 
 		/// <summary>
 		/// The value axis of the series.
 		/// </summary>
-		internal Axis hw(PaintMarkBase pms, int series)
+		internal Axis GetValueAxis(PaintMarkBase pms, int series)
 		{
-			if (!ht(pms, MultiFlag.YAxis))
-				return WS;
-			Axis axis = WU[hu(pms, series, MultiFlag.YAxis).YAxis];
+			if (!AnySeriesHasOwn(pms, MultiFlag.YAxis))
+				return PrimaryYAxis;
+			Axis axis = m_Axes[GetSeriesAttributes(pms, series, MultiFlag.YAxis).YAxis];
 			if (axis != null && axis.vj == 0)
 			{
 				// an extra axis comes into use with the first series on it: shown on the right, scaled from its series
@@ -439,7 +439,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// The URL of a point's link when the chart makes it: the postback of the point, or the link's URL
 		/// with the point's fields (%s, %l, %v ...) filled in; null when the link's own URL applies.
 		/// </summary>
-		internal string il(Link link, int series, int point)
+		internal string GetPointLinkUrl(Link link, int series, int point)
 		{
 			if (link == null)
 				return null;

@@ -16,17 +16,17 @@ namespace SysaVo.ChartFX.Internet.Server
 		// the 3D engine: Chart3D, View3D and the angles live in it
 		internal Renderer3D Engine3D;
 		// the series and element colours
-		internal Palette W1;
+		internal Palette m_Palette;
 		// the chart's font
 		internal Font XA;
 		// the commands' state (no toolbar is shown on the server)
 		internal CommandBar commandBar;
 		// the docked toolbar; null when the chart shows none (15 pixels are kept for it at the bottom)
-		internal IBar arr;
+		internal IBar m_ToolBar;
 		// the user's margins around the plot area, in pixels; 0 on a side leaves that side automatic
-		internal RECT VP;
+		internal RECT m_PlotMargins;
 		// the depth of the 3D scene in pixels, as the layout computes it
-		internal int VV;
+		internal int m_SceneDepth;
 		// the size of the picture when exporting an image; Empty paints at the control's size
 		internal Size ExportSize;
 
@@ -50,7 +50,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			RenderHelpers.SetDisplayInfoRecursive(XH, WP);
 			XH.Adornment = new DefaultBorder();
 			Engine3D = new Renderer3D();
-			W1 = new Palette();
+			m_Palette = new Palette();
 			XA = RenderHelpers.CreateDefaultFont();
 			commandBar = new CommandBar();
 		}
@@ -158,8 +158,8 @@ namespace SysaVo.ChartFX.Internet.Server
 		[DefaultValue(typeof(Stacked), "None")]
 		public Stacked Stacked
 		{
-			get { return WV.m_nStacked; }
-			set { WV.m_nStacked = value; OnSetProp(SetPropFlag.AllScales | SetPropFlag.InitZero | SetPropFlag.Redraw); }
+			get { return m_GlobalAttributes.m_nStacked; }
+			set { m_GlobalAttributes.m_nStacked = value; OnSetProp(SetPropFlag.AllScales | SetPropFlag.InitZero | SetPropFlag.Redraw); }
 		}
 
 		/// <summary>
@@ -168,10 +168,10 @@ namespace SysaVo.ChartFX.Internet.Server
 		[DefaultValue(false)]
 		public bool Horizontal
 		{
-			get { return WV.IsType(HorizontalType); }
+			get { return m_GlobalAttributes.IsType(HorizontalType); }
 			set
 			{
-				WV.m_nType = value ? WV.m_nType | HorizontalType : WV.m_nType & ~HorizontalType;
+				m_GlobalAttributes.m_nType = value ? m_GlobalAttributes.m_nType | HorizontalType : m_GlobalAttributes.m_nType & ~HorizontalType;
 				OnSetProp(SetPropFlag.AllScales | SetPropFlag.AllMargins | SetPropFlag.Redraw);
 			}
 		}
@@ -195,7 +195,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// The background colour of the chart.
 		/// </summary>
-		internal Color VY
+		internal Color ChartBackColor
 		{
 			get { return BackColor; }
 			set
@@ -210,7 +210,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal Palette Palette
 		{
-			get { return W1; }
+			get { return m_Palette; }
 		}
 
 		/// <summary>
@@ -233,11 +233,11 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// True when the chart's type has one of the flags: the gallery's properties, and the drawing modes that
 		/// share their bits (black and white).
 		/// </summary>
-		internal bool hq(ChartTypeEx type)
+		internal bool HasTypeFlag(ChartTypeEx type)
 		{
-			if (WV == null)
+			if (m_GlobalAttributes == null)
 				return false;
-			return (WV.m_dwTypeProp & type) != 0;
+			return (m_GlobalAttributes.m_dwTypeProp & type) != 0;
 		}
 
 		/// <summary>
@@ -266,7 +266,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Puts a background adornment back (the one an attached adornment replaced).
 		/// </summary>
-		internal void ik(IAdornment back, bool isSerializing)
+		internal void RestoreBackAdornment(IAdornment back, bool isSerializing)
 		{
 			AddBackAdornment(back, isSerializing);
 		}
@@ -281,10 +281,10 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Brings the chart's layout up to date for printing into rMain, before a docked bar measures itself against it.
 		/// </summary>
-		internal void hn(IGraphicsEx gx, bool bPrint, ref Rectangle rMain)
+		internal void UpdateLayout(IGraphicsEx gx, bool bPrint, ref Rectangle rMain)
 		{
 			if (rMain.Width <= 0 || rMain.Height <= 0)
-				hp(gx, bPrint);
+				UpdateLayout(gx, bPrint);
 			else
 				LayoutChart(gx, rMain);
 		}
@@ -292,7 +292,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Brings the chart's layout up to date on the screen, before a docked bar measures itself against it.
 		/// </summary>
-		internal void hp(IGraphicsEx gx, bool bPrint)
+		internal void UpdateLayout(IGraphicsEx gx, bool bPrint)
 		{
 			Rectangle rc = WP.m_rcControl;
 			if (rc.Width <= 0 || rc.Height <= 0)
@@ -354,7 +354,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		void IFrameClient.GetAdornmentInfo(ref AdornmentInfo info)
 		{
 			info.host = this;
-			Color back = VY;
+			Color back = ChartBackColor;
 			info.clrBack = back.IsEmpty ? Color.White : back;
 			info.clrExternal = Color.White;
 			info.adornmentBack = XH.BackAdornmentObject;
@@ -387,14 +387,14 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (XH.BackAdornmentObject is DevStudioLogo)
 				return;	// the promo, with a picture of the chart in it, takes the chart's place
 			// each point takes the attributes of the first condition it meets, as the data and the conditions are now
-			if (X4 != null)
-				X4.Recalculate();
+			if (ActiveConditionalAttributes != null)
+				ActiveConditionalAttributes.Recalculate();
 			LayoutChart(gx, rClient);
 			if (Engine3D.Show3D)
 			{
 				// the turned view (View3D) fits the plot's box, as deep as the series, into the plot
 				RECT scene = WP.m_rcChart;
-				Engine3D.SelectView(ref scene, ref scene, 0, WP.m_zMax > 0 ? WP.m_zMax : VV);
+				Engine3D.SelectView(ref scene, ref scene, 0, WP.m_zMax > 0 ? WP.m_zMax : m_SceneDepth);
 			}
 			object savedObject = gx.CurrentObject;
 			RenderContext vs = new RenderContext((Chart)this, false, true);
@@ -417,26 +417,26 @@ namespace SysaVo.ChartFX.Internet.Server
 			gx.CurrentObject = null;
 			// the page's handlers may paint the plot's background, or the workspace (axes, titles, series), themselves
 			Color inside = InsideColor;
-			if (!((Chart)this).RaisePaintWorkspace(true, gx) && hq(ChartTypeEx.Requires3D) && inside.A != 0 && plot.Width > 0 && plot.Height > 0)
+			if (!((Chart)this).RaisePaintWorkspace(true, gx) && HasTypeFlag(ChartTypeEx.Requires3D) && inside.A != 0 && plot.Width > 0 && plot.Height > 0)
 			{
 				Brush brush = new SolidBrush(inside);
 				vs.FillWall(brush, plot);
 				brush.Dispose();
 			}
 			bool ownWorkspace = ((Chart)this).RaisePaintWorkspace(false, gx);
-			if (hq(ChartTypeEx.Requires3D) && !ownWorkspace)
+			if (HasTypeFlag(ChartTypeEx.Requires3D) && !ownWorkspace)
 			{
-				if (WZ != null)
-					WZ.DrawAll(vs);
-				WU.DrawAxes(vs, sides, LegendOptions.None);
+				if (m_Stripes != null)
+					m_Stripes.DrawAll(vs);
+				m_Axes.DrawAxes(vs, sides, LegendOptions.None);
 				gx.CurrentObject = null;
 				// the constant lines drawn behind the series (DisableLine), then the others in front of them
-				if (X0 != null)
-					X0.RenderAll(vs, true);
+				if (m_ConstantLines != null)
+					m_ConstantLines.RenderAll(vs, true);
 			}
-			if (X1 != null && X1.Count != 0 && !ownWorkspace)
+			if (m_Titles != null && m_Titles.Count != 0 && !ownWorkspace)
 			{
-				X1.LayoutAll(vs, sides);
+				m_Titles.LayoutAll(vs, sides);
 				gx.CurrentObject = null;
 			}
 
@@ -444,8 +444,8 @@ namespace SysaVo.ChartFX.Internet.Server
 				PaintSeries(gx);
 			if (!ownWorkspace)
 				PaintLoopPos(gx);
-			if (X0 != null && hq(ChartTypeEx.Requires3D) && !ownWorkspace)
-				X0.RenderAll(vs, false);
+			if (m_ConstantLines != null && HasTypeFlag(ChartTypeEx.Requires3D) && !ownWorkspace)
+				m_ConstantLines.RenderAll(vs, false);
 
 			gx.CurrentObject = null;
 			if (WL != null && WL.ExpirationEvent == RenderFlags.Trial && !WL.Exporting)

@@ -9,16 +9,16 @@ namespace SysaVo.ChartFX.Internet.Server
 	public partial class ChartCore
 	{
 		// the chart's elements: titles, stripes, constant lines
-		internal TitleCollection X1;
-		internal StripeCollection WZ;
-		internal ConstantLineCollection X0;
+		internal TitleCollection m_Titles;
+		internal StripeCollection m_Stripes;
+		internal ConstantLineCollection m_ConstantLines;
 
 		// the data editor and the bar that docks it in the frame
-		internal DataEditor XG;
-		internal IBarImpl XD;
+		internal DataEditor m_DataEditor;
+		internal IBarImpl m_DataEditorBar;
 
 		// the real-time loop-position line, created when first asked for
-		internal Line W3;
+		internal Line m_LoopPosLine;
 
 		/// <summary>
 		/// The titles of the chart, each docked on a side.
@@ -26,7 +26,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public TitleCollection Titles
 		{
-			get { return X1; }
+			get { return m_Titles; }
 		}
 
 		/// <summary>
@@ -35,7 +35,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public StripeCollection Stripes
 		{
-			get { return WZ; }
+			get { return m_Stripes; }
 		}
 
 		/// <summary>
@@ -44,7 +44,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public ConstantLineCollection ConstantLines
 		{
-			get { return X0; }
+			get { return m_ConstantLines; }
 		}
 
 		/// <summary>
@@ -53,7 +53,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public DataEditor DataEditor
 		{
-			get { return XG; }
+			get { return m_DataEditor; }
 		}
 
 		internal Font DefaultFont
@@ -66,19 +66,19 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void InitElements()
 		{
-			X1 = new TitleCollection();
-			WZ = new StripeCollection();
-			X0 = new ConstantLineCollection();
-			RenderHelpers.SetDisplayInfoRecursive(X1, WP);
-			RenderHelpers.SetDisplayInfoRecursive(WZ, WP);
-			RenderHelpers.SetDisplayInfoRecursive(X0, WP);
+			m_Titles = new TitleCollection();
+			m_Stripes = new StripeCollection();
+			m_ConstantLines = new ConstantLineCollection();
+			RenderHelpers.SetDisplayInfoRecursive(m_Titles, WP);
+			RenderHelpers.SetDisplayInfoRecursive(m_Stripes, WP);
+			RenderHelpers.SetDisplayInfoRecursive(m_ConstantLines, WP);
 
-			XG = new DataEditor();
-			DockableBar bar = new DockableBar(XG);
-			XD = bar;
+			m_DataEditor = new DataEditor();
+			DockableBar bar = new DockableBar(m_DataEditor);
+			m_DataEditorBar = bar;
 			XH.Add(bar, true, false);
-			RenderHelpers.SetDisplayInfoRecursive(XG, WP);
-			XG.Visible = false;
+			RenderHelpers.SetDisplayInfoRecursive(m_DataEditor, WP);
+			m_DataEditor.Visible = false;
 		}
 	}
 }

@@ -16,9 +16,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal const Gallery DefaultGallery = Gallery.Lines;
 
 		// the extensions of the chart: extension objects, gallery objects, border and background
-		internal ExtensionManager X8;
+		internal ExtensionManager m_Extensions;
 		// the paint context the galleries paint with
-		internal PaintMarkBase WQ;
+		internal PaintMarkBase m_PaintMark;
 		// the gallery objects the chart has made or been given, one for each gallery class
 		private Hashtable galleryObjects;
 
@@ -27,8 +27,8 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void InitGalleries()
 		{
-			X8 = new ExtensionManager(this);
-			WQ = new PaintMarkBase(this);
+			m_Extensions = new ExtensionManager(this);
+			m_PaintMark = new PaintMarkBase(this);
 			galleryObjects = new Hashtable();
 			SelectGallery(DefaultGallery);
 		}
@@ -39,7 +39,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[Category("Appearance"), DefaultValue(Gallery.Lines)]
 		public Gallery Gallery
 		{
-			get { return WV.m_nGallery; }
+			get { return m_GlobalAttributes.m_nGallery; }
 			set { SelectGallery(value); }
 		}
 
@@ -51,24 +51,24 @@ namespace SysaVo.ChartFX.Internet.Server
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public object GalleryObj
 		{
-			get { return WV.m_pGalleryType; }
+			get { return m_GlobalAttributes.m_pGalleryType; }
 			set
 			{
 				IGalleryType gallery = value as IGalleryType;
 				if (value != null && gallery == null)
 					throw new ArgumentException("The gallery object must implement IGalleryType.", "value");
-				Type type = BuiltInType(WV.m_nGallery);
+				Type type = BuiltInType(m_GlobalAttributes.m_nGallery);
 				if (gallery == null)
 				{
 					if (type != null)
 						galleryObjects[type] = gallery = (IGalleryType)Activator.CreateInstance(type);
 					else
-						gallery = GetGalleryObject(WV.m_nGallery);
+						gallery = GetGalleryObject(m_GlobalAttributes.m_nGallery);
 				}
 				else
 					galleryObjects[gallery.GetType()] = gallery;
 				gallery.Reset();
-				WV.AddGalleryFromType(WV.m_nGallery, gallery, true);
+				m_GlobalAttributes.AddGalleryFromType(m_GlobalAttributes.m_nGallery, gallery, true);
 				OnAdornmentChanged();
 			}
 		}
@@ -80,23 +80,23 @@ namespace SysaVo.ChartFX.Internet.Server
 		[PersistenceMode(PersistenceMode.InnerProperty), DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public ExtensionManager Extensions
 		{
-			get { return X8; }
+			get { return m_Extensions; }
 		}
 
 		// the chart's gallery settings: the current gallery, its object and its properties
 		internal GlobalAttributes m_ap
 		{
-			get { return WV; }
+			get { return m_GlobalAttributes; }
 		}
 
 		internal GlobalAttributes m_pGalleryMan
 		{
-			get { return WV; }
+			get { return m_GlobalAttributes; }
 		}
 
 		internal GlobalAttributes RunTime
 		{
-			get { return WV; }
+			get { return m_GlobalAttributes; }
 		}
 
 		/// <summary>
@@ -110,14 +110,14 @@ namespace SysaVo.ChartFX.Internet.Server
 			IGalleryType type = GetGalleryObject(gallery, out index);
 			if (type == null)
 				throw new ArgumentOutOfRangeException("value", gallery, "No gallery has that number.");
-			if (type == WV.m_pGalleryType && gallery == WV.m_nGallery)
+			if (type == m_GlobalAttributes.m_pGalleryType && gallery == m_GlobalAttributes.m_nGallery)
 				return;
 			type.Reset();
-			WV.AddGalleryFromType(gallery, type, true);
+			m_GlobalAttributes.AddGalleryFromType(gallery, type, true);
 			if (index != (int)gallery)
 			{
-				WV.m_nGalleryIndex = index;
-				WV.m_dwTypeProp = (ChartTypeEx)type.GetProperties(index);
+				m_GlobalAttributes.m_nGalleryIndex = index;
+				m_GlobalAttributes.m_dwTypeProp = (ChartTypeEx)type.GetProperties(index);
 			}
 		}
 
@@ -135,10 +135,10 @@ namespace SysaVo.ChartFX.Internet.Server
 			index = (int)gallery;
 			Type type = BuiltInType(gallery);
 			if (type == null)
-				return X8 != null ? X8.GetGalleryByIndex((int)gallery, out index) : null;
-			if (WV.m_pGalleryType != null && WV.m_pGalleryType.GetType() == type)
-				return WV.m_pGalleryType;
-			IGalleryType obj = X8 != null ? X8.Find(type) as IGalleryType : null;
+				return m_Extensions != null ? m_Extensions.GetGalleryByIndex((int)gallery, out index) : null;
+			if (m_GlobalAttributes.m_pGalleryType != null && m_GlobalAttributes.m_pGalleryType.GetType() == type)
+				return m_GlobalAttributes.m_pGalleryType;
+			IGalleryType obj = m_Extensions != null ? m_Extensions.Find(type) as IGalleryType : null;
 			if (obj == null)
 				obj = (IGalleryType)galleryObjects[type];
 			if (obj == null)
@@ -212,7 +212,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// The subtype n of a gallery family, or the settings a gallery takes when it is chosen
 		/// (GalleryAttribute.SubType, NewDefaultValues); the built-in families have none: null.
 		/// </summary>
-		internal static object iz(Gallery gallery, int n)
+		internal static object GetGallerySubType(Gallery gallery, int n)
 		{
 			return null;
 		}

@@ -37,15 +37,15 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal void PaintSeries(IGraphicsEx gx)
 		{
 			galleryPass = null;
-			if (ht(null, MultiFlag.OuterMark))
+			if (AnySeriesHasOwn(null, MultiFlag.OuterMark))
 			{
 				// some series have galleries of their own: a pass of the loop for each gallery, in the order of the series,
 				// the galleries of markers (lines, scatter) over the others
 				List<Gallery> painted = new List<Gallery>();
-				for (int s = 0; s < 2 * VN.Series; s++)
+				for (int s = 0; s < 2 * m_VisualData.Series; s++)
 				{
-					galleryPass = hu(null, s % VN.Series, MultiFlag.OuterMark);
-					if (painted.Contains(galleryPass.Gallery) || ((galleryPass.atg & GalleryProp.HasMarker) != 0) != (s >= VN.Series))
+					galleryPass = GetSeriesAttributes(null, s % m_VisualData.Series, MultiFlag.OuterMark);
+					if (painted.Contains(galleryPass.Gallery) || ((galleryPass.atg & GalleryProp.HasMarker) != 0) != (s >= m_VisualData.Series))
 						continue;
 					painted.Add(galleryPass.Gallery);
 					RenderContext pass = new RenderContext((Chart)this, false, true);
@@ -77,13 +77,13 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </remarks>
 		internal void PaintSeries(RenderContext pm)
 		{
-			IGalleryType gallery = galleryPass != null ? galleryPass.GalleryType : WV.m_pGalleryType;
-			ChartData data = VN;
+			IGalleryType gallery = galleryPass != null ? galleryPass.GalleryType : m_GlobalAttributes.m_pGalleryType;
+			ChartData data = m_VisualData;
 			if (gallery == null || data == null || data.Series <= 0 || data.Points <= 0 || pm.m_gx == null)
 				return;
 			IGraphicsEx gx = pm.m_gx;
 			ChartDisplayInfo display = WP;
-			int galleryIndex = galleryPass != null ? galleryPass.GalleryIndex : WV.m_nGalleryIndex;
+			int galleryIndex = galleryPass != null ? galleryPass.GalleryIndex : m_GlobalAttributes.m_nGalleryIndex;
 			GalleryProp props = gallery.GetProperties(galleryIndex);
 			int nSeries = data.Series;
 
@@ -98,7 +98,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			pm.m_bBorders = true;
 			pm.m_nSerie = nSeries;
 			pm.m_nPoint = data.Points;
-			pm.m_bPointColors = (props & GalleryProp.Expression) != 0 || ((props & GalleryProp.MultiColor) != 0 && WV.IsType(ChartType.MultipleColors));
+			pm.m_bPointColors = (props & GalleryProp.Expression) != 0 || ((props & GalleryProp.MultiColor) != 0 && m_GlobalAttributes.IsType(ChartType.MultipleColors));
 
 			// the series shown, and the slots they take: a stacked series goes into the slot of the series before it
 			int group = Math.Max(1, gallery.GetNumSeries(galleryIndex));
@@ -108,7 +108,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			int slots = 0, visibleSeries = 0, firstSeries = -1, lastSeries = -1;
 			for (int s = 0; s < nSeries; s++)
 			{
-				SeriesAttributes attributes = hu(null, s, MultiFlag.UseDefaults);
+				SeriesAttributes attributes = GetSeriesAttributes(null, s, MultiFlag.UseDefaults);
 				visible[s] = attributes.Visible && (galleryPass == null || attributes.Gallery == galleryPass.Gallery);
 				if (!visible[s])
 					continue;
@@ -131,9 +131,9 @@ namespace SysaVo.ChartFX.Internet.Server
 				return;
 			bool b3D = Engine3D.Show3D;
 			// a 3D pie is seen from the camera below its top (Pie tests the chart type's BottomMode)
-			WV.m_nType = b3D ? WV.m_nType | ChartType.BottomMode : WV.m_nType & ~ChartType.BottomMode;
+			m_GlobalAttributes.m_nType = b3D ? m_GlobalAttributes.m_nType | ChartType.BottomMode : m_GlobalAttributes.m_nType & ~ChartType.BottomMode;
 			// the point labels of the galleries that label their points' shares (Pie, Pyramid, Radar)
-			WV.m_nType = PointLabels ? WV.m_nType | ChartType.PercentageLabel : WV.m_nType & ~ChartType.PercentageLabel;
+			m_GlobalAttributes.m_nType = PointLabels ? m_GlobalAttributes.m_nType | ChartType.PercentageLabel : m_GlobalAttributes.m_nType & ~ChartType.PercentageLabel;
 			// the places of the series that the loop gives them (m_nSide, the rows of a 3D chart)
 			display.m_nSideBySide = sideBySide ? slots : 1;
 			display.m_nDepth = b3D && !sideBySide ? slots : 1;
@@ -151,7 +151,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			pm.m_nSideBySide = display.m_nSideBySide;
 
 			// the category axis
-			Axis axisX = WT;
+			Axis axisX = PrimaryXAxis;
 			pm.m_axisX = axisX;
 			double xLow, xHigh;
 			axisX.GetMinMax(out xLow, out xHigh, false);
@@ -165,7 +165,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			pm.m_xyWidth = sideBySide ? Math.Max(1, pm.m_xyDist * BarVolume / 100) : pm.m_xyDist;
 
 			// the depth of the series
-			int zMax = display.m_zMax > 0 ? display.m_zMax : VV;
+			int zMax = display.m_zMax > 0 ? display.m_zMax : m_SceneDepth;
 			if (b3D && zMax > 0)
 			{
 				pm.m_zDist = Math.Max(1, zMax / Math.Max(1, display.m_nDepth));
@@ -228,7 +228,7 @@ namespace SysaVo.ChartFX.Internet.Server
 					object drawn = group > 1 ? gallery.GetAttr(galleryIndex, GalleryAttribute.Components, series, pm) : null;
 					if (drawn is int && (int)drawn != series)
 					{
-						pm.m_attributesThis = hu(pm, (int)drawn, MultiFlag.UseDefaults);
+						pm.m_attributesThis = GetSeriesAttributes(pm, (int)drawn, MultiFlag.UseDefaults);
 						pm.SelectObjects(true);
 						selected = -1;
 					}

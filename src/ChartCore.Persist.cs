@@ -32,11 +32,11 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (!saving)
 				ClearForLoad(p.FileMask);
 
-			p.Serialize("Extensions", X8, "ExtensionManager", ObjFlags.None);
-			Gallery gallery = (Gallery)p.Serialize("Gallery", WV.m_nGallery, DefaultGallery);
+			p.Serialize("Extensions", m_Extensions, "ExtensionManager", ObjFlags.None);
+			Gallery gallery = (Gallery)p.Serialize("Gallery", m_GlobalAttributes.m_nGallery, DefaultGallery);
 			if (!saving)
 				SelectGallery(gallery);
-			p.Serialize("GalleryObj", WV.m_pGalleryType, null, ObjFlags.None);
+			p.Serialize("GalleryObj", m_GlobalAttributes.m_pGalleryType, null, ObjFlags.None);
 
 			bool chart3D = Chart3D;
 			p.Serialize("Chart3D", ref chart3D, false);
@@ -54,19 +54,19 @@ namespace SysaVo.ChartFX.Internet.Server
 			p.Serialize("DesignTimeData", ref designTimeData, null);
 
 			p.Serialize("View", Engine3D, "Renderer3D", ObjFlags.None);
-			p.Serialize("Axes", WU, "AxisCollection", ObjFlags.NoElement);
+			p.Serialize("Axes", m_Axes, "AxisCollection", ObjFlags.NoElement);
 			p.Serialize("Frame", XH, "ListFrame", ObjFlags.NoElement);
-			p.Serialize("Titles", X1, null, ObjFlags.Collection);
-			p.Serialize("Stripes", WZ, null, ObjFlags.Collection);
-			p.Serialize("ConstantLines", X0, null, ObjFlags.Collection);
-			p.Serialize("DataEditor", XG, "DataEditor", ObjFlags.None);
+			p.Serialize("Titles", m_Titles, null, ObjFlags.Collection);
+			p.Serialize("Stripes", m_Stripes, null, ObjFlags.Collection);
+			p.Serialize("ConstantLines", m_ConstantLines, null, ObjFlags.Collection);
+			p.Serialize("DataEditor", m_DataEditor, "DataEditor", ObjFlags.None);
 			p.Serialize("Link", link, "Link", ObjFlags.None);
 			// the conditions first: adding them recomputes the points' attributes
 			p.Serialize("ConditionalAttributes", conditionalAttributes, null, ObjFlags.Collection);
-			p.Serialize("Point", saving ? WY : Point, null, ObjFlags.Collection);
+			p.Serialize("Point", saving ? m_PointAttributes : Point, null, ObjFlags.Collection);
 			if ((p.FileMask & NoData) == 0)
 			{
-				p.Serialize("ChartData", VM, "ChartData", ObjFlags.None);
+				p.Serialize("ChartData", m_ChartData, "ChartData", ObjFlags.None);
 				SerLeg.Serialize(saving, p, "SeriesLegend");
 			}
 
@@ -81,7 +81,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				chart.ShowWizard = showWizard;
 				chart.DesignTimeData = designTimeData;
 			}
-			RenderHelpers.SetDisplayInfoRecursive(WU, WP);
+			RenderHelpers.SetDisplayInfoRecursive(m_Axes, WP);
 			OnSetProp(SetPropFlag.AllMargins | SetPropFlag.Scales | SetPropFlag.AllScales | SetPropFlag.DATA | SetPropFlag.Repaint);
 		}
 
@@ -93,23 +93,23 @@ namespace SysaVo.ChartFX.Internet.Server
 		private void ClearForLoad(int fileMask)
 		{
 			if ((fileMask & NoData) == 0)
-				VM.ClearData(ClearDataFlag.ALL_AXES);
-			if (X1.Count != 0)
-				X1.Clear();
-			if (WZ.Count != 0)
-				WZ.Clear();
-			if (X0.Count != 0)
-				X0.Clear();
+				m_ChartData.ClearData(ClearDataFlag.ALL_AXES);
+			if (m_Titles.Count != 0)
+				m_Titles.Clear();
+			if (m_Stripes.Count != 0)
+				m_Stripes.Clear();
+			if (m_ConstantLines.Count != 0)
+				m_ConstantLines.Clear();
 			if (conditionalAttributes.Count != 0)
 				conditionalAttributes.Clear();
-			if (WY != null)
-				WY.Clear();
-			if (X8.Count != 0)
-				X8.Clear();
+			if (m_PointAttributes != null)
+				m_PointAttributes.Clear();
+			if (m_Extensions.Count != 0)
+				m_Extensions.Clear();
 			Axis[] axes = new Axis[4];
-			axes[0] = WU.Axes[0];
-			axes[2] = WU.Axes[2];
-			WU.Axes = axes;
+			axes[0] = m_Axes.Axes[0];
+			axes[2] = m_Axes.Axes[2];
+			m_Axes.Axes = axes;
 			DefaultPersister defaults = new DefaultPersister();
 			defaults.FileVersion = PersistVersion;
 			defaults.FileMask = fileMask;
@@ -150,7 +150,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			XmlPersistReader reader = new XmlPersistReader(stream, CultureInfo.InvariantCulture);
 			reader.FileVersion = PersistVersion;
 			reader.FileMask = fileMask;
-			if (!reader.Start(this, PersistSignature, PersFlags.StronglyTyped, new EventHandler(X8.HandleCreateSerializedObject)))
+			if (!reader.Start(this, PersistSignature, PersFlags.StronglyTyped, new EventHandler(m_Extensions.HandleCreateSerializedObject)))
 				throw new ArgumentException("The stream does not hold a chart.", "stream");
 			((IPersistable)this).Serialize(false, reader);
 			reader.End();

@@ -17,10 +17,10 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// The resources that ship with the library: the strings and the images.
 		/// </summary>
-		internal static readonly ResourceSet WN = new ChartResourceSet(typeof(ChartCore).Assembly);
+		internal static readonly ResourceSet Resources = new ChartResourceSet(typeof(ChartCore).Assembly);
 
 		internal CultureInfo WF = CultureInfo.CurrentCulture;
-		internal ImgMap WJ;
+		internal ImgMap m_ImageMapFlags;
 		internal LicenseInfo WL;
 
 		public ChartCore()
@@ -55,7 +55,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal string ic(string key)
 		{
-			return WN.GetString(key, true);
+			return Resources.GetString(key, true);
 		}
 
 		/// <summary>
@@ -94,7 +94,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// The chart painted into an image at ExportSize, for a preview inside the page.
 		/// </summary>
-		internal System.Drawing.Image __nd50aade27375357f547cd56c(object reference)
+		internal System.Drawing.Image ExportImage(object reference)
 		{
 			return ExportPicture(System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 		}
@@ -102,7 +102,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// The same picture without transparency, when the first one fails.
 		/// </summary>
-		internal System.Drawing.Image __ne50fc197594dc6c9cf9d28ff(object reference)
+		internal System.Drawing.Image ExportOpaqueImage(object reference)
 		{
 			return ExportPicture(System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 		}

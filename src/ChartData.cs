@@ -232,8 +232,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (bGraphing) 
 				cda.ClearData();
 
-			if ((dataFlags & (DrawOptions.UsePointLabels | DrawOptions.ResetIndexesOnSwap)) == 0 && chart.WS.AutoScale) 
-				chart.WS.ResetScale();
+			if ((dataFlags & (DrawOptions.UsePointLabels | DrawOptions.ResetIndexesOnSwap)) == 0 && chart.PrimaryYAxis.AutoScale) 
+				chart.PrimaryYAxis.ResetScale();
 
 			if (bufferSize != 0) 
 			{
@@ -300,7 +300,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				}
 			}
 
-			chart.hx(dataFlags);
+			chart.AdjustRealTimeBuffer(dataFlags);
 		}
 
 		public void CloseData(COD wChannel) 
@@ -328,7 +328,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				{
 					if ((uFlags & DrawOptions.AutoPoints) != 0)
 						ResizeData(seriesCount, maxPoint);
-					chart.hx(uFlags);
+					chart.AdjustRealTimeBuffer(uFlags);
 				}
 					break;
 
@@ -345,14 +345,14 @@ namespace SysaVo.ChartFX.Internet.Server
 			// check the AutoScaling
 			if ((dwFlagsOld & ScaleFlags.AutoMinMax) != 0) 
 			{
-				chart.WU.ApplyAutoScales(true);
+				chart.m_Axes.ApplyAutoScales(true);
 				bUpdateScale = bRecalc = true;
 			}
 			SetPropFlag wflags = SetPropFlag.Redraw;
 			if (bUpdateScale)
 				wflags |= SetPropFlag.Scales;
 			// need to recalculate positions relative to zero if stacked
-			if (chart.WV.m_nStacked != Stacked.None || chart.ht(null, MultiFlag.Stacked))
+			if (chart.m_GlobalAttributes.m_nStacked != Stacked.None || chart.AnySeriesHasOwn(null, MultiFlag.Stacked))
 				wflags |= SetPropFlag.InitZero;
 			if (bRecalc) 
 			{
@@ -360,7 +360,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				if ((uFlags & DrawOptions.SeriesUpdated) != 0) 
 				{
 					wflags |= SetPropFlag.LabelPos | SetPropFlag.BarWidth;
-					chart.W7 |= PrintOptions.BarsWidthCalculation;
+					chart.m_PendingCalc |= PrintOptions.BarsWidthCalculation;
 				}
 				if ((uFlags & DrawOptions.PointsUpdated) != 0) 
 					wflags |= SetPropFlag.LabelPos | SetPropFlag.ClipRect;
@@ -513,12 +513,12 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			Axis ax;
 			if(nChannel == XChannelId) 
-				ax = chart.WT;
+				ax = chart.PrimaryXAxis;
 			else 
-				ax = chart.hw(null, nSeries);
+				ax = chart.GetValueAxis(null, nSeries);
 			ax.EY(dValue);
-			if (chart.X4 != null) 
-				chart.X4.ApplyAttributes(nSeries, nPoint);
+			if (chart.ActiveConditionalAttributes != null) 
+				chart.ActiveConditionalAttributes.ApplyAttributes(nSeries, nPoint);
 		}
 
 		public int RealTimeBufferSize 
@@ -557,15 +557,15 @@ namespace SysaVo.ChartFX.Internet.Server
 		bool HandleNewData(COD wChannel) 
 		{
 			bool bHandled = false;
-			if (this != chart.VM) 
+			if (this != chart.m_ChartData) 
 				return false;
 
-			GlobalAttributes attr = chart.WV;
+			GlobalAttributes attr = chart.m_GlobalAttributes;
 
-			if(chart.X8 != null) 
+			if(chart.m_Extensions != null) 
 			{
 				Object[] aParams = new Object[] { wChannel };
-				chart.X8.InvokeExtensionMethod(ChartMode.NewData, default(IDataXMethod), aParams);
+				chart.m_Extensions.InvokeExtensionMethod(ChartMode.NewData, default(IDataXMethod), aParams);
 			}
 			if (attr.m_pGalleryTypeEx != null) 
 				bHandled = attr.m_pGalleryTypeEx.ConvertData(attr.m_nGalleryIndex, wChannel);
@@ -594,16 +594,16 @@ namespace SysaVo.ChartFX.Internet.Server
 			double dStackBase, dStackTop;
 			if ((displayInfo.m_dwTypeProp & TypeFlags.Positioning) != 0) 
 			{
-				Axis ax2 = chart.WS;
+				Axis ax2 = chart.PrimaryYAxis;
 				if (!ax2.AutoScale) return;
 				ax2.vo = ax2.vm = 0d;
 				ax2.vp = ax2.vn = MaxSeriesSum(-1);
 				return;
 			}
 
-			if (chart.WV.m_nStacked == Stacked.Full) 
+			if (chart.m_GlobalAttributes.m_nStacked == Stacked.Full) 
 			{
-				Axis ax2 = chart.WS;
+				Axis ax2 = chart.PrimaryYAxis;
 				if (!ax2.AutoScale ) return;
 				double dache = ax2.LabelsFormat.Format == AxisFormat.Percent ? 1 : 100;
 				double dmin = ax2.vm < 0d ? -dache : 0d;
@@ -612,22 +612,22 @@ namespace SysaVo.ChartFX.Internet.Server
 				return;
 			}
 
-			chart.WU.ResetAutoScales();
+			chart.m_Axes.ResetAutoScales();
 
-			Axis axX = chart.WT;
+			Axis axX = chart.PrimaryXAxis;
 			for(i=0; i<pointCount; i++) 
 			{
 				dStackBase = dStackTop = 0d;
 				for(j=0; j<seriesCount; j++) 
 				{
-					if (chart.hv(j, MultiFlag.DBVisible).Visible) 
+					if (chart.GetSeriesAttributes(j, MultiFlag.DBVisible).Visible) 
 					{
 						nTmp = GetDataIndex(j, i);
-						Axis ax = chart.hw(null, j);
+						Axis ax = chart.GetValueAxis(null, j);
 						double dy = valueArray[nTmp];
 						if (ax.AutoScale && !IsHiddenValue(dy)) 
 						{
-							if(chart.hv(j, MultiFlag.Stacked).Stacked) 
+							if(chart.GetSeriesAttributes(j, MultiFlag.Stacked).Stacked) 
 							{//for stacked gallery
 								if (dy >= 0d) 
 								{
@@ -658,7 +658,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				}//end of row
 			}
 			displayInfo.m_dwFlags &= ~ScaleFlags.AutoDataScale; //reset autodatascale flag
-			chart.WU.ApplyAutoScales(true);
+			chart.m_Axes.ApplyAutoScales(true);
 		}
 
 		internal void ResizeData(int nSeries, int nPoints) 
@@ -718,16 +718,16 @@ namespace SysaVo.ChartFX.Internet.Server
 				nPoints = pointCount <= 0 ? 5 : pointCount;
 
 			Random rnd;
-			if ((chart.VR & 0x10000) != 0)
+			if ((chart.m_BehaviorFlags & 0x10000) != 0)
 				rnd = new Random(0);
 			else
 				rnd = new Random();
 
 			double dMin, dMax, dSavedMin, dSavedMax;
 			bool bHasScale;
-			dSavedMin = dMin = chart.WS.Min;
-			dSavedMax = dMax = chart.WS.Max;
-			if (((int)chart.WS.wj & 0x1000) != 0 || dMin == double.MaxValue || dMin == double.MinValue || dMax == double.MaxValue || dMax == double.MinValue) 
+			dSavedMin = dMin = chart.PrimaryYAxis.Min;
+			dSavedMax = dMax = chart.PrimaryYAxis.Max;
+			if (((int)chart.PrimaryYAxis.wj & 0x1000) != 0 || dMin == double.MaxValue || dMin == double.MinValue || dMax == double.MaxValue || dMax == double.MinValue) 
 			{
 				dMax = 100d;
 				dMin = 0d;
@@ -749,7 +749,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			double dStep = dRange / 5d;
 			double dHalfStep = dStep / 2d;
 
-			GlobalAttributes attr = chart.WV;
+			GlobalAttributes attr = chart.m_GlobalAttributes;
 			IGalleryDesign design = (IGalleryDesign)attr.m_pGalleryType.GetAttr(attr.m_nGalleryIndex, GalleryAttribute.Design, 0, null);
 			SeriesBlock[] blocks = null;
 			double[] values = null;
@@ -845,8 +845,8 @@ namespace SysaVo.ChartFX.Internet.Server
 					dataFlags &= ~DrawOptions.UsePointLabels;
 				if ((eEffect & ItemStates.KeepScale) == 0) 
 				{
-					chart.WS.Min = dSavedMin;
-					chart.WS.Max = dSavedMax;
+					chart.PrimaryYAxis.Min = dSavedMin;
+					chart.PrimaryYAxis.Max = dSavedMax;
 				}
 			}
 		}
@@ -899,9 +899,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			get 
 			{
-				if (m_Chart.W3 == null)
-					m_Chart.W3 = new Line(m_Chart.WP, ElementColor.ConstLines_Def);
-				return m_Chart.W3;
+				if (m_Chart.m_LoopPosLine == null)
+					m_Chart.m_LoopPosLine = new Line(m_Chart.WP, ElementColor.ConstLines_Def);
+				return m_Chart.m_LoopPosLine;
 			}
 		}
 	}

@@ -10,7 +10,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// The chart this display context belongs to.
 		/// </summary>
-		internal Chart als
+		internal Chart ChartControl
 		{
 			get { return OwnerChart; }
 		}
@@ -35,7 +35,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal override void LayoutPlot(IGraphicsEx gx, Rectangle rcBounds, bool bSubDLL)
 		{
 			Chart chart = OwnerChart;
-			ChartData data = chart.VN;
+			ChartData data = chart.m_VisualData;
 
 			bool wasHorizontal = m_bHorizontal;
 			UpdateOrientation();
@@ -50,19 +50,19 @@ namespace SysaVo.ChartFX.Internet.Server
 			// the scales follow the data
 			data.UpdateAutoScale();
 			ComputeAxisBounds();
-			chart.WU.AssignAxesToPanes();
-			chart.WU.UpdateScaleFlags();
+			chart.m_Axes.AssignAxesToPanes();
+			chart.m_Axes.UpdateScaleFlags();
 
 			// the depth of the 3D scene, which the margins make room for
 			int depth = chart.Chart3D ? Math.Max(8, Math.Min(rcBounds.Width, rcBounds.Height) / 12) : 0;
-			if (depth != chart.VV)
+			if (depth != chart.m_SceneDepth)
 			{
-				chart.VV = depth;
+				chart.m_SceneDepth = depth;
 				PendingSetProps |= SetPropFlag.AllMargins;
 			}
 			m_zMax = XScrToPrn(depth);
 			// the turned view fits the whole scene into the plot: there each series of a surface is a row that deep
-			if (((GalleryProp)chart.WV.m_dwTypeProp & GalleryProp.HasPoints) != 0 && chart.View3D)
+			if (((GalleryProp)chart.m_GlobalAttributes.m_dwTypeProp & GalleryProp.HasPoints) != 0 && chart.View3D)
 				m_zMax *= Math.Max(1, data.seriesCount);
 
 			// the plot area: the control less the margins
@@ -79,10 +79,10 @@ namespace SysaVo.ChartFX.Internet.Server
 			// the axes over the plot: their views, steps and pixels
 			RenderContext gr = new RenderContext(chart, false, false);
 			gr.m_gx = gx;
-			chart.WU.CalculateAxisLayout(gr, 0, 0);
+			chart.m_Axes.CalculateAxisLayout(gr, 0, 0);
 
 			// the categories in the view of the X axis
-			Axis axisX = chart.WT;
+			Axis axisX = chart.PrimaryXAxis;
 			int extent = m_bHorizontal ? m_rcChart.Height : m_rcChart.Width;
 			int points = Math.Max(0, data.pointCount);
 			if (m_bUseXData || points == 0)
@@ -101,19 +101,19 @@ namespace SysaVo.ChartFX.Internet.Server
 			m_nRemainder = extent - m_xyDist * Math.Max(1, m_nNumMark);
 			// the category axis spans whole categories; the pixels left over stay at its far end
 			if (!m_bUseXData && m_nNumMark > 0 && m_nRemainder > 0 && m_xyDist > 0)
-				chart.WU.CalculateAxisLayout(gr, m_xyDist * m_nNumMark, 0);
+				chart.m_Axes.CalculateAxisLayout(gr, m_xyDist * m_nNumMark, 0);
 
 			// the series
 			int series = Math.Max(0, data.seriesCount);
 			int visible = 0;
 			for (int i = 0; i < series; i++)
 			{
-				if (chart.hv(i, MultiFlag.DBVisible).Visible)
+				if (chart.GetSeriesAttributes(i, MultiFlag.DBVisible).Visible)
 					visible++;
 			}
 			m_nVisibleSeries = visible;
-			bool stacked = chart.WV.m_nStacked != Stacked.None;
-			bool bars = ((GalleryProp)chart.WV.m_dwTypeProp & GalleryProp.Faces) != 0;
+			bool stacked = chart.m_GlobalAttributes.m_nStacked != Stacked.None;
+			bool bars = ((GalleryProp)chart.m_GlobalAttributes.m_dwTypeProp & GalleryProp.Faces) != 0;
 			m_nSideBySide = bars && !stacked ? Math.Max(1, visible) : 1;
 			m_nDepth = chart.Chart3D && !bars && !stacked ? Math.Max(1, visible) : 1;
 			m_bMultiStacked = false;
@@ -129,7 +129,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		// the panes share the plot along the value axes: the first one at the far edge (top), PaneGap pixels apart
 		private void LayoutPanes()
 		{
-			PaneCollection panes = OwnerChart.X2;
+			PaneCollection panes = OwnerChart.ExistingPanes;
 			if (panes == null || panes.Count == 0)
 				return;
 			int active = 0;

@@ -46,13 +46,13 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		internal void ComputeAxisBounds()
 		{
-			Axis scale = OwnerChart.WT;
+			Axis scale = OwnerChart.PrimaryXAxis;
 			bool bData = HasValueData;
 			if (!bData)
 			{
 				scale.vo = ((scale.wj & AxisInternalFlag.StartFromZero) != 0) ? 1 : scale.vm;
 				scale.vo -= 0.5;
-				scale.vp = scale.vo + OwnerChart.VN.pointCount;
+				scale.vp = scale.vo + OwnerChart.m_VisualData.pointCount;
 				if ((scale.wj & AxisInternalFlag.Invert) != 0)
 				{
 					double tmp = scale.vo;
@@ -70,13 +70,13 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			get
 			{
-				return OwnerChart.VN.xArray.HasData && (OwnerChart.WV.m_dwTypeProp & ChartTypeEx.PolarOrBollinger) != 0;
+				return OwnerChart.m_VisualData.xArray.HasData && (OwnerChart.m_GlobalAttributes.m_dwTypeProp & ChartTypeEx.PolarOrBollinger) != 0;
 			}
 		}
 
 		internal void UpdateOrientation()
 		{
-			m_bHorizontal = OwnerChart.WV.IsType((ChartType)512) || ( (OwnerChart.WV.m_dwTypeProp & ChartTypeEx.Hot) != 0 && !OwnerChart.ht (null, MultiFlag.OuterMark) );
+			m_bHorizontal = OwnerChart.m_GlobalAttributes.IsType((ChartType)512) || ( (OwnerChart.m_GlobalAttributes.m_dwTypeProp & ChartTypeEx.Hot) != 0 && !OwnerChart.AnySeriesHasOwn (null, MultiFlag.OuterMark) );
 		}
 
 		internal void DrawWatermark(IGraphicsEx IGraphicsEx, float fOpaque)
@@ -122,8 +122,8 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		internal Rectangle[] GetControlRects()
 		{
-			int nToolbarHeight = (OwnerChart.arr != null) ? 15 : 0;
-			return RenderHelpers.OD(ref m_rcControl, ref m_rcChart, nToolbarHeight);
+			int nToolbarHeight = (OwnerChart.m_ToolBar != null) ? 15 : 0;
+			return RenderHelpers.GetMarginBands(ref m_rcControl, ref m_rcChart, nToolbarHeight);
 		}
 		private void CalculateMargins(IGraphicsEx IGraphicsEx)
 		{
@@ -135,13 +135,13 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 			Rectangle rcMargin = new Rectangle(0, 0, 0, 0);
 
-			bool is3D = ((OwnerChart.WV.m_dwTypeProp & ChartTypeEx.Requires3D) != 0);
+			bool is3D = ((OwnerChart.m_GlobalAttributes.m_dwTypeProp & ChartTypeEx.Requires3D) != 0);
 			if (is3D)
 			{
-				OwnerChart.WU.MeasureAxesBounds(PendingSetProps, ref rcMargin, IGraphicsEx);
+				OwnerChart.m_Axes.MeasureAxesBounds(PendingSetProps, ref rcMargin, IGraphicsEx);
 				if (OwnerChart.Chart3D)
 				{
-					int n3dPix = XScrToPrn(OwnerChart.VV), n3dDist = n3dPix;
+					int n3dPix = XScrToPrn(OwnerChart.m_SceneDepth), n3dDist = n3dPix;
 					if (OwnerChart.Scrollable)
 						n3dDist = Math.Max(n3dDist, 8);
 					rcMargin.X += n3dDist; rcMargin.Height += n3dDist;
@@ -153,10 +153,10 @@ namespace SysaVo.ChartFX.Internet.Server
 					}
 				}
 			}
-			if (OwnerChart.X0 != null)
-				OwnerChart.X0.MeasureBounds(PendingSetProps, ref rcMargin, IGraphicsEx);
-			if (OwnerChart.X1 != null)
-				OwnerChart.X1.AdjustBounds(PendingSetProps, ref rcMargin, IGraphicsEx);
+			if (OwnerChart.m_ConstantLines != null)
+				OwnerChart.m_ConstantLines.MeasureBounds(PendingSetProps, ref rcMargin, IGraphicsEx);
+			if (OwnerChart.m_Titles != null)
+				OwnerChart.m_Titles.AdjustBounds(PendingSetProps, ref rcMargin, IGraphicsEx);
 			RECT rcChartMargin = OwnerChart.XH.DockInsets, rcAuto;
 			int nMargin;
 			if (is3D)
@@ -165,7 +165,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				rcAuto = new RECT(30, 30, 30, 30);
 			if ((PendingSetProps & SetPropFlag.Left) != 0)
 			{
-				nMargin = OwnerChart.VP.left;
+				nMargin = OwnerChart.m_PlotMargins.left;
 				if (nMargin == 0)
 				{
 					nMargin = rcChartMargin.left;
@@ -178,7 +178,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 			if ((PendingSetProps & SetPropFlag.Top) != 0)
 			{
-				nMargin = OwnerChart.VP.top;
+				nMargin = OwnerChart.m_PlotMargins.top;
 				if (nMargin == 0)
 				{
 					nMargin = rcChartMargin.top;
@@ -191,7 +191,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 			if ((PendingSetProps & SetPropFlag.Right) != 0)
 			{
-				nMargin = OwnerChart.VP.right;
+				nMargin = OwnerChart.m_PlotMargins.right;
 				if (nMargin == 0)
 				{
 					nMargin = rcChartMargin.right;
@@ -204,10 +204,10 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 			if ((PendingSetProps & SetPropFlag.Bottom) != 0)
 			{
-				if (OwnerChart.arr != null)
+				if (OwnerChart.m_ToolBar != null)
 					rcMargin.Height += 15;
 
-				nMargin = OwnerChart.VP.bottom;
+				nMargin = OwnerChart.m_PlotMargins.bottom;
 				if (nMargin == 0)
 				{
 					nMargin = rcChartMargin.bottom;
@@ -225,7 +225,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		internal bool IsChartType(ChartType cType)
 		{
-			return OwnerChart.WV.IsType(cType);
+			return OwnerChart.m_GlobalAttributes.IsType(cType);
 		}
 
 		internal void NotifySetProp(SetPropFlag nFlag)
@@ -267,7 +267,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				m_nFirstSer = nFirstSeries;
 				m_nLastSer = nLastSeries;
 			}
-			if ((OwnerChart.WT.wj & AxisInternalFlag.Invert) != 0)
+			if ((OwnerChart.PrimaryXAxis.wj & AxisInternalFlag.Invert) != 0)
 				this.m_xyIncre = (short)-this.m_xyIncre;
 			if (this.m_xyIncre < 0)
 			{
@@ -288,10 +288,10 @@ namespace SysaVo.ChartFX.Internet.Server
 			int index = Math.Max(nSeriesInfo, 0), pntIndex = Math.Max(nPointInfo, 0);
 			if ((flags & GetInfoStringFlag.Html) != 0)
 			{
-				if ((OwnerChart.WJ & ChartInternalFlag.Html) != 0)
+				if ((OwnerChart.m_ImageMapFlags & ChartInternalFlag.Html) != 0)
 				{
 					flags |= GetInfoStringFlag.HtmlEncode;
-					if ((OwnerChart.WJ & ChartInternalFlag.ExportImageMap) != 0)
+					if ((OwnerChart.m_ImageMapFlags & ChartInternalFlag.ExportImageMap) != 0)
 						flags |= GetInfoStringFlag.RealValues;
 				}
 			}
@@ -301,18 +301,18 @@ namespace SysaVo.ChartFX.Internet.Server
 			if ((flags & GetInfoStringFlag.HtmlEncode) != 0)
 				newln = "<br>";
 			StringBuilder sb = new StringBuilder(128);
-			Axis valAxis = OwnerChart.hw(pms, index);
+			Axis valAxis = OwnerChart.GetValueAxis(pms, index);
 			ValueFormat vf = valAxis.EZ(true);
-			SeriesAttributes sa = OwnerChart.hu(pms, index, MultiFlag.OuterMark);
+			SeriesAttributes sa = OwnerChart.GetSeriesAttributes(pms, index, MultiFlag.OuterMark);
 			Gallery gal = sa.Gallery;
 			GalleryProp gp = sa.atg;
-			ChartData cd = OwnerChart.VN;
+			ChartData cd = OwnerChart.m_VisualData;
 			int nPoints = cd.pointCount;
 			bool bIniData = cd.iniArray.HasData && (gp & GalleryProp.Initial) != 0;
 			int nGroup = -1, nGroupSize;
-			bool bOuter = OwnerChart.ht(pms, MultiFlag.OuterMark);
+			bool bOuter = OwnerChart.AnySeriesHasOwn(pms, MultiFlag.OuterMark);
 			string percent = "N" + vf.decimalPlaces.ToString(OwnerChart.WF);
-			bool isXY = OwnerChart.VN.xArray.HasData;
+			bool isXY = OwnerChart.m_VisualData.xArray.HasData;
 			if (mask == null)
 			{
 				if ((gp & GalleryProp.MultiData) != 0)
@@ -373,7 +373,7 @@ namespace SysaVo.ChartFX.Internet.Server
 							{
 								nGroup = index;
 								if (nGroup != 0)
-									for (; nGroup > 0 && OwnerChart.hu(pms, nGroup - 1, MultiFlag.OuterMark).Gallery == gal; nGroup--)
+									for (; nGroup > 0 && OwnerChart.GetSeriesAttributes(pms, nGroup - 1, MultiFlag.OuterMark).Gallery == gal; nGroup--)
 										;
 							}
 							else
@@ -389,9 +389,9 @@ namespace SysaVo.ChartFX.Internet.Server
 					switch (format)
 					{
 						case 's':
-							if (OwnerChart.XB != null)
+							if (OwnerChart.ExistingSeriesLegend != null)
 							{
-								s = OwnerChart.XB[group >= 0 ? nGroup + group : index];
+								s = OwnerChart.ExistingSeriesLegend[group >= 0 ? nGroup + group : index];
 								if (s == null || s.Length == 0)
 									groupModifier = true;
 								else
@@ -402,11 +402,11 @@ namespace SysaVo.ChartFX.Internet.Server
 							break;
 
 						case 'l':
-							if (OwnerChart.WT.wl != null)
+							if (OwnerChart.PrimaryXAxis.wl != null)
 							{
 								if (group < 0)
 									group = nLabel++;
-								s = OwnerChart.WT.wl[(pntIndex + group) % nPoints];
+								s = OwnerChart.PrimaryXAxis.wl[(pntIndex + group) % nPoints];
 								if (s == null || s.Length == 0)
 									groupModifier = true;
 								else
@@ -420,9 +420,9 @@ namespace SysaVo.ChartFX.Internet.Server
 							break;
 
 						case 'k':
-							if (OwnerChart.WT.ws != null)
+							if (OwnerChart.PrimaryXAxis.ws != null)
 							{
-								s = OwnerChart.WT.ws[(pntIndex + nKeyData) % nPoints];
+								s = OwnerChart.PrimaryXAxis.ws[(pntIndex + nKeyData) % nPoints];
 								if (s == null || s.Length == 0)
 									groupModifier = true;
 								else
@@ -434,7 +434,7 @@ namespace SysaVo.ChartFX.Internet.Server
 						case 'x':
 							if (!isXY)
 								break;
-							sb.Append(OwnerChart.WT.EZ(true).FormatNumber(cd.xArray[index, (pntIndex + nXData) % nPoints]));
+							sb.Append(OwnerChart.PrimaryXAxis.EZ(true).FormatNumber(cd.xArray[index, (pntIndex + nXData) % nPoints]));
 							nXData++;
 							break;
 
@@ -504,17 +504,17 @@ namespace SysaVo.ChartFX.Internet.Server
 								object newTag = tag;
 								if (newTag == null)
 								{
-									if (OwnerChart.WY != null)
+									if (OwnerChart.m_PointAttributes != null)
 									{
-										PointAttributes pa = OwnerChart.WY.FindPointAttributes(index, pntIndex);
+										PointAttributes pa = OwnerChart.m_PointAttributes.FindPointAttributes(index, pntIndex);
 										if (pa == null)
-											pa = OwnerChart.WY.FindPointAttributes(-1, pntIndex);
+											pa = OwnerChart.m_PointAttributes.FindPointAttributes(-1, pntIndex);
 										if (pa != null)
 											newTag = pa.Tag;
 									}
-									if (newTag == null && OwnerChart.WX != null)
+									if (newTag == null && OwnerChart.m_SeriesAttributes != null)
 									{
-										SeriesAttributes sta = OwnerChart.WX.J8(index);
+										SeriesAttributes sta = OwnerChart.m_SeriesAttributes.J8(index);
 										if (sta != null)
 											newTag = sta.Tag;
 									}
@@ -553,7 +553,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		public override Color GetSeriesColor(int series)
 		{
-			return OwnerChart.W1.LD(series);
+			return OwnerChart.m_Palette.LD(series);
 		}
 
 		Font IDisplayInfo.Font
@@ -573,7 +573,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if ((PendingSetProps & SetPropFlag.AllMargins) != 0)
 			{
 				ComputeAxisBounds();
-				OwnerChart.WU.AssignAxesToPanes();
+				OwnerChart.m_Axes.AssignAxesToPanes();
 				CalculateMargins(null);
 			}
 			bounds.Width = margins.left;
@@ -588,8 +588,8 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		public override Color GetElementColor(ElementColor elem, Color color)
 		{
-			color = OwnerChart.W1.LC(elem, color);
-			if (OwnerChart.hq(ChartTypeEx.RadialGraph))
+			color = OwnerChart.m_Palette.LC(elem, color);
+			if (OwnerChart.HasTypeFlag(ChartTypeEx.RadialGraph))
 			{
 				if (RenderHelpers.GetBrightness(color) > 0.75)
 					return Color.White;
@@ -616,11 +616,11 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (newPos < 0)
 				newPos = -newPos;
 
-			if (OwnerChart.XG != null && OwnerChart.XG.IsCompact)
-				OwnerChart.XG.ScrollPosition = newPos;
+			if (OwnerChart.m_DataEditor != null && OwnerChart.m_DataEditor.IsCompact)
+				OwnerChart.m_DataEditor.ScrollPosition = newPos;
 
-			if (OwnerChart.XD != null)
-				OwnerChart.XD.Invalidate();
+			if (OwnerChart.m_DataEditorBar != null)
+				OwnerChart.m_DataEditorBar.Invalidate();
 		}
 
 		public override string GetPostBackURL(string sArgs)

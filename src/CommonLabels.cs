@@ -55,7 +55,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				serLeg.Clear();
 			if (serKey != null)
 				serKey.Clear();
-			Axis axisX = chart.WT;
+			Axis axisX = chart.PrimaryXAxis;
 			if (axisX != null)
 			{
 				if (axisX.wl != null)

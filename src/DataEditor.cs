@@ -124,7 +124,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		void IRequiresDisplayInfo.SetDisplayInfo(IDisplayInfo info)
 		{
 			chartDisplay=(ChartDisplayInfo)info;
-            seriesData=m_bUseRawData ? chartDisplay.OwnerChart.VM : chartDisplay.OwnerChart.VN;
+            seriesData=m_bUseRawData ? chartDisplay.OwnerChart.m_ChartData : chartDisplay.OwnerChart.m_VisualData;
 		}
 		#endregion
 		//
@@ -421,7 +421,7 @@ namespace SysaVo.ChartFX.Internet.Server
 					RenderHelpers.SwapInts(ref highlightRow,ref highlightColumn);
 			}
 			//
-			RenderHelpers.SetSmoothing(gx,chartDisplay.OwnerChart.WV.m_nSmoothFlags & (SmoothFlags.Text|SmoothFlags.Lines));
+			RenderHelpers.SetSmoothing(gx,chartDisplay.OwnerChart.m_GlobalAttributes.m_nSmoothFlags & (SmoothFlags.Text|SmoothFlags.Lines));
 			bPrint=((states & (PaintBar.Print|PaintBar.PrintPreview))!=0);
 			rClient=info.rClient;
 			//
@@ -440,7 +440,7 @@ namespace SysaVo.ChartFX.Internet.Server
             if(chartDisplay==null)return false;
             ch=chartDisplay.OwnerChart;
             //
-            gantt=ch.hq(ChartTypeEx.Gantt);
+            gantt=ch.HasTypeFlag(ChartTypeEx.Gantt);
             rClip=info.rClient;
 			nMarginY=chartDisplay.XScrToPrn(2);
 			nMarginX=chartDisplay.XScrToPrn(1);
@@ -505,9 +505,9 @@ namespace SysaVo.ChartFX.Internet.Server
             {
                 rcMain.Height=m_rShown.Y + RenderHelpers.MulDiv(nRow-m_nStartRow+1,nHeight,m_nShownRows) - rcMain.Y;
                 //
-                if(!m_bShowHiddenSeries && !m_bTransposed && ch.ht(null,MultiFlag.Visibility))
+                if(!m_bShowHiddenSeries && !m_bTransposed && ch.AnySeriesHasOwn(null,MultiFlag.Visibility))
                 {
-                    while(!ch.hu(null,nLabelIndex,MultiFlag.Visibility).Visible)
+                    while(!ch.GetSeriesAttributes(null,nLabelIndex,MultiFlag.Visibility).Visible)
                         nLabelIndex++;
                 }
                 //
@@ -604,9 +604,9 @@ namespace SysaVo.ChartFX.Internet.Server
             {
                 rcMain.Width=m_rShown.X + RenderHelpers.MulDiv(nColumn-m_nStartColumn+1,nWidth,m_nShownColumns) - rcMain.X;
                 //
-                if(!m_bShowHiddenSeries && m_bTransposed && ch.ht(null,MultiFlag.Visibility))
+                if(!m_bShowHiddenSeries && m_bTransposed && ch.AnySeriesHasOwn(null,MultiFlag.Visibility))
                 {
-                    while(!ch.hu(null,nLabelIndex,MultiFlag.Visibility).Visible)
+                    while(!ch.GetSeriesAttributes(null,nLabelIndex,MultiFlag.Visibility).Visible)
                         nLabelIndex++;
                 }
                 //
@@ -708,10 +708,10 @@ namespace SysaVo.ChartFX.Internet.Server
                 {
                     if(rcMain.X>rClip.Right)break;
                     //
-                    if(!m_bShowHiddenSeries && m_bTransposed && ch.ht(null,MultiFlag.Visibility))
+                    if(!m_bShowHiddenSeries && m_bTransposed && ch.AnySeriesHasOwn(null,MultiFlag.Visibility))
                     {
                         int nStep=m_bShowXValues ? 2 : 1;
-                        while(!ch.hu(null,nValueColumn/nStep,MultiFlag.Visibility).Visible)
+                        while(!ch.GetSeriesAttributes(null,nValueColumn/nStep,MultiFlag.Visibility).Visible)
                             nValueColumn+=nStep;
                     }
                     //
@@ -727,10 +727,10 @@ namespace SysaVo.ChartFX.Internet.Server
                         {
                             if(rcMain.Y>rClip.Bottom)break;
                             //
-                            if(!m_bShowHiddenSeries && !m_bTransposed && ch.ht(null,MultiFlag.Visibility))
+                            if(!m_bShowHiddenSeries && !m_bTransposed && ch.AnySeriesHasOwn(null,MultiFlag.Visibility))
                             {
                                 int nStep=m_bShowXValues ? 2 : 1;
-                                while(!ch.hu(null,nValueRow/nStep,MultiFlag.Visibility).Visible)
+                                while(!ch.GetSeriesAttributes(null,nValueRow/nStep,MultiFlag.Visibility).Visible)
                                     nValueRow+=nStep;
                             }
                             //
@@ -814,7 +814,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if(bRows==m_bTransposed)
 				return nIndex;
 			//
-			if(m_bShowHiddenSeries || !chartDisplay.OwnerChart.ht(null,MultiFlag.Visibility))
+			if(m_bShowHiddenSeries || !chartDisplay.OwnerChart.AnySeriesHasOwn(null,MultiFlag.Visibility))
 				return nIndex;
 			//
 			int nCount=0;
@@ -823,7 +823,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			while(nCount<=nIndex)
 			{
 				nSeries++;
-				if(chartDisplay.OwnerChart.hu(null,nSeries,MultiFlag.Visibility).Visible)
+				if(chartDisplay.OwnerChart.GetSeriesAttributes(null,nSeries,MultiFlag.Visibility).Visible)
 					nCount+=nStep;
 			}
 			return nSeries*nStep + nIndex%nStep;
@@ -858,7 +858,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		private void DrawDataEditorMarks(RenderContext ctx,int nIndex,ref Rectangle rc,int nSize,int nMargin)
 		{
-			if((chartDisplay.m_dwTypeProp & TypeProp.PointLegend)!=0 || chartDisplay.OwnerChart.WV.IsType(ChartType.MultipleColors))
+			if((chartDisplay.m_dwTypeProp & TypeProp.PointLegend)!=0 || chartDisplay.OwnerChart.m_GlobalAttributes.IsType(ChartType.MultipleColors))
 			{
 				ctx.m_nCurVal=nIndex;
 				ctx.SelectPoint(0,nIndex,false);
@@ -906,12 +906,12 @@ namespace SysaVo.ChartFX.Internet.Server
 			{
 				if(bXValue)
 				{
-					axis=chartDisplay.OwnerChart.WT;
+					axis=chartDisplay.OwnerChart.PrimaryXAxis;
 					return ((IDataArray)seriesData.xArray)[nSeries,nPoint];
 				}
 			}
 			//
-			axis=chartDisplay.OwnerChart.WU[chartDisplay.OwnerChart.hu(null,nSeries,MultiFlag.YAxis).YAxis];
+			axis=chartDisplay.OwnerChart.m_Axes[chartDisplay.OwnerChart.GetSeriesAttributes(null,nSeries,MultiFlag.YAxis).YAxis];
 			return ((IDataArray)seriesData.valueArray)[nSeries,nPoint];
 		}
 
@@ -926,7 +926,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if(chartDisplay==null)
 				return;
 			//
-			seriesData=m_bUseRawData ? chartDisplay.OwnerChart.VM : chartDisplay.OwnerChart.VN;
+			seriesData=m_bUseRawData ? chartDisplay.OwnerChart.m_ChartData : chartDisplay.OwnerChart.m_VisualData;
 			//
 			int				nFontHeight;
 			Size			size;
@@ -943,9 +943,9 @@ namespace SysaVo.ChartFX.Internet.Server
 			font=CurrentFont;
 			//
 			if(bPrint && !rMain.IsEmpty)
-				ch.hn(gx,bPrint,ref rMain);
+				ch.UpdateLayout(gx,bPrint,ref rMain);
 			else
-				ch.hp(gx,bPrint);
+				ch.UpdateLayout(gx,bPrint);
 			//
 			if(gx==null)
 			{
@@ -966,7 +966,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			size=new Size(0,0);
 			//
 			Size extent;
-			foreach(Axis axis in ch.WU)
+			foreach(Axis axis in ch.m_Axes)
 			{
 				if(axis!=null && axis.vj>0)
 				{
@@ -986,7 +986,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			//
 			if(m_bShowMarkers)
 			{
-				bool pointMarkers=((chartDisplay.m_dwTypeProp & TypeProp.PointLegend)!=0) || ch.WV.IsType(ChartType.MultipleColors);
+				bool pointMarkers=((chartDisplay.m_dwTypeProp & TypeProp.PointLegend)!=0) || ch.m_GlobalAttributes.IsType(ChartType.MultipleColors);
 				m_nOffset1=!pointMarkers ? m_nCellHeight+nMarginX : 0;
 				m_nOffset2=pointMarkers ? m_nCellHeight+nMarginX : 0;
 			}
@@ -995,8 +995,8 @@ namespace SysaVo.ChartFX.Internet.Server
 				m_nOffset2=m_nOffset1=0;
 			}
 			//
-			m_labelsY=(ch.XC!=null && ch.XC.Count!=0) ? ch.XC : ch.XB;
-			m_labelsX=(ch.WT.ws!=null && ch.WT.ws.Count!=0) ? ch.WT.ws : ch.WT.wl;
+			m_labelsY=(ch.ExistingSeriesKey!=null && ch.ExistingSeriesKey.Count!=0) ? ch.ExistingSeriesKey : ch.ExistingSeriesLegend;
+			m_labelsX=(ch.PrimaryXAxis.ws!=null && ch.PrimaryXAxis.ws.Count!=0) ? ch.PrimaryXAxis.ws : ch.PrimaryXAxis.wl;
 			m_bLabelsGenerated=false;
 			//
 			if(m_labelsY==null)
@@ -1006,7 +1006,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			{
 				if(m_bXValuesAsHeaders && m_bShowXValues)
 				{
-					m_labelsX=new SeriesLabelList(ch.WT,seriesData);
+					m_labelsX=new SeriesLabelList(ch.PrimaryXAxis,seriesData);
 					m_bLabelsGenerated=true;
 				}
 				else
@@ -1056,7 +1056,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			m_nBestCellWidth=m_nCellWidth;
 			m_nHeightRemainder=m_nWidthRemainder=0;
 			//
-			if(seriesData!=chartDisplay.OwnerChart.VM && m_bUseRawData)
+			if(seriesData!=chartDisplay.OwnerChart.m_ChartData && m_bUseRawData)
 				compactLayout=false;
 			else if(m_toolAlignment==ToolAlignment.Spread && (chartDisplay.m_dwTypeProp & TypeProp.Categorical)!=0 && !chartDisplay.m_bUseXData)
 			{

@@ -508,7 +508,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 			if(strCount > 0 || keyCount > 0) // only if types needed
 			{
-				axis = m_Chart.WT;
+				axis = m_Chart.PrimaryXAxis;
 				groupLegend = dynamicMode?m_Chart.SerLeg:m_Chart.Legend;
 				valuesLegend = dynamicMode?m_Chart.SerKey:m_Chart.KeyLeg;
 			}
@@ -535,8 +535,8 @@ namespace SysaVo.ChartFX.Internet.Server
 				m_Chart.OpenData(COD.XVALUES|declare_userbuff, nSeries, nPoints);
 				valuesX = m_Chart.m_Data.XValues;
 				// date columns on X get a date format for the labels
-				if(m_HasNoLabels && m_Chart.WT.LabelsFormat.Format == AxisFormat.General)
-					m_Chart.WT.LabelsFormat.Format = AxisFormat.DateTimeFirst;
+				if(m_HasNoLabels && m_Chart.PrimaryXAxis.LabelsFormat.Format == AxisFormat.General)
+					m_Chart.PrimaryXAxis.LabelsFormat.Format = AxisFormat.DateTimeFirst;
 			}
 			else
 				valuesX = null;

@@ -30,7 +30,7 @@ namespace SysaVo.ChartFX.Internet.Server
             this.previousBackAdornment = frame.BackAdornmentObject;
             frame.BackAdornmentObject = this;
             this.OnAttach(frame);
-            this.chart.WJ |= (ImgMap)16;
+            this.chart.m_ImageMapFlags |= (ImgMap)16;
         }
 
         internal void Detach()
@@ -40,7 +40,7 @@ namespace SysaVo.ChartFX.Internet.Server
                 this.chartImage.Dispose();
             }
             this.ResetState();
-            this.chart.ik(this.previousBackAdornment, false);
+            this.chart.RestoreBackAdornment(this.previousBackAdornment, false);
         }
 
         internal void PrepareForExport( ListFrame frame )
@@ -360,22 +360,22 @@ namespace SysaVo.ChartFX.Internet.Server
                     {
                         exporting = true;
                         savedFrontAdornment = frame.FrontAdornment;
-                        savedBackColor = this.chart.VY;
+                        savedBackColor = this.chart.ChartBackColor;
                         frame.BackAdornmentObject = this.previousBackAdornment;
                         frame.FrontAdornment = null;
                         this.PrepareForExport( frame );
                         this.chart.WL.N1();
                         try
                         {
-                            this.chart.VY = System.Drawing.Color.Transparent;
+                            this.chart.ChartBackColor = System.Drawing.Color.Transparent;
                             this.chart.ExportSize = new System.Drawing.Size( ( previewSize.Width * 4 ), ( previewSize.Height * 4 ) );
-                            this.chartImage = this.chart.__nd50aade27375357f547cd56c( null );
+                            this.chartImage = this.chart.ExportImage( null );
                         }
                         catch
                         {
-                            this.chart.VY = savedBackColor;
+                            this.chart.ChartBackColor = savedBackColor;
                             this.chart.ExportSize = new System.Drawing.Size( ( previewSize.Width * 2 ), ( previewSize.Height * 2 ) );
-                            this.chartImage = this.chart.__ne50fc197594dc6c9cf9d28ff( null );
+                            this.chartImage = this.chart.ExportOpaqueImage( null );
                         }
                         this.chart.WL.N0();
                     }
@@ -391,7 +391,7 @@ namespace SysaVo.ChartFX.Internet.Server
                         frame.BackAdornmentObject = this;
                         frame.FrontAdornment = savedFrontAdornment;
                         this.RestoreAfterExport( frame );
-                        this.chart.VY = savedBackColor;
+                        this.chart.ChartBackColor = savedBackColor;
                         this.chart.ExportSize = System.Drawing.Size.Empty;
                         this.chart.XH.RecalcLayout( null, ( SysaVo.ChartFX.Base.LayoutFlag ) 3 );
                     }

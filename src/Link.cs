@@ -86,20 +86,20 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			int index = -1;
 			char kind = '\0';
-			if (owner is Title && chart.X1 != null)
+			if (owner is Title && chart.m_Titles != null)
 			{
 				kind = 'T';
-				index = chart.X1.IndexOf((Title)owner);
+				index = chart.m_Titles.IndexOf((Title)owner);
 			}
-			else if (owner is Stripe && chart.WZ != null)
+			else if (owner is Stripe && chart.m_Stripes != null)
 			{
 				kind = 'S';
-				index = chart.WZ.IndexOf((Stripe)owner);
+				index = chart.m_Stripes.IndexOf((Stripe)owner);
 			}
-			else if (owner is ConstantLine && chart.X0 != null)
+			else if (owner is ConstantLine && chart.m_ConstantLines != null)
 			{
 				kind = 'C';
-				index = chart.X0.IndexOf((ConstantLine)owner);
+				index = chart.m_ConstantLines.IndexOf((ConstantLine)owner);
 			}
 			if (index < 0)
 				return null;

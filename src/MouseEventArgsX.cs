@@ -41,20 +41,20 @@ namespace SysaVo.ChartFX.Internet.Server
 					m_nSeries = num;
 					m_nPoint = int.Parse(sa[2], chart.WF);
 					uio = new PointUIObject(chart, m_nSeries, m_nPoint);
-					if (m_nSeries >= 0 && m_nSeries < chart.VN.Series && m_nPoint >= 0 && m_nPoint < chart.VN.Points)
+					if (m_nSeries >= 0 && m_nSeries < chart.m_VisualData.Series && m_nPoint >= 0 && m_nPoint < chart.m_VisualData.Points)
 						m_value = chart.Values[m_nSeries, m_nPoint];
 					break;
 				case 'C':
-					if (chart.X0 != null && num < chart.X0.Count)
-						uio = chart.X0[num];
+					if (chart.m_ConstantLines != null && num < chart.m_ConstantLines.Count)
+						uio = chart.m_ConstantLines[num];
 					break;
 				case 'S':
-					if (chart.WZ != null && num < chart.WZ.Count)
-						uio = chart.WZ[num];
+					if (chart.m_Stripes != null && num < chart.m_Stripes.Count)
+						uio = chart.m_Stripes[num];
 					break;
 				case 'T':
-					if (chart.X1 != null && num < chart.X1.Count)
-						uio = chart.X1[num];
+					if (chart.m_Titles != null && num < chart.m_Titles.Count)
+						uio = chart.m_Titles[num];
 					break;
 			}
 			m_object = uio;

@@ -600,7 +600,7 @@ namespace SysaVo.ChartFX.Internet.Server
 						configLoaded = true;
 					}
 
-					HttpRequest req = control.jh();
+					HttpRequest req = control.GetRequest();
 					HttpBrowserCapabilities browser = (req != null) ? req.Browser : null;
 
 					int nMajorVersion = 0;
@@ -741,12 +741,12 @@ namespace SysaVo.ChartFX.Internet.Server
 				}
 			}
 			catch (FileNotFoundException) {
-				if (Chart.YG != null) {
+				if (Chart.ClientVersion != null) {
 					if (fGetVersion) {
-						sTarget = string.Format(CultureInfo.InvariantCulture, "#Version={0}", Chart.YG.Replace('.', ','));
+						sTarget = string.Format(CultureInfo.InvariantCulture, "#Version={0}", Chart.ClientVersion.Replace('.', ','));
 					}
 					else {
-						sTarget = string.Format(CultureInfo.InvariantCulture, "{0}, Version={1}, Culture=neutral, PublicKeyToken=a1878e2052c08dce", sTarget, Chart.YG);
+						sTarget = string.Format(CultureInfo.InvariantCulture, "{0}, Version={1}, Culture=neutral, PublicKeyToken=a1878e2052c08dce", sTarget, Chart.ClientVersion);
 					}
 				}
 			}

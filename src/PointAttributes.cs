@@ -154,7 +154,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			um = display;
 			if (display != null && display.OwnerChart != null)
-				globalAttributes = display.OwnerChart.WV;
+				globalAttributes = display.OwnerChart.m_GlobalAttributes;
 			Link link = attributes[AttributeCode.Link] as Link;
 			if (link != null)
 				link.Attach(this, display);

@@ -37,7 +37,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		
 		void IRequiresDisplayInfo.SetDisplayInfo(IDisplayInfo di)
 		{
-			globalAttributes = ((ChartDisplayInfo)di).OwnerChart.WV;
+			globalAttributes = ((ChartDisplayInfo)di).OwnerChart.m_GlobalAttributes;
 			foreach (DictionaryEntry de in htb)
 				((IRequiresDisplayInfo)de.Value).SetDisplayInfo(di);
 		}
@@ -166,15 +166,15 @@ namespace SysaVo.ChartFX.Internet.Server
 			core = chart; displayInfo = chart.WP;
 			seriesIndex = nSeries; pointIndex = nPoint; hitType = HitType.Bar;
 			
-			bool pattr = core.WX != null && !core.WV.J5();
-			if (core.WY != null || pattr) {
+			bool pattr = core.m_SeriesAttributes != null && !core.m_GlobalAttributes.J5();
+			if (core.m_PointAttributes != null || pattr) {
 				int ci = 0;
 				attributeSets = new PointAttributes[4];
-				if (core.WY != null && nPoint != -1) {
-					if (nSeries != -1) attributeSets[ci++] = core.WY.FindPointAttributes(nSeries, nPoint);
-					attributeSets[ci++] = core.WY.FindPointAttributes(-1, nPoint);
+				if (core.m_PointAttributes != null && nPoint != -1) {
+					if (nSeries != -1) attributeSets[ci++] = core.m_PointAttributes.FindPointAttributes(nSeries, nPoint);
+					attributeSets[ci++] = core.m_PointAttributes.FindPointAttributes(-1, nPoint);
 				}
-				if (pattr && nSeries != -1) attributeSets[ci++] = core.WX.J8(nSeries);
+				if (pattr && nSeries != -1) attributeSets[ci++] = core.m_SeriesAttributes.J8(nSeries);
 			}
 		}
 		
@@ -190,9 +190,9 @@ namespace SysaVo.ChartFX.Internet.Server
 			
 			switch (code) {
 				case SysaVo.ChartFX.Base.AttributeCode.Link:
-					return core.WG;
+					return core.LinkObject;
 				case SysaVo.ChartFX.Base.AttributeCode.Color:
-					return displayInfo.GetSeriesColor(core.WV.J5() ? pointIndex : seriesIndex);
+					return displayInfo.GetSeriesColor(core.m_GlobalAttributes.J5() ? pointIndex : seriesIndex);
 				case SysaVo.ChartFX.Base.AttributeCode.Labels:
 					return core.PointLabels;
 
@@ -207,7 +207,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				case UIString.Info:
 					if (seriesIndex < 0 || pointIndex < 0)
 						return null;
-					return displayInfo.GetInfoString(core.WQ, core.WA, hitType, seriesIndex, pointIndex, GetInfoStringFlag.Html, null);
+					return displayInfo.GetInfoString(core.m_PaintMark, core.m_ToolTipMask, hitType, seriesIndex, pointIndex, GetInfoStringFlag.Html, null);
 			}
 			return null;
 		}
@@ -216,7 +216,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			SysaVo.ChartFX.Base.ICommandBar com = displayInfo.OwnerChart.Commands;
 			com.GetCommandFromPos((int)CommandID.PointKeepOutChartArea).Enabled
-				= core.hr(ChartStyle.KeepOutChartArea);
+				= core.HasChartStyle(ChartStyle.KeepOutChartArea);
 			com.GetCommandFromPos((int)CommandID.Labels).Checked
 				= (bool)GetAttributeValue(SysaVo.ChartFX.Base.AttributeCode.Labels);
 			return (int)DefaultContextMenu.Point;
@@ -268,7 +268,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			get
 			{
 				Link l = GetAttributeValue(SysaVo.ChartFX.Base.AttributeCode.Link) as Link;
-				string url = core.il(l, seriesIndex, pointIndex);
+				string url = core.GetPointLinkUrl(l, seriesIndex, pointIndex);
 				if (url != null) return url;
 				if (l != null) return ((ILink)l).FinalUrl;
 				return null;

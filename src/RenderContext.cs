@@ -98,7 +98,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal void KH(int series)
 		{
 			m_nCurSer = series;
-			m_attributesThis = m_chart.hu(this, series, MultiFlag.UseDefaults);
+			m_attributesThis = m_chart.GetSeriesAttributes(this, series, MultiFlag.UseDefaults);
 			KeepMarkerSize();
 			m_gx.CurrentObject = null;
 		}
@@ -110,7 +110,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			m_nCurVal = point;
 			if (m_attributesThis == null)
-				m_attributesThis = m_chart.hu(this, m_nCurSer, MultiFlag.UseDefaults);
+				m_attributesThis = m_chart.GetSeriesAttributes(this, m_nCurSer, MultiFlag.UseDefaults);
 			KeepMarkerSize();
 			m_gx.CurrentObject = null;
 		}

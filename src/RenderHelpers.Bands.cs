@@ -11,7 +11,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// The bands between the control and the plot area: [0] left, [1] bottom (above the toolbar), [2] right, [3] top,
 		/// the sides that ConstantLine.ComputeSetPropFlags reserves for its outside text.
 		/// </summary>
-		internal static Rectangle[] OD(ref RECT rcControl, ref RECT rcChart, int nToolbarHeight)
+		internal static Rectangle[] GetMarginBands(ref RECT rcControl, ref RECT rcChart, int nToolbarHeight)
 		{
 			int bottom = rcControl.bottom - nToolbarHeight;
 			return new Rectangle[] {
@@ -27,7 +27,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal static Rectangle[] CreateExpansionZones(ref RECT r, ref RECT r2, int prcMinSparing)
 		{
-			Rectangle[] zones = OD(ref r, ref r2, 0);
+			Rectangle[] zones = GetMarginBands(ref r, ref r2, 0);
 			for (int i = 0; i < zones.Length; i++)
 			{
 				bool horz = (i & 1) == 0;

@@ -292,7 +292,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		internal static object GetResourceObject(string name, bool ignoreCase)
 		{
-			return GetResourceObjectFromSet(ChartCore.WN, name, ignoreCase);
+			return GetResourceObjectFromSet(ChartCore.Resources, name, ignoreCase);
 		}
 
 		internal static object GetResourceObjectFromSet(ResourceSet resources, string name, bool ignoreCase)

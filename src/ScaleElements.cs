@@ -12,7 +12,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if( axis.wt != null )
 				return new CustomStepScale( axis );
 
-			IDataArrayEx data = axis.FS() ? axis.display.als.VN.xArray : null;
+			IDataArrayEx data = axis.FS() ? axis.display.ChartControl.m_VisualData.xArray : null;
 			if( axis.LabelsFormat.Format >= AxisFormat.Date )
 			{
 				int n;

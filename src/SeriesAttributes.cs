@@ -167,7 +167,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		// the value axis of the series
 		internal IAxisBase m_axis
 		{
-			get { return um != null && um.OwnerChart != null ? um.OwnerChart.hw(null, un) : null; }
+			get { return um != null && um.OwnerChart != null ? um.OwnerChart.GetValueAxis(null, un) : null; }
 		}
 
 		internal IGalleryType GalleryType
@@ -194,7 +194,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				IGalleryType type = GalleryType;
 				GalleryProp props = type != null ? type.GetProperties(GalleryIndex) : GalleryProp.None;
 				// the galleries drawn from a base (bars, areas) start at the initial values, where the data has some
-				ChartData data = globalAttributes.aiv.VN;
+				ChartData data = globalAttributes.aiv.m_VisualData;
 				if ((props & GalleryProp.Faces) != 0 && data != null && data.iniArray.HasData)
 					props |= GalleryProp.Initial;
 				return props;

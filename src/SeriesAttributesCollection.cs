@@ -79,7 +79,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			display = info as ChartDisplayInfo;
 			if (display != null && display.OwnerChart != null)
-				globalAttributes = display.OwnerChart.WV;
+				globalAttributes = display.OwnerChart.m_GlobalAttributes;
 		}
 
 		void IDisposable.Dispose()

@@ -41,7 +41,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 		object SysaVo.ChartFX.Base.IGalleryType.GetAttr(int index,GalleryAttribute attr,int subtype,PaintMarkBase paint) {
 			switch (attr) {
 			case GalleryAttribute.SubType:
-				return Chart.iz(Gallery.Lines,subtype);
+				return Chart.GetGallerySubType(Gallery.Lines,subtype);
 			case GalleryAttribute.Reset:ResetFlags();break;
 			default:break;
 			}
@@ -686,7 +686,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 		object SysaVo.ChartFX.Base.IGalleryType.GetAttr(int index,GalleryAttribute attr,int subtype,PaintMarkBase paint) {
 			switch (attr) {
 			case GalleryAttribute.SubType:
-				return Chart.iz(Gallery.Pie,subtype);
+				return Chart.GetGallerySubType(Gallery.Pie,subtype);
 			}
 			return null;
 		}
@@ -831,7 +831,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 		object IGalleryType.GetAttr(int index,GalleryAttribute attr,int subtype,PaintMarkBase paint){
 			switch (attr) {
 			case GalleryAttribute.SubType :
-				return Chart.iz(Gallery.Lines,subtype);
+				return Chart.GetGallerySubType(Gallery.Lines,subtype);
 			}
 			return null;
 		}

@@ -83,7 +83,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
                     Reset();
                     break;
                 case GalleryAttribute.NewDefaultValues:
-                    return Chart.iz( Gallery.Pie, nValue );
+                    return Chart.GetGallerySubType( Gallery.Pie, nValue );
             }
 
             return null;
@@ -169,7 +169,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
             set {
                 SetDefaultValue( PieOptions.Stacked2, value );
                 if( m_di != null ) {
-                    GlobalAttributes c = ((ChartDisplayInfo)m_di).OwnerChart.WV;
+                    GlobalAttributes c = ((ChartDisplayInfo)m_di).OwnerChart.m_GlobalAttributes;
                     c.m_dwTypeProp = (ChartTypeEx)c.m_pGalleryType.GetProperties( (int)c.m_nGallery );
                 }
             }

@@ -22,7 +22,7 @@ namespace ChartFX.Internet.Tests
 			for (int i = 0; i < values.Length; i++)
 				chart.Values[0, i] = values[i];
 			chart.CloseData(COD.Values);
-			chart.VN.UpdateAutoScale();
+			chart.m_VisualData.UpdateAutoScale();
 		}
 
 		static void AssertView(Axis axis, double min, double max)

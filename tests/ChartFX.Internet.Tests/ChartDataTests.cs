@@ -33,7 +33,7 @@ namespace ChartFX.Internet.Tests
 		public void ValuesXValuesAndInitialValuesComeBackThroughTheChartsData()
 		{
 			Chart chart = ChartWithData();
-			ChartData data = chart.VN;
+			ChartData data = chart.m_VisualData;
 
 			Assert.Equal(2, data.Series);
 			Assert.Equal(3, data.Points);
@@ -54,8 +54,8 @@ namespace ChartFX.Internet.Tests
 				chart.Values[0, p] = p;
 			chart.CloseData(COD.Values);
 
-			Assert.Equal(13, chart.VN.Points);
-			Assert.Equal(12, chart.VN.Values[0, 12]);
+			Assert.Equal(13, chart.m_VisualData.Points);
+			Assert.Equal(12, chart.m_VisualData.Values[0, 12]);
 		}
 
 		[Fact]
@@ -71,7 +71,7 @@ namespace ChartFX.Internet.Tests
 			chart.Values[0, 1] = 4;
 			chart.CloseData(COD.Values);
 
-			Assert.Equal(4, chart.VN.Points);
+			Assert.Equal(4, chart.m_VisualData.Points);
 			Assert.Equal(new double[] { 1, 2, 3, 4 }, new[] { chart.Values[0, 0], chart.Values[0, 1], chart.Values[0, 2], chart.Values[0, 3] });
 		}
 
@@ -84,7 +84,7 @@ namespace ChartFX.Internet.Tests
 			chart.Values[0, 1] = ChartData.HiddenValue;
 			chart.Values[0, 3] = 3;
 			chart.CloseData(COD.Values);
-			ChartData data = chart.VN;
+			ChartData data = chart.m_VisualData;
 
 			Assert.True(data.IsHidden(data.GetDataIndex(0, 1)));
 			Assert.True(data.IsHidden(data.GetDataIndex(0, 2)));	// never written
@@ -103,8 +103,8 @@ namespace ChartFX.Internet.Tests
 			chart.Values[1, 2] = 5;
 			chart.CloseData(COD.Values);
 
-			Assert.Equal("North", chart.XB[0]);
-			Assert.Equal("South", chart.XB[1]);
+			Assert.Equal("North", chart.ExistingSeriesLegend[0]);
+			Assert.Equal("South", chart.ExistingSeriesLegend[1]);
 			Assert.Equal("Mar", chart.Legend[2]);
 			Assert.Null(chart.Legend[0]);
 		}
@@ -114,11 +114,11 @@ namespace ChartFX.Internet.Tests
 		{
 			Chart chart = ChartWithData();
 			chart.ClearData(ClearDataFlag.XData);
-			Assert.False(chart.VN.XValues.HasData);
-			Assert.True(chart.VN.Values.HasData);
+			Assert.False(chart.m_VisualData.XValues.HasData);
+			Assert.True(chart.m_VisualData.Values.HasData);
 
 			chart.ClearData(ClearDataFlag.ALL_AXES);
-			ChartData data = chart.VN;
+			ChartData data = chart.m_VisualData;
 			Assert.Equal(0, data.Series);
 			Assert.Equal(0, data.Points);
 			Assert.False(data.Values.HasData);

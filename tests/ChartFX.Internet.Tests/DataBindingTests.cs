@@ -25,7 +25,7 @@ namespace ChartFX.Internet.Tests
 		// the table's three rows as the chart holds them: 2 series, month labels, the values
 		static void AssertSales(Chart chart)
 		{
-			ChartData data = chart.VN;
+			ChartData data = chart.m_VisualData;
 			Assert.Equal(2, data.Series);
 			Assert.Equal(3, data.Points);
 			Assert.Equal(new[] { "Jan", "Feb", "Mar" }, new[] { chart.AxisX.Label[0], chart.AxisX.Label[1], chart.AxisX.Label[2] });
@@ -104,7 +104,7 @@ namespace ChartFX.Internet.Tests
 			Chart chart = new Chart();
 			chart.DataSourceSettings.DataStyle = DataStyle.First2ValuesXY;
 			chart.DataSource = table;
-			Assert.Equal(2, chart.VN.Series);
+			Assert.Equal(2, chart.m_VisualData.Series);
 			Assert.Equal(new double[] { 11, 21, 2.5, 2.5 }, new[] { chart.Values[0, 1], chart.Values[1, 1], chart.XValues[0, 1], chart.XValues[1, 1] });
 
 			// a column typed Z fills the initial values, and its channel is closed as the values' is
@@ -126,7 +126,7 @@ namespace ChartFX.Internet.Tests
 			Chart chart = new Chart();
 			chart.DataSourceSettings.DataType[2] = DataType.NoService;
 			chart.DataSource = table;
-			Assert.Equal(1, chart.VN.Series);
+			Assert.Equal(1, chart.m_VisualData.Series);
 			Assert.Equal(ChartData.HiddenValue, chart.Values[0, 1]);
 			Assert.Equal("Sales", chart.SeriesLegend[0]);
 
@@ -134,7 +134,7 @@ namespace ChartFX.Internet.Tests
 			table.Rows.Clear();
 			table.Rows.Add("Apr", 1.0, 2);
 			chart.PaintImage(new System.Drawing.Size(300, 200)).Dispose();
-			Assert.Equal(1, chart.VN.Points);
+			Assert.Equal(1, chart.m_VisualData.Points);
 			Assert.Equal("Apr", chart.AxisX.Label[0]);
 			Assert.Equal(1, chart.Values[0, 0]);
 		}

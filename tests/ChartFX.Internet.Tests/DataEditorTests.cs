@@ -48,11 +48,11 @@ namespace ChartFX.Internet.Tests
 			int plotBottom = ((Rectangle)plain.WP.m_rcChart).Bottom;
 
 			Chart chart = BarChart();
-			short markerSize = chart.hv(0, MultiFlag.UseDefaults).m_nMarkerSize;
+			short markerSize = chart.GetSeriesAttributes(0, MultiFlag.UseDefaults).m_nMarkerSize;
 			chart.DataEditor.Visible = true;
 			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
 			{
-				Rectangle grid = ((DockableBar)chart.XD).Bounds;
+				Rectangle grid = ((DockableBar)chart.m_DataEditorBar).Bounds;
 				// the plot moved up to make room for the grid at the bottom
 				Assert.True(((Rectangle)chart.WP.m_rcChart).Bottom < plotBottom);
 				Assert.True(grid.Height > 20 && grid.Bottom >= 290 && grid.Top > ((Rectangle)chart.WP.m_rcChart).Bottom);
@@ -67,7 +67,7 @@ namespace ChartFX.Internet.Tests
 				Assert.True(Count(bitmap, grid, Dark) > 150);
 			}
 			// the markers were drawn in the grid's size without changing the series' own
-			Assert.Equal(markerSize, chart.hv(0, MultiFlag.UseDefaults).m_nMarkerSize);
+			Assert.Equal(markerSize, chart.GetSeriesAttributes(0, MultiFlag.UseDefaults).m_nMarkerSize);
 		}
 
 		[Fact]
@@ -80,7 +80,7 @@ namespace ChartFX.Internet.Tests
 			chart.DataEditor.TextColorDataAlternate = Color.Magenta;
 			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
 			{
-				Rectangle grid = ((DockableBar)chart.XD).Bounds;
+				Rectangle grid = ((DockableBar)chart.m_DataEditorBar).Bounds;
 				int magenta = 0;
 				for (int x = grid.Left; x < grid.Right; x++)
 				{
@@ -101,7 +101,7 @@ namespace ChartFX.Internet.Tests
 			chart.DataEditor.Docked = Docked.Right;
 			using (chart.PaintImage(new Size(600, 300)))
 			{
-				Rectangle grid = ((DockableBar)chart.XD).Bounds;
+				Rectangle grid = ((DockableBar)chart.m_DataEditorBar).Bounds;
 				Assert.True(grid.Width > 20 && ((Rectangle)chart.WP.m_rcChart).Right < grid.Left, grid + " " + (Rectangle)chart.WP.m_rcChart);
 			}
 		}

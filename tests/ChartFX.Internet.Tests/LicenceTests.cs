@@ -174,7 +174,7 @@ namespace ChartFX.Internet.Tests
 			chart.WL.aoz += ";DSN=Contoso Studio";
 			using (Bitmap promo = chart.PaintImage(new Size(Width, Height)))
 			{
-				Assert.Equal((ImgMap)16, chart.WJ & (ImgMap)16);
+				Assert.Equal((ImgMap)16, chart.m_ImageMapFlags & (ImgMap)16);
 				// the chart only as a small picture in the middle, the title above it, the message at the bottom
 				Rectangle bars = Bounds(promo, all, IsBar);
 				Assert.False(bars.IsEmpty);

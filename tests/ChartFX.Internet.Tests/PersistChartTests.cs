@@ -82,8 +82,8 @@ namespace ChartFX.Internet.Tests
 			Assert.True(loaded.View3D);
 			Assert.Equal(30, loaded.Engine3D.AngleX);
 			Assert.Equal(45, loaded.Engine3D.AngleY);
-			Assert.Equal(2, loaded.VM.Series);
-			Assert.Equal(4, loaded.VM.Points);
+			Assert.Equal(2, loaded.m_ChartData.Series);
+			Assert.Equal(4, loaded.m_ChartData.Points);
 			for (int s = 0; s < 2; s++)
 				for (int p = 0; p < 4; p++)
 					Assert.Equal(chart.Values[s, p], loaded.Values[s, p]);
@@ -117,7 +117,7 @@ namespace ChartFX.Internet.Tests
 			Assert.False(chart.PointLabels);
 			Assert.Equal(Color.White, chart.InsideColor);
 			Assert.Equal(fresh.Engine3D.AngleX, chart.Engine3D.AngleX);
-			Assert.Equal(0, chart.VM.Series);
+			Assert.Equal(0, chart.m_ChartData.Series);
 			Assert.Equal(Encoding.UTF8.GetString(Export(fresh, FileFormat.XML)), Encoding.UTF8.GetString(Export(chart, FileFormat.XML)));
 		}
 
@@ -152,7 +152,7 @@ namespace ChartFX.Internet.Tests
 			Assert.False(target.PointLabels);
 			Assert.Equal(Gallery.Lines, target.Gallery);
 			Assert.Equal(100, target.AxisY.Max);
-			Assert.Equal(0, target.VM.Series);
+			Assert.Equal(0, target.m_ChartData.Series);
 			Assert.Equal(new Chart().AxisY.LabelsFormat.FormatNumber(1.5), target.AxisY.LabelsFormat.FormatNumber(1.5));
 		}
 
@@ -272,7 +272,7 @@ namespace ChartFX.Internet.Tests
 			target.Import(FileFormat.BinaryTemplate, new MemoryStream(template));
 
 			Assert.Equal(Gallery.Bar, target.Gallery);
-			Assert.Equal(1, target.VM.Series);
+			Assert.Equal(1, target.m_ChartData.Series);
 			Assert.Equal(9, target.Values[0, 1]);
 		}
 

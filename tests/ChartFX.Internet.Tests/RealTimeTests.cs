@@ -23,7 +23,7 @@ namespace ChartFX.Internet.Tests
 
 		static double[] Series(Chart chart, int series)
 		{
-			double[] values = new double[chart.VM.Points];
+			double[] values = new double[chart.m_ChartData.Points];
 			for (int p = 0; p < values.Length; p++)
 				values[p] = chart.Values[series, p];
 			return values;
@@ -44,7 +44,7 @@ namespace ChartFX.Internet.Tests
 			Append(chart, 8);
 			Append(chart, 9, 10, 11, 12, 13, 14, 15);
 			Assert.Equal(new double[] { 11, 12, 13, 14, 15 }, Series(chart, 0));
-			Assert.Equal(5, chart.VM.Points);
+			Assert.Equal(5, chart.m_ChartData.Points);
 		}
 
 		[Fact]

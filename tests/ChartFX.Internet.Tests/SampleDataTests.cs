@@ -30,8 +30,8 @@ namespace ChartFX.Internet.Tests
 			chart.Site = new DesignSite();
 			using (Bitmap bitmap = chart.PaintImage(new Size(400, 300)))
 			{
-				Assert.Equal(2, chart.VM.Series);
-				Assert.Equal(5, chart.VM.Points);
+				Assert.Equal(2, chart.m_ChartData.Series);
+				Assert.Equal(5, chart.m_ChartData.Points);
 				Assert.True(SeriesPixels(chart, bitmap, 0) > 20);
 				Assert.True(SeriesPixels(chart, bitmap, 1) > 20);
 			}
@@ -41,7 +41,7 @@ namespace ChartFX.Internet.Tests
 			chart.Gallery = Gallery.Candlestick;
 			chart.Site = new DesignSite();
 			chart.PaintImage(new Size(400, 300)).Dispose();
-			ChartData data = chart.VM;
+			ChartData data = chart.m_ChartData;
 			Assert.Equal(4, data.Series);
 			Assert.Equal(5, data.Points);
 			for (int p = 0; p < 5; p++)
@@ -54,7 +54,7 @@ namespace ChartFX.Internet.Tests
 
 			chart = new Chart();
 			chart.PaintImage(new Size(400, 300)).Dispose();
-			Assert.Equal(0, chart.VM.Series);
+			Assert.Equal(0, chart.m_ChartData.Series);
 		}
 
 		sealed class DesignSite : ISite

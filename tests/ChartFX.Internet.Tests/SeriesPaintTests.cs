@@ -268,7 +268,7 @@ namespace ChartFX.Internet.Tests
 			Chart chart = ChartWith(Gallery.Bar,
 				new double[] { 50, 50 },
 				new double[] { 30, 30 });
-			chart.hu(null, 0, MultiFlag.UseDefaults).Visible = false;
+			chart.GetSeriesAttributes(null, 0, MultiFlag.UseDefaults).Visible = false;
 			using (Bitmap bitmap = Paint(chart))
 			{
 				Color first = SeriesColor(chart, 0), second = SeriesColor(chart, 1);

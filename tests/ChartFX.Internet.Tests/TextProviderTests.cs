@@ -36,7 +36,7 @@ namespace ChartFX.Internet.Tests
 		{
 			Chart chart = new Chart();
 			chart.DataSource = new TextProvider(new StringReader("Sales,Costs\n"));
-			Assert.Equal(0, chart.VN.Points);
+			Assert.Equal(0, chart.m_VisualData.Points);
 		}
 	}
 }

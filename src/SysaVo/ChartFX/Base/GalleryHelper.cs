@@ -27,7 +27,7 @@ namespace SysaVo.ChartFX.Base
 		/// </summary>
 		internal static void AddGallery(ChartCore chart, IGalleryType gallery)
 		{
-			ExtensionManager extensions = chart.X8;
+			ExtensionManager extensions = chart.m_Extensions;
 			if (extensions == null || gallery == null)
 				return;
 			int index;
@@ -47,10 +47,10 @@ namespace SysaVo.ChartFX.Base
 		/// </summary>
 		internal static void DeleteGallery(ChartCore chart, int nGallery)
 		{
-			if (nGallery == NotFound || chart == null || chart.WV == null)
+			if (nGallery == NotFound || chart == null || chart.m_GlobalAttributes == null)
 				return;
-			Gallery current = chart.WV.m_nGallery;
-			if ((int)current == nGallery || (ChartCore.BuiltInType(current) == null && !Contains(chart.X8, chart.WV.m_pGalleryType)))
+			Gallery current = chart.m_GlobalAttributes.m_nGallery;
+			if ((int)current == nGallery || (ChartCore.BuiltInType(current) == null && !Contains(chart.m_Extensions, chart.m_GlobalAttributes.m_pGalleryType)))
 				chart.SelectGallery(ChartCore.DefaultGallery);
 		}
 

@@ -165,7 +165,7 @@ namespace SysaVo.ChartFX.Base
 		/// </summary>
 		public bool IsType(ChartType type)
 		{
-			return m_chart.WV.IsType(type);
+			return m_chart.m_GlobalAttributes.IsType(type);
 		}
 
 		/// <summary>
@@ -173,7 +173,7 @@ namespace SysaVo.ChartFX.Base
 		/// </summary>
 		public bool IsTypeEx(ChartTypeEx type)
 		{
-			return m_chart.hq(type);
+			return m_chart.HasTypeFlag(type);
 		}
 
 		/// <summary>
@@ -181,7 +181,7 @@ namespace SysaVo.ChartFX.Base
 		/// </summary>
 		public bool IsMulti(MultiFlag flag)
 		{
-			return m_chart.ht(this, flag);
+			return m_chart.AnySeriesHasOwn(this, flag);
 		}
 
 		/// <summary>
@@ -189,7 +189,7 @@ namespace SysaVo.ChartFX.Base
 		/// </summary>
 		public int GetReqSeries(int series)
 		{
-			return m_chart.hu(this, series, MultiFlag.UseDefaults).M3();
+			return m_chart.GetSeriesAttributes(this, series, MultiFlag.UseDefaults).M3();
 		}
 
 		/// <summary>
@@ -197,7 +197,7 @@ namespace SysaVo.ChartFX.Base
 		/// </summary>
 		public IAxisBase MultiAxis(PaintMarkBase pm, int series)
 		{
-			return m_chart.hw(pm, series);
+			return m_chart.GetValueAxis(pm, series);
 		}
 
 		/// <summary>
@@ -219,8 +219,8 @@ namespace SysaVo.ChartFX.Base
 		public void SelectSeries(int series)
 		{
 			m_nCurSer = series;
-			m_attributesThis = m_chart.hu(this, series, MultiFlag.UseDefaults);
-			IAxisBase axis = m_chart.hw(this, series);
+			m_attributesThis = m_chart.GetSeriesAttributes(this, series, MultiFlag.UseDefaults);
+			IAxisBase axis = m_chart.GetValueAxis(this, series);
 			if (axis != null)
 			{
 				m_axis = axis;
@@ -245,7 +245,7 @@ namespace SysaVo.ChartFX.Base
 		public void BeginLoop()
 		{
 			if (m_attributesThis == null)
-				m_attributesThis = m_chart.hu(this, m_nCurSer, MultiFlag.UseDefaults);
+				m_attributesThis = m_chart.GetSeriesAttributes(this, m_nCurSer, MultiFlag.UseDefaults);
 			IData data = Data;
 			m_nIndex = data.GetDataIndex(m_nCurSer, m_nCurVal);
 			m_dValue = data.Values[m_nIndex];
@@ -278,8 +278,8 @@ namespace SysaVo.ChartFX.Base
 			bool hadOwn = m_pointAttributes != null;
 			m_nOldSer = series;
 			m_nOldVal = point;
-			m_pointAttributes = m_chart.WY != null ? m_chart.WY.FindPointAttributes(series, point) ?? m_chart.WY.FindPointAttributes(-1, point) : null;
-			return force || hadOwn || m_pointAttributes != null || m_chart.WV.J5();
+			m_pointAttributes = m_chart.m_PointAttributes != null ? m_chart.m_PointAttributes.FindPointAttributes(series, point) ?? m_chart.m_PointAttributes.FindPointAttributes(-1, point) : null;
+			return force || hadOwn || m_pointAttributes != null || m_chart.m_GlobalAttributes.J5();
 		}
 
 		/// <summary>
