@@ -22,71 +22,71 @@ namespace SysaVo.ChartFX.Internet.Server {
     // CALCULATIONS - COMPUTE SCALES
 
     internal void SnapScrollRangeToSteps() {
-      double interval = Math.Abs(vr);
+      double interval = Math.Abs(axisMinorStep);
       if (interval == 0)
         return;
 
-      if (vv != 0) {
+      if (logBase != 0) {
         // logarithmic axes:
-        wg = Math.Max(FL(vo), Math.Floor(wg));
-        wh = Math.Min(FL(vp), Math.Ceiling(wh));
+        viewMin = Math.Max(ToLinear(scaleMin), Math.Floor(viewMin));
+        viewMax = Math.Min(ToLinear(scaleMax), Math.Ceiling(viewMax));
         return;
       }
 
       // linear axes:
-      if (vo < vp) {
-        wg = Math.Max(vo + RenderHelpers.FloorWithTolerance((wg - vo) / interval) * interval, vo);
-        wh = Math.Min(vo + RenderHelpers.CeilingWithTolerance((wh - vo) / interval) * interval, vp);
+      if (scaleMin < scaleMax) {
+        viewMin = Math.Max(scaleMin + RenderHelpers.FloorWithTolerance((viewMin - scaleMin) / interval) * interval, scaleMin);
+        viewMax = Math.Min(scaleMin + RenderHelpers.CeilingWithTolerance((viewMax - scaleMin) / interval) * interval, scaleMax);
       }
       else {
-        wg = Math.Min(vo + RenderHelpers.CeilingWithTolerance((wg - vo) / interval) * interval, vo);
-        wh = Math.Max(vo + RenderHelpers.FloorWithTolerance((wh - vo) / interval) * interval, vp);
+        viewMin = Math.Min(scaleMin + RenderHelpers.CeilingWithTolerance((viewMin - scaleMin) / interval) * interval, scaleMin);
+        viewMax = Math.Max(scaleMin + RenderHelpers.FloorWithTolerance((viewMax - scaleMin) / interval) * interval, scaleMax);
       }
     }
 
     // NEW FEATURE - SET/GET SCROLL VIEW
 
     public void SetScrollView(double min, double max) {
-      if (FS())
+      if (IsXAxis())
         display.ComputeAxisBounds();
 
-      if (!vk && !display.HasValueData) {
+      if (!isValueAxis && !display.HasValueData) {
         min -= 0.5;
         max += 0.5;
       }
 
       // validate new limits:
-      if (vo > vp) {
-        min = Math.Min(min, vo);
-        max = Math.Max(max, vp);
+      if (scaleMin > scaleMax) {
+        min = Math.Min(min, scaleMin);
+        max = Math.Max(max, scaleMax);
         if (min <= max)
           return;
       } else {
-        min = Math.Max(min, vo);
-        max = Math.Min(max, vp);
+        min = Math.Max(min, scaleMin);
+        max = Math.Min(max, scaleMax);
         if (min >= max)
           return;
       }
 
       // set new limits:
-      wg = FL(min);
-      wh = FL(max);
+      viewMin = ToLinear(min);
+      viewMax = ToLinear(max);
 
-      vs = 0;
-      we = true;
+      pixPerUnit = 0;
+      viewSet = true;
 
       // recalculate scales and refresh:
       SetPropFlag flag = SetPropFlag.SCALE | SetPropFlag.REFRESH;
-      if (FS())
+      if (IsXAxis())
         flag |= SetPropFlag.LABELS | SetPropFlag.DATA;
       display.NotifySetProp(flag);
     }
 
     public void GetScrollView(out double pdMin, out double pdMax) {
-      pdMin = wg;
-      pdMax = wh;
+      pdMin = viewMin;
+      pdMax = viewMax;
 
-      if (!vk && !display.HasValueData) {
+      if (!isValueAxis && !display.HasValueData) {
         pdMin += 0.5;
         pdMax -= 0.5;
       }
@@ -95,9 +95,9 @@ namespace SysaVo.ChartFX.Internet.Server {
     // NEW FEATURE - ZOOMING
 
     public void Zoom(double min, double max) {
-      if (!ww) {
-        ww = true;
-        zoomPixPerUnit = vs;
+      if (!IsZoomed) {
+        IsZoomed = true;
+        zoomPixPerUnit = pixPerUnit;
       }
 
       SetScrollView(min, max);
@@ -108,21 +108,21 @@ namespace SysaVo.ChartFX.Internet.Server {
 
 
     public void ZoomOff() {
-      if (!ww)
+      if (!IsZoomed)
         return;
-      vs = zoomPixPerUnit;
-      ww = false;
+      pixPerUnit = zoomPixPerUnit;
+      IsZoomed = false;
 
       // recalculate scales and refresh:
       SetPropFlag flag = SetPropFlag.SCALE | SetPropFlag.REFRESH | SetPropFlag.DATA | SetPropFlag.GRID |
         SetPropFlag.LABELS | SetPropFlag.SCROLL | SetPropFlag.ZOOM;
-      if (FS())
+      if (IsXAxis())
         flag |= SetPropFlag.VALUES;
       display.NotifySetProp(flag);
     }
 
     protected override string GetAxisLabelX(string label) {
-      if ((wj & AxisStyle.NOTIFY) != 0) {
+      if ((styleFlags & AxisStyle.NOTIFY) != 0) {
         AxisLabelEventArgs e = new AxisLabelEventArgs(this, label);
         display.OwnerChart.OnGetAxisLabel(e);
         if (e.labelModified)
@@ -132,7 +132,7 @@ namespace SysaVo.ChartFX.Internet.Server {
     }
 
     protected override string GetPointLabelX(string label, int series, int point) {
-      if ((wj & AxisStyle.NOTIFY) != 0) {
+      if ((styleFlags & AxisStyle.NOTIFY) != 0) {
         PointLabelEventArgs e = new PointLabelEventArgs(label, series, point, this);
         display.OwnerChart.OnGetPointLabel(e);
         if (e.labelModified)
@@ -149,30 +149,30 @@ namespace SysaVo.ChartFX.Internet.Server {
     Browsable(false), PersistenceMode(PersistenceMode.InnerProperty)]
     public ValueFormat DataFormat {
       get {
-        if (wn == null)
-          wn = new ValueFormat(this);
-        return wn;
+        if (dataFormat == null)
+          dataFormat = new ValueFormat(this);
+        return dataFormat;
       }
     }
 
     [EldevexDescription("Axis.ScaleUnit"), DefaultValue(1d), NotifyParentProperty(true)]
     public double ScaleUnit {
-      get { return vw; }
+      get { return scaleUnit; }
       set {
-        vw = value;
-        display.NotifySetProp((SetPropFlag)wf | SetPropFlag.SCALE | SetPropFlag.REFRESH);
+        scaleUnit = value;
+        display.NotifySetProp((SetPropFlag)SideFlag | SetPropFlag.SCALE | SetPropFlag.REFRESH);
       }
     }
 
     [EldevexDescription("Axis.Step"), DefaultValue(0d), NotifyParentProperty(true)]
     public double Step {
       get {
-        if (!(vq > 0) && display.OwnerChart.IsDesignMode)
+        if (!(axisStep > 0) && display.OwnerChart.IsDesignMode)
           return 0;
-        return vq;
+        return axisStep;
       }
       set {
-        vq = value;
+        axisStep = value;
         display.NotifySetProp(SetPropFlag.SCALE | SetPropFlag.REFRESH);
       }
     }
@@ -180,20 +180,20 @@ namespace SysaVo.ChartFX.Internet.Server {
     [EldevexDescription("Axis.MinorStep"), DefaultValue(0d), NotifyParentProperty(true)]
     public double MinorStep {
       get {
-        return (vr > 0) ? vr : 0;
+        return (axisMinorStep > 0) ? axisMinorStep : 0;
       }
       set {
-        vr = value;
+        axisMinorStep = value;
         display.NotifySetProp(SetPropFlag.SCALE | SetPropFlag.REFRESH);
       }
     }
 
     [EldevexDescription("Axis.LogBase"), DefaultValue(0d), NotifyParentProperty(true)]
     public double LogBase {
-      get { return vv; }
+      get { return logBase; }
       set {
-        vv = value;
-        display.NotifySetProp((SetPropFlag)wf | SetPropFlag.SCALE | SetPropFlag.REFRESH |
+        logBase = value;
+        display.NotifySetProp((SetPropFlag)SideFlag | SetPropFlag.SCALE | SetPropFlag.REFRESH |
           SetPropFlag.DATA);
       }
     }
@@ -201,40 +201,40 @@ namespace SysaVo.ChartFX.Internet.Server {
 
     [EldevexDescription("Axis.Font")]
     public System.Drawing.Font Font {
-      get { return ass; }
+      get { return ResolvedFont; }
       set {
-        RenderHelpers.DisposeIfPossible(this.wr);
-        this.wr = value;
-        display.NotifySetProp((SetPropFlag)wf | SetPropFlag.REFRESH);
+        RenderHelpers.DisposeIfPossible(this.axisFont);
+        this.axisFont = value;
+        display.NotifySetProp((SetPropFlag)SideFlag | SetPropFlag.REFRESH);
       }
     }
 
     [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public AxisStyle Style {
       get {
-        return (wj);
+        return (styleFlags);
       }
       set {
-        wj = value;
-        display.NotifySetProp((SetPropFlag)wf | SetPropFlag.SCALE | SetPropFlag.REFRESH |
+        styleFlags = value;
+        display.NotifySetProp((SetPropFlag)SideFlag | SetPropFlag.SCALE | SetPropFlag.REFRESH |
           SetPropFlag.POINTS | SetPropFlag.ELEMENTS);
       }
     }
 
     [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public double PixPerUnit {
-      get { return vs; }
+      get { return pixPerUnit; }
       set {
-        vs = value;
+        pixPerUnit = value;
         display.NotifySetProp(SetPropFlag.SCALE | SetPropFlag.REFRESH);
       }
     }
 
     [EldevexDescription("Axis.LabelValue"), DefaultValue(1d), NotifyParentProperty(true)]
     public double LabelValue {
-      get { return vx; }
+      get { return labelValue; }
       set {
-        vx = value;
+        labelValue = value;
         display.NotifySetProp(SetPropFlag.REFRESH);
       }
     }
@@ -242,83 +242,83 @@ namespace SysaVo.ChartFX.Internet.Server {
     [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public LabelList Label {
       get {
-        if (wl == null)
-          wl = new LabelList(display, FS());
-        return wl;
+        if (labels == null)
+          labels = new LabelList(display, IsXAxis());
+        return labels;
       }
     }
 
     [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public LabelList KeyLabel {
       get {
-        if (ws == null)
-          ws = new LabelList(display, FS());
-        return ws;
+        if (keyLabels == null)
+          keyLabels = new LabelList(display, IsXAxis());
+        return keyLabels;
       }
     }
 
     [EldevexDescription("Axis.LabelAngle"), DefaultValue((short)0), NotifyParentProperty(true)]
     public short LabelAngle {
-      get { return vy; }
+      get { return labelAngle; }
       set {
-        vy = value;
-        while (vy < 0)
-          vy += 360;
-        display.NotifySetProp((SetPropFlag)wf | SetPropFlag.REFRESH | SetPropFlag.POINTS |
+        labelAngle = value;
+        while (labelAngle < 0)
+          labelAngle += 360;
+        display.NotifySetProp((SetPropFlag)SideFlag | SetPropFlag.REFRESH | SetPropFlag.POINTS |
           SetPropFlag.ELEMENTS);
       }
     }
 
     [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public bool AutoScale {
-      get { return ET(AxisStyle.AUTOSCALE); }
-      set { EU(AxisStyle.AUTOSCALE, value, false); }
+      get { return HasStyle(AxisStyle.AUTOSCALE); }
+      set { SetStyle(AxisStyle.AUTOSCALE, value, false); }
     }
 
     [EldevexDescription("Axis.Notify"), DefaultValue(false), NotifyParentProperty(true)]
     public bool Notify {
-      get { return ET(AxisStyle.NOTIFY); }
-      set { EU(AxisStyle.NOTIFY, value, true); }
+      get { return HasStyle(AxisStyle.NOTIFY); }
+      set { SetStyle(AxisStyle.NOTIFY, value, true); }
     }
 
     [EldevexDescription("Axis.FirstLabel"), DefaultValue(0), NotifyParentProperty(true)]
     public int FirstLabel {
-      get { return vz; }
+      get { return firstLabel; }
       set {
-        vz = value;
+        firstLabel = value;
         display.NotifySetProp(SetPropFlag.REFRESH);
       }
     }
 
     [EldevexDescription("Axis.Staggered"), DefaultValue(false), NotifyParentProperty(true)]
     public bool Staggered {
-      get { return ET(AxisStyle.STAGGERED); }
+      get { return HasStyle(AxisStyle.STAGGERED); }
       set {
-        EU(AxisStyle.STAGGERED, value, true);
-        display.NotifySetProp((SetPropFlag)wf | SetPropFlag.SCALE | SetPropFlag.REFRESH |
+        SetStyle(AxisStyle.STAGGERED, value, true);
+        display.NotifySetProp((SetPropFlag)SideFlag | SetPropFlag.SCALE | SetPropFlag.REFRESH |
           SetPropFlag.POINTS | SetPropFlag.ELEMENTS);
       }
     }
 
     [EldevexDescription("Axis.Interlaced"), DefaultValue(false), NotifyParentProperty(true)]
     public bool Interlaced {
-      get { return ET(AxisStyle.INTERLACE); }
+      get { return HasStyle(AxisStyle.INTERLACE); }
       set {
-        EU(AxisStyle.INTERLACE, value, false);
+        SetStyle(AxisStyle.INTERLACE, value, false);
         display.NotifySetProp(SetPropFlag.ELEMENTS | SetPropFlag.REFRESH | SetPropFlag.POINTS);
       }
     }
 
     [EldevexDescription("Axis.Inverted"), DefaultValue(false), NotifyParentProperty(true)]
     public bool Inverted {
-      get { return ET(AxisStyle.INVERTED); }
+      get { return HasStyle(AxisStyle.INVERTED); }
       set {
-        if (vm != double.MaxValue) {
-          if ((value && vm < vn) || (!value && vm > vn))
-            EX();
+        if (minValue != double.MaxValue) {
+          if ((value && minValue < maxValue) || (!value && minValue > maxValue))
+            SwapScaleEnds();
         }
 
-        EU(AxisStyle.INVERTED, value, true);
+        SetStyle(AxisStyle.INVERTED, value, true);
         display.OwnerChart.OnSetProp(SetPropFlag.ALLAXES);
 
         if (display.OwnerChart.IsDesignMode)
@@ -328,10 +328,10 @@ namespace SysaVo.ChartFX.Internet.Server {
 
     [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public int Separation {
-      get { return wc; }
+      get { return separation; }
       set {
-        wc = value;
-        display.NotifySetProp((SetPropFlag)wf | SetPropFlag.REFRESH);
+        separation = value;
+        display.NotifySetProp((SetPropFlag)SideFlag | SetPropFlag.REFRESH);
       }
     }
 
@@ -339,40 +339,40 @@ namespace SysaVo.ChartFX.Internet.Server {
     NotifyParentProperty(true), DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
     public Line Line {
       get {
-        if (wa == null)
-          wa = CreateLine();
-        return wa;
+        if (axisLine == null)
+          axisLine = CreateLine();
+        return axisLine;
       }
     }
 
     [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public int ScrollPosition {
-      get { return vu; }
+      get { return scrollPosition; }
       set {
-        vu = value;
-        FQ();
+        scrollPosition = value;
+        UpdateView();
         display.NotifySetProp(SetPropFlag.REFRESH);
       }
     }
 
     [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public int ScrollSize {
-      get { return vt; }
+      get { return scrollSize; }
     }
 
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden), Browsable(false)]
-    public bool Horizontal { get { return FI(); } }
+    public bool Horizontal { get { return IsHorizontal(); } }
 
     [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public ICollection CustomSteps {
-      get { return wt; }
+      get { return customSteps; }
       set {
         if (value == null) {
-          wt = null;
+          customSteps = null;
         } else {
-          wt = new double[value.Count];
-          value.CopyTo(wt, 0);
-          wz = ScaleFactory.Create(this);
+          customSteps = new double[value.Count];
+          value.CopyTo(customSteps, 0);
+          valueCalculator = ScaleFactory.Create(this);
         }
         display.NotifySetProp(SetPropFlag.SCALE | SetPropFlag.REFRESH);
       }
@@ -380,23 +380,23 @@ namespace SysaVo.ChartFX.Internet.Server {
 
     [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public int Pane {
-      get { return wo; }
+      get { return paneIndex; }
       set {
-        wo = value;
+        paneIndex = value;
         PaneCollection col = display.OwnerChart.Panes;
-        Pane dummy = col[wo];
-        display.NotifySetProp((SetPropFlag)wf | SetPropFlag.SCALE | SetPropFlag.REFRESH);
+        Pane dummy = col[paneIndex];
+        display.NotifySetProp((SetPropFlag)SideFlag | SetPropFlag.SCALE | SetPropFlag.REFRESH);
       }
     }
 
     [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public AxisSectionCollection Sections {
       get {
-        if (xa == null) {
-          xa = new AxisSectionCollection();
-          RenderHelpers.SetDisplayInfoRecursive(xa, display);
+        if (axisSections == null) {
+          axisSections = new AxisSectionCollection();
+          RenderHelpers.SetDisplayInfoRecursive(axisSections, display);
         }
-        return xa;
+        return axisSections;
       }
     }
 
@@ -406,7 +406,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 
     [EditorBrowsable(EditorBrowsableState.Never)]
     public bool ShouldSerializeFont() {
-      return (this.wr != null);
+      return (this.axisFont != null);
     }
 
     #endregion

@@ -14,40 +14,40 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal Chart m_chart;
 
 		// place in the AxisCollection, built-in primary axis, side, in use (non-zero), value axis (Y data)
-		internal int vl;
-		internal bool wd;
-		internal AxisPosition wb;
-		internal int vj;
-		internal bool vk;
-		internal AxisStyle wj;
+		internal int collectionIndex;
+		internal bool isMainAxis;
+		internal AxisPosition position;
+		internal int inUse;
+		internal bool isValueAxis;
+		internal AxisStyle styleFlags;
 
 		// min and max as set or as collected from the data (minValue == double.MaxValue while collecting), and the scale in use
-		internal double vm, vn;
-		internal double vo, vp;
+		internal double minValue, maxValue;
+		internal double scaleMin, scaleMax;
 		// the visible part of the scale (after ToLinear), pixels per unit (0 = the view fills the axis), scroll size and position in pixels
-		internal double wg, wh;
-		internal double vs;
-		internal int vt, vu;
+		internal double viewMin, viewMax;
+		internal double pixPerUnit;
+		internal int scrollSize, scrollPosition;
 		// view set by code, resize hit by the mouse
-		internal bool we, wy;
+		internal bool viewSet, resizeHit;
 		private bool zoomed;
 
 		// step and minor step (positive = set by code, negative = computed, 0 = none yet), log base, scale unit, label value
-		internal double vq, vr, vv, vw, vx;
-		internal short vy;
-		internal int vz, wc;
+		internal double axisStep, axisMinorStep, logBase, scaleUnit, labelValue;
+		internal short labelAngle;
+		internal int firstLabel, separation;
 
-		internal Line wa;
-		internal LabelList wl, ws;
-		internal ValueFormat wn, m_ValuesFormat;
-		internal double[] wt;
-		internal IValueCalculator wz;
-		internal AxisSectionCollection xa;
-		internal IUIObject wk;
-		internal Font wr;
+		internal Line axisLine;
+		internal LabelList labels, keyLabels;
+		internal ValueFormat dataFormat, m_ValuesFormat;
+		internal double[] customSteps;
+		internal IValueCalculator valueCalculator;
+		internal AxisSectionCollection axisSections;
+		internal IUIObject customLabels;
+		internal Font axisFont;
 
 		// pane index and the pane's offsets from the near and the far edge of the plot
-		internal int wo, wp, wq;
+		internal int paneIndex, paneNearOffset, paneFarOffset;
 
 		// the pixel of the view's first value and the signed pixel length to its last value (negative upwards)
 		private int pixelStart, pixelLength;
@@ -59,25 +59,25 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal AxisBase() : this(true)
 		{
 			// an extra axis: a value axis, unused until a series or the code puts it to use
-			vj = 0;
+			inUse = 0;
 		}
 
 		internal AxisBase(bool bYData)
 		{
-			vk = bYData;
-			vj = 1;
-			wb = bYData ? AxisPosition.LEFT : AxisPosition.BOTTOM;
-			wj = AxisStyle.AUTOSCALE;
+			isValueAxis = bYData;
+			inUse = 1;
+			position = bYData ? AxisPosition.LEFT : AxisPosition.BOTTOM;
+			styleFlags = AxisStyle.AUTOSCALE;
 			tickMark = TickMark.Outside;
 			minorTickMark = TickMark.Inside;
-			vm = 0;
-			vn = bYData ? 100 : 0;
-			vo = vm;
-			vp = vn;
-			wg = vo;
-			wh = vp;
-			vw = 1;
-			vx = 1;
+			minValue = 0;
+			maxValue = bYData ? 100 : 0;
+			scaleMin = minValue;
+			scaleMax = maxValue;
+			viewMin = scaleMin;
+			viewMax = scaleMax;
+			scaleUnit = 1;
+			labelValue = 1;
 			m_ValuesFormat = new ValueFormat(this);
 			if (!bYData)
 			{
@@ -92,78 +92,78 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			Attach(di);
 			m_chart = display != null ? display.OwnerChart : null;
-			RenderHelpers.SetDisplayInfoRecursive(wa, display);
-			if (wl != null)
-				wl.Attach(display);
-			if (ws != null)
-				ws.Attach(display);
-			RenderHelpers.SetDisplayInfoRecursive(xa, display);
-			wz = null;
+			RenderHelpers.SetDisplayInfoRecursive(axisLine, display);
+			if (labels != null)
+				labels.Attach(display);
+			if (keyLabels != null)
+				keyLabels.Attach(display);
+			RenderHelpers.SetDisplayInfoRecursive(axisSections, display);
+			valueCalculator = null;
 		}
 
 		void IPersistable.Serialize(bool saving, IPersistBase persist)
 		{
 			SerializeSettings(saving, persist);
-			wj = (AxisStyle)persist.Serialize("Style", wj, AxisStyle.AUTOSCALE);
-			if (!saving || (wj & AxisStyle.AUTOSCALE) == 0)
+			styleFlags = (AxisStyle)persist.Serialize("Style", styleFlags, AxisStyle.AUTOSCALE);
+			if (!saving || (styleFlags & AxisStyle.AUTOSCALE) == 0)
 			{
-				persist.Serialize("Min", ref vm, 0d);
-				persist.Serialize("Max", ref vn, vk ? 100d : 0d);
+				persist.Serialize("Min", ref minValue, 0d);
+				persist.Serialize("Max", ref maxValue, isValueAxis ? 100d : 0d);
 			}
-			double step = vq > 0 ? vq : 0, minorStep = vr > 0 ? vr : 0;
+			double step = axisStep > 0 ? axisStep : 0, minorStep = axisMinorStep > 0 ? axisMinorStep : 0;
 			persist.Serialize("Step", ref step, 0d);
 			persist.Serialize("MinorStep", ref minorStep, 0d);
-			persist.Serialize("LogBase", ref vv, 0d);
-			persist.Serialize("ScaleUnit", ref vw, 1d);
-			persist.Serialize("LabelValue", ref vx, 1d);
-			persist.Serialize("LabelAngle", ref vy, 0);
-			persist.Serialize("FirstLabel", ref vz, 0);
-			persist.Serialize("Separation", ref wc, 0);
-			persist.Serialize("PixPerUnit", ref vs, 0d);
-			persist.Serialize("Pane", ref wo, 0);
-			wb = (AxisPosition)persist.Serialize("Position", wb, vk ? AxisPosition.LEFT : AxisPosition.BOTTOM);
-			wr = (Font)persist.SerializeAsFont("Font", wr, ObjFlags.None);
-			wa = (Line)persist.Serialize("Line", wa, "Line", ObjFlags.None);
+			persist.Serialize("LogBase", ref logBase, 0d);
+			persist.Serialize("ScaleUnit", ref scaleUnit, 1d);
+			persist.Serialize("LabelValue", ref labelValue, 1d);
+			persist.Serialize("LabelAngle", ref labelAngle, 0);
+			persist.Serialize("FirstLabel", ref firstLabel, 0);
+			persist.Serialize("Separation", ref separation, 0);
+			persist.Serialize("PixPerUnit", ref pixPerUnit, 0d);
+			persist.Serialize("Pane", ref paneIndex, 0);
+			position = (AxisPosition)persist.Serialize("Position", position, isValueAxis ? AxisPosition.LEFT : AxisPosition.BOTTOM);
+			axisFont = (Font)persist.SerializeAsFont("Font", axisFont, ObjFlags.None);
+			axisLine = (Line)persist.Serialize("Line", axisLine, "Line", ObjFlags.None);
 			m_ValuesFormat = (ValueFormat)persist.Serialize("LabelsFormat", m_ValuesFormat, "ValueFormat", ObjFlags.None);
-			wn = (ValueFormat)persist.Serialize("DataFormat", wn, "ValueFormat", ObjFlags.None);
+			dataFormat = (ValueFormat)persist.Serialize("DataFormat", dataFormat, "ValueFormat", ObjFlags.None);
 			if ((persist.FileMask & ChartCore.NoData) == 0)
 			{
-				if (wl == null)
-					wl = new LabelList(display, FS());
-				wl.Serialize(saving, persist, "Labels");
+				if (labels == null)
+					labels = new LabelList(display, IsXAxis());
+				labels.Serialize(saving, persist, "Labels");
 			}
 			if (!saving)
 			{
-				vq = step;
-				vr = minorStep;
+				axisStep = step;
+				axisMinorStep = minorStep;
 				if (m_ValuesFormat == null)
 					m_ValuesFormat = new ValueFormat(this);
 				m_ValuesFormat.owningAxis = this;
-				if (wn != null)
-					wn.owningAxis = this;
+				if (dataFormat != null)
+					dataFormat.owningAxis = this;
 				if (display != null)
-					RenderHelpers.SetDisplayInfoRecursive(wa, display);
-				wz = null;
-				if ((wj & AxisStyle.AUTOSCALE) == 0 || vm != double.MaxValue)
-					SetScale(vm, vn);
+					RenderHelpers.SetDisplayInfoRecursive(axisLine, display);
+				valueCalculator = null;
+				if ((styleFlags & AxisStyle.AUTOSCALE) == 0 || minValue != double.MaxValue)
+					SetScale(minValue, maxValue);
 			}
 		}
 
 		void IDisposable.Dispose()
 		{
-			RenderHelpers.DisposeIfPossible(wr);
-			wr = null;
+			RenderHelpers.DisposeIfPossible(axisFont);
+			axisFont = null;
 		}
 
-		double IAxisBase.StepBase { get { return vq; } }
-		double IAxisBase.MinorStep { get { return vr > 0 ? vr : 0; } }
-		double IAxisBase.LabelValue { get { return vx; } }
-		int IAxisBase.FirstLabel { get { return vz; } }
-		AxisStyle IAxisBase.Style { get { return wj; } }
-		bool IAxisBase.Visible { get { return vj != 0; } }
+		double IAxisBase.StepBase { get { return axisStep; } }
+		double IAxisBase.MinorStep { get { return axisMinorStep > 0 ? axisMinorStep : 0; } }
+		double IAxisBase.LabelValue { get { return labelValue; } }
+		int IAxisBase.FirstLabel { get { return firstLabel; } }
+		AxisStyle IAxisBase.Style { get { return styleFlags; } }
+		bool IAxisBase.Visible { get { return inUse != 0; } }
 		LineInfo IAxisBase.GridInfo { get { return Grid.lineInfo; } }
-		Font IAxisBase.MyFont { get { return ass; } }
-		double[] IAxisBase.CustomStepsArray { get { return wt; } }
+		Font IAxisBase.MyFont { get { return ResolvedFont; } }
+		double[] IAxisBase.CustomStepsArray { get { return customSteps; } }
 
 		string IAxisBase.GetAxisLabel(string label)
 		{
@@ -177,13 +177,13 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		ILabelList IAxisBase.GetILabelList(out int count)
 		{
-			if (wl == null || wl.Count == 0)
+			if (labels == null || labels.Count == 0)
 			{
 				count = 0;
 				return LabelList.JG();
 			}
-			count = wl.Count;
-			return wl;
+			count = labels.Count;
+			return labels;
 		}
 
 		void IAxisBase.GetMinMax(out double min, out double max, bool bView)
@@ -193,7 +193,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		IValueFormat IAxisBase.GetValueFormat(bool bData)
 		{
-			return EZ(bData);
+			return GetValueFormat(bData);
 		}
 
 		#endregion
@@ -205,13 +205,13 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		public double Min
 		{
-			get { return IsReversed ? vn : vm; }
+			get { return IsReversed ? maxValue : minValue; }
 			set
 			{
 				if (IsReversed)
-					vn = value;
+					maxValue = value;
 				else
-					vm = value;
+					minValue = value;
 				SetUserScale();
 			}
 		}
@@ -221,13 +221,13 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		public double Max
 		{
-			get { return IsReversed ? vm : vn; }
+			get { return IsReversed ? minValue : maxValue; }
 			set
 			{
 				if (IsReversed)
-					vm = value;
+					minValue = value;
 				else
-					vn = value;
+					maxValue = value;
 				SetUserScale();
 			}
 		}
@@ -243,12 +243,12 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// The font the labels are drawn with: the axis font, or the chart's.
 		/// </summary>
-		internal Font ass
+		internal Font ResolvedFont
 		{
 			get
 			{
-				if (wr != null)
-					return wr;
+				if (axisFont != null)
+					return axisFont;
 				if (display != null)
 					return ((IDisplayInfo)display).Font;
 				if (fallbackFont == null)
@@ -260,7 +260,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// The margin side the axis takes, as a SetPropFlag/ScaleFlags side bit.
 		/// </summary>
-		internal int wf
+		internal int SideFlag
 		{
 			get { return 1 << Side; }
 		}
@@ -268,7 +268,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Zoomed by Axis.Zoom; clearing it (Axis.ZoomOff) shows the whole scale again, or the window PixPerUnit and ScrollPosition give.
 		/// </summary>
-		internal bool ww
+		internal bool IsZoomed
 		{
 			get { return zoomed; }
 			set
@@ -276,8 +276,8 @@ namespace SysaVo.ChartFX.Internet.Server
 				zoomed = value;
 				if (!value)
 				{
-					we = false;
-					FQ();
+					viewSet = false;
+					UpdateView();
 				}
 			}
 		}
@@ -287,7 +287,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			get
 			{
-				int side = (int)wb;
+				int side = (int)position;
 				if (display != null && display.m_bHorizontal)
 					side = 3 - side;
 				return side;
@@ -297,40 +297,40 @@ namespace SysaVo.ChartFX.Internet.Server
 		// the scale runs from its high value to its low one
 		private bool IsReversed
 		{
-			get { return vm != double.MaxValue && (wj & AxisStyle.INVERTED) != 0; }
+			get { return minValue != double.MaxValue && (styleFlags & AxisStyle.INVERTED) != 0; }
 		}
 
 		#endregion
 
 		#region Style, kind and orientation
 
-		internal bool ET(AxisStyle style)
+		internal bool HasStyle(AxisStyle style)
 		{
-			return (wj & style) != 0;
+			return (styleFlags & style) != 0;
 		}
 
-		internal void EU(AxisStyle style, bool on, bool notify)
+		internal void SetStyle(AxisStyle style, bool on, bool notify)
 		{
 			if (on)
-				wj |= style;
+				styleFlags |= style;
 			else
-				wj &= ~style;
+				styleFlags &= ~style;
 			if (notify && display != null)
-				display.NotifySetProp((SetPropFlag)wf | SetPropFlag.SCALE | SetPropFlag.REFRESH);
+				display.NotifySetProp((SetPropFlag)SideFlag | SetPropFlag.SCALE | SetPropFlag.REFRESH);
 		}
 
 		/// <summary>
 		/// True for the chart's X axis: the category axis, or the axis of the X values.
 		/// </summary>
-		internal bool FS()
+		internal bool IsXAxis()
 		{
-			return !vk;
+			return !isValueAxis;
 		}
 
 		/// <summary>
 		/// True when the axis runs horizontally (at the top or the bottom of the plot).
 		/// </summary>
-		internal bool FI()
+		internal bool IsHorizontal()
 		{
 			int side = Side;
 			return side == (int)AxisPosition.TOP || side == (int)AxisPosition.BOTTOM;
@@ -338,46 +338,46 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		internal bool IsHorz()
 		{
-			return FI();
+			return IsHorizontal();
 		}
 
 		internal bool IsVertical()
 		{
-			return !FI();
+			return !IsHorizontal();
 		}
 
 		/// <summary>
 		/// True when the values of the axis are the indexes of the categories, each centred in its slot.
 		/// </summary>
-		internal bool FJ(ViewSettings gr)
+		internal bool HasCategoryValues(ViewSettings gr)
 		{
-			return FS() && display != null && !display.HasValueData;
+			return IsXAxis() && display != null && !display.HasValueData;
 		}
 
 		/// <summary>
 		/// The value in the space the axis is linear in: the logarithm when the axis has a log base.
 		/// </summary>
-		internal double FL(double value)
+		internal double ToLinear(double value)
 		{
-			if (vv == 0)
+			if (logBase == 0)
 				return value;
-			return Math.Log(Math.Max(value, double.Epsilon), vv);
+			return Math.Log(Math.Max(value, double.Epsilon), logBase);
 		}
 
 		// the inverse of ToLinear
 		private double FromLinear(double value)
 		{
-			if (vv == 0)
+			if (logBase == 0)
 				return value;
-			return Math.Pow(vv, value);
+			return Math.Pow(logBase, value);
 		}
 
 		/// <summary>
 		/// n is 0 when a date axis steps through time (TimeScaler), 1 when its values are category indexes.
 		/// </summary>
-		internal void FD(out int n)
+		internal void GetDateMode(out int n)
 		{
-			n = (FS() && display != null && !display.OwnerChart.m_VisualData.xArray.HasData) ? 1 : 0;
+			n = (IsXAxis() && display != null && !display.OwnerChart.m_VisualData.xArray.HasData) ? 1 : 0;
 		}
 
 		#endregion
@@ -389,53 +389,53 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void ResetScale()
 		{
-			vm = double.MaxValue;
-			vn = double.MinValue;
+			minValue = double.MaxValue;
+			maxValue = double.MinValue;
 		}
 
 		/// <summary>
 		/// Widens the collected min and max of an automatic scale to take in a value.
 		/// </summary>
-		internal void EY(double value)
+		internal void IncludeValue(double value)
 		{
-			if ((wj & AxisStyle.AUTOSCALE) == 0 || double.IsNaN(value) || double.IsInfinity(value) || ChartData.IsHiddenValue(value))
+			if ((styleFlags & AxisStyle.AUTOSCALE) == 0 || double.IsNaN(value) || double.IsInfinity(value) || ChartData.IsHiddenValue(value))
 				return;
 			if (IsReversed)
 			{
-				if (value > vm)
-					vm = value;
-				if (value < vn)
-					vn = value;
+				if (value > minValue)
+					minValue = value;
+				if (value < maxValue)
+					maxValue = value;
 			}
 			else
 			{
-				if (value < vm)
-					vm = value;
-				if (value > vn)
-					vn = value;
+				if (value < minValue)
+					minValue = value;
+				if (value > maxValue)
+					maxValue = value;
 			}
 		}
 
 		/// <summary>
 		/// Swaps the ends of the scale (Inverted changed).
 		/// </summary>
-		internal void EX()
+		internal void SwapScaleEnds()
 		{
-			double d = vm; vm = vn; vn = d;
-			d = vo; vo = vp; vp = d;
-			d = wg; wg = wh; wh = d;
+			double d = minValue; minValue = maxValue; maxValue = d;
+			d = scaleMin; scaleMin = scaleMax; scaleMax = d;
+			d = viewMin; viewMin = viewMax; viewMax = d;
 		}
 
 		/// <summary>
 		/// The automatic scale: nice min, max and steps around the collected data.
 		/// </summary>
-		internal void F8()
+		internal void ComputeAutoScale()
 		{
-			double lo = vm, hi = vn;
+			double lo = minValue, hi = maxValue;
 			if (lo == double.MaxValue || hi == double.MinValue)
 			{
 				// nothing collected: the categories start at 0 (ChartDisplayInfo.ComputeAxisBounds spans the points)
-				if (!vk)
+				if (!isValueAxis)
 				{
 					if (display == null || display.OwnerChart.m_Axes == null || display.OwnerChart.PrimaryXAxis != this)
 					{
@@ -443,10 +443,10 @@ namespace SysaVo.ChartFX.Internet.Server
 						return;
 					}
 					// the view set on the categories stays
-					vm = vn = 0;
+					minValue = maxValue = 0;
 					display.ComputeAxisBounds();
-					if (!we)
-						FQ();
+					if (!viewSet)
+						UpdateView();
 					else
 						ClampView();
 					return;
@@ -461,16 +461,16 @@ namespace SysaVo.ChartFX.Internet.Server
 
 			IValueCalculator calc = Calculator();
 			double step;
-			if (vv != 0)
+			if (logBase != 0)
 			{
 				if (hi <= 0)
 				{
 					lo = 1;
-					hi = vv;
+					hi = logBase;
 				}
 				else if (lo <= 0)
-					lo = Math.Pow(vv, Math.Floor(FL(hi)) - 1);
-				double l = Math.Floor(FL(lo) + 1e-9), h = Math.Ceiling(FL(hi) - 1e-9);
+					lo = Math.Pow(logBase, Math.Floor(ToLinear(hi)) - 1);
+				double l = Math.Floor(ToLinear(lo) + 1e-9), h = Math.Ceiling(ToLinear(hi) - 1e-9);
 				if (h <= l)
 					h = l + 1;
 				lo = FromLinear(l);
@@ -486,12 +486,12 @@ namespace SysaVo.ChartFX.Internet.Server
 				if (calc.DataDriven || step == 0)
 					step = LinearScaler.NiceStep(hi - lo, 10);
 			}
-			if (vq <= 0)
-				vq = -step;
-			if (vr <= 0)
-				vr = -MinorStepOf(Math.Abs(vq));
+			if (axisStep <= 0)
+				axisStep = -step;
+			if (axisMinorStep <= 0)
+				axisMinorStep = -MinorStepOf(Math.Abs(axisStep));
 
-			if ((wj & AxisStyle.INVERTED) != 0)
+			if ((styleFlags & AxisStyle.INVERTED) != 0)
 				SetScale(hi, lo);
 			else
 				SetScale(lo, hi);
@@ -500,12 +500,12 @@ namespace SysaVo.ChartFX.Internet.Server
 		// makes [min, max] the scale in use and keeps the view inside it
 		private void SetScale(double min, double max)
 		{
-			vm = min;
-			vn = max;
-			vo = min;
-			vp = max;
-			if (!we)
-				FQ();
+			minValue = min;
+			maxValue = max;
+			scaleMin = min;
+			scaleMax = max;
+			if (!viewSet)
+				UpdateView();
 			else
 				ClampView();
 		}
@@ -513,55 +513,55 @@ namespace SysaVo.ChartFX.Internet.Server
 		// Min or Max set by code
 		private void SetUserScale()
 		{
-			wj &= ~AxisStyle.AUTOSCALE;
-			if (vm == double.MaxValue || vn == double.MinValue)
+			styleFlags &= ~AxisStyle.AUTOSCALE;
+			if (minValue == double.MaxValue || maxValue == double.MinValue)
 				return;
-			if (vq <= 0 && vv == 0)
+			if (axisStep <= 0 && logBase == 0)
 			{
-				vq = -LinearScaler.NiceStep(vn - vm, 10);
-				if (vr <= 0)
-					vr = -MinorStepOf(Math.Abs(vq));
+				axisStep = -LinearScaler.NiceStep(maxValue - minValue, 10);
+				if (axisMinorStep <= 0)
+					axisMinorStep = -MinorStepOf(Math.Abs(axisStep));
 			}
-			SetScale(vm, vn);
+			SetScale(minValue, maxValue);
 			if (display != null)
-				display.NotifySetProp((SetPropFlag)wf | SetPropFlag.SCALE | SetPropFlag.REFRESH);
+				display.NotifySetProp((SetPropFlag)SideFlag | SetPropFlag.SCALE | SetPropFlag.REFRESH);
 		}
 
 		private void ClampView()
 		{
-			double lo = FL(vo), hi = FL(vp);
+			double lo = ToLinear(scaleMin), hi = ToLinear(scaleMax);
 			double min = Math.Min(lo, hi), max = Math.Max(lo, hi);
-			wg = Math.Max(min, Math.Min(max, wg));
-			wh = Math.Max(min, Math.Min(max, wh));
-			if (wg == wh)
+			viewMin = Math.Max(min, Math.Min(max, viewMin));
+			viewMax = Math.Max(min, Math.Min(max, viewMax));
+			if (viewMin == viewMax)
 			{
-				wg = lo;
-				wh = hi;
-				we = false;
+				viewMin = lo;
+				viewMax = hi;
+				viewSet = false;
 			}
 		}
 
 		/// <summary>
 		/// The view from the scroll position: a window of the axis length at PixPerUnit, or the whole scale.
 		/// </summary>
-		internal void FQ()
+		internal void UpdateView()
 		{
-			double lo = FL(vo), hi = FL(vp);
+			double lo = ToLinear(scaleMin), hi = ToLinear(scaleMax);
 			int len = Math.Abs(pixelLength);
 			double total = Math.Abs(hi - lo);
-			if (vs <= 0 || len == 0 || len / vs >= total)
+			if (pixPerUnit <= 0 || len == 0 || len / pixPerUnit >= total)
 			{
-				wg = lo;
-				wh = hi;
-				if (vs > 0 && len != 0)
-					vt = vu = 0;
+				viewMin = lo;
+				viewMax = hi;
+				if (pixPerUnit > 0 && len != 0)
+					scrollSize = scrollPosition = 0;
 				return;
 			}
 			double dir = hi >= lo ? 1 : -1;
-			vt = (int)Math.Round(total * vs);
-			vu = Math.Max(0, Math.Min(vu, vt - len));
-			wg = lo + dir * vu / vs;
-			wh = wg + dir * len / vs;
+			scrollSize = (int)Math.Round(total * pixPerUnit);
+			scrollPosition = Math.Max(0, Math.Min(scrollPosition, scrollSize - len));
+			viewMin = lo + dir * scrollPosition / pixPerUnit;
+			viewMax = viewMin + dir * len / pixPerUnit;
 		}
 
 		/// <summary>
@@ -572,13 +572,13 @@ namespace SysaVo.ChartFX.Internet.Server
 			double a, b;
 			if (bView)
 			{
-				a = FromLinear(wg);
-				b = FromLinear(wh);
+				a = FromLinear(viewMin);
+				b = FromLinear(viewMax);
 			}
 			else
 			{
-				a = vo;
-				b = vp;
+				a = scaleMin;
+				b = scaleMax;
 			}
 			min = Math.Min(a, b);
 			max = Math.Max(a, b);
@@ -589,16 +589,16 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal IValueCalculator Calculator()
 		{
-			if (wt != null)
+			if (customSteps != null)
 			{
-				if (!(wz is CustomStepScale))
-					wz = new CustomStepScale(this);
+				if (!(valueCalculator is CustomStepScale))
+					valueCalculator = new CustomStepScale(this);
 			}
 			else if (display != null)
-				wz = ScaleFactory.Create(this);
-			else if (wz == null || wz is CustomStepScale)
-				wz = new LinearScaler(this, null, null);
-			return wz;
+				valueCalculator = ScaleFactory.Create(this);
+			else if (valueCalculator == null || valueCalculator is CustomStepScale)
+				valueCalculator = new LinearScaler(this, null, null);
+			return valueCalculator;
 		}
 
 		// the minor step of a major step: a quarter of a 2, a fifth of a 1 or a 5
@@ -615,9 +615,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			span = Math.Abs(span);
 			int maxSteps = Math.Max(1, pixels / Math.Max(1, spacing));
-			if (vv != 0)
+			if (logBase != 0)
 				return Math.Max(1, Math.Ceiling(span / maxSteps));
-			if (FS() && display != null && !display.HasValueData && !calc.DataDriven)
+			if (IsXAxis() && display != null && !display.HasValueData && !calc.DataDriven)
 			{
 				// categories: every one, or every n-th
 				return Math.Max(1, Math.Ceiling(span / maxSteps - 1e-9));
@@ -633,13 +633,13 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void CalculateStep(PaintMarkBase paint, int pixels)
 		{
-			if (vq > 0)
+			if (axisStep > 0)
 				return;
 			double min, max;
 			GetMinMax(out min, out max, true);
-			vq = -AutoStep(Calculator(), FL(max) - FL(min), pixels, ass.Height * 2);
-			if (vr <= 0)
-				vr = -MinorStepOf(Math.Abs(vq));
+			axisStep = -AutoStep(Calculator(), ToLinear(max) - ToLinear(min), pixels, ResolvedFont.Height * 2);
+			if (axisMinorStep <= 0)
+				axisMinorStep = -MinorStepOf(Math.Abs(axisStep));
 		}
 
 		void IAxisBase.CalculateStep(PaintMarkBase paint, int pixels)
@@ -650,63 +650,63 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Steps, view, scroll size and pixels per unit for the layout; axisLength in pixels, 0 for the plot's.
 		/// </summary>
-		internal void EW(ViewSettings gr, int axisLength)
+		internal void PrepareLayout(ViewSettings gr, int axisLength)
 		{
 			Place(axisLength);
 			int len = Math.Abs(pixelLength);
 			if (len == 0)
 				return;
 
-			double lo = FL(vo), hi = FL(vp);
-			if (vs > 0)
-				FQ();
+			double lo = ToLinear(scaleMin), hi = ToLinear(scaleMax);
+			if (pixPerUnit > 0)
+				UpdateView();
 			else
 			{
-				if (!we)
+				if (!viewSet)
 				{
-					wg = lo;
-					wh = hi;
+					viewMin = lo;
+					viewMax = hi;
 				}
 				else
 					ClampView();
-				double total = Math.Abs(hi - lo), view = Math.Abs(wh - wg);
+				double total = Math.Abs(hi - lo), view = Math.Abs(viewMax - viewMin);
 				if (view > 0 && view < total)
 				{
-					vt = (int)Math.Round(total * len / view);
-					vu = (int)Math.Round(Math.Abs(wg - lo) * len / view);
+					scrollSize = (int)Math.Round(total * len / view);
+					scrollPosition = (int)Math.Round(Math.Abs(viewMin - lo) * len / view);
 				}
 				else
-					vt = vu = 0;
+					scrollSize = scrollPosition = 0;
 			}
 
-			if (vq <= 0 || vr <= 0)
+			if (axisStep <= 0 || axisMinorStep <= 0)
 			{
 				IValueCalculator calc = Calculator();
 				int spacing = LabelSpacing(gr);
-				if (vq <= 0)
-					vq = -AutoStep(calc, wh - wg, len, spacing);
-				if (vr <= 0)
-					vr = -(FS() && !display.HasValueData ? 1 : MinorStepOf(Math.Abs(vq)));
+				if (axisStep <= 0)
+					axisStep = -AutoStep(calc, viewMax - viewMin, len, spacing);
+				if (axisMinorStep <= 0)
+					axisMinorStep = -(IsXAxis() && !display.HasValueData ? 1 : MinorStepOf(Math.Abs(axisStep)));
 			}
 		}
 
 		// the pixels a label needs along the axis
 		private int LabelSpacing(ViewSettings gr)
 		{
-			Font font = ass;
+			Font font = ResolvedFont;
 			int height = font.Height;
-			if (!FI() || vy == 90 || vy == 270)
+			if (!IsHorizontal() || labelAngle == 90 || labelAngle == 270)
 				return height * 2;
-			string a = FormatLabel(FromLinear(wg)), b = FormatLabel(FromLinear(wh));
+			string a = FormatLabel(FromLinear(viewMin)), b = FormatLabel(FromLinear(viewMax));
 			float width;
 			IGraphicsEx gx = gr != null ? gr.m_gx : null;
 			if (gx != null)
 			{
 				width = Math.Max(gx.MeasureString(a, font).Width, gx.MeasureString(b, font).Width);
-				if (wl != null && wl.Count != 0)
+				if (labels != null && labels.Count != 0)
 				{
 					bool any;
-					width = Math.Max(width, wl.GetTextExtent(gx, font, false, out any).Width);
+					width = Math.Max(width, labels.GetTextExtent(gx, font, false, out any).Width);
 				}
 			}
 			else
@@ -724,24 +724,24 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (display == null)
 				return;
 			RECT rc = display.m_rcChart;
-			if (FI())
+			if (IsHorizontal())
 			{
-				int inset = vk ? wp : 0;
+				int inset = isValueAxis ? paneNearOffset : 0;
 				pixelStart = rc.left + inset;
-				pixelLength = axisLength > 0 ? axisLength : Math.Max(0, rc.right - rc.left - inset - (vk ? wq : 0));
+				pixelLength = axisLength > 0 ? axisLength : Math.Max(0, rc.right - rc.left - inset - (isValueAxis ? paneFarOffset : 0));
 			}
 			else
 			{
-				int inset = vk ? wp : 0;
+				int inset = isValueAxis ? paneNearOffset : 0;
 				pixelStart = rc.bottom - inset;
-				pixelLength = -(axisLength > 0 ? axisLength : Math.Max(0, rc.bottom - rc.top - inset - (vk ? wq : 0)));
+				pixelLength = -(axisLength > 0 ? axisLength : Math.Max(0, rc.bottom - rc.top - inset - (isValueAxis ? paneFarOffset : 0)));
 			}
 		}
 
 		/// <summary>
 		/// Places the axis on the plot (axisLength in pixels, 0 for the plot's).
 		/// </summary>
-		internal void FR(int axisLength)
+		internal void PlaceAxis(int axisLength)
 		{
 			Place(axisLength);
 		}
@@ -749,13 +749,13 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Settles the mapping between values and pixels once the view is known.
 		/// </summary>
-		internal void F3(int axisLength)
+		internal void FinishPlacement(int axisLength)
 		{
 			Place(axisLength);
-			if (wg == wh)
+			if (viewMin == viewMax)
 			{
-				wg = FL(vo);
-				wh = FL(vp);
+				viewMin = ToLinear(scaleMin);
+				viewMax = ToLinear(scaleMax);
 			}
 		}
 
@@ -764,10 +764,10 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		public int ValueToPixel(double value)
 		{
-			double span = wh - wg;
+			double span = viewMax - viewMin;
 			if (span == 0 || pixelLength == 0)
 				return pixelStart;
-			double px = pixelStart + (FL(value) - wg) * pixelLength / span;
+			double px = pixelStart + (ToLinear(value) - viewMin) * pixelLength / span;
 			if (px > int.MaxValue / 2)
 				return int.MaxValue / 2;
 			if (px < int.MinValue / 2)
@@ -781,8 +781,8 @@ namespace SysaVo.ChartFX.Internet.Server
 		public double PixelToValue(int pixel)
 		{
 			if (pixelLength == 0)
-				return FromLinear(wg);
-			return FromLinear(wg + (pixel - pixelStart) * (wh - wg) / pixelLength);
+				return FromLinear(viewMin);
+			return FromLinear(viewMin + (pixel - pixelStart) * (viewMax - viewMin) / pixelLength);
 		}
 
 		#endregion
@@ -792,14 +792,14 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// The format of the values: the data format (when set and bData) or the labels format.
 		/// </summary>
-		internal ValueFormat EZ(bool bData)
+		internal ValueFormat GetValueFormat(bool bData)
 		{
-			return (bData && wn != null) ? wn : m_ValuesFormat;
+			return (bData && dataFormat != null) ? dataFormat : m_ValuesFormat;
 		}
 
 		internal ValueFormat GetLabelConverter(bool bData)
 		{
-			return EZ(bData);
+			return GetValueFormat(bData);
 		}
 
 		/// <summary>
@@ -809,10 +809,10 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			if (display == null)
 				return;
-			wz = null;
+			valueCalculator = null;
 			if (recalc)
 			{
-				SetPropFlag flags = SetPropFlag.SCALE | SetPropFlag.LABELS | SetPropFlag.REFRESH | (SetPropFlag)wf;
+				SetPropFlag flags = SetPropFlag.SCALE | SetPropFlag.LABELS | SetPropFlag.REFRESH | (SetPropFlag)SideFlag;
 				display.NotifySetProp(flags);
 			}
 		}
@@ -820,8 +820,8 @@ namespace SysaVo.ChartFX.Internet.Server
 		// the label text of a value: divided by the scale unit, in the labels format
 		internal string FormatLabel(double value)
 		{
-			if (vw != 0 && vw != 1)
-				value /= vw;
+			if (scaleUnit != 0 && scaleUnit != 1)
+				value /= scaleUnit;
 			return Calculator().FormatValue(value, m_ValuesFormat);
 		}
 
@@ -854,12 +854,12 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// The size of the widest value of the axis in the font (the data editor's cells).
 		/// </summary>
-		internal Size FH(IGraphicsEx gx, Font font, bool bData)
+		internal Size MeasureValueSize(IGraphicsEx gx, Font font, bool bData)
 		{
-			ValueFormat format = EZ(bData);
-			double unit = (vw != 0) ? vw : 1;
+			ValueFormat format = GetValueFormat(bData);
+			double unit = (scaleUnit != 0) ? scaleUnit : 1;
 			Size size = Size.Empty;
-			foreach (double v in new double[] { vo, vp, vm, vn })
+			foreach (double v in new double[] { scaleMin, scaleMax, minValue, maxValue })
 			{
 				if (v == double.MaxValue || v == double.MinValue)
 					continue;
@@ -873,9 +873,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Brings the custom labels object up to date with the chart.
 		/// </summary>
-		internal void FZ()
+		internal void UpdateCustomLabels()
 		{
-			RenderHelpers.SetDisplayInfoRecursive(wk, display);
+			RenderHelpers.SetDisplayInfoRecursive(customLabels, display);
 		}
 
 		#endregion
@@ -885,7 +885,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Starts a new margin measurement.
 		/// </summary>
-		internal void F4(bool bForce)
+		internal void StartMeasure(bool bForce)
 		{
 			measuredThickness = 0;
 		}
@@ -893,9 +893,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Grows the margin of the axis's side (rcMargins: X left, Y top, Width right, Height bottom) to hold its ticks and labels.
 		/// </summary>
-		internal void F5(IGraphicsEx gx, ref Rectangle rcMargins, ref SetPropFlag changed)
+		internal void GrowMargins(IGraphicsEx gx, ref Rectangle rcMargins, ref SetPropFlag changed)
 		{
-			if (vj == 0)
+			if (inUse == 0)
 				return;
 			int thickness = MeasureThickness(gx);
 			if (thickness <= measuredThickness)
@@ -904,16 +904,16 @@ namespace SysaVo.ChartFX.Internet.Server
 			switch ((AxisPosition)Side)
 			{
 				case AxisPosition.LEFT:
-					if (thickness > rcMargins.X) { rcMargins.X = thickness; changed |= (SetPropFlag)wf; }
+					if (thickness > rcMargins.X) { rcMargins.X = thickness; changed |= (SetPropFlag)SideFlag; }
 					break;
 				case AxisPosition.TOP:
-					if (thickness > rcMargins.Y) { rcMargins.Y = thickness; changed |= (SetPropFlag)wf; }
+					if (thickness > rcMargins.Y) { rcMargins.Y = thickness; changed |= (SetPropFlag)SideFlag; }
 					break;
 				case AxisPosition.RIGHT:
-					if (thickness > rcMargins.Width) { rcMargins.Width = thickness; changed |= (SetPropFlag)wf; }
+					if (thickness > rcMargins.Width) { rcMargins.Width = thickness; changed |= (SetPropFlag)SideFlag; }
 					break;
 				default:
-					if (thickness > rcMargins.Height) { rcMargins.Height = thickness; changed |= (SetPropFlag)wf; }
+					if (thickness > rcMargins.Height) { rcMargins.Height = thickness; changed |= (SetPropFlag)SideFlag; }
 					break;
 			}
 		}
@@ -921,17 +921,17 @@ namespace SysaVo.ChartFX.Internet.Server
 		// ticks, labels and gaps across the axis
 		private int MeasureThickness(IGraphicsEx gx)
 		{
-			Font font = ass;
+			Font font = ResolvedFont;
 			int tick = (tickMark & TickMark.Outside) != 0 ? 4 : 0;
 			if (display != null)
 				tick = display.XScrToPrn(tick);
 			int gap = display != null ? display.XScrToPrn(2) : 2;
 
 			Size text = Size.Empty;
-			if (wl != null && wl.Count != 0)
+			if (labels != null && labels.Count != 0)
 			{
 				bool any;
-				text = wl.GetTextExtent(gx, font, false, out any);
+				text = labels.GetTextExtent(gx, font, false, out any);
 			}
 			else
 			{
@@ -945,14 +945,14 @@ namespace SysaVo.ChartFX.Internet.Server
 				}
 			}
 
-			double angle = vy * Math.PI / 180;
+			double angle = labelAngle * Math.PI / 180;
 			double cos = Math.Abs(Math.Cos(angle)), sin = Math.Abs(Math.Sin(angle));
 			int across;
-			if (FI())
+			if (IsHorizontal())
 				across = (int)Math.Ceiling(text.Width * sin + text.Height * cos);
 			else
 				across = (int)Math.Ceiling(text.Width * cos + text.Height * sin);
-			if ((wj & AxisStyle.STAGGERED) != 0 && FI())
+			if ((styleFlags & AxisStyle.STAGGERED) != 0 && IsHorizontal())
 				across *= 2;
 			return tick + gap + across + gap;
 		}
@@ -960,10 +960,10 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Paints the axis (line, ticks, labels, gridlines, interlaced bands, sections) or, with LegendOptions.ALLAXIS, tells the part hit.
 		/// </summary>
-		internal LegendOptions FV(ViewSettings gr, Rectangle[] rcPane, ref SetPropFlag flags, LegendOptions element, out AxisSection section)
+		internal LegendOptions DrawAxis(ViewSettings gr, Rectangle[] rcPane, ref SetPropFlag flags, LegendOptions element, out AxisSection section)
 		{
 			section = null;
-			if (vj == 0 || display == null || gr == null || gr.m_gx == null)
+			if (inUse == 0 || display == null || gr == null || gr.m_gx == null)
 				return 0;
 			IGraphicsEx gx = gr.m_gx;
 			int side = Side;
@@ -971,7 +971,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			bool hasBand = rcPane != null && rcPane.Length > side;
 			Rectangle band = hasBand ? rcPane[side] : SideBand(plot, display.m_rcControl, side);
 			int thickness = MeasureThickness(gx);
-			flags |= (SetPropFlag)wf;
+			flags |= (SetPropFlag)SideFlag;
 
 			// the axis line lies on the edge of the side's band next to the plot; the axis takes its thickness of the band
 			int lineAt = InnerEdge(band, side);
@@ -1016,21 +1016,21 @@ namespace SysaVo.ChartFX.Internet.Server
 			// only the axis line and the labels are parts of the image map
 			object savedObject = gx.CurrentObject;
 			gx.CurrentObject = null;
-			if ((wj & AxisStyle.INTERLACE) != 0)
+			if ((styleFlags & AxisStyle.INTERLACE) != 0)
 				PaintInterlace(gr, plot, ticks, horz, a0, a1);
 
-			Font font0 = ass;
+			Font font0 = ResolvedFont;
 			DrawText dt0 = new DrawText(display.GetElementColor(ElementColor.AxisText, textColor), StringAlignment.Center, StringAlignment.Center);
 			Color alternate0 = display.GetElementColor(ElementColor.AxisAlternateColor, alternateColor);
-			Pen linePen = CreateLinePen(wa, ElementColor.AxisGridLines);
+			Pen linePen = CreateLinePen(axisLine, ElementColor.AxisGridLines);
 			Pen gridPen = CreateLinePen(gridLine, ElementColor.Grid);
 			Pen minorPen = CreateLinePen(minorGridLine, ElementColor.Grid);
 			int tickLen = display.XScrToPrn(4), minorLen = display.XScrToPrn(2), gap = display.XScrToPrn(2);
 			int labelAt = lineAt + dir * (((tickMark & TickMark.Outside) != 0 ? tickLen : 0) + gap);
-			bool staggered = (wj & AxisStyle.STAGGERED) != 0 && horz;
-			bool sections = xa != null && xa.Count != 0 && ctx != null;
+			bool staggered = (styleFlags & AxisStyle.STAGGERED) != 0 && horz;
+			bool sections = axisSections != null && axisSections.Count != 0 && ctx != null;
 			if (sections)
-				xa.Initialize(this, false);
+				axisSections.Initialize(this, false);
 			int row = 0;
 			foreach (Tick tick in ticks)
 			{
@@ -1043,7 +1043,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				AxisSection inSection = null;
 				if (sections)
 				{
-					inSection = xa.FindSection(ctx, tick.major, tick.value, ref font, ref dt, ref grid, ref pen, ref tm, ref alternate);
+					inSection = axisSections.FindSection(ctx, tick.major, tick.value, ref font, ref dt, ref grid, ref pen, ref tm, ref alternate);
 					if (inSection != null)
 						section = inSection;
 					gx.CurrentObject = null;
@@ -1076,7 +1076,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				}
 			}
 			if (sections)
-				xa.Release();
+				axisSections.Release();
 
 			gx.CurrentObject = this;
 			DrawTick(gr, linePen, !horz, lineAt, a0, a1);
@@ -1093,24 +1093,24 @@ namespace SysaVo.ChartFX.Internet.Server
 		private List<Tick> ComputeTicks()
 		{
 			List<Tick> ticks = new List<Tick>();
-			double lo = Math.Min(wg, wh), hi = Math.Max(wg, wh);
+			double lo = Math.Min(viewMin, viewMax), hi = Math.Max(viewMin, viewMax);
 			if (double.IsNaN(lo) || double.IsNaN(hi) || double.IsInfinity(hi - lo))
 				return ticks;
 
-			if (FS() && !display.HasValueData)
+			if (IsXAxis() && !display.HasValueData)
 			{
 				int points = display.OwnerChart.m_VisualData.pointCount;
-				double first = Math.Min(vo, vp) + 0.5;
-				int every = Math.Max(1, (int)Math.Round(Math.Abs(vq)));
+				double first = Math.Min(scaleMin, scaleMax) + 0.5;
+				int every = Math.Max(1, (int)Math.Round(Math.Abs(axisStep)));
 				int start = Math.Max(0, (int)Math.Ceiling(lo - first - 1e-9));
 				int end = Math.Min(points - 1, (int)Math.Floor(hi - first + 1e-9));
 				for (int i = start; i <= end; i++)
 				{
-					int k = i - vz;
+					int k = i - firstLabel;
 					Tick tick = NewTick(first + i, k >= 0 && k % every == 0);
 					if (tick.major)
 					{
-						string label = wl != null ? wl[i] : null;
+						string label = labels != null ? labels[i] : null;
 						if (label == null || label.Length == 0)
 							label = FormatLabel(tick.value + display.OwnerChart.m_ChartData.dataOffset);
 						tick.label = GetAxisLabel(label);
@@ -1123,10 +1123,10 @@ namespace SysaVo.ChartFX.Internet.Server
 				return ticks;
 
 			IValueCalculator calc = Calculator();
-			double step = Math.Abs(vq);
+			double step = Math.Abs(axisStep);
 			if (step == 0 || double.IsNaN(step))
 				step = LinearScaler.NiceStep(hi - lo, 10);
-			double origin = Math.Min(FL(vo), FL(vp));
+			double origin = Math.Min(ToLinear(scaleMin), ToLinear(scaleMax));
 			double eps = (hi - lo) * 1e-9;
 			bool changed = false;
 			double v = lo + calc.ComputeStep(true, lo, origin, step, ref changed);
@@ -1148,9 +1148,9 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 
 			List<double> minors = new List<double>();
-			double minor = Math.Abs(vr);
-			bool wantMinors = minorTickMark != TickMark.NONE || minorGridlines || (xa != null && xa.Count != 0);
-			if (wantMinors && vv == 0 && minor > 0 && minor < step && (hi - lo) / minor < 2000)
+			double minor = Math.Abs(axisMinorStep);
+			bool wantMinors = minorTickMark != TickMark.NONE || minorGridlines || (axisSections != null && axisSections.Count != 0);
+			if (wantMinors && logBase == 0 && minor > 0 && minor < step && (hi - lo) / minor < 2000)
 			{
 				for (double m = origin + RenderHelpers.CeilingWithTolerance((lo - origin) / minor) * minor; m <= hi + eps; m += minor)
 				{
@@ -1175,7 +1175,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				if (iMinor >= minors.Count || (iMajor < majors.Count && majors[iMajor] <= minors[iMinor]))
 				{
 					Tick tick = NewTick(majors[iMajor], true);
-					string label = wl != null ? wl[iMajor] : null;
+					string label = labels != null ? labels[iMajor] : null;
 					if (label == null || label.Length == 0)
 						label = FormatLabel(tick.value);
 					tick.label = GetAxisLabel(label);
@@ -1202,10 +1202,10 @@ namespace SysaVo.ChartFX.Internet.Server
 		// the pixel of a value of the linear space
 		private int PixelOf(double linear)
 		{
-			double span = wh - wg;
+			double span = viewMax - viewMin;
 			if (span == 0 || pixelLength == 0)
 				return pixelStart;
-			return (int)Math.Round(pixelStart + (linear - wg) * pixelLength / span);
+			return (int)Math.Round(pixelStart + (linear - viewMin) * pixelLength / span);
 		}
 
 		// every other band between the major ticks (the slots of the labelled categories), across the plot
@@ -1217,8 +1217,8 @@ namespace SysaVo.ChartFX.Internet.Server
 				if (tick.major)
 					majors.Add(tick.linear);
 			}
-			bool categories = FS() && !display.HasValueData;
-			int every = Math.Max(1, (int)Math.Round(Math.Abs(vq)));
+			bool categories = IsXAxis() && !display.HasValueData;
+			int every = Math.Max(1, (int)Math.Round(Math.Abs(axisStep)));
 			Brush brush = new SolidBrush(display.GetElementColor(ElementColor.AxisAlternateColor, alternateColor));
 			for (int k = 1; k < majors.Count + (categories ? 0 : -1); k += 2)
 			{
@@ -1255,7 +1255,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			SizeF size = gx.MeasureString(text, font);
 			float w = size.Width, h = size.Height;
-			bool turned = vy != 0;
+			bool turned = labelAngle != 0;
 			RectangleF r;
 			switch ((AxisPosition)side)
 			{
@@ -1276,7 +1276,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			Brush brush = new SolidBrush(color);
 			bool horz = side == (int)AxisPosition.TOP || side == (int)AxisPosition.BOTTOM;
 			if (turned)
-				gx.DrawStringAngle(text, font, brush, r, format, -vy, horz ? new PointF(pixel, at) : new PointF(at, pixel));
+				gx.DrawStringAngle(text, font, brush, r, format, -labelAngle, horz ? new PointF(pixel, at) : new PointF(at, pixel));
 			else
 				gx.DrawString(text, font, brush, r, format);
 			brush.Dispose();

@@ -18,12 +18,12 @@ namespace SysaVo.ChartFX.Internet.Server {
       ScaleData = scaleInfo;
       Axes = new Axis[4];
       Axes[0] = axisY;
-      axisY.vl = 0;
-      axisY.wd = true;
+      axisY.collectionIndex = 0;
+      axisY.isMainAxis = true;
       RenderHelpers.SetDisplayInfoRecursive(axisY, ScaleData);
       Axes[2] = axisX;
-      axisX.vl = 2;
-      axisX.wd = true;
+      axisX.collectionIndex = 2;
+      axisX.isMainAxis = true;
       RenderHelpers.SetDisplayInfoRecursive(axisX, ScaleData);
       Axes[1] = Axes[3] = null; // extra Y axes are null
     }
@@ -44,7 +44,7 @@ namespace SysaVo.ChartFX.Internet.Server {
         int i = 0;
         foreach (Axis axis in Axes) {
           if (axis != null)
-            axis.vl = i;
+            axis.collectionIndex = i;
           ++i;
         }
       }
@@ -66,7 +66,7 @@ namespace SysaVo.ChartFX.Internet.Server {
     internal void ResetAutoScales() {
       for (int i = 0; i < Axes.Length; ++i) {
         Axis axis = Axes[i];
-        if (axis != null && axis.vj != 0 && ((axis.wj & AxisStyle.AUTOSCALE) != 0)) {
+        if (axis != null && axis.inUse != 0 && ((axis.styleFlags & AxisStyle.AUTOSCALE) != 0)) {
           axis.ResetScale();
         }
       }
@@ -76,9 +76,9 @@ namespace SysaVo.ChartFX.Internet.Server {
       SetPropFlag flagChanged = 0;
       for (int i = 0; i < Axes.Length; ++i) {
         Axis axis = Axes[i];
-        if (axis != null && axis.vj != 0 && ((axis.wj & AxisStyle.AUTOSCALE) != 0)) {
-          axis.F8();
-          flagChanged |= (SetPropFlag)axis.wf;
+        if (axis != null && axis.inUse != 0 && ((axis.styleFlags & AxisStyle.AUTOSCALE) != 0)) {
+          axis.ComputeAutoScale();
+          flagChanged |= (SetPropFlag)axis.SideFlag;
         }
       }
       if (bChanged && flagChanged != 0)
@@ -88,7 +88,7 @@ namespace SysaVo.ChartFX.Internet.Server {
     internal void LayoutAxes(int iAdr) {
       for (int i = 0; i < Axes.Length; ++i) {
         if (Axes[i] != null)
-          Axes[i].FR(iAdr);
+          Axes[i].PlaceAxis(iAdr);
       }
     }
 
@@ -103,26 +103,26 @@ namespace SysaVo.ChartFX.Internet.Server {
         if (axis == null)
           continue;
 
-        adr = axis.vk ? iAdrPanes : iAdr;
+        adr = axis.isValueAxis ? iAdrPanes : iAdr;
 
-        if (axis.vk && nPanes > 0) {
+        if (axis.isValueAxis && nPanes > 0) {
           // adjust Pane Offset:
-          Pane pane = panes[axis.wo % nPanes];
-          axis.wp = pane.akx;
-          axis.wq = pane.aky;
+          Pane pane = panes[axis.paneIndex % nPanes];
+          axis.paneNearOffset = pane.akx;
+          axis.paneFarOffset = pane.aky;
         } else {
-          axis.wp = axis.wq = 0;
+          axis.paneNearOffset = axis.paneFarOffset = 0;
         }
 
-        if ((axis.wj & AxisStyle.LOGSTYLE) == 0) {
-          axis.EW(gr, adr);
-          axis.FR(adr);
+        if ((axis.styleFlags & AxisStyle.LOGSTYLE) == 0) {
+          axis.PrepareLayout(gr, adr);
+          axis.PlaceAxis(adr);
         } else {
           // calculate logarithmic scales:
-          axis.wh = axis.vp;
-          axis.wg = axis.vo;
+          axis.viewMax = axis.scaleMax;
+          axis.viewMin = axis.scaleMin;
         }
-        axis.F3(adr);
+        axis.FinishPlacement(adr);
       }
     }
 
@@ -132,8 +132,8 @@ namespace SysaVo.ChartFX.Internet.Server {
       ScaleFlags f = 0;
       for (int i = 0; i < Axes.Length; ++i) {
         Axis axis = Axes[i];
-        if (axis != null && (axis.wj & AxisStyle.LOGSTYLE) == 0)
-          f |= (ScaleFlags)axis.wf;
+        if (axis != null && (axis.styleFlags & AxisStyle.LOGSTYLE) == 0)
+          f |= (ScaleFlags)axis.SideFlag;
       }
       ScaleData.m_dwFlags |= f;
     }
@@ -143,8 +143,8 @@ namespace SysaVo.ChartFX.Internet.Server {
     internal void RefreshCustomLabels() {
       for (int i = 0; i < Axes.Length; ++i) {
         Axis axis = Axes[i];
-        if (axis != null && axis.wk != null)
-          axis.FZ();
+        if (axis != null && axis.customLabels != null)
+          axis.UpdateCustomLabels();
       }
     }
 
@@ -164,7 +164,7 @@ namespace SysaVo.ChartFX.Internet.Server {
         Axis axis = Axes[i];
         if (axis != null) {
           // find the panes in this axis:
-          Pane pane = panes[axis.wo % nPanes];
+          Pane pane = panes[axis.paneIndex % nPanes];
           pane.LJ(axis);
         }
       }
@@ -186,12 +186,12 @@ namespace SysaVo.ChartFX.Internet.Server {
           Axis axis = e.items[i];
           if (axis == null)
             continue;
-          axis.F4(false);
+          axis.StartMeasure(false);
 
-          if (((SetPropFlag)axis.wf & scaleFlag) == 0)
+          if (((SetPropFlag)axis.SideFlag & scaleFlag) == 0)
             continue;
 
-          axis.F5(gEx, ref rcNew, ref flagChanged);
+          axis.GrowMargins(gEx, ref rcNew, ref flagChanged);
           rc.X = Math.Max(rc.X, rcNew.X);
           rc.Y = Math.Max(rc.Y, rcNew.Y);
           rc.Width = Math.Max(rc.Width, rcNew.Width);
@@ -220,7 +220,7 @@ namespace SysaVo.ChartFX.Internet.Server {
           Axis axis = e.items[i];
           if (axis != null) {
             AxisSection axisSection;
-            result |= axis.FV(gr, rcPane, ref flags, element, out axisSection);
+            result |= axis.DrawAxis(gr, rcPane, ref flags, element, out axisSection);
           }
         }
         more = e.MoveNextPane(out pane);
@@ -242,17 +242,17 @@ namespace SysaVo.ChartFX.Internet.Server {
           Axis axis = e.items[i];
           if (axis != null) {
             AxisSection axisSection;
-            LegendOptions part = axis.FV(gr, rcPane, ref flags, LegendOptions.ALLAXIS, out axisSection);
+            LegendOptions part = axis.DrawAxis(gr, rcPane, ref flags, LegendOptions.ALLAXIS, out axisSection);
             if ((part & LegendOptions.SCROLLBAR) != 0) {
               double v = axis.PixelToValue(axis.Horizontal ? iMouseX : iMouseY);
-              if (axis.FJ(gr))
+              if (axis.HasCategoryValues(gr))
                 v -= 0.5;
               oResult = v;
               return (axisSection != null ? (IUIObject)axisSection : axis);
             } else if ((part & LegendOptions.AXIS) != 0) {
-              return axis.wk;
+              return axis.customLabels;
             } else if ((part & LegendOptions.AXISRESIZE) != 0) {
-              axis.wy = true;
+              axis.resizeHit = true;
               return axis;
             }
           }
@@ -270,8 +270,8 @@ namespace SysaVo.ChartFX.Internet.Server {
         return null;
       if (Axes[index] == null) {
         Axis axis = new Axis();
-        axis.vl = index;
-        axis.wb = AxisPosition.LEFT;
+        axis.collectionIndex = index;
+        axis.position = AxisPosition.LEFT;
         RenderHelpers.SetDisplayInfoRecursive(axis, ScaleData);
         Axes[index] = axis;
       }

@@ -424,11 +424,11 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (!AnySeriesHasOwn(pms, MultiFlag.YAxis))
 				return PrimaryYAxis;
 			Axis axis = m_Axes[GetSeriesAttributes(pms, series, MultiFlag.YAxis).YAxis];
-			if (axis != null && axis.vj == 0)
+			if (axis != null && axis.inUse == 0)
 			{
 				// an extra axis comes into use with the first series on it: shown on the right, scaled from its series
-				axis.vj = 1;
-				axis.wb = AxisPosition.RIGHT;
+				axis.inUse = 1;
+				axis.position = AxisPosition.RIGHT;
 				axis.ResetScale();
 				OnSetProp(SetPropFlag.AllScales | SetPropFlag.AllMargins);
 			}

@@ -45,7 +45,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				for (int s = 0; s < 2 * m_VisualData.Series; s++)
 				{
 					galleryPass = GetSeriesAttributes(null, s % m_VisualData.Series, MultiFlag.OuterMark);
-					if (painted.Contains(galleryPass.Gallery) || ((galleryPass.atg & GalleryProp.HasMarker) != 0) != (s >= m_VisualData.Series))
+					if (painted.Contains(galleryPass.Gallery) || ((galleryPass.GalleryProperties & GalleryProp.HasMarker) != 0) != (s >= m_VisualData.Series))
 						continue;
 					painted.Add(galleryPass.Gallery);
 					RenderContext pass = new RenderContext((Chart)this, false, true);
@@ -347,7 +347,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			else
 			{
 				double value = pm.m_dValue, bottom = pm.m_fZero, top = value;
-				if ((pm.m_attributesThis.atg & GalleryProp.Initial) != 0)
+				if ((pm.m_attributesThis.GalleryProperties & GalleryProp.Initial) != 0)
 					bottom = data.iniArray[pm.m_nIndex];
 				if (pm.m_attributesThis.m_nStacked != Stacked.None)
 				{

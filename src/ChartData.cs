@@ -516,7 +516,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				ax = chart.PrimaryXAxis;
 			else 
 				ax = chart.GetValueAxis(null, nSeries);
-			ax.EY(dValue);
+			ax.IncludeValue(dValue);
 			if (chart.ActiveConditionalAttributes != null) 
 				chart.ActiveConditionalAttributes.ApplyAttributes(nSeries, nPoint);
 		}
@@ -596,8 +596,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			{
 				Axis ax2 = chart.PrimaryYAxis;
 				if (!ax2.AutoScale) return;
-				ax2.vo = ax2.vm = 0d;
-				ax2.vp = ax2.vn = MaxSeriesSum(-1);
+				ax2.scaleMin = ax2.minValue = 0d;
+				ax2.scaleMax = ax2.maxValue = MaxSeriesSum(-1);
 				return;
 			}
 
@@ -606,9 +606,9 @@ namespace SysaVo.ChartFX.Internet.Server
 				Axis ax2 = chart.PrimaryYAxis;
 				if (!ax2.AutoScale ) return;
 				double dache = ax2.LabelsFormat.Format == AxisFormat.Percent ? 1 : 100;
-				double dmin = ax2.vm < 0d ? -dache : 0d;
-				ax2.vo = ax2.vm = dmin;
-				ax2.vp = ax2.vn = dache;
+				double dmin = ax2.minValue < 0d ? -dache : 0d;
+				ax2.scaleMin = ax2.minValue = dmin;
+				ax2.scaleMax = ax2.maxValue = dache;
 				return;
 			}
 
@@ -632,12 +632,12 @@ namespace SysaVo.ChartFX.Internet.Server
 								if (dy >= 0d) 
 								{
 									dStackTop += dy;
-									ax.EY(dStackTop);
+									ax.IncludeValue(dStackTop);
 								}
 								else 
 								{
 									dStackBase += dy;
-									ax.EY(dStackBase);
+									ax.IncludeValue(dStackBase);
 								}
 							} 
 							else 
@@ -646,13 +646,13 @@ namespace SysaVo.ChartFX.Internet.Server
 									dStackTop = dy; 
 								else 
 									dStackBase = dy;
-								ax.EY(dy);
+								ax.IncludeValue(dy);
 								if (iniArray.HasData) 
-									ax.EY(iniArray[nTmp]);
+									ax.IncludeValue(iniArray[nTmp]);
 							}
 						}
 						if (xArray.HasData) 
-							axX.EY(xArray[nTmp]);
+							axX.IncludeValue(xArray[nTmp]);
 					}
 
 				}//end of row
@@ -727,7 +727,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			bool bHasScale;
 			dSavedMin = dMin = chart.PrimaryYAxis.Min;
 			dSavedMax = dMax = chart.PrimaryYAxis.Max;
-			if (((int)chart.PrimaryYAxis.wj & 0x1000) != 0 || dMin == double.MaxValue || dMin == double.MinValue || dMax == double.MaxValue || dMax == double.MinValue) 
+			if (((int)chart.PrimaryYAxis.styleFlags & 0x1000) != 0 || dMin == double.MaxValue || dMin == double.MinValue || dMax == double.MaxValue || dMax == double.MinValue) 
 			{
 				dMax = 100d;
 				dMin = 0d;

@@ -92,8 +92,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 			else
 			{
-				double lo = Math.Min(axisX.wg, axisX.wh), hi = Math.Max(axisX.wg, axisX.wh);
-				double firstValue = Math.Min(axisX.vo, axisX.vp) + 0.5;
+				double lo = Math.Min(axisX.viewMin, axisX.viewMax), hi = Math.Max(axisX.viewMin, axisX.viewMax);
+				double firstValue = Math.Min(axisX.scaleMin, axisX.scaleMax) + 0.5;
 				m_nScrollPos = Math.Max(0, Math.Min(points - 1, (int)Math.Round(lo + 0.5 - firstValue)));
 				m_nNumMark = Math.Max(1, Math.Min(points - m_nScrollPos, (int)Math.Round(hi - lo)));
 			}
@@ -118,7 +118,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			m_nDepth = chart.Chart3D && !bars && !stacked ? Math.Max(1, visible) : 1;
 			m_bMultiStacked = false;
 			int sig = m_bHorizontal ? -1 : 1;
-			if ((axisX.wj & AxisInternalFlag.Invert) != 0)
+			if ((axisX.styleFlags & AxisInternalFlag.Invert) != 0)
 				sig = -sig;
 			m_iXsig = sig;
 

@@ -50,19 +50,19 @@ namespace SysaVo.ChartFX.Internet.Server
 			bool bData = HasValueData;
 			if (!bData)
 			{
-				scale.vo = ((scale.wj & AxisInternalFlag.StartFromZero) != 0) ? 1 : scale.vm;
-				scale.vo -= 0.5;
-				scale.vp = scale.vo + OwnerChart.m_VisualData.pointCount;
-				if ((scale.wj & AxisInternalFlag.Invert) != 0)
+				scale.scaleMin = ((scale.styleFlags & AxisInternalFlag.StartFromZero) != 0) ? 1 : scale.minValue;
+				scale.scaleMin -= 0.5;
+				scale.scaleMax = scale.scaleMin + OwnerChart.m_VisualData.pointCount;
+				if ((scale.styleFlags & AxisInternalFlag.Invert) != 0)
 				{
-					double tmp = scale.vo;
-					scale.vo = scale.vp;
-					scale.vp = tmp;
+					double tmp = scale.scaleMin;
+					scale.scaleMin = scale.scaleMax;
+					scale.scaleMax = tmp;
 				}
 			}
 			else
 			{
-				scale.vo = scale.vm; scale.vp = scale.vn;
+				scale.scaleMin = scale.minValue; scale.scaleMax = scale.maxValue;
 			}
 		}
 
@@ -267,7 +267,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				m_nFirstSer = nFirstSeries;
 				m_nLastSer = nLastSeries;
 			}
-			if ((OwnerChart.PrimaryXAxis.wj & AxisInternalFlag.Invert) != 0)
+			if ((OwnerChart.PrimaryXAxis.styleFlags & AxisInternalFlag.Invert) != 0)
 				this.m_xyIncre = (short)-this.m_xyIncre;
 			if (this.m_xyIncre < 0)
 			{
@@ -302,10 +302,10 @@ namespace SysaVo.ChartFX.Internet.Server
 				newln = "<br>";
 			StringBuilder sb = new StringBuilder(128);
 			Axis valAxis = OwnerChart.GetValueAxis(pms, index);
-			ValueFormat vf = valAxis.EZ(true);
+			ValueFormat vf = valAxis.GetValueFormat(true);
 			SeriesAttributes sa = OwnerChart.GetSeriesAttributes(pms, index, MultiFlag.OuterMark);
 			Gallery gal = sa.Gallery;
-			GalleryProp gp = sa.atg;
+			GalleryProp gp = sa.GalleryProperties;
 			ChartData cd = OwnerChart.m_VisualData;
 			int nPoints = cd.pointCount;
 			bool bIniData = cd.iniArray.HasData && (gp & GalleryProp.Initial) != 0;
@@ -348,7 +348,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (oGroupBy != null)
 				nGroupSize = (int)oGroupBy;
 			else
-				nGroupSize = sa.M3();
+				nGroupSize = sa.SeriesPerGroup();
 			double total = 1e108, max = 1e108;
 			int nLabel = 0, nKeyData = 0, nXData = 0, nIniData = 0, nOneData = 0;
 			int iMask = 0, maskLen = mask.Length;
@@ -402,11 +402,11 @@ namespace SysaVo.ChartFX.Internet.Server
 							break;
 
 						case 'l':
-							if (OwnerChart.PrimaryXAxis.wl != null)
+							if (OwnerChart.PrimaryXAxis.labels != null)
 							{
 								if (group < 0)
 									group = nLabel++;
-								s = OwnerChart.PrimaryXAxis.wl[(pntIndex + group) % nPoints];
+								s = OwnerChart.PrimaryXAxis.labels[(pntIndex + group) % nPoints];
 								if (s == null || s.Length == 0)
 									groupModifier = true;
 								else
@@ -420,9 +420,9 @@ namespace SysaVo.ChartFX.Internet.Server
 							break;
 
 						case 'k':
-							if (OwnerChart.PrimaryXAxis.ws != null)
+							if (OwnerChart.PrimaryXAxis.keyLabels != null)
 							{
-								s = OwnerChart.PrimaryXAxis.ws[(pntIndex + nKeyData) % nPoints];
+								s = OwnerChart.PrimaryXAxis.keyLabels[(pntIndex + nKeyData) % nPoints];
 								if (s == null || s.Length == 0)
 									groupModifier = true;
 								else
@@ -434,7 +434,7 @@ namespace SysaVo.ChartFX.Internet.Server
 						case 'x':
 							if (!isXY)
 								break;
-							sb.Append(OwnerChart.PrimaryXAxis.EZ(true).FormatNumber(cd.xArray[index, (pntIndex + nXData) % nPoints]));
+							sb.Append(OwnerChart.PrimaryXAxis.GetValueFormat(true).FormatNumber(cd.xArray[index, (pntIndex + nXData) % nPoints]));
 							nXData++;
 							break;
 
@@ -514,7 +514,7 @@ namespace SysaVo.ChartFX.Internet.Server
 									}
 									if (newTag == null && OwnerChart.m_SeriesAttributes != null)
 									{
-										SeriesAttributes sta = OwnerChart.m_SeriesAttributes.J8(index);
+										SeriesAttributes sta = OwnerChart.m_SeriesAttributes.FindSeriesAttributes(index);
 										if (sta != null)
 											newTag = sta.Tag;
 									}

@@ -49,7 +49,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Back to the default labels: no series legends or keys, no point labels.
 		/// </summary>
-		internal void G7()
+		internal void ResetLabels()
 		{
 			if (serLeg != null)
 				serLeg.Clear();
@@ -58,10 +58,10 @@ namespace SysaVo.ChartFX.Internet.Server
 			Axis axisX = chart.PrimaryXAxis;
 			if (axisX != null)
 			{
-				if (axisX.wl != null)
-					axisX.wl.Clear();
-				if (axisX.ws != null)
-					axisX.ws.Clear();
+				if (axisX.labels != null)
+					axisX.labels.Clear();
+				if (axisX.keyLabels != null)
+					axisX.keyLabels.Clear();
 			}
 		}
 	}

@@ -233,7 +233,7 @@ namespace SysaVo.ChartFX.Internet.Server
             get { return (m_iSuspendUpdate == 0 && Count > 0); }
         }
 
-        private void grabSerPointCond1(ConditionalAttributesEventArgs args)
+        private void FindCondition(ConditionalAttributesEventArgs args)
         {
             int series      = args.Series;
             int offset      = args.Point;
@@ -259,7 +259,7 @@ namespace SysaVo.ChartFX.Internet.Server
             ConditionalAttributesEventArgs args =
                 new ConditionalAttributesEventArgs(series, offset);
 
-            grabSerPointCond1(args);
+            FindCondition(args);
 
             m_chart.OnConditionalAttributes(args);
 

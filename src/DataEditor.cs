@@ -296,7 +296,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				break;
 			//			
 			case SysaVo.ChartFX.Base.BarEvent.UpdateHighlight:
-				m_highlightGridSetup.CI((bool)pParam);
+				m_highlightGridSetup.SetHighlight((bool)pParam);
 				break;
 			//
 			case SysaVo.ChartFX.Base.BarEvent.BestSize:
@@ -410,13 +410,13 @@ namespace SysaVo.ChartFX.Internet.Server
 			Font			font=CurrentFont;
 			Font			normalFont=font;
 			//
-			HighlightModes	modes=m_highlightGridSetup.CJ(out highlightRow,out highlightColumn);
+			HighlightModes	modes=m_highlightGridSetup.GetHighlight(out highlightRow,out highlightColumn);
 			bool			highlight=((modes & HighlightModes.Enabled)!=0);
 			if(highlight)
 			{
 				highlightStyle=new HighlightStyle();
-				highlightStyle.rw=font;
-				m_highlightGridSetup.CL(highlightStyle);
+				highlightStyle.font=font;
+				m_highlightGridSetup.FillStyle(highlightStyle);
 				if(m_bTransposed)
 					RenderHelpers.SwapInts(ref highlightRow,ref highlightColumn);
 			}
@@ -535,9 +535,9 @@ namespace SysaVo.ChartFX.Internet.Server
                             str=String.Format(ctx.m_cultureInfo,"{0}",nLabelIndex+1);
                         //
                         if(!m_bTransposed)
-                            ctx.KH(nLabelIndex);
+                            ctx.SetCurrentSeries(nLabelIndex);
                         else
-                            ctx.KI(nLabelIndex);
+                            ctx.SetCurrentPoint(nLabelIndex);
                         //
                         rcSave=rcMain;
                         rcMain.Inflate(-nMarginX,-nMarginY);
@@ -636,9 +636,9 @@ namespace SysaVo.ChartFX.Internet.Server
                                 str=String.Format(ctx.m_cultureInfo,"{0}",nLabelIndex+1);
                             //
                             if(m_bTransposed)
-                                ctx.KH(nLabelIndex);
+                                ctx.SetCurrentSeries(nLabelIndex);
                             else
-                                ctx.KI(nLabelIndex);
+                                ctx.SetCurrentPoint(nLabelIndex);
                             //
                             rcSave=rcMain;
                             rcMain.Inflate(-nMarginX,-nMarginY);
@@ -683,7 +683,7 @@ namespace SysaVo.ChartFX.Internet.Server
             if(alternateBrush!=null)alternateBrush.Dispose();
             //
             if(highlight)
-                gx.DrawRectangle(highlightStyle.rv,rcHighlight);
+                gx.DrawRectangle(highlightStyle.border,rcHighlight);
             //
             ctx.m_px3D.EndPaint(gx);
             ctx.EndPaint();
@@ -749,7 +749,7 @@ namespace SysaVo.ChartFX.Internet.Server
                             if(!ChartData.IsHiddenValue(val))
                             {
                                 rcMain.Inflate(0,-nMarginY);
-                                str=axis.EZ(true).FormatNumber(val/axis.vw);
+                                str=axis.GetValueFormat(true).FormatNumber(val/axis.scaleUnit);
                                 //
                                 if((m_interlaced==Interlaced.Horizontal && nRow%2==0) || (m_interlaced==Interlaced.Vertical && nColumn%2==0))
                                     drawText.DrawString(gx,font,str,ref rcMain,textColor);
@@ -783,7 +783,7 @@ namespace SysaVo.ChartFX.Internet.Server
             drawTextAlternate.Dispose();
             //
             if(highlight)
-                highlightStyle.CM();
+                highlightStyle.Release();
             //
             if(bPrint)
                 m_invalidateBarSize=true;
@@ -841,8 +841,8 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		private bool PrepareSelectedItem(IGraphicsEx gx,int nRow,int nColumn,Rectangle rc,ref Font font,ref Color textColor,HighlightStyle style)
 		{
-			font=style.rw;
-			textColor=style.rx;
+			font=style.font;
+			textColor=style.textColor;
 			//
 			if(nColumn!=-1 && nRow!=-1)
 			{
@@ -851,8 +851,8 @@ namespace SysaVo.ChartFX.Internet.Server
 				rc.Y-=1;
 			}
 			//
-			gx.FillRectangle(style.ru,rc);
-			gx.DrawRectangle(style.rv,rc);
+			gx.FillRectangle(style.fill,rc);
+			gx.DrawRectangle(style.border,rc);
 			return true;
 		}
 
@@ -968,11 +968,11 @@ namespace SysaVo.ChartFX.Internet.Server
 			Size extent;
 			foreach(Axis axis in ch.m_Axes)
 			{
-				if(axis!=null && axis.vj>0)
+				if(axis!=null && axis.inUse>0)
 				{
-					if(axis.vk || m_bShowXValues)
+					if(axis.isValueAxis || m_bShowXValues)
 					{
-						extent=axis.FH(gx,font,true);
+						extent=axis.MeasureValueSize(gx,font,true);
 						if(extent.Width>size.Width)
 							size.Width=extent.Width;
 						if(extent.Height>size.Height)
@@ -996,7 +996,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 			//
 			m_labelsY=(ch.ExistingSeriesKey!=null && ch.ExistingSeriesKey.Count!=0) ? ch.ExistingSeriesKey : ch.ExistingSeriesLegend;
-			m_labelsX=(ch.PrimaryXAxis.ws!=null && ch.PrimaryXAxis.ws.Count!=0) ? ch.PrimaryXAxis.ws : ch.PrimaryXAxis.wl;
+			m_labelsX=(ch.PrimaryXAxis.keyLabels!=null && ch.PrimaryXAxis.keyLabels.Count!=0) ? ch.PrimaryXAxis.keyLabels : ch.PrimaryXAxis.labels;
 			m_bLabelsGenerated=false;
 			//
 			if(m_labelsY==null)

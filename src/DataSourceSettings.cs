@@ -500,7 +500,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				dynamicMode = false;
 
 			if((m_DataStyle & DataStyle.NoLabelsByDefault) == 0)
-				m_Chart.m_CommonLabels.G7(); // default labels
+				m_Chart.m_CommonLabels.ResetLabels(); // default labels
 
 			values = m_Chart.m_Data.Values;
 			valuesLegend = null;

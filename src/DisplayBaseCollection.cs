@@ -344,7 +344,7 @@ namespace SysaVo.ChartFX.Internet.Server
 						col = this.currentSection.BackColor;
 						if( !col.IsEmpty )
 						{
-							if( !bPaint || this.axis.vr <= 0.0 )
+							if( !bPaint || this.axis.axisMinorStep <= 0.0 )
 							{
 								stripe = new Stripe();
 								stripe.Color	= this.currentSection.BackColor;
@@ -392,7 +392,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				bItalic	= ( bPaint ? this.currentSection.gridlines : this.currentSection.minorGridlines );
 				sl = bPaint ? this.currentSection.gridLine : this.currentSection.minorGridLine;
 				if( sl != null )
-					penLine = context.KQ( sl, SysaVo.ChartFX.Base.ElementColor.Grid, -3, -3 );
+					penLine = context.CreateLinePen( sl, SysaVo.ChartFX.Base.ElementColor.Grid, -3, -3 );
 
 				tmTemp = bPaint ? this.currentSection.tickMark : this.currentSection.minorTickMark;
 				if( tmTemp != 0 )

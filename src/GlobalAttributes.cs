@@ -11,9 +11,9 @@ namespace SysaVo.ChartFX.Internet.Server
 	internal sealed class GlobalAttributes
 	{
 		// the chart
-		internal ChartCore aiv;
+		internal ChartCore chart;
 		// the attributes (bits of AttributeBit) that some point sets
-		internal int ait;
+		internal int pointAttributeMask;
 
 		internal IGalleryType m_pGalleryType;
 		internal IGalleryTypeEx m_pGalleryTypeEx;
@@ -28,13 +28,13 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		internal GlobalAttributes(ChartCore chart)
 		{
-			aiv = chart;
+			this.chart = chart;
 		}
 
 		/// <summary>
-		/// The bit of an attribute in <see cref="ait"/> and in a PointAttributes' mask.
+		/// The bit of an attribute in <see cref="pointAttributeMask"/> and in a PointAttributes' mask.
 		/// </summary>
-		internal static int IY(AttributeCode code)
+		internal static int AttributeBit(AttributeCode code)
 		{
 			return 1 << (int)code;
 		}
@@ -42,7 +42,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// True when each point has its own colour (a pie, or multiple colours), so series colours do not apply.
 		/// </summary>
-		internal bool J5()
+		internal bool IsMultiColor()
 		{
 			return ((GalleryProp)m_dwTypeProp & GalleryProp.MultiColor) != 0 || IsType(ChartType.MultipleColors);
 		}
@@ -75,10 +75,10 @@ namespace SysaVo.ChartFX.Internet.Server
 			m_nGallery = gallery;
 			m_nGalleryIndex = (int)gallery;
 			m_dwTypeProp = (ChartTypeEx)type.GetProperties(m_nGalleryIndex);
-			if (aiv.WP != null)
-				RenderHelpers.SetDisplayInfoRecursive(type, aiv.WP);
+			if (chart.WP != null)
+				RenderHelpers.SetDisplayInfoRecursive(type, chart.WP);
 			if (notify)
-				aiv.OnSetProp(SetPropFlag.AllScales | SetPropFlag.Legend | SetPropFlag.AllMargins | SetPropFlag.Redraw);
+				chart.OnSetProp(SetPropFlag.AllScales | SetPropFlag.Legend | SetPropFlag.AllMargins | SetPropFlag.Redraw);
 		}
 	}
 }

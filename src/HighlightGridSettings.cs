@@ -29,13 +29,13 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			// the highlight is the state of the moment, not a setting: loading or resetting clears it
 			if (!saving)
-				CI(false);
+				SetHighlight(false);
 		}
 
 		/// <summary>
 		/// The chart turned its highlight on or off (BarEvent.UpdateHighlight).
 		/// </summary>
-		internal void CI(bool on)
+		internal void SetHighlight(bool on)
 		{
 			bool changed = on != m_on;
 			m_on = on;
@@ -49,7 +49,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// What to highlight: Enabled with the row (series) and the column (point), -1 standing for the whole
 		/// column or row; Normal when nothing is highlighted.
 		/// </summary>
-		internal HighlightModes CJ(out int row, out int column)
+		internal HighlightModes GetHighlight(out int row, out int column)
 		{
 			row = series;
 			column = point;
@@ -61,11 +61,11 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Fills the style the highlighted cells are painted with; the font is left as the editor set it.
 		/// </summary>
-		internal void CL(HighlightStyle style)
+		internal void FillStyle(HighlightStyle style)
 		{
-			style.rx = SystemColors.HighlightText;
-			style.ru = new SolidBrush(SystemColors.Highlight);
-			style.rv = new Pen(SystemColors.WindowFrame);
+			style.textColor = SystemColors.HighlightText;
+			style.fill = new SolidBrush(SystemColors.Highlight);
+			style.border = new Pen(SystemColors.WindowFrame);
 		}
 	}
 }

@@ -8,25 +8,25 @@ namespace SysaVo.ChartFX.Internet.Server
 	/// </summary>
 	internal sealed class HighlightStyle
 	{
-		internal Font rw;
-		internal Color rx;
-		internal Brush ru;
-		internal Pen rv;
+		internal Font font;
+		internal Color textColor;
+		internal Brush fill;
+		internal Pen border;
 
 		/// <summary>
 		/// Frees the brush and the pen.
 		/// </summary>
-		internal void CM()
+		internal void Release()
 		{
-			if (ru != null)
+			if (fill != null)
 			{
-				ru.Dispose();
-				ru = null;
+				fill.Dispose();
+				fill = null;
 			}
-			if (rv != null)
+			if (border != null)
 			{
-				rv.Dispose();
-				rv = null;
+				border.Dispose();
+				border = null;
 			}
 		}
 	}

@@ -20,10 +20,10 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		internal GlobalAttributes globalAttributes;
 		// the chart the attributes are attached to (null until attached)
-		internal ChartDisplayInfo um;
+		internal ChartDisplayInfo displayInfo;
 		// the series and the point they belong to (-1: all series, or not in a collection)
-		internal int un = -1;
-		internal int uo = -1;
+		internal int seriesIndex = -1;
+		internal int pointIndex = -1;
 
 		/// <summary>
 		/// Creates attributes that set nothing; assign them to a point of <see cref="ChartCore.Point"/>.
@@ -62,7 +62,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				Link link = GetAttribute(AttributeCode.Link) as Link;
 				if (link == null)
 				{
-					link = new Link(this, um, false);
+					link = new Link(this, displayInfo, false);
 					SetAttribute(AttributeCode.Link, link);
 				}
 				return link;
@@ -81,7 +81,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				object labels = GetAttribute(AttributeCode.Labels);
 				if (labels != null)
 					return (bool)labels;
-				return um != null && um.OwnerChart != null && um.OwnerChart.PointLabels;
+				return displayInfo != null && displayInfo.OwnerChart != null && displayInfo.OwnerChart.PointLabels;
 			}
 			set { SetAttribute(AttributeCode.Labels, value); }
 		}
@@ -115,7 +115,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal bool SetAttribute(AttributeCode code, object value)
 		{
 			object old = attributes[code];
-			int bit = GlobalAttributes.IY(code);
+			int bit = GlobalAttributes.AttributeBit(code);
 			if (value == null)
 			{
 				if (old == null)
@@ -130,7 +130,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				attributes[code] = value;
 				mask |= bit;
 				if (globalAttributes != null)
-					globalAttributes.ait |= bit;
+					globalAttributes.pointAttributeMask |= bit;
 			}
 			SetProp(SetPropFlag.AnyAppearance);
 			return true;
@@ -139,7 +139,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// True when this sets any of the attributes that <paramref name="attrs"/> sets.
 		/// </summary>
-		internal bool E4(AttributesBase attrs)
+		internal bool SetsAnyOf(AttributesBase attrs)
 		{
 			PointAttributes other = attrs as PointAttributes;
 			if (other == null)
@@ -150,9 +150,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Attaches the attributes to a chart.
 		/// </summary>
-		internal void DY(ChartDisplayInfo display)
+		internal void Attach(ChartDisplayInfo display)
 		{
-			um = display;
+			displayInfo = display;
 			if (display != null && display.OwnerChart != null)
 				globalAttributes = display.OwnerChart.m_GlobalAttributes;
 			Link link = attributes[AttributeCode.Link] as Link;
@@ -162,7 +162,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		internal void SetDisplayInfo(IDisplayInfo display)
 		{
-			DY(display as ChartDisplayInfo);
+			Attach(display as ChartDisplayInfo);
 		}
 
 		void IRequiresDisplayInfo.SetDisplayInfo(IDisplayInfo display)
@@ -175,8 +175,8 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// </summary>
 		internal void SetProp(SetPropFlag flags)
 		{
-			if (um != null && um.OwnerChart != null)
-				um.OwnerChart.OnSetProp(flags);
+			if (displayInfo != null && displayInfo.OwnerChart != null)
+				displayInfo.OwnerChart.OnSetProp(flags);
 		}
 
 		internal void SerializeAttributes(bool write, IPersistBase pb)
@@ -202,7 +202,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		// sets an attribute as it was read, without telling the chart
 		private void Put(AttributeCode code, object value)
 		{
-			int bit = GlobalAttributes.IY(code);
+			int bit = GlobalAttributes.AttributeBit(code);
 			if (value == null)
 			{
 				attributes.Remove(code);
@@ -213,7 +213,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				attributes[code] = value;
 				mask |= bit;
 				if (globalAttributes != null)
-					globalAttributes.ait |= bit;
+					globalAttributes.pointAttributeMask |= bit;
 			}
 		}
 
@@ -226,7 +226,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			attributes.Clear();
 			mask = 0;
-			um = null;
+			displayInfo = null;
 		}
 	}
 }

@@ -55,12 +55,12 @@ namespace SysaVo.ChartFX.Internet.Server
 			
 			PointAttributes attrsPoint = (PointAttributes)htb[Position];
 			if (attrsPoint != null)
-				hasAttrs = attrsPoint.E4(attrsShared);
+				hasAttrs = attrsPoint.SetsAnyOf(attrsShared);
 			
 			Position.X = series;
 			attrsPoint = (PointAttributes)htb[Position];
 			if (attrsPoint != null)
-				hasAttrs = attrsPoint.E4(attrsShared) ? true : hasAttrs;
+				hasAttrs = attrsPoint.SetsAnyOf(attrsShared) ? true : hasAttrs;
 				
 			return hasAttrs;
 		}
@@ -75,13 +75,13 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			Point Position = new Point(series, point);
 			if (attrib != null) {
-				if (attrib.um == null && globalAttributes != null)
-					attrib.DY(globalAttributes.aiv.WP);
-				attrib.un = series; attrib.uo = point;
+				if (attrib.displayInfo == null && globalAttributes != null)
+					attrib.Attach(globalAttributes.chart.WP);
+				attrib.seriesIndex = series; attrib.pointIndex = point;
 				htb[Position] = attrib;
 			} else
 				htb.Remove(Position);
-			if (globalAttributes != null) globalAttributes.aiv.OnAttributesChanged(EventArgs.Empty);
+			if (globalAttributes != null) globalAttributes.chart.OnAttributesChanged(EventArgs.Empty);
 		}
 		
 		public PointAttributes this[int series, int point]
@@ -114,7 +114,7 @@ namespace SysaVo.ChartFX.Internet.Server
 					++found;
 			}
 				
-			globalAttributes.ait &= ~GlobalAttributes.IY(code);
+			globalAttributes.pointAttributeMask &= ~GlobalAttributes.AttributeBit(code);
 			
 			return found == htb.Count;
 		}
@@ -166,7 +166,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			core = chart; displayInfo = chart.WP;
 			seriesIndex = nSeries; pointIndex = nPoint; hitType = HitType.Bar;
 			
-			bool pattr = core.m_SeriesAttributes != null && !core.m_GlobalAttributes.J5();
+			bool pattr = core.m_SeriesAttributes != null && !core.m_GlobalAttributes.IsMultiColor();
 			if (core.m_PointAttributes != null || pattr) {
 				int ci = 0;
 				attributeSets = new PointAttributes[4];
@@ -174,7 +174,7 @@ namespace SysaVo.ChartFX.Internet.Server
 					if (nSeries != -1) attributeSets[ci++] = core.m_PointAttributes.FindPointAttributes(nSeries, nPoint);
 					attributeSets[ci++] = core.m_PointAttributes.FindPointAttributes(-1, nPoint);
 				}
-				if (pattr && nSeries != -1) attributeSets[ci++] = core.m_SeriesAttributes.J8(nSeries);
+				if (pattr && nSeries != -1) attributeSets[ci++] = core.m_SeriesAttributes.FindSeriesAttributes(nSeries);
 			}
 		}
 		
@@ -192,7 +192,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				case SysaVo.ChartFX.Base.AttributeCode.Link:
 					return core.LinkObject;
 				case SysaVo.ChartFX.Base.AttributeCode.Color:
-					return displayInfo.GetSeriesColor(core.m_GlobalAttributes.J5() ? pointIndex : seriesIndex);
+					return displayInfo.GetSeriesColor(core.m_GlobalAttributes.IsMultiColor() ? pointIndex : seriesIndex);
 				case SysaVo.ChartFX.Base.AttributeCode.Labels:
 					return core.PointLabels;
 

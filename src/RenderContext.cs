@@ -33,7 +33,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// The pen of a line setting: its colour, or the chart's colour for the element, as the series and point show it.
 		/// </summary>
-		internal Pen KQ(Line line, ElementColor elem, int series, int point)
+		internal Pen CreateLinePen(Line line, ElementColor elem, int series, int point)
 		{
 			Color color = Owner.WP.GetElementColor(elem, line.lineInfo.Color);
 			if (m_modeHighlight != HighlightModes.Normal)
@@ -95,7 +95,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Makes a series the object that what is drawn next belongs to.
 		/// </summary>
-		internal void KH(int series)
+		internal void SetCurrentSeries(int series)
 		{
 			m_nCurSer = series;
 			m_attributesThis = m_chart.GetSeriesAttributes(this, series, MultiFlag.UseDefaults);
@@ -106,7 +106,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// Makes a point the object that what is drawn next belongs to.
 		/// </summary>
-		internal void KI(int point)
+		internal void SetCurrentPoint(int point)
 		{
 			m_nCurVal = point;
 			if (m_attributesThis == null)

@@ -9,14 +9,14 @@ namespace SysaVo.ChartFX.Internet.Server
 	{
 		public static IValueCalculator Create( AxisBase axis )
 		{
-			if( axis.wt != null )
+			if( axis.customSteps != null )
 				return new CustomStepScale( axis );
 
-			IDataArrayEx data = axis.FS() ? axis.display.ChartControl.m_VisualData.xArray : null;
+			IDataArrayEx data = axis.IsXAxis() ? axis.display.ChartControl.m_VisualData.xArray : null;
 			if( axis.LabelsFormat.Format >= AxisFormat.Date )
 			{
 				int n;
-				axis.FD( out n );
+				axis.GetDateMode( out n );
 				if( n == 0 )
 					return new TimeScaler( axis, axis.display, data );
 			}

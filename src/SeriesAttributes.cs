@@ -35,7 +35,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		internal SeriesAttributes(GlobalAttributes globalAttributes, int series) : base(globalAttributes)
 		{
-			un = series;
+			seriesIndex = series;
 		}
 
 		/// <summary>
@@ -113,7 +113,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 			set
 			{
-				galleryType = globalAttributes.aiv.GetGalleryObject(value, out galleryIndex);
+				galleryType = globalAttributes.chart.GetGalleryObject(value, out galleryIndex);
 				if (galleryType == null)
 					throw new ArgumentOutOfRangeException("value", value, "No gallery has that number.");
 				gallery = value;
@@ -167,7 +167,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		// the value axis of the series
 		internal IAxisBase m_axis
 		{
-			get { return um != null && um.OwnerChart != null ? um.OwnerChart.GetValueAxis(null, un) : null; }
+			get { return displayInfo != null && displayInfo.OwnerChart != null ? displayInfo.OwnerChart.GetValueAxis(null, seriesIndex) : null; }
 		}
 
 		internal IGalleryType GalleryType
@@ -187,14 +187,14 @@ namespace SysaVo.ChartFX.Internet.Server
 		}
 
 		// the properties of the series' gallery
-		internal GalleryProp atg
+		internal GalleryProp GalleryProperties
 		{
 			get
 			{
 				IGalleryType type = GalleryType;
 				GalleryProp props = type != null ? type.GetProperties(GalleryIndex) : GalleryProp.None;
 				// the galleries drawn from a base (bars, areas) start at the initial values, where the data has some
-				ChartData data = globalAttributes.aiv.m_VisualData;
+				ChartData data = globalAttributes.chart.m_VisualData;
 				if ((props & GalleryProp.Faces) != 0 && data != null && data.iniArray.HasData)
 					props |= GalleryProp.Initial;
 				return props;
@@ -210,13 +210,13 @@ namespace SysaVo.ChartFX.Internet.Server
 		// the colour of the series when none is set: the chart's palette colour for the series
 		internal override Color DefaultColor
 		{
-			get { return um != null && un >= 0 ? um.GetSeriesColor(un) : Color.Empty; }
+			get { return displayInfo != null && seriesIndex >= 0 ? displayInfo.GetSeriesColor(seriesIndex) : Color.Empty; }
 		}
 
 		/// <summary>
 		/// The number of series the series' gallery draws as one group (a high-low-close point takes three).
 		/// </summary>
-		internal int M3()
+		internal int SeriesPerGroup()
 		{
 			IGalleryType type = GalleryType;
 			if (type == null)

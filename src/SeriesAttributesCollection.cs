@@ -32,7 +32,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				{
 					SeriesAttributes attributes = new SeriesAttributes(globalAttributes, items.Count);
 					if (display != null)
-						attributes.DY(display);
+						attributes.Attach(display);
 					items.Add(attributes);
 				}
 				return (SeriesAttributes)items[series];
@@ -50,7 +50,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		/// <summary>
 		/// The settings of the series, or null when it has none yet.
 		/// </summary>
-		internal SeriesAttributes J8(int series)
+		internal SeriesAttributes FindSeriesAttributes(int series)
 		{
 			if (series < 0 || series >= items.Count)
 				return null;

@@ -16,7 +16,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			BackColorValue = Color.Transparent;
 			AlignmentValue = StringAlignment.Center;
 			Dock = DockSide = DockArea.Top;
-			LineAlignment2 = ExtraAlignment = StringAlignment.Far;
+			LineAlignmentValue = DefaultLineAlignment = StringAlignment.Far;
 			FlagsValue = TitleFlag.IncludeMargin;
 			Spacing = new Size(0, 2);
 			m_titleNumber = -1;
@@ -28,7 +28,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			persist.Serialize("TextColor", ref TextColorValue, Color.Empty);
 			persist.Serialize("BackColor", ref BackColorValue, Color.Transparent);
 			AlignmentValue = (StringAlignment)persist.Serialize("Alignment", AlignmentValue, StringAlignment.Center);
-			LineAlignment2 = (StringAlignment)persist.Serialize("LineAlignment", LineAlignment2, ExtraAlignment);
+			LineAlignmentValue = (StringAlignment)persist.Serialize("LineAlignment", LineAlignmentValue, DefaultLineAlignment);
 			Dock = (DockArea)persist.Serialize("DockArea", Dock, DockSide);
 			FontValue = (Font)persist.SerializeAsFont("Font", FontValue, ObjFlags.None);
 			FlagsValue = (TitleFlag)persist.Serialize("Flags", FlagsValue, TitleFlag.IncludeMargin);

@@ -20,8 +20,8 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal Color TextColorValue;
 		internal Color BackColorValue;
 		internal StringAlignment AlignmentValue;
-		internal StringAlignment LineAlignment2;
-		internal StringAlignment ExtraAlignment;
+		internal StringAlignment LineAlignmentValue;
+		internal StringAlignment DefaultLineAlignment;
 		internal DockArea Dock;
 		internal DockArea DockSide;
 		internal Font FontValue;
@@ -152,8 +152,8 @@ namespace SysaVo.ChartFX.Internet.Server
 
 			Size size = MeasureTitle(gr.m_gx, true);
 			int rotateAngle = Dock == DockArea.Left ? 900 : (Dock == DockArea.Right ? 2700 : 0);
-			rcItem = RenderHelpers.AlignRect(ref rc, ref size, (Dock == DockArea.Left || Dock == DockArea.Right) ? LineAlignment2 : AlignmentValue, 
-					(Dock == DockArea.Left || Dock == DockArea.Right) ? AlignmentValue : LineAlignment2,
+			rcItem = RenderHelpers.AlignRect(ref rc, ref size, (Dock == DockArea.Left || Dock == DockArea.Right) ? LineAlignmentValue : AlignmentValue, 
+					(Dock == DockArea.Left || Dock == DockArea.Right) ? AlignmentValue : LineAlignmentValue,
 					Dock == DockArea.Top || Dock == DockArea.Left, false);
 
 			if(isVertical)
@@ -208,7 +208,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 			if(p_rcItem != null)
 			{
-				if(LineAlignment2 == StringAlignment.Far)
+				if(LineAlignmentValue == StringAlignment.Far)
 				{
 					switch(Dock)
 					{
@@ -228,7 +228,7 @@ namespace SysaVo.ChartFX.Internet.Server
 							break;
 					}
 				}
-				else if(LineAlignment2 == StringAlignment.Near)
+				else if(LineAlignmentValue == StringAlignment.Near)
 				{
 					switch(Dock)
 					{

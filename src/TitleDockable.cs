@@ -58,11 +58,11 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			get
 			{
-				return LineAlignment2;
+				return LineAlignmentValue;
 			}
 			set
 			{
-				LineAlignment2 = value;
+				LineAlignmentValue = value;
 				UpdateDisplay();
 			}
 		}
@@ -76,7 +76,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public bool ShouldSerializeLineAlignment()
 		{
-			return(!(LineAlignment2 == ExtraAlignment));
+			return(!(LineAlignmentValue == DefaultLineAlignment));
 		}
 
 		/// <summary>

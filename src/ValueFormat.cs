@@ -19,7 +19,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			HasCustomFormat = 0x0001,
 		}
-		private FormatFlags m_f;
+		private FormatFlags m_flags;
 		internal AxisFormat formatKind;
 		internal string customFormatString;
 		internal int decimalPlaces;
@@ -39,9 +39,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		void IPersistable.Serialize(bool serializing, IPersistBase parent)
 		{
 			formatKind = (AxisFormat) parent.Serialize("Format", formatKind, AxisFormat.Number);
-			int n = owningAxis != null ? (owningAxis.FS() ? 0 : 2) : 2;
+			int n = owningAxis != null ? (owningAxis.IsXAxis() ? 0 : 2) : 2;
 			parent.Serialize("Decimals", ref decimalPlaces, n);
-			if (serializing && (m_f & FormatFlags.HasCustomFormat) == 0)
+			if (serializing && (m_flags & FormatFlags.HasCustomFormat) == 0)
 			{
 				string s = null;
 				parent.Serialize("CustomFormat", ref s, null);
@@ -51,13 +51,13 @@ namespace SysaVo.ChartFX.Internet.Server
 				if (!serializing)
 				{
 					customFormatString = null;
-					m_f &= ~FormatFlags.HasCustomFormat;
+					m_flags &= ~FormatFlags.HasCustomFormat;
 					m_iformatIndex = -1;
 				}
 				parent.Serialize("CustomFormat", ref customFormatString, null);
 				if (!serializing && customFormatString != null && customFormatString.Length != 0)
 				{
-					m_f |= FormatFlags.HasCustomFormat;
+					m_flags |= FormatFlags.HasCustomFormat;
 					m_iformatIndex = customFormatString.IndexOf(';');
 				}
 			}
@@ -77,18 +77,18 @@ namespace SysaVo.ChartFX.Internet.Server
 		[EldevexDescription("ValueFormat.CustomFormat"), NotifyParentProperty(true), DefaultValue("")]
 		public string CustomFormat
 		{
-			get { return (m_f & FormatFlags.HasCustomFormat) != 0 ? customFormatString : ""; }
+			get { return (m_flags & FormatFlags.HasCustomFormat) != 0 ? customFormatString : ""; }
 			set
 			{
 				customFormatString = value;
 				if (customFormatString != null && customFormatString.Length != 0)
 				{
-					m_f |= FormatFlags.HasCustomFormat;
+					m_flags |= FormatFlags.HasCustomFormat;
 					m_iformatIndex = customFormatString.IndexOf(';');
 				}
 				else
 				{
-					m_f &= ~FormatFlags.HasCustomFormat;
+					m_flags &= ~FormatFlags.HasCustomFormat;
 					m_iformatIndex = -1;
 				}
 				UpdateFormatString(true);
@@ -181,7 +181,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal void UpdateFormatString(bool yesRecalculate)
 		{
 			char szFirst = GetFormatSymbol();
-			if ((m_f & FormatFlags.HasCustomFormat) == 0)
+			if ((m_flags & FormatFlags.HasCustomFormat) == 0)
 			{
 				switch (formatKind)
 				{
@@ -205,7 +205,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public bool ShouldSerializeDecimals()
 		{
-			int fixedDefault = owningAxis.FS() ? 0 : 2;
+			int fixedDefault = owningAxis.IsXAxis() ? 0 : 2;
 			return decimalPlaces != fixedDefault;
 		}
 		/// <summary>

@@ -54,10 +54,10 @@ namespace ChartFX.Internet.Tests
 
 			chart.Gallery = Gallery.HighLow;
 			HiLow hiLow = Assert.IsType<HiLow>(chart.GalleryObj);
-			Assert.Equal(3, chart.GetSeriesAttributes(null, 0, MultiFlag.UseDefaults).M3());
+			Assert.Equal(3, chart.GetSeriesAttributes(null, 0, MultiFlag.UseDefaults).SeriesPerGroup());
 			chart.Gallery = Gallery.Candlestick;
 			Assert.Same(hiLow, chart.GalleryObj);
-			Assert.Equal(4, chart.GetSeriesAttributes(null, 0, MultiFlag.UseDefaults).M3());
+			Assert.Equal(4, chart.GetSeriesAttributes(null, 0, MultiFlag.UseDefaults).SeriesPerGroup());
 
 			chart.Gallery = Gallery.Bar;
 			Assert.NotEqual(GalleryProp.None, Properties(chart) & GalleryProp.XAxis);
@@ -107,7 +107,7 @@ namespace ChartFX.Internet.Tests
 			chart.Gallery = (Gallery)(first + 1);
 			Assert.Same(mine, chart.GalleryObj);
 			Assert.Equal(GalleryProp.Filled, Properties(chart));
-			Assert.Equal(2, chart.GetSeriesAttributes(null, 0, MultiFlag.UseDefaults).M3());
+			Assert.Equal(2, chart.GetSeriesAttributes(null, 0, MultiFlag.UseDefaults).SeriesPerGroup());
 
 			chart.Extensions.Remove(mine);
 			Assert.Equal(Gallery.Lines, chart.Gallery);

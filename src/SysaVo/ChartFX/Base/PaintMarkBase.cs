@@ -189,7 +189,7 @@ namespace SysaVo.ChartFX.Base
 		/// </summary>
 		public int GetReqSeries(int series)
 		{
-			return m_chart.GetSeriesAttributes(this, series, MultiFlag.UseDefaults).M3();
+			return m_chart.GetSeriesAttributes(this, series, MultiFlag.UseDefaults).SeriesPerGroup();
 		}
 
 		/// <summary>
@@ -250,7 +250,7 @@ namespace SysaVo.ChartFX.Base
 			m_nIndex = data.GetDataIndex(m_nCurSer, m_nCurVal);
 			m_dValue = data.Values[m_nIndex];
 			double size = Math.Abs(data.NoHiddenValue(m_nIndex));
-			if ((m_attributesThis.atg & GalleryProp.Expression) != 0)
+			if ((m_attributesThis.GalleryProperties & GalleryProp.Expression) != 0)
 				m_dMarkerValue = size;
 			else
 				m_dMarkerValue = m_dValue;
@@ -279,7 +279,7 @@ namespace SysaVo.ChartFX.Base
 			m_nOldSer = series;
 			m_nOldVal = point;
 			m_pointAttributes = m_chart.m_PointAttributes != null ? m_chart.m_PointAttributes.FindPointAttributes(series, point) ?? m_chart.m_PointAttributes.FindPointAttributes(-1, point) : null;
-			return force || hadOwn || m_pointAttributes != null || m_chart.m_GlobalAttributes.J5();
+			return force || hadOwn || m_pointAttributes != null || m_chart.m_GlobalAttributes.IsMultiColor();
 		}
 
 		/// <summary>

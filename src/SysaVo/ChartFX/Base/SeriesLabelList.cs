@@ -31,7 +31,7 @@ namespace SysaVo.ChartFX.Base
 				double x = data.XValues[data.GetDataIndex(0, index)];
 				if (ChartData.IsHiddenValue(x))
 					return null;
-				return axisX.EZ(true).FormatNumber(x);
+				return axisX.GetValueFormat(true).FormatNumber(x);
 			}
 		}
 
