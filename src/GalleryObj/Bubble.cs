@@ -13,7 +13,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 	public sealed class Bubble : IGalleryType, IRequiresDisplayInfo, IPersistable
 	{
 		private bool m_bShowMarkers;
-		private IDisplayInfo m_inter;
+		private IDisplayInfo m_displayInfo;
 
 		/// <summary>
 		/// Initiates an instance of the <see cref="Bubble"/> class.
@@ -27,7 +27,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 
 		void IRequiresDisplayInfo.SetDisplayInfo (IDisplayInfo di)
 		{
-			m_inter = di;
+			m_displayInfo = di;
 		}
 
 		#endregion
@@ -147,8 +147,8 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 			{
 				this.m_bShowMarkers = value;
 
-				if (m_inter != null)
-					m_inter.Repaint();
+				if (m_displayInfo != null)
+					m_displayInfo.Repaint();
 			}
 		}
 

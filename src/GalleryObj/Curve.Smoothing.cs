@@ -68,7 +68,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 		/// down to the baseline. The section starts at the point nClipStart. In the hit-testing pass it draws one
 		/// segment at a time and returns false at the first one hit, with m_nIndex on the point it starts at.
 		/// </summary>
-		private bool XorClip(PaintMarkBase pm, int nStart, int nCount, int nClipStart)
+		private bool PaintSections(PaintMarkBase pm, int nStart, int nCount, int nClipStart)
 		{
 			nCount = Math.Min(nCount, polySeries.Length - 1 - nStart);
 			if (nCount < 1)

@@ -25,8 +25,8 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 
 
         private double yLastDetection;
-		int xDetectLast, yDetectLast, nDetectValue;
-		int m_nBorder;
+		int xDetectLast, yDetectLast, nSectionStart;
+		int m_nNextPoint;
         private bool
 			drawSegments;
         Point []polySeries;
@@ -103,8 +103,8 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 
 		internal void ResetState () 
 		{
-			m_nBorder = iBorder;
-			nDetectValue = m_nBorder;
+			m_nNextPoint = iBorder;
+			nSectionStart = m_nNextPoint;
 			drawSegments = false;
 			if (alClip != null)
 				alClip.Clear();
@@ -186,28 +186,28 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 					if (bDetection) 
 					{
 						iClipStart = pm.m_nCurVal;
-						nDetectValue = m_nBorder;
+						nSectionStart = m_nNextPoint;
 					}
 				}
-				if (((pm.m_flags & (Flags.nBothSides | Flags.nDirection)) != 0) && m_nBorder != iBorder && flag && CheckClip(pm, false))
+				if (((pm.m_flags & (Flags.nBothSides | Flags.nDirection)) != 0) && m_nNextPoint != iBorder && flag && CheckClip(pm, false))
 				{
 					iClipStart = pm.m_nCurVal - pm.m_xyIncre;
-					nDetectValue = m_nBorder - 1;
+					nSectionStart = m_nNextPoint - 1;
 				}
 
 				if (flag)
 				{
-					polySeries[m_nBorder].X = x;
-					polySeries[m_nBorder].Y = pm.m_xyValue;
-					nClipEnd = m_nBorder;
-					m_nBorder++;
+					polySeries[m_nNextPoint].X = x;
+					polySeries[m_nNextPoint].Y = pm.m_xyValue;
+					nClipEnd = m_nNextPoint;
+					m_nNextPoint++;
 				}
 				pm.m_nValues++;
 				if (pm.m_nCurVal == pm.m_nLastVal)
 				{
 					CheckClip(pm, true);
 					drawSegments = true;
-					m_nBorder = iBorder;
+					m_nNextPoint = iBorder;
 					pm.m_nCurVal = pm.m_nFirstVal - pm.m_xyIncre;
 					pm.m_bHitMarker = false;
 					iClipStart = pm.m_nFirstVal;
@@ -219,7 +219,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 
 			if (iClipNum < iaClip.Length && iaClip[iClipNum + 1] == pm.m_nCurVal - pm.m_xyIncre)
 			{
-				XorClip(pm, iClipNum, iClipNum + 4);
+				PaintSections(pm, iClipNum, iClipNum + 4);
 				iClipNum += 4;
 			}
 
@@ -232,7 +232,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 				!pm.IsType(ChartType.ThreeDeeLine) && (pm.m_attributesThis.m_nGallery == Gallery.Curve || pm.m_attributesThis.m_nGallery == Gallery.CurveArea));
 
 			if (pm.m_dValue != double.MaxValue)
-				m_nBorder++;
+				m_nNextPoint++;
 			if (pm.m_nCurVal == pm.m_nLastVal)
                 ResetState();
 			xDetectLast = x;
@@ -295,15 +295,15 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 		
 		private bool CheckClip(PaintMarkBase pm, bool bDetection) 
 		{
-			if (Math.Abs(m_nBorder - nDetectValue) <= 1)
+			if (Math.Abs(m_nNextPoint - nSectionStart) <= 1)
 				return false;
 
-			if (nDetectValue != m_nBorder)
+			if (nSectionStart != m_nNextPoint)
 			{
 				alClip.Add(bDetection ? 1 : 0);	
 				alClip.Add(iClipStart);
-				alClip.Add(nDetectValue);
-				alClip.Add(m_nBorder);
+				alClip.Add(nSectionStart);
+				alClip.Add(m_nNextPoint);
 			}
 
 			return true;
@@ -341,7 +341,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 			iaClip = (int[]) alClip.ToArray(typeof(int));
 		}
 
-		private void XorClip(PaintMarkBase pm, int nInitClip, int nEndClip)
+		private void PaintSections(PaintMarkBase pm, int nInitClip, int nEndClip)
 		{
 			if (pm.m_regionClip != null)
 				pm.m_gx.Clip = pm.m_regionClip;
@@ -360,14 +360,14 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 				nSegments = Math.Abs(nEnd - nStart) - 1;
 				if (nSegments < 1)
 					continue;
-				if (!XorClip(pm, nStart, nSegments, nClipStart))
+				if (!PaintSections(pm, nStart, nSegments, nClipStart))
 					break;
 			}
 			if (pm.m_regionClip != null)
 				pm.m_gx.Clip = pm.m_regionFull;
 		}
 
-		private double CalSlope (int iPoints) 
+		private double DistanceX (int iPoints) 
 		{
 			return (polySeries[iPoints+1].X - polySeries[iPoints].X);
 		}
@@ -589,12 +589,12 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 		private int calcYValue(int x, int iPoints, PaintMarkBase pm) 
 		{
 			double dVar;
-			double dSlope = CalSlope(iPoints);
+			double dSlope = DistanceX(iPoints);
 			if (dSlope == 0)
 				dSlope = 1;
 			dVar = (x - polySeries[iPoints].X) / dSlope;
 			double dYValue = dVar * polySeries[iPoints+1].Y + (1.0 - dVar) * polySeries[iPoints].Y;
-			double dCount = CalSlope(iPoints);
+			double dCount = DistanceX(iPoints);
 			double dPow = dCount*dCount*(SplineValue(dVar) * splineKc[iPoints+1] + SplineValue(1.0 - dVar) * splineKc[iPoints]) / 6.0;
 			return (int) (dYValue + dPow);
 		}

@@ -433,7 +433,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 							// First point of the series?
 							if (nVal == 0)
 								initialIsNull = true;
-							else if (!ChartData.IsHiddenValue(last) && !goIfInvalidPoint(paint,lastX,lastY,lastZ,x,y,z,nSer,nVal,nVal-1,true,cx,cy,ref calloutSer,ref calloutVal))
+							else if (!ChartData.IsHiddenValue(last) && !PaintSegment(paint,lastX,lastY,lastZ,x,y,z,nSer,nVal,nVal-1,true,cx,cy,ref calloutSer,ref calloutVal))
 							{
 								deselected = true;
 								if ((paint.m_flags&PaintMarkFlags.HighlightSlice)==0)
@@ -458,7 +458,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 
 								if (nVal != 0 && isFacetVisible[nVal-1] && !ChartData.IsHiddenValue(last))
 								{
-									if (!goIfInvalidPoint(paint,lastX,lastY,lastZ,x,y,z,nSer,nVal,nVal-1,false,cx,cy,ref calloutSer,ref calloutVal))
+									if (!PaintSegment(paint,lastX,lastY,lastZ,x,y,z,nSer,nVal,nVal-1,false,cx,cy,ref calloutSer,ref calloutVal))
 									{
 										deselected = true;
 										if ((paint.m_flags&PaintMarkFlags.HighlightSlice)==0)
@@ -499,7 +499,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 						paint.BeginLoop();
 						paint.SelectObjects(true);
 
-						if (!goIfInvalidPoint(paint,x,y,z,initialX,initialY,initialZ,nSer,dataPoints,dataPoints-1,initialIsNull,cx,cy,ref calloutSer,ref calloutVal)) {
+						if (!PaintSegment(paint,x,y,z,initialX,initialY,initialZ,nSer,dataPoints,dataPoints-1,initialIsNull,cx,cy,ref calloutSer,ref calloutVal)) {
 							deselected=true;
 							break;
 						}
@@ -512,7 +512,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 							paint.SelectPoint(nSer,0,true);
 							paint.BeginLoop();
 							paint.SelectObjects(true);
-							goIfInvalidPoint(paint,initialX,initialY,initialZ,initialX,initialY,initialZ,nSer,0,-1,true,cx,cy,ref calloutSer,ref calloutVal);
+							PaintSegment(paint,initialX,initialY,initialZ,initialX,initialY,initialZ,nSer,0,-1,true,cx,cy,ref calloutSer,ref calloutVal);
 							paint.EndLoop(0,0);
 						}
 					}
@@ -534,7 +534,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj {
 			paint.m_nCurVal    =  paint.m_nLastVal;
 		}
 
-		private bool goIfInvalidPoint(PaintMarkBase paint,
+		private bool PaintSegment(PaintMarkBase paint,
 			int fromX, int fromY, int fromZ, int toX, int toY, int toZ, int nSer, int nVal, int index, bool lastVal,
 			int centerX, int centerY, ref int calloutSer, ref int calloutVal)
 		{
