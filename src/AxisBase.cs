@@ -180,7 +180,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (labels == null || labels.Count == 0)
 			{
 				count = 0;
-				return LabelList.JG();
+				return LabelList.CreateEmpty();
 			}
 			count = labels.Count;
 			return labels;

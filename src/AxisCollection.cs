@@ -108,8 +108,8 @@ namespace SysaVo.ChartFX.Internet.Server {
         if (axis.isValueAxis && nPanes > 0) {
           // adjust Pane Offset:
           Pane pane = panes[axis.paneIndex % nPanes];
-          axis.paneNearOffset = pane.akx;
-          axis.paneFarOffset = pane.aky;
+          axis.paneNearOffset = pane.nearOffset;
+          axis.paneFarOffset = pane.farOffset;
         } else {
           axis.paneNearOffset = axis.paneFarOffset = 0;
         }
@@ -154,7 +154,7 @@ namespace SysaVo.ChartFX.Internet.Server {
       PaneCollection panes = ScaleData.OwnerChart.ExistingPanes;
       int nPanes = 0;
       if (panes != null) {
-        panes.LP(Axes.Length);
+        panes.Reset(Axes.Length);
         nPanes = panes.Count;
       }
       if (nPanes == 0)
@@ -165,7 +165,7 @@ namespace SysaVo.ChartFX.Internet.Server {
         if (axis != null) {
           // find the panes in this axis:
           Pane pane = panes[axis.paneIndex % nPanes];
-          pane.LJ(axis);
+          pane.AddAxis(axis);
         }
       }
     }
@@ -225,7 +225,7 @@ namespace SysaVo.ChartFX.Internet.Server {
         }
         more = e.MoveNextPane(out pane);
         if (pane != null)
-          pane.LM(gr);
+          pane.Paint(gr);
         RenderHelpers.MaxRectSizes(rcBorders, rcPane);
       } while (more);
       return result;

@@ -16,8 +16,8 @@ namespace SysaVo.ChartFX.Internet.Server {
         items = axisCollection.Axes;
         count = axisCollection.Axes.Length;
       } else {
-        items = panes[0].alc;
-        count = panes[0].alb;
+        items = panes[0].axes;
+        count = panes[0].axisCount;
       }
       curPane = 0;
     }
@@ -29,9 +29,9 @@ namespace SysaVo.ChartFX.Internet.Server {
         ++curPane;
         while (curPane < numPanes) {
           Pane p2 = panes[curPane];
-          if (p2.akz != 0) {
-            items = p2.alc;
-            count = p2.alb;
+          if (p2.assignedAxes != 0) {
+            items = p2.axes;
+            count = p2.axisCount;
             return true;
           }
           ++curPane;

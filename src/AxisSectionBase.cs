@@ -184,7 +184,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			switch ((CommandID)command.nID) {
 				case CommandID.ColorPicker:
-					TextColor = RenderHelpers.MakeColorWithAlpha(TextColor.A, display.OwnerChart.m_Palette.ate[command.nID2]);
+					TextColor = RenderHelpers.MakeColorWithAlpha(TextColor.A, display.OwnerChart.m_Palette.seriesColors[command.nID2]);
 					break;
 				case CommandID.AxisGridLines:
 					Gridlines = !Gridlines;

@@ -563,10 +563,10 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			IOffscreenSurface optimizeBitmap = new OffscreenSurface();
 			Rectangle place = new Rectangle(0, 0, size.Width, size.Height);
-			Graphics g = optimizeBitmap.JE(null, size.Width, size.Height);
+			Graphics g = optimizeBitmap.CreateGraphics(null, size.Width, size.Height);
 			GraphicsEx graphicsEx = new GraphicsEx(g);
 			this.RenderFrame(graphicsEx, ref place, PaintBackground | PaintDocked | PaintSecondPass | PaintTransparentBack);
-			Bitmap result = optimizeBitmap.JF(true);
+			Bitmap result = optimizeBitmap.GetBitmap(true);
 			graphicsEx.Dispose();
 			optimizeBitmap.Dispose();
 			return result;

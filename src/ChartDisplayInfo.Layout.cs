@@ -135,7 +135,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			int active = 0;
 			for (int i = 0; i < panes.Count; i++)
 			{
-				if (panes[i].akz != 0)
+				if (panes[i].assignedAxes != 0)
 					active++;
 			}
 			if (active == 0)
@@ -147,13 +147,13 @@ namespace SysaVo.ChartFX.Internet.Server
 			for (int i = 0; i < panes.Count; i++)
 			{
 				Pane pane = panes[i];
-				if (pane.akz == 0)
+				if (pane.assignedAxes == 0)
 				{
-					pane.akx = pane.aky = 0;
+					pane.nearOffset = pane.farOffset = 0;
 					continue;
 				}
-				pane.aky = Math.Min(extent, k * (size + gap));
-				pane.akx = k == active - 1 ? 0 : Math.Max(0, extent - pane.aky - size);
+				pane.farOffset = Math.Min(extent, k * (size + gap));
+				pane.nearOffset = k == active - 1 ? 0 : Math.Max(0, extent - pane.farOffset - size);
 				k++;
 			}
 		}

@@ -30,9 +30,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal void RenderLayers(IGraphicsEx IGraphicsEx, bool bSubDLL, ref Rectangle rcBounds, int iBack)
 		{
 			if ((m_dwFlags & ScaleFlags.LogInvalid) != 0)
-				LS(IGraphicsEx, ref rcBounds, bSubDLL);
+				CalculateLayout(IGraphicsEx, ref rcBounds, bSubDLL);
 			if ((m_dwFlags & ScaleFlags.LogInvalid) != 0)
-				LS(IGraphicsEx, ref rcBounds, bSubDLL);
+				CalculateLayout(IGraphicsEx, ref rcBounds, bSubDLL);
 			m_dwFlags &= ~ScaleFlags.LogInvalid;
 		}
 
@@ -553,7 +553,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		public override Color GetSeriesColor(int series)
 		{
-			return OwnerChart.m_Palette.LD(series);
+			return OwnerChart.m_Palette.GetSeriesColor(series);
 		}
 
 		Font IDisplayInfo.Font
@@ -588,7 +588,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		public override Color GetElementColor(ElementColor elem, Color color)
 		{
-			color = OwnerChart.m_Palette.LC(elem, color);
+			color = OwnerChart.m_Palette.GetElementColor(elem, color);
 			if (OwnerChart.HasTypeFlag(ChartTypeEx.RadialGraph))
 			{
 				if (RenderHelpers.GetBrightness(color) > 0.75)

@@ -51,7 +51,7 @@ namespace SysaVo.ChartFX.Internet.Server
             m_dbValue   = 0;
             m_flags     = ConstantFlag.None;
             m_strText   = String.Empty;
-            elementColor = ElementColor.UL;
+            elementColor = ElementColor.ConstLine;
             m_series    = -3;
             m_point     = -3;
         }
@@ -75,7 +75,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
             SetDisplayInfo(chartInfo);
 
-            elementColor = ElementColor.UL;
+            elementColor = ElementColor.ConstLine;
         }
 #endregion
 #region IPersist
@@ -239,7 +239,7 @@ namespace SysaVo.ChartFX.Internet.Server
             {
                 iTmpValue   = gr.TempValueMarker(bReverse, m_dbValue, m_axis,
                     bHorz, this,
-                    ElementColor.UL, (m_flags & ConstantFlag.ShowLine) == 0,
+                    ElementColor.ConstLine, (m_flags & ConstantFlag.ShowLine) == 0,
                     m_series, m_point);
             }
 
@@ -294,7 +294,7 @@ namespace SysaVo.ChartFX.Internet.Server
                 }
 
                 DrawText text = new DrawText(color, h, m_lineAlignment,
-                    DT.NoClip, rotationAngle, rotationAngle, true);
+                    DrawTextFlags.NoClip, rotationAngle, rotationAngle, true);
 
                 string T        = BuildLabel();
                 Size   sizeText = gx.MeasureString(T, font).ToSize();

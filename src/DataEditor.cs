@@ -493,10 +493,10 @@ namespace SysaVo.ChartFX.Internet.Server
                 alternateBrush=new SolidBrush(gantt ? Color.LightGray : BackColorDataAlternate);
             gridBrush=new SolidBrush(gantt ? Color.Black : HorizontalGridColor);
             //
-            DT align=RenderHelpers.IsRightToLeft(chartDisplay.OwnerChart.Culture) ? DT.RIGHT : DT.LEFT;
-            drawTextAlternate=drawText=DrawText.FromDT(gantt ? Color.Black : TextColorData,align|DT.VCENTER|DT.SINGLELINE);
+            DrawTextFlags align=RenderHelpers.IsRightToLeft(chartDisplay.OwnerChart.Culture) ? DrawTextFlags.RIGHT : DrawTextFlags.LEFT;
+            drawTextAlternate=drawText=DrawText.FromDT(gantt ? Color.Black : TextColorData,align|DrawTextFlags.VCENTER|DrawTextFlags.SINGLELINE);
             if(m_interlaced==Interlaced.Horizontal)
-                drawTextAlternate=DrawText.FromDT(gantt ? Color.Black : TextColorDataAlternate,align|DT.VCENTER|DT.SINGLELINE);
+                drawTextAlternate=DrawText.FromDT(gantt ? Color.Black : TextColorDataAlternate,align|DrawTextFlags.VCENTER|DrawTextFlags.SINGLELINE);
             //
             xValueLines=m_bShowXValues && !m_bTransposed;
             nLabelIndex=xValueLines ? nFirstRowIndex/2 : nFirstRowIndex;
@@ -596,7 +596,7 @@ namespace SysaVo.ChartFX.Internet.Server
             rcLine.Y=rClient.Y;
             rcLine.Height=m_rShown.Height + (m_rShown.Y-rClient.Y);
             //
-            drawText=DrawText.FromDT(gantt ? Color.Black : TextColorHeader,DT.CENTER|DT.VCENTER|DT.SINGLELINE);
+            drawText=DrawText.FromDT(gantt ? Color.Black : TextColorHeader,DrawTextFlags.CENTER|DrawTextFlags.VCENTER|DrawTextFlags.SINGLELINE);
             xValueLines=m_bShowXValues && m_bTransposed;
             nLabelIndex=xValueLines ? nFirstColumnIndex/2 : nFirstColumnIndex;
             nColumn=m_nStartColumn;
@@ -692,9 +692,9 @@ namespace SysaVo.ChartFX.Internet.Server
             //
             #region Data
             rcMain.X=m_rShown.X;
-            drawTextAlternate=drawText=DrawText.FromDT(gantt ? Color.Black : TextColorData,DT.RIGHT|DT.VCENTER|DT.SINGLELINE);
+            drawTextAlternate=drawText=DrawText.FromDT(gantt ? Color.Black : TextColorData,DrawTextFlags.RIGHT|DrawTextFlags.VCENTER|DrawTextFlags.SINGLELINE);
             if(m_interlaced!=Interlaced.NoInterlace)
-                drawTextAlternate=DrawText.FromDT(gantt ? Color.Black : TextColorDataAlternate,DT.RIGHT|DT.VCENTER|DT.SINGLELINE);
+                drawTextAlternate=DrawText.FromDT(gantt ? Color.Black : TextColorDataAlternate,DrawTextFlags.RIGHT|DrawTextFlags.VCENTER|DrawTextFlags.SINGLELINE);
             //
             int nValueColumn=nFirstColumnIndex;
             if(m_bTransposed)
@@ -1000,7 +1000,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			m_bLabelsGenerated=false;
 			//
 			if(m_labelsY==null)
-				m_labelsY=LabelList.JG();
+				m_labelsY=LabelList.CreateEmpty();
 			//
 			if(m_labelsX==null)
 			{
@@ -1010,7 +1010,7 @@ namespace SysaVo.ChartFX.Internet.Server
 					m_bLabelsGenerated=true;
 				}
 				else
-					m_labelsX=LabelList.JG();
+					m_labelsX=LabelList.CreateEmpty();
 			}
 			//
 			m_bShowXValues=m_bShowXValues && !m_bLabelsGenerated;

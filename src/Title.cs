@@ -202,7 +202,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				if(isVertical)
 					RenderHelpers.RotateRectNinety(ref rc);
 				
-				DrawText dt = new DrawText(textC, AlignmentValue, StringAlignment.Near, DT.End, rotateAngle, rotateAngle, true);
+				DrawText dt = new DrawText(textC, AlignmentValue, StringAlignment.Near, DrawTextFlags.End, rotateAngle, rotateAngle, true);
 				dt.DrawString(gr.m_gx, ResolvedFont, TextValue, ref rc);
 				dt.Dispose();
 			}

@@ -12,7 +12,7 @@ namespace SysaVo.ChartFX.Base
 		Color color;
 		StringAlignment alignment;
 		StringAlignment lineAlignment;
-		DT flags;
+		DrawTextFlags flags;
 		// Tenths of a degree, counter-clockwise, as Title.cs (900 = left dock, reads upwards;
 		// 2700 = right dock, reads downwards) and ConstantLine.cs give it.
 		int escapement;
@@ -31,7 +31,7 @@ namespace SysaVo.ChartFX.Base
 		// escapement is the angle of the line of text and orientation that of each character, both
 		// in tenths of a degree counter-clockwise (the callers pass the same value twice); GDI+ keeps
 		// the characters upright on their line, so the text is turned by escapement.
-		public DrawText(Color color, StringAlignment alignment, StringAlignment lineAlignment, DT flags, int escapement, int orientation, bool rotateAboutCenter)
+		public DrawText(Color color, StringAlignment alignment, StringAlignment lineAlignment, DrawTextFlags flags, int escapement, int orientation, bool rotateAboutCenter)
 		{
 			this.color = color;
 			this.alignment = alignment;
@@ -57,15 +57,15 @@ namespace SysaVo.ChartFX.Base
 
 		// The alignments from Win32-style DT flags: LEFT / CENTER / RIGHT across, VCENTER down
 		// (DataEditor.cs).
-		public static DrawText FromDT(Color color, DT flags)
+		public static DrawText FromDT(Color color, DrawTextFlags flags)
 		{
 			StringAlignment h = StringAlignment.Near;
-			if ((flags & DT.CENTER) == DT.CENTER)
+			if ((flags & DrawTextFlags.CENTER) == DrawTextFlags.CENTER)
 				h = StringAlignment.Center;
-			else if ((flags & DT.RIGHT) == DT.RIGHT)
+			else if ((flags & DrawTextFlags.RIGHT) == DrawTextFlags.RIGHT)
 				h = StringAlignment.Far;
 			StringAlignment v = StringAlignment.Near;
-			if ((flags & DT.VCENTER) == DT.VCENTER)
+			if ((flags & DrawTextFlags.VCENTER) == DrawTextFlags.VCENTER)
 				v = StringAlignment.Center;
 			return new DrawText(color, h, v, flags, 0, 0, false);
 		}
@@ -96,10 +96,10 @@ namespace SysaVo.ChartFX.Base
 		{
 			if (text == null || text.Length == 0)
 				return;
-			if ((r.Width <= 0 || r.Height <= 0) && !Has(DT.NoClip))
+			if ((r.Width <= 0 || r.Height <= 0) && !Has(DrawTextFlags.NoClip))
 				return;
 			text = PrepareText(text);
-			if (Has(DT.End))
+			if (Has(DrawTextFlags.End))
 				text = CutWithEllipsis(gx, font, text, r.Width);
 			Brush textBrush = clr.IsEmpty ? GetBrush() : new SolidBrush(clr);
 			StringFormat sf = GetFormat();
@@ -150,7 +150,7 @@ namespace SysaVo.ChartFX.Base
 			}
 		}
 
-		bool Has(DT flag)
+		bool Has(DrawTextFlags flag)
 		{
 			return flag != 0 && (flags & flag) == flag;
 		}
@@ -158,7 +158,7 @@ namespace SysaVo.ChartFX.Base
 		// SINGLELINE: line breaks do not break the line.
 		string PrepareText(string text)
 		{
-			if (Has(DT.SINGLELINE) && text.IndexOfAny(new char[] { '\r', '\n' }) >= 0)
+			if (Has(DrawTextFlags.SINGLELINE) && text.IndexOfAny(new char[] { '\r', '\n' }) >= 0)
 				text = text.Replace("\r\n", " ").Replace('\r', ' ').Replace('\n', ' ');
 			return text;
 		}
@@ -209,7 +209,7 @@ namespace SysaVo.ChartFX.Base
 				format.Alignment = alignment;
 				format.LineAlignment = lineAlignment;
 				StringFormatFlags formatFlags = StringFormatFlags.NoWrap;
-				if (Has(DT.NoClip))
+				if (Has(DrawTextFlags.NoClip))
 					formatFlags |= StringFormatFlags.NoClip;
 				format.FormatFlags = formatFlags;
 				format.Trimming = StringTrimming.None;

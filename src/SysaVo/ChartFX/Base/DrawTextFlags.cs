@@ -3,7 +3,7 @@ using System;
 namespace SysaVo.ChartFX.Base
 {
 	[Flags]
-	public enum DT
+	public enum DrawTextFlags
 	{
 		LEFT = 0x0000,
 

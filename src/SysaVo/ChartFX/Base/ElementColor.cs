@@ -12,7 +12,7 @@ namespace SysaVo.ChartFX.Base
 
 		AxisAlternateColor = 2,
 
-		UL = 3,
+		ConstLine = 3,
 
 		ConstLines_Def = 3,	// == ConstLine: the real-time loop line is a constant line
 

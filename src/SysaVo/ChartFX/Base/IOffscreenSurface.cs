@@ -5,7 +5,7 @@ namespace SysaVo.ChartFX.Base
 {
 	public interface IOffscreenSurface : IDisposable
 	{
-		Graphics JE(object reference, int width, int height);
-		Bitmap JF(bool bKeep);
+		Graphics CreateGraphics(object reference, int width, int height);
+		Bitmap GetBitmap(bool bKeep);
 	}
 }

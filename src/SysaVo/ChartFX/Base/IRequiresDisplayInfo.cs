@@ -2,6 +2,6 @@ namespace SysaVo.ChartFX.Base
 {
 	public interface IRequiresDisplayInfo
 	{
-		void SetDisplayInfo(IDisplayInfo ifX);
+		void SetDisplayInfo(IDisplayInfo displayInfo);
 	}
 }

@@ -26,7 +26,7 @@ namespace SysaVo.ChartFX.Base
 		/// <summary>
 		/// An empty list that nobody fills.
 		/// </summary>
-		internal static ILabelList JG()
+		internal static ILabelList CreateEmpty()
 		{
 			return new LabelList(null, false);
 		}

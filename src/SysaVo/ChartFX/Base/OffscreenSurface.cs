@@ -17,7 +17,7 @@ namespace SysaVo.ChartFX.Base
 
 		// A new transparent 32-bit bitmap of width x height (GDI+ has no empty bitmap: at least
 		// 1 x 1). When reference is a Graphics, the bitmap takes its resolution.
-		public Graphics JE(object reference, int width, int height)
+		public Graphics CreateGraphics(object reference, int width, int height)
 		{
 			Release();
 			width = Math.Max(1, width);
@@ -35,7 +35,7 @@ namespace SysaVo.ChartFX.Base
 		// Flushes the painting into the bitmap and returns it. bKeep: the caller keeps the bitmap
 		// (BaseFrame.RenderToBitmap returns it after disposing the surface), so Dispose leaves it
 		// alone; otherwise the bitmap stays the surface's and dies with it.
-		public Bitmap JF(bool bKeep)
+		public Bitmap GetBitmap(bool bKeep)
 		{
 			if (graphics != null)
 				graphics.Flush(FlushIntention.Sync);

@@ -8,13 +8,13 @@ namespace SysaVo.ChartFX.Base
 	internal sealed class Palette
 	{
 		// the series colours, also the colours a colour command picks from
-		internal Color[] ate;
+		internal Color[] seriesColors;
 		// the element defaults, by ElementColor
 		internal Color[] elementColors;
 
 		internal Palette()
 		{
-			ate = new Color[] {
+			seriesColors = new Color[] {
 				Color.FromArgb(65, 105, 225),
 				Color.FromArgb(220, 20, 60),
 				Color.FromArgb(34, 139, 34),
@@ -36,7 +36,7 @@ namespace SysaVo.ChartFX.Base
 			elementColors[(int)ElementColor.AxisGridLines] = Color.Silver;
 			elementColors[(int)ElementColor.AxisText] = Color.Black;
 			elementColors[(int)ElementColor.AxisAlternateColor] = Color.FromArgb(240, 240, 240);
-			elementColors[(int)ElementColor.UL] = Color.Red;
+			elementColors[(int)ElementColor.ConstLine] = Color.Red;
 			elementColors[(int)ElementColor.ConstLineText] = Color.Black;
 			elementColors[(int)ElementColor.FontColor] = Color.Black;
 			elementColors[(int)ElementColor.Gridline] = Color.LightYellow;
@@ -57,13 +57,13 @@ namespace SysaVo.ChartFX.Base
 		{
 			if (index < 0)
 				index = -index;
-			return ate[index % ate.Length];
+			return seriesColors[index % seriesColors.Length];
 		}
 
 		/// <summary>
 		/// The default colour of a series.
 		/// </summary>
-		internal Color LD(int series)
+		internal Color GetSeriesColor(int series)
 		{
 			return Get(series);
 		}
@@ -71,7 +71,7 @@ namespace SysaVo.ChartFX.Base
 		/// <summary>
 		/// The colour of an element: its own colour, or the element's default when it has none.
 		/// </summary>
-		internal Color LC(ElementColor elem, Color color)
+		internal Color GetElementColor(ElementColor elem, Color color)
 		{
 			if (!color.IsEmpty)
 				return color;

@@ -11,16 +11,16 @@ namespace SysaVo.ChartFX.Base
 	public class Pane
 	{
 		// pixels between the plot's near edge (bottom, or left in a horizontal chart) and the pane, and between the plot's far edge and the pane
-		internal int akx, aky;
+		internal int nearOffset, farOffset;
 		// non-zero when axes were assigned to the pane in this pass
-		internal int akz;
+		internal int assignedAxes;
 		// the axes of the pane and their number
-		internal int alb;
-		internal Axis[] alc;
+		internal int axisCount;
+		internal Axis[] axes;
 
 		internal Pane()
 		{
-			alc = new Axis[0];
+			axes = new Axis[0];
 		}
 
 		/// <summary>
@@ -28,40 +28,40 @@ namespace SysaVo.ChartFX.Base
 		/// </summary>
 		internal void Reset(int capacity)
 		{
-			alc = new Axis[capacity];
-			alb = 0;
-			akz = 0;
+			axes = new Axis[capacity];
+			axisCount = 0;
+			assignedAxes = 0;
 		}
 
 		/// <summary>
 		/// Adds an axis to the pane.
 		/// </summary>
-		internal void LJ(Axis axis)
+		internal void AddAxis(Axis axis)
 		{
-			if (alb == alc.Length)
+			if (axisCount == axes.Length)
 			{
-				Axis[] a = new Axis[Math.Max(4, alc.Length * 2)];
-				Array.Copy(alc, a, alb);
-				alc = a;
+				Axis[] a = new Axis[Math.Max(4, axes.Length * 2)];
+				Array.Copy(axes, a, axisCount);
+				axes = a;
 			}
-			alc[alb++] = axis;
-			akz = alb;
+			axes[axisCount++] = axis;
+			assignedAxes = axisCount;
 		}
 
 		/// <summary>
 		/// Paints what belongs to the pane once its axes are painted.
 		/// </summary>
-		internal void LM(ViewSettings gr)
+		internal void Paint(ViewSettings gr)
 		{
-			if (akz == 0 || gr == null || gr.m_gx == null || gr.m_scaleInfo == null || gr.m_chart == null)
+			if (assignedAxes == 0 || gr == null || gr.m_gx == null || gr.m_scaleInfo == null || gr.m_chart == null)
 				return;
 			ScaleInfoBase scale = gr.m_scaleInfo;
 			RECT rc = scale.m_rcChart;
 			Rectangle r;
 			if (scale.m_bHorizontal)
-				r = Rectangle.FromLTRB(rc.left + akx, rc.top, rc.right - aky, rc.bottom);
+				r = Rectangle.FromLTRB(rc.left + nearOffset, rc.top, rc.right - farOffset, rc.bottom);
 			else
-				r = Rectangle.FromLTRB(rc.left, rc.top + aky, rc.right, rc.bottom - akx);
+				r = Rectangle.FromLTRB(rc.left, rc.top + farOffset, rc.right, rc.bottom - nearOffset);
 			if (r.Width <= 1 || r.Height <= 1)
 				return;
 			// the frame of the pane, in the colour of the axes' lines

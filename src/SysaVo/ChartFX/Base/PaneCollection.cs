@@ -40,7 +40,7 @@ namespace SysaVo.ChartFX.Base
 		/// <summary>
 		/// Empties the axis list of every pane, with room for <paramref name="capacity"/> axes each.
 		/// </summary>
-		internal void LP(int capacity)
+		internal void Reset(int capacity)
 		{
 			foreach (Pane pane in panes)
 				pane.Reset(capacity);

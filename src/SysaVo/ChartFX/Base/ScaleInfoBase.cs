@@ -57,7 +57,7 @@ namespace SysaVo.ChartFX.Base
 		/// Lays out the plot area inside rcBounds: margins, axes, the category spacing and the visible range. Clears
 		/// <see cref="ScaleFlags.LogInvalid"/> when the layout holds.
 		/// </summary>
-		internal void LS(IGraphicsEx gx, ref Rectangle rcBounds, bool bSubDLL)
+		internal void CalculateLayout(IGraphicsEx gx, ref Rectangle rcBounds, bool bSubDLL)
 		{
 			m_dwFlags &= ~ScaleFlags.LogInvalid;
 			m_rcControl = new RECT(rcBounds.Left, rcBounds.Top, rcBounds.Right, rcBounds.Bottom);
