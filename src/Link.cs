@@ -81,7 +81,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 		}
 
-		// what the click on the owner posts back, as MouseEventArgsX reads it: "T,n", "S,n", "C,n" (points: ChartCore.il)
+		// what the click on the owner posts back, as MouseEventArgsX reads it: "T,n", "S,n", "C,n" (points: ChartCore.GetPointLinkUrl)
 		private string PostBackArgs(ChartCore chart)
 		{
 			int index = -1;

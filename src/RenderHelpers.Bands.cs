@@ -23,7 +23,7 @@ namespace SysaVo.ChartFX.Internet.Server
 		}
 
 		/// <summary>
-		/// The bands of r around r2, as OD orders them; a band thinner than prcMinSparing percent of r is left empty.
+		/// The bands of r around r2, as GetMarginBands orders them; a band thinner than prcMinSparing percent of r is left empty.
 		/// </summary>
 		internal static Rectangle[] CreateExpansionZones(ref RECT r, ref RECT r2, int prcMinSparing)
 		{

@@ -2,7 +2,7 @@ using SysaVo.ChartFX.Internet.Server;
 
 namespace SysaVo.ChartFX.Base
 {
-	// axis.wj is an AxisStyle; ChartDisplayInfo tests it under these names
+	// axis.styleFlags is an AxisStyle; ChartDisplayInfo tests it under these names
 	internal static class AxisInternalFlag
 	{
 		internal const AxisStyle StartFromZero = (AxisStyle)0x0040;

@@ -2,7 +2,7 @@ using SysaVo.ChartFX.Internet.Server;
 
 namespace SysaVo.ChartFX.Base
 {
-	// chart.WJ is an ImgMap; ChartDisplayInfo tests it under these names
+	// chart.m_ImageMapFlags is an ImgMap; ChartDisplayInfo tests it under these names
 	internal static class ChartInternalFlag
 	{
 		internal const ImgMap Html = (ImgMap)0x0004;
