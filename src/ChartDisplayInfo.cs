@@ -27,12 +27,12 @@ namespace SysaVo.ChartFX.Internet.Server
 				RenderHelpers.GetScreenDpi(out InitState, out SharedCounter);
 		}
 
-		internal void RenderLayers(IGraphicsEx IGraphicsEx, bool bSubDLL, ref Rectangle rcBounds, int iBack)
+		internal void RenderLayers(IGraphicsEx gx, bool bSubDLL, ref Rectangle rcBounds, int iBack)
 		{
 			if ((m_dwFlags & ScaleFlags.LogInvalid) != 0)
-				CalculateLayout(IGraphicsEx, ref rcBounds, bSubDLL);
+				CalculateLayout(gx, ref rcBounds, bSubDLL);
 			if ((m_dwFlags & ScaleFlags.LogInvalid) != 0)
-				CalculateLayout(IGraphicsEx, ref rcBounds, bSubDLL);
+				CalculateLayout(gx, ref rcBounds, bSubDLL);
 			m_dwFlags &= ~ScaleFlags.LogInvalid;
 		}
 
@@ -125,12 +125,12 @@ namespace SysaVo.ChartFX.Internet.Server
 			int nToolbarHeight = (OwnerChart.m_ToolBar != null) ? 15 : 0;
 			return RenderHelpers.GetMarginBands(ref m_rcControl, ref m_rcChart, nToolbarHeight);
 		}
-		private void CalculateMargins(IGraphicsEx IGraphicsEx)
+		private void CalculateMargins(IGraphicsEx gx)
 		{
 			bool bCreateDC = false;
-			if (IGraphicsEx == null || (m_dwFlags & ScaleFlags.PrnLogInvalid) != 0)
+			if (gx == null || (m_dwFlags & ScaleFlags.PrnLogInvalid) != 0)
 			{
-				IGraphicsEx = RenderHelpers.CreateGraphics(OwnerChart);
+				gx = RenderHelpers.CreateGraphics(OwnerChart);
 				bCreateDC = true;
 			}
 			Rectangle rcMargin = new Rectangle(0, 0, 0, 0);
@@ -138,7 +138,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			bool is3D = ((OwnerChart.m_GlobalAttributes.m_dwTypeProp & ChartTypeEx.Requires3D) != 0);
 			if (is3D)
 			{
-				OwnerChart.m_Axes.MeasureAxesBounds(PendingSetProps, ref rcMargin, IGraphicsEx);
+				OwnerChart.m_Axes.MeasureAxesBounds(PendingSetProps, ref rcMargin, gx);
 				if (OwnerChart.Chart3D)
 				{
 					int n3dPix = XScrToPrn(OwnerChart.m_SceneDepth), n3dDist = n3dPix;
@@ -154,9 +154,9 @@ namespace SysaVo.ChartFX.Internet.Server
 				}
 			}
 			if (OwnerChart.m_ConstantLines != null)
-				OwnerChart.m_ConstantLines.MeasureBounds(PendingSetProps, ref rcMargin, IGraphicsEx);
+				OwnerChart.m_ConstantLines.MeasureBounds(PendingSetProps, ref rcMargin, gx);
 			if (OwnerChart.m_Titles != null)
-				OwnerChart.m_Titles.AdjustBounds(PendingSetProps, ref rcMargin, IGraphicsEx);
+				OwnerChart.m_Titles.AdjustBounds(PendingSetProps, ref rcMargin, gx);
 			RECT rcChartMargin = OwnerChart.XH.DockInsets, rcAuto;
 			int nMargin;
 			if (is3D)
@@ -219,7 +219,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				margins.bottom = Math.Max(nMargin, rcMargin.Height);
 			}
 			if (bCreateDC)
-				IGraphicsEx.Dispose();
+				gx.Dispose();
 			PendingSetProps &= ~SetPropFlag.AllMargins;
 		}
 
