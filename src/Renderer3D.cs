@@ -558,7 +558,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 			bool fClosedTop = false;
 			bool fClosedBottom = false;
 			Brush brushA = FrontBrush;
-			Pen pen2 = FrontPen;
+			Pen penA = FrontPen;
 			Brush brushB = SideBrush;
 			Pen penB2 = SidePen;
 			Pen penClip;
@@ -566,7 +566,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 				penClip = RenderHelpers.CreatePenFromBrush(brushClip);
 				if (((int)flag3D & Flag3DHorizontal) != 0) {
 					brushA = brushClip;
-					pen2 = penClip;
+					penA = penClip;
 				}
 				else {
 					brushB = brushClip;
@@ -584,15 +584,15 @@ namespace SysaVo.ChartFX.Internet.Server {
 			int z2 = p3D2.z;
 
 			if (p3D1.x != p3D2.x) {
-				Pen pen4;
-				Brush brush3;
+				Pen penFaceTop;
+				Brush brushTop;
 				if (TopBrush != null) {
-					brush3 = TopBrush;
-					pen4 = TopPen;
+					brushTop = TopBrush;
+					penFaceTop = TopPen;
 				}
 				else {
-					brush3 = brush;
-					pen4 = FacePen;
+					brushTop = brush;
+					penFaceTop = FacePen;
 				}
 				Point3D p3DNormal;
 				Point3D[] pt = new Point3D[4];
@@ -608,7 +608,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 						pt[a].z = p3D1.z;
 					IsPlaneVisible(ref pt, out p3DNormal);
 					if (p3DNormal.z <= 0)
-						DrawFace(gx, pt, 4, brush3, pen4, penFaceLeft, wFace);
+						DrawFace(gx, pt, 4, brushTop, penFaceTop, penFaceLeft, wFace);
 				}
 				if (((int)wFace & FaceBack) != 0) {
 					int a;
@@ -616,7 +616,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 						pt[a].z = p3D2.z;
 					IsPlaneVisible(ref pt, out p3DNormal);
 					if (p3DNormal.z > 0) {
-						DrawFace(gx, pt, 4, brush3, pen4, penFaceLeft, wFace);
+						DrawFace(gx, pt, 4, brushTop, penFaceTop, penFaceLeft, wFace);
 						z1 = p3D2.z;
 						z2 = p3D1.z;
 					}
@@ -624,14 +624,14 @@ namespace SysaVo.ChartFX.Internet.Server {
 			}
 			if (Use3DFaces && p3D1.z != p3D2.z) {
 				if (p3D1.x != p3D2.x || p3D1.y != nRightBottom || p3D2.y != nLeftTop) {
-					Brush brush2;
+					Brush brushSide;
 					Pen penTop;
 					if (brushB != null) {
-						brush2 = brushB;
+						brushSide = brushB;
 						penTop = penB2;
 					}
 					else {
-						brush2 = brush;
+						brushSide = brush;
 						penTop = FacePen;
 					}
 					Point3D p3DNormal;
@@ -645,7 +645,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 						pt[2].y = pt[3].y = nRightBottom;
 						if (IsPlaneVisible(ref pt, out p3DNormal)) {
 							fClosedBottom = true;
-							DrawFace(gx, pt, 4, brush2, penTop, penFaceLeft, wFace);
+							DrawFace(gx, pt, 4, brushSide, penTop, penFaceLeft, wFace);
 						}
 					}
 					if (((int)wFace & FaceTop) != 0) {
@@ -655,21 +655,21 @@ namespace SysaVo.ChartFX.Internet.Server {
 						pt[2].y = pt[3].y = p3D2.y;
 						if (IsPlaneVisible(ref pt, out p3DNormal)) {
 							fClosedTop = true;
-							DrawFace(gx, pt, 4, brush2, penTop, penFaceLeft, wFace);
+							DrawFace(gx, pt, 4, brushSide, penTop, penFaceLeft, wFace);
 						}
 					}
 				}
 			}
 			penFaceLeft = penSide;
 			if (Use3DFaces && p3D1.z != p3D2.z) {
-				Brush brush2;
+				Brush brushFront;
 				Pen penTop;
 				if (brushA != null) {
-					brush2 = brushA;
-					penTop = pen2;
+					brushFront = brushA;
+					penTop = penA;
 				}
 				else {
-					brush2 = brush;
+					brushFront = brush;
 					penTop = FacePen;
 				}
 				Point3D[] pt = new Point3D[4];
@@ -683,7 +683,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 					pt[2].y = pt[3].y = p3D2.y;
 					Point3D p3DNormal;
 					if (IsPlaneVisible(ref pt, out p3DNormal)) {
-						DrawFace(gx, pt, 4, brush2, penTop, penFaceLeft, wFace);
+						DrawFace(gx, pt, 4, brushFront, penTop, penFaceLeft, wFace);
 						wFace = (Face)((int)wFace & ~FaceRightEdge);
 					}
 				}
@@ -696,7 +696,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 					Point3D p3DNormal;
 					IsPlaneVisible(ref pt, out p3DNormal);
 					if (p3DNormal.z>0) {
-						DrawFace(gx, pt, 4, brush2, penTop, penFaceLeft, wFace);
+						DrawFace(gx, pt, 4, brushFront, penTop, penFaceLeft, wFace);
 						wFace = (Face)((int)wFace & ~FaceLeftEdge);
 					}
 				}
@@ -1126,7 +1126,7 @@ namespace SysaVo.ChartFX.Internet.Server {
 					pt1 = new Point(p3D1.x, p3D1.y);
 					pt2 = new Point(p3D2.x, p3D1.y);
 				}
-				LinearGradientBrush brush1 = new LinearGradientBrush(pt1, pt2, clr2, clr);
+				LinearGradientBrush brushGradient = new LinearGradientBrush(pt1, pt2, clr2, clr);
 				if (GradientBlend == null) {
 					GradientBlend = new Blend(3);
 					GradientBlend.Factors[0] = 0;
@@ -1136,17 +1136,17 @@ namespace SysaVo.ChartFX.Internet.Server {
 					GradientBlend.Positions[1] = 0.5f;
 					GradientBlend.Positions[2] = 1;
 				}
-				brush1.Blend = GradientBlend;
+				brushGradient.Blend = GradientBlend;
 				if (pt != null)
-					gx.FillPolygon(brush1, pt);
+					gx.FillPolygon(brushGradient, pt);
 				else
-					gx.FillRectangle(brush1,
+					gx.FillRectangle(brushGradient,
 						Math.Min(p3D1.x, p3D2.x),
 						Math.Min(p3D1.y, p3D2.y),
 						Math.Abs(p3D2.x - p3D1.x), 
 						Math.Abs(p3D2.y - p3D1.y)
 						);
-				brush1.Dispose();
+				brushGradient.Dispose();
 				}
 			else
 			if (p3D2.y != p3D1.y) // Drawing of connector segments
@@ -1169,10 +1169,10 @@ namespace SysaVo.ChartFX.Internet.Server {
 						brushFill.Dispose();
 					}
 					else {
-						Pen pen1 = (penDraw == null ? new Pen(brush) : penDraw);
-						Polygon3D(gx, p3D, nPtPolygonStart, brush, pen1);
+						Pen penPolygon = (penDraw == null ? new Pen(brush) : penDraw);
+						Polygon3D(gx, p3D, nPtPolygonStart, brush, penPolygon);
 						if (penDraw == null)
-							pen1.Dispose();
+							penPolygon.Dispose();
 					}
 				}
 				if (!fShiftDir)
@@ -1304,37 +1304,37 @@ namespace SysaVo.ChartFX.Internet.Server {
 				if (b2DShadows) {
 					gp = new GraphicsPath();
 					gp.AddEllipse(r);
-					PathGradientBrush brush1 = new PathGradientBrush(gp);
+					PathGradientBrush brushShadow = new PathGradientBrush(gp);
 					gp.Dispose();
-					Blend brush2;
+					Blend blend;
 					if (((int)flag3D & Flag3DHole) != 0) {
-						brush2 = new Blend(5);
+						blend = new Blend(5);
 						float h = (float)(r.Width - rHole.Width) / r.Width;
-						brush2.Factors[0] = 1;
-						brush2.Factors[1] = 0;
-						brush2.Factors[2] = 0;
-						brush2.Factors[3] = 1;
-						brush2.Factors[4] = 1;
-						brush2.Positions[0] = 0;
-						brush2.Positions[1] = h/2.5f;
-						brush2.Positions[2] = h/1.66f;
-						brush2.Positions[3] = h;
-						brush2.Positions[4] = 1;
+						blend.Factors[0] = 1;
+						blend.Factors[1] = 0;
+						blend.Factors[2] = 0;
+						blend.Factors[3] = 1;
+						blend.Factors[4] = 1;
+						blend.Positions[0] = 0;
+						blend.Positions[1] = h/2.5f;
+						blend.Positions[2] = h/1.66f;
+						blend.Positions[3] = h;
+						blend.Positions[4] = 1;
 					}
 					else {
-						brush2 = new Blend(3);
-						brush2.Factors[0] = 1;
-						brush2.Factors[1] = 0;
-						brush2.Factors[2] = 0;
-						brush2.Positions[0] = 0;
-						brush2.Positions[1] = 0.2f;
-						brush2.Positions[2] = 1;
+						blend = new Blend(3);
+						blend.Factors[0] = 1;
+						blend.Factors[1] = 0;
+						blend.Factors[2] = 0;
+						blend.Positions[0] = 0;
+						blend.Positions[1] = 0.2f;
+						blend.Positions[2] = 1;
 					}
-					brush1.Blend = brush2;
-					brush1.CenterColor = clr2;
-					brush1.SurroundColors = new Color[] { BaseColor };
-					gp = DrawPieFace(gx, ref r, dStartAngle, dSweepAngle, pen, brush1, flag3D, ref rHole);
-					brush1.Dispose();
+					brushShadow.Blend = blend;
+					brushShadow.CenterColor = clr2;
+					brushShadow.SurroundColors = new Color[] { BaseColor };
+					gp = DrawPieFace(gx, ref r, dStartAngle, dSweepAngle, pen, brushShadow, flag3D, ref rHole);
+					brushShadow.Dispose();
 					gp.Dispose();
 				}
 				else {
@@ -1359,14 +1359,14 @@ namespace SysaVo.ChartFX.Internet.Server {
 			if (((int)flag3D & Flag3DHole) != 0) {
 				if (startAngleN > 180 || sweepAngleN > 180 || Math.Abs(dSweepAngle) > 180) {
 					if (LGBrushUsed != null) {
-						Blend brush2 = new Blend(3);
-						brush2.Factors[0] = 1;
-						brush2.Factors[1] = 0;
-						brush2.Factors[2] = 1;
-						brush2.Positions[0] = 0;
-						brush2.Positions[1] = 0.5f;
-						brush2.Positions[2] = 1;
-						LGBrushUsed.Blend = brush2;
+						Blend blend = new Blend(3);
+						blend.Factors[0] = 1;
+						blend.Factors[1] = 0;
+						blend.Factors[2] = 1;
+						blend.Positions[0] = 0;
+						blend.Positions[1] = 0.5f;
+						blend.Positions[2] = 1;
+						LGBrushUsed.Blend = blend;
 					}
 					Rectangle r2 = new Rectangle(new Point(rHole.Left, rHole.Top + nThick), rHole.Size);
 					gp = new GraphicsPath();
@@ -1386,14 +1386,14 @@ namespace SysaVo.ChartFX.Internet.Server {
 			}
 			if (startAngleN < 180 || sweepAngleN < 180 || Math.Abs(dSweepAngle) > 180) {
 				if (LGBrushUsed != null) {
-					Blend brush2 = new Blend(3);
-					brush2.Factors[0] = 0;
-					brush2.Factors[1] = 1;
-					brush2.Factors[2] = 0;
-					brush2.Positions[0] = 0;
-					brush2.Positions[1] = 0.5f;
-					brush2.Positions[2] = 1;
-					LGBrushUsed.Blend = brush2;
+					Blend blend = new Blend(3);
+					blend.Factors[0] = 0;
+					blend.Factors[1] = 1;
+					blend.Factors[2] = 0;
+					blend.Positions[0] = 0;
+					blend.Positions[1] = 0.5f;
+					blend.Positions[2] = 1;
+					LGBrushUsed.Blend = blend;
 				}
 				Rectangle r2 = new Rectangle(new Point(r.Left, r.Top + nThick), r.Size);
 				int size = 1;
