@@ -120,38 +120,38 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (!flag)
 			{
 				IAdornment adornment = this.FrontAdornment;
-				bool flag2 = iGX == null;
-				if (!flag2)
+				bool bNoGraphics = iGX == null;
+				if (!bNoGraphics)
 				{
-					bool flag3 = (flags & LayoutReset) != 0;
-					if (flag3)
+					bool bReset = (flags & LayoutReset) != 0;
+					if (bReset)
 					{
 						this.UpdateBorderFlag(adornment);
 					}
 					this.ComputeDockInsets();
-					bool flag4 = (this.Flags & BorderStyles.fillBack) != BorderStyles.No;
-					bool flag5 = flag4;
+					bool bFillsBack = (this.Flags & BorderStyles.fillBack) != BorderStyles.No;
+					bool bFullBorder = bFillsBack;
 					this.DrawRect = place;
 					this.BackRect = place;
-					bool flag6 = adornment != null;
-					if (flag6)
+					bool bHasAdornment = adornment != null;
+					if (bHasAdornment)
 					{
 						adornment.RecalcLayout(ItemFrame, ref place, ref this.BackRect, 0);
 					}
 					BarLayoutEventArgs barLayoutEventArgs = new BarLayoutEventArgs(adornment, this.AdornmentHost, ref place, iGX, flags);
 					barLayoutEventArgs.m_rectBack = this.BackRect;
-					bool flag7 = flag4;
-					if (flag7)
+					bool bClearFixDraw = bFillsBack;
+					if (bClearFixDraw)
 					{
 						barLayoutEventArgs.m_bFixDraw = false;
 					}
 					this.FrameClient.LayoutClient(barLayoutEventArgs, ClientBeforeBars);
 					PaintBar paintBar = 0;
-					bool flag8 = (flags & (LayoutInitDraw | LayoutInitRect)) != 0;
-					if (flag8)
+					bool bInit = (flags & (LayoutInitDraw | LayoutInitRect)) != 0;
+					if (bInit)
 					{
-						bool flag9 = (flags & LayoutInitDraw) != 0;
-						if (flag9)
+						bool bInitDraw = (flags & LayoutInitDraw) != 0;
+						if (bInitDraw)
 						{
 							paintBar |= PaintDrawBars;
 						}
@@ -160,42 +160,42 @@ namespace SysaVo.ChartFX.Internet.Server
 							paintBar |= PaintDocked;
 						}
 					}
-					bool flag10 = (flags & LayoutNoBars) == 0;
-					if (flag10)
+					bool bWithBars = (flags & LayoutNoBars) == 0;
+					if (bWithBars)
 					{
 						foreach (object obj in this.Bars)
 						{
 							IBar bar = obj as IBar;
-							bool flag11 = bar != null && bar.Visible;
-							if (flag11)
+							bool bVisible = bar != null && bar.Visible;
+							if (bVisible)
 							{
-								bool flag12 = paintBar == 0 || bar.PaintTest(paintBar);
-								if (flag12)
+								bool bMatches = paintBar == 0 || bar.PaintTest(paintBar);
+								if (bMatches)
 								{
 									bar.RecalcLayout(barLayoutEventArgs);
-									bool flag13 = !flag5 && !barLayoutEventArgs.m_bCalcDraw;
-									if (flag13)
+									bool bTakeDrawRect = !bFullBorder && !barLayoutEventArgs.m_bCalcDraw;
+									if (bTakeDrawRect)
 									{
-										flag5 = true;
+										bFullBorder = true;
 										this.DrawRect = barLayoutEventArgs.m_rectDraw;
 									}
 								}
 							}
 						}
 					}
-					bool flag14 = (flags & LayoutInitRect) != 0 && !flag4 && !flag5;
-					if (flag14)
+					bool bResetDrawRect = (flags & LayoutInitRect) != 0 && !bFillsBack && !bFullBorder;
+					if (bResetDrawRect)
 					{
 						Rectangle rect = barLayoutEventArgs.m_rect;
 						this.DrawRect = barLayoutEventArgs.m_rect;
-						bool flag15 = adornment != null;
-						if (flag15)
+						bool bAdornment = adornment != null;
+						if (bAdornment)
 						{
 							adornment.RecalcLayout(ItemFrame, ref barLayoutEventArgs.m_rect, ref rect, 1);
 						}
 					}
-					bool flag16 = flag5;
-					if (flag16)
+					bool bSetFullBorder = bFullBorder;
+					if (bSetFullBorder)
 					{
 						this.Flags |= BorderStyles.fullBorder;
 					}
@@ -204,8 +204,8 @@ namespace SysaVo.ChartFX.Internet.Server
 						this.Flags &= ~BorderStyles.fullBorder;
 					}
 					this.BackRect = barLayoutEventArgs.m_rectBack;
-					bool flag17 = this.BackAdornmentObject != null;
-					if (flag17)
+					bool bHasBackAdornment = this.BackAdornmentObject != null;
+					if (bHasBackAdornment)
 					{
 						this.BackAdornmentObject.RecalcLayout(ItemBack, ref this.DrawRect, ref this.BackRect, 0);
 					}
@@ -218,32 +218,32 @@ namespace SysaVo.ChartFX.Internet.Server
 		void IPersistable.Serialize(bool bWrite, IPersistBase persist)
 		{
 			short num = 1;
-			int num2;
+			int nID;
 			if (bWrite)
 			{
 				bool flag = (persist.FileMask & 2048) != 0;
 				foreach (object obj in this.Bars)
 				{
 					IBar bar = obj as IBar;
-					bool flag2 = bar != null;
-					if (flag2)
+					bool bIsBar = bar != null;
+					if (bIsBar)
 					{
-						bool flag3 = (bar.Flags & BarKnown) != 0;
-						if (flag3)
+						bool bKnownBar = (bar.Flags & BarKnown) != 0;
+						if (bKnownBar)
 						{
-							num2 = bar.ID;
+							nID = bar.ID;
 						}
 						else
 						{
-							num2 = -1;
-							bool flag4 = !flag;
-							if (flag4)
+							nID = -1;
+							bool bSkip = !flag;
+							if (bSkip)
 							{
 								continue;
 							}
 						}
 						persist.Serialize("_Pos", ref num, 0);
-						persist.Serialize("_ID", ref num2, 0);
+						persist.Serialize("_ID", ref nID, 0);
 						persist.Serialize("_Contents", bar, "DockableBar", ObjBarContents);
 					}
 				}
@@ -252,40 +252,40 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 			else
 			{
-				num2 = 0;
+				nID = 0;
 				for (;;)
 				{
 					persist.Serialize("_Pos", ref num, 0);
-					bool flag5 = num == 0;
-					if (flag5)
+					bool bEnd = num == 0;
+					if (bEnd)
 					{
 						break;
 					}
-					persist.Serialize("_ID", ref num2, 0);
-					bool flag6 = num2 != -1;
-					IBar bar2;
-					bool flag7;
-					if (flag6)
+					persist.Serialize("_ID", ref nID, 0);
+					bool bKnownID = nID != -1;
+					IBar newBar;
+					bool bKnown;
+					if (bKnownID)
 					{
-						bar2 = this.FrameClient.CreateKnownBar(num2);
-						flag7 = true;
+						newBar = this.FrameClient.CreateKnownBar(nID);
+						bKnown = true;
 					}
 					else
 					{
-						bar2 = new DockableBar();
-						flag7 = false;
+						newBar = new DockableBar();
+						bKnown = false;
 					}
-					bar2 = (IBar)persist.Serialize("_Contents", bar2, "DockableBar", ObjBarContents);
-					this.Add(bar2, flag7, false);
+					newBar = (IBar)persist.Serialize("_Contents", newBar, "DockableBar", ObjBarContents);
+					this.Add(newBar, bKnown, false);
 				}
 			}
 			this.FrontAdornment = (IAdornment)persist.Serialize("_Adornment", this.FrontAdornment, null, ObjAdornment);
 			this.BackAdornmentObject = (IAdornment)persist.Serialize("_AdornmentBack", this.BackAdornmentObject, null, ObjAdornment);
-			bool flag8 = !bWrite;
-			if (flag8)
+			bool bRead = !bWrite;
+			if (bRead)
 			{
-				bool flag9 = this.FrontAdornment != null;
-				if (flag9)
+				bool bHasAdornment = this.FrontAdornment != null;
+				if (bHasAdornment)
 				{
 					this.FrontAdornment.Host = this.AdornmentHost;
 				}
@@ -323,11 +323,11 @@ namespace SysaVo.ChartFX.Internet.Server
 				foreach (object obj in this.Bars)
 				{
 					IBar bar = obj as IBar;
-					bool flag2 = bar != null && bar.Visible;
-					if (flag2)
+					bool bVisible = bar != null && bar.Visible;
+					if (bVisible)
 					{
-						bool flag3 = (paintFlags & PaintAnyBars) == 0 || bar.PaintTest(paintFlags);
-						if (flag3)
+						bool bMatches = (paintFlags & PaintAnyBars) == 0 || bar.PaintTest(paintFlags);
+						if (bMatches)
 						{
 							bar.Paint(pi.paintBar, ref pi);
 						}
@@ -343,46 +343,46 @@ namespace SysaVo.ChartFX.Internet.Server
 			paintInfo.rMain = this.ClientRect;
 			bool flag = (this.Flags & BorderStyles.fillBack) != BorderStyles.No;
 			IAdornment adornment = this.FrontAdornment;
-			bool flag2 = (paintFlags & PaintSecondPass) == 0 && (paintFlags & PaintAnyBars) != 0 && adornment != null && (adornment.Flags & AdornmentHasBorder) == 0;
-			if (flag2)
+			bool bDefaultBorder = (paintFlags & PaintSecondPass) == 0 && (paintFlags & PaintAnyBars) != 0 && adornment != null && (adornment.Flags & AdornmentHasBorder) == 0;
+			if (bDefaultBorder)
 			{
 				adornment = this.CreateDefaultBorder();
 				flag = true;
 			}
-			bool flag3 = (paintFlags & PaintBackground) != 0;
-			if (flag3)
+			bool bBackground = (paintFlags & PaintBackground) != 0;
+			if (bBackground)
 			{
 				paintFlags |= PaintSkipBack;
 			}
 			PaintBar result = paintFlags;
 			paintInfo.adornment = adornment;
 			this.FrameClient.GetAdornmentInfo(ref paintInfo.adornmentInfo);
-			bool flag4 = (paintFlags & PaintTransparentBack) != 0;
-			if (flag4)
+			bool bTransparentBack = (paintFlags & PaintTransparentBack) != 0;
+			if (bTransparentBack)
 			{
 				paintInfo.adornmentInfo.clrExternal = Color.White;
 			}
 			Color clrBack = paintInfo.adornmentInfo.clrBack;
 			IAdornment adornmentBack = paintInfo.adornmentInfo.adornmentBack;
-			bool flag5 = (paintFlags & PaintBackground) != 0;
-			if (flag5)
+			bool bPaintBackground = (paintFlags & PaintBackground) != 0;
+			if (bPaintBackground)
 			{
 				result &= ~PaintSkipBack;
 				paintInfo.paintBar = (paintFlags | PaintCached);
-				bool flag6 = this.currentTitle != null;
-				if (flag6)
+				bool bHasTitle = this.currentTitle != null;
+				if (bHasTitle)
 				{
 					this.ApplyTitleState(true);
 				}
-				bool flag7 = adornment == null;
-				if (flag7)
+				bool bNoAdornment = adornment == null;
+				if (bNoAdornment)
 				{
 					RenderHelpers.FillRectWithAdornmentInfo(ref paintInfo, ref this.BackRect, this.BackAdornmentObject, clrBack);
 				}
 				else
 				{
-					bool flag8 = flag;
-					if (flag8)
+					bool bFillBack = flag;
+					if (bFillBack)
 					{
 						paintInfo.adornmentInfo.rBack = place;
 						Rectangle rBack = place;
@@ -395,39 +395,39 @@ namespace SysaVo.ChartFX.Internet.Server
 					}
 				}
 			}
-			bool flag9 = (this.Flags & BorderStyles.fullBorder) != BorderStyles.No || (paintFlags & PaintBorder) != 0;
-			if (flag9)
+			bool bDrawBorder = (this.Flags & BorderStyles.fullBorder) != BorderStyles.No || (paintFlags & PaintBorder) != 0;
+			if (bDrawBorder)
 			{
 				paintInfo.adornmentInfo.clrBack = clrBack;
 				paintInfo.adornmentInfo.bNoBack = flag;
-				bool flag10 = flag;
-				if (flag10)
+				bool bUseAdornmentBack = flag;
+				if (bUseAdornmentBack)
 				{
 					paintInfo.adornmentInfo.adornmentBack = adornmentBack;
 				}
 				paintInfo.adornmentInfo.toolBorder = ToolBorder.None;
 				place = this.DrawRect;
-				bool flag11 = adornment != null;
-				if (flag11)
+				bool bHasAdornment = adornment != null;
+				if (bHasAdornment)
 				{
 					adornment.Draw(ItemFrame, paintInfo.gx, ref place, ref paintInfo.adornmentInfo, ref paintInfo);
 				}
 			}
-			bool flag12 = this.currentTitle != null;
-			if (flag12)
+			bool bTitleLeft = this.currentTitle != null;
+			if (bTitleLeft)
 			{
 				this.ApplyTitleState(false);
 			}
 			paintInfo.paintBar = (paintFlags | PaintCached | PaintSecondPass);
-			bool flag13 = flag;
-			if (flag13)
+			bool bNoFill = flag;
+			if (bNoFill)
 			{
 				paintInfo.paintBar |= PaintNoFill;
 			}
 			paintInfo.r = place;
 			this.PaintBars(paintFlags, ref paintInfo);
 			place = this.ClientRect;
-			if (flag2)
+			if (bDefaultBorder)
 			{
 				((IDisposable)adornment).Dispose();
 			}
@@ -444,8 +444,8 @@ namespace SysaVo.ChartFX.Internet.Server
 				if (flag)
 				{
 					Docked docked = bar.Docked;
-					bool flag2 = (docked & Docked.Floating) == 0;
-					if (flag2)
+					bool bNotFloating = (docked & Docked.Floating) == 0;
+					if (bNotFloating)
 					{
 						int num = bar.BarEvent(EventGetSize, null);
 						switch (docked)
@@ -489,23 +489,23 @@ namespace SysaVo.ChartFX.Internet.Server
 			{
 				return -1;
 			}
-			int num2 = 0;
+			int index = 0;
 			foreach (object obj in this.Bars)
 			{
-				IBar bar2 = obj as IBar;
-				bool flag2 = bar2 == null;
-				if (flag2)
+				IBar otherBar = obj as IBar;
+				bool bNoBar = otherBar == null;
+				if (bNoBar)
 				{
 					break;
 				}
-				bool flag3 = bar2.BarEvent(EventGetOrder, null) > num;
-				if (flag3)
+				bool bOrderedAfter = otherBar.BarEvent(EventGetOrder, null) > num;
+				if (bOrderedAfter)
 				{
-					return num2;
+					return index;
 				}
-				num2++;
+				index++;
 			}
-			return num2;
+			return index;
 		}
 
 		public void ComputeLayoutFlags(IGraphicsEx iGX, ref Rectangle place, PaintBar paintFlags, out LayoutFlag flags1, out LayoutFlag flag2)
@@ -517,17 +517,17 @@ namespace SysaVo.ChartFX.Internet.Server
 			{
 				flags1 |= LayoutInitDraw;
 			}
-			bool flag3 = (paintFlags & PaintNoRecalc) != 0;
-			if (flag3)
+			bool bNoRecalc = (paintFlags & PaintNoRecalc) != 0;
+			if (bNoRecalc)
 			{
 				flags1 |= LayoutNoRecalc;
 				flag2 |= LayoutNoRecalc;
 			}
-			bool flag4 = (paintFlags & PaintSecondPass) == 0 && (paintFlags & PaintAnyBars) != 0;
-			if (flag4)
+			bool bFirstBarPass = (paintFlags & PaintSecondPass) == 0 && (paintFlags & PaintAnyBars) != 0;
+			if (bFirstBarPass)
 			{
-				bool flag5 = this.FrontAdornment != null && (this.FrontAdornment.Flags & AdornmentHasBorder) == 0;
-				if (flag5)
+				bool bDefaultBorder = this.FrontAdornment != null && (this.FrontAdornment.Flags & AdornmentHasBorder) == 0;
+				if (bDefaultBorder)
 				{
 					flags1 |= LayoutDefaultBorder;
 				}
@@ -553,10 +553,10 @@ namespace SysaVo.ChartFX.Internet.Server
 		public void RenderFrame(IGraphicsEx iGX, ref Rectangle place, PaintBar paintFlags)
 		{
 			LayoutFlag flags;
-			LayoutFlag flags2;
-			this.ComputeLayoutFlags(iGX, ref place, paintFlags, out flags, out flags2);
+			LayoutFlag recalcFlags;
+			this.ComputeLayoutFlags(iGX, ref place, paintFlags, out flags, out recalcFlags);
 			this.PaintClientFrame(iGX, ref place, paintFlags, flags);
-			this.RecalcFrameLayout(iGX, flags2);
+			this.RecalcFrameLayout(iGX, recalcFlags);
 		}
 
 		public Bitmap RenderToBitmap(Size size)
