@@ -18,19 +18,19 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 			else
 			{
-				bool flag2 = name.EndsWith("[]") && name.StartsWith("System.");
-				if (flag2)
+				bool bSystemArray = name.EndsWith("[]") && name.StartsWith("System.");
+				if (bSystemArray)
 				{
 					name = name.Substring(7, name.Length - 9);
-					bool flag3 = name == "Int32";
-					if (flag3)
+					bool bInt32 = name == "Int32";
+					if (bInt32)
 					{
 						result = typeof(int[]);
 					}
 					else
 					{
-						bool flag4 = name == "Double";
-						if (flag4)
+						bool bDouble = name == "Double";
+						if (bDouble)
 						{
 							result = typeof(double[]);
 						}
@@ -56,41 +56,41 @@ namespace SysaVo.ChartFX.Internet.Server
 				CreateSerializedObjectEventArgs createSerializedObjectEventArgs = new CreateSerializedObjectEventArgs(type);
 				createDelegate(null, createSerializedObjectEventArgs);
 				object @object = createSerializedObjectEventArgs.Object;
-				bool flag2 = @object != null;
-				if (flag2)
+				bool bCreated = @object != null;
+				if (bCreated)
 				{
 					return @object;
 				}
 			}
 			ConstructorInfo constructor = type.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[0], null);
-			bool flag3 = constructor == null;
+			bool bNoConstructor = constructor == null;
 			object result;
-			if (flag3)
+			if (bNoConstructor)
 			{
 				string text = type.FullName;
-				bool flag4 = text.EndsWith("[]");
-				if (flag4)
+				bool bArray = text.EndsWith("[]");
+				if (bArray)
 				{
 					text = text.Substring(0, text.Length - 2);
-					bool flag5 = text.StartsWith("System.");
-					if (flag5)
+					bool bSystem = text.StartsWith("System.");
+					if (bSystem)
 					{
-						bool flag6 = text == "System.Int32";
-						if (flag6)
+						bool bInt32 = text == "System.Int32";
+						if (bInt32)
 						{
 							return new int[0];
 						}
-						bool flag7 = text == "System.Double";
-						if (flag7)
+						bool bDouble = text == "System.Double";
+						if (bDouble)
 						{
 							return new double[0];
 						}
 					}
-					Type type2 = type.Assembly.GetType(text);
-					bool flag8 = type2 != null;
-					if (flag8)
+					Type elementType = type.Assembly.GetType(text);
+					bool bFound = elementType != null;
+					if (bFound)
 					{
-						return Array.CreateInstance(type2, 0);
+						return Array.CreateInstance(elementType, 0);
 					}
 				}
 				result = null;
@@ -120,40 +120,40 @@ namespace SysaVo.ChartFX.Internet.Server
 			{
 				text = sType.Substring(0, num);
 			}
-			bool flag2 = text == "System.Drawing";
+			bool bDrawing = text == "System.Drawing";
 			Assembly result;
-			if (flag2)
+			if (bDrawing)
 			{
 				Color empty = Color.Empty;
 				result = empty.GetType().Assembly;
 			}
 			else
 			{
-				bool flag3 = bServer;
-				if (flag3)
+				bool bMapToServer = bServer;
+				if (bMapToServer)
 				{
-					bool flag4 = text.EndsWith(".WinForms");
-					if (flag4)
+					bool bWinForms = text.EndsWith(".WinForms");
+					if (bWinForms)
 					{
 						text = text.Replace(".WinForms", ".Server");
 					}
 					else
 					{
 						num = text.IndexOf(".Internet.");
-						bool flag5 = num != -1;
-						if (flag5)
+						bool bInternet = num != -1;
+						if (bInternet)
 						{
 							text = text.Substring(0, num + 1) + text.Substring(num + 10);
 						}
-						bool flag6 = text.EndsWith(".Client");
-						if (flag6)
+						bool bClient = text.EndsWith(".Client");
+						if (bClient)
 						{
 							text = text.Replace(".Client", ".Server");
 						}
 					}
 				}
-				bool flag7 = text == "ChartFX.Base";
-				if (flag7)
+				bool bBase = text == "ChartFX.Base";
+				if (bBase)
 				{
 					AttributeCode attributeCode = AttributeCode.BarContents;
 					result = attributeCode.GetType().Assembly;
@@ -180,8 +180,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			else
 			{
 				MethodInfo method = obj.GetType().GetMethod("Clear");
-				bool flag2 = method == null;
-				if (flag2)
+				bool bNoMethod = method == null;
+				if (bNoMethod)
 				{
 					result = false;
 				}
@@ -207,8 +207,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			else
 			{
 				MethodInfo method = oCollection.GetType().GetMethod("Add");
-				bool flag2 = method == null;
-				if (flag2)
+				bool bNoMethod = method == null;
+				if (bNoMethod)
 				{
 					result = false;
 				}
