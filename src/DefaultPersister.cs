@@ -89,8 +89,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (flag)
 			{
 				IPersistable persistable = obj as IPersistable;
-				bool flag2 = persistable != null;
-				if (flag2)
+				bool bPersistable = persistable != null;
+				if (bPersistable)
 				{
 					persistable.Serialize(false, this);
 				}
