@@ -508,20 +508,20 @@ namespace SysaVo.ChartFX.Internet.Server
 			return index;
 		}
 
-		public void ComputeLayoutFlags(IGraphicsEx iGX, ref Rectangle place, PaintBar paintFlags, out LayoutFlag flags1, out LayoutFlag flag2)
+		public void ComputeLayoutFlags(IGraphicsEx iGX, ref Rectangle place, PaintBar paintFlags, out LayoutFlag layoutFlags, out LayoutFlag recalcFlags)
 		{
-			flags1 = (LayoutRect | LayoutInitRect | LayoutFrameOnly);
-			flag2 = LayoutRect;
-			bool flag = (paintFlags & PaintDrawBars) != 0;
-			if (flag)
+			layoutFlags = (LayoutRect | LayoutInitRect | LayoutFrameOnly);
+			recalcFlags = LayoutRect;
+			bool bDrawBars = (paintFlags & PaintDrawBars) != 0;
+			if (bDrawBars)
 			{
-				flags1 |= LayoutInitDraw;
+				layoutFlags |= LayoutInitDraw;
 			}
 			bool bNoRecalc = (paintFlags & PaintNoRecalc) != 0;
 			if (bNoRecalc)
 			{
-				flags1 |= LayoutNoRecalc;
-				flag2 |= LayoutNoRecalc;
+				layoutFlags |= LayoutNoRecalc;
+				recalcFlags |= LayoutNoRecalc;
 			}
 			bool bFirstBarPass = (paintFlags & PaintSecondPass) == 0 && (paintFlags & PaintAnyBars) != 0;
 			if (bFirstBarPass)
@@ -529,25 +529,25 @@ namespace SysaVo.ChartFX.Internet.Server
 				bool bDefaultBorder = this.FrontAdornment != null && (this.FrontAdornment.Flags & AdornmentHasBorder) == 0;
 				if (bDefaultBorder)
 				{
-					flags1 |= LayoutDefaultBorder;
+					layoutFlags |= LayoutDefaultBorder;
 				}
-				flag2 |= LayoutReset;
+				recalcFlags |= LayoutReset;
 			}
 			Rectangle rect = place;
-			this.LayoutFrame(iGX, flags1, ref rect);
-			BarLayoutEventArgs barLayoutEventArgs = new BarLayoutEventArgs(this.FrontAdornment, this.AdornmentHost, ref this.ClientRect, iGX, flags1);
+			this.LayoutFrame(iGX, layoutFlags, ref rect);
+			BarLayoutEventArgs barLayoutEventArgs = new BarLayoutEventArgs(this.FrontAdornment, this.AdornmentHost, ref this.ClientRect, iGX, layoutFlags);
 			this.FrameClient.LayoutClient(barLayoutEventArgs, ClientAfterFrame);
 		}
 
-		public void PaintClientFrame(IGraphicsEx iGX, ref Rectangle place, PaintBar paintFlags, LayoutFlag f2)
+		public void PaintClientFrame(IGraphicsEx iGX, ref Rectangle place, PaintBar paintFlags, LayoutFlag layoutFlags)
 		{
-			PaintBar paintFlags2 = this.PaintFrame(iGX, ref place, paintFlags | PaintAdornmentPass | PaintBorder);
-			this.FrameClient.PaintClient(paintFlags2, iGX, ref this.ClientRect);
+			PaintBar clientPaintFlags = this.PaintFrame(iGX, ref place, paintFlags | PaintAdornmentPass | PaintBorder);
+			this.FrameClient.PaintClient(clientPaintFlags, iGX, ref this.ClientRect);
 		}
 
-		public void RecalcFrameLayout(IGraphicsEx iGX, LayoutFlag flags2)
+		public void RecalcFrameLayout(IGraphicsEx iGX, LayoutFlag recalcFlags)
 		{
-			this.RecalcLayout(iGX, flags2);
+			this.RecalcLayout(iGX, recalcFlags);
 		}
 
 		public void RenderFrame(IGraphicsEx iGX, ref Rectangle place, PaintBar paintFlags)
