@@ -24,14 +24,14 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal void ResetAdornments()
 		{
 			IgnoreLayout++;
-			bool flag = this.FrontAdornment != null;
-			if (flag)
+			bool bHasAdornment = this.FrontAdornment != null;
+			if (bHasAdornment)
 			{
 				((IDisposable)this.FrontAdornment).Dispose();
 				this.FrontAdornment = null;
 			}
-			flag = this.BackAdornmentObject != null;
-			if (flag)
+			bHasAdornment = this.BackAdornmentObject != null;
+			if (bHasAdornment)
 			{
 				((IDisposable)this.BackAdornmentObject).Dispose();
 				this.BackAdornmentObject = null;
@@ -47,8 +47,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			set
 			{
 				this.FrontAdornment = value;
-				bool flag = this.FrontAdornment != null;
-				if (flag)
+				bool bHasAdornment = this.FrontAdornment != null;
+				if (bHasAdornment)
 				{
 					this.FrontAdornment.Host = this.AdornmentHost;
 				}
@@ -66,8 +66,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			set
 			{
 				this.BackAdornmentObject = value;
-				bool flag = this.BackAdornmentObject != null;
-				if (flag)
+				bool bHasBackAdornment = this.BackAdornmentObject != null;
+				if (bHasBackAdornment)
 				{
 					this.BackAdornmentObject.RecalcLayout(ItemBack, ref this.DrawRect, ref this.BackRect, 0);
 				}
@@ -116,8 +116,8 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		public void LayoutFrame(IGraphicsEx iGX, LayoutFlag flags, ref Rectangle place)
 		{
-			bool flag = this.ignoreLayout != 0;
-			if (!flag)
+			bool bIgnoreLayout = this.ignoreLayout != 0;
+			if (!bIgnoreLayout)
 			{
 				IAdornment adornment = this.FrontAdornment;
 				bool bNoGraphics = iGX == null;
@@ -221,7 +221,7 @@ namespace SysaVo.ChartFX.Internet.Server
 			int nID;
 			if (bWrite)
 			{
-				bool flag = (persist.FileMask & 2048) != 0;
+				bool bSaveUnknown = (persist.FileMask & 2048) != 0;
 				foreach (object obj in this.Bars)
 				{
 					IBar bar = obj as IBar;
@@ -236,7 +236,7 @@ namespace SysaVo.ChartFX.Internet.Server
 						else
 						{
 							nID = -1;
-							bool bSkip = !flag;
+							bool bSkip = !bSaveUnknown;
 							if (bSkip)
 							{
 								continue;
@@ -310,15 +310,15 @@ namespace SysaVo.ChartFX.Internet.Server
 			}
 			else
 			{
-				Title title2 = this.currentTitle;
-				title2.FlagsValue &= ~TitleFlag.NoTextLayoutTransform;
+				Title title = this.currentTitle;
+				title.FlagsValue &= ~TitleFlag.NoTextLayoutTransform;
 			}
 		}
 
 		private void PaintBars(PaintBar paintFlags, ref PaintInfo pi)
 		{
-			bool flag = (paintFlags & PaintSkipBars) != 0;
-			if (!flag)
+			bool bSkipBars = (paintFlags & PaintSkipBars) != 0;
+			if (!bSkipBars)
 			{
 				foreach (object obj in this.Bars)
 				{
@@ -341,13 +341,13 @@ namespace SysaVo.ChartFX.Internet.Server
 			PaintInfo paintInfo = default(PaintInfo);
 			paintInfo.gx = iGX;
 			paintInfo.rMain = this.ClientRect;
-			bool flag = (this.Flags & BorderStyles.fillBack) != BorderStyles.No;
+			bool bFillsBack = (this.Flags & BorderStyles.fillBack) != BorderStyles.No;
 			IAdornment adornment = this.FrontAdornment;
 			bool bDefaultBorder = (paintFlags & PaintSecondPass) == 0 && (paintFlags & PaintAnyBars) != 0 && adornment != null && (adornment.Flags & AdornmentHasBorder) == 0;
 			if (bDefaultBorder)
 			{
 				adornment = this.CreateDefaultBorder();
-				flag = true;
+				bFillsBack = true;
 			}
 			bool bBackground = (paintFlags & PaintBackground) != 0;
 			if (bBackground)
@@ -381,7 +381,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				}
 				else
 				{
-					bool bFillBack = flag;
+					bool bFillBack = bFillsBack;
 					if (bFillBack)
 					{
 						paintInfo.adornmentInfo.rBack = place;
@@ -399,8 +399,8 @@ namespace SysaVo.ChartFX.Internet.Server
 			if (bDrawBorder)
 			{
 				paintInfo.adornmentInfo.clrBack = clrBack;
-				paintInfo.adornmentInfo.bNoBack = flag;
-				bool bUseAdornmentBack = flag;
+				paintInfo.adornmentInfo.bNoBack = bFillsBack;
+				bool bUseAdornmentBack = bFillsBack;
 				if (bUseAdornmentBack)
 				{
 					paintInfo.adornmentInfo.adornmentBack = adornmentBack;
@@ -419,7 +419,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				this.ApplyTitleState(false);
 			}
 			paintInfo.paintBar = (paintFlags | PaintCached | PaintSecondPass);
-			bool bNoFill = flag;
+			bool bNoFill = bFillsBack;
 			if (bNoFill)
 			{
 				paintInfo.paintBar |= PaintNoFill;
@@ -440,27 +440,27 @@ namespace SysaVo.ChartFX.Internet.Server
 			foreach (object obj in this.Bars)
 			{
 				IBar bar = obj as IBar;
-				bool flag = bar != null && bar.Visible;
-				if (flag)
+				bool bVisible = bar != null && bar.Visible;
+				if (bVisible)
 				{
 					Docked docked = bar.Docked;
 					bool bNotFloating = (docked & Docked.Floating) == 0;
 					if (bNotFloating)
 					{
-						int num = bar.BarEvent(EventGetSize, null);
+						int nSize = bar.BarEvent(EventGetSize, null);
 						switch (docked)
 						{
 						case Docked.Left:
-							this.DockInsets.left = Math.Max(this.DockInsets.left, num);
+							this.DockInsets.left = Math.Max(this.DockInsets.left, nSize);
 							break;
 						case Docked.Top:
-							this.DockInsets.top = Math.Max(this.DockInsets.top, num);
+							this.DockInsets.top = Math.Max(this.DockInsets.top, nSize);
 							break;
 						case Docked.Right:
-							this.DockInsets.right = Math.Max(this.DockInsets.right, num);
+							this.DockInsets.right = Math.Max(this.DockInsets.right, nSize);
 							break;
 						case Docked.Bottom:
-							this.DockInsets.bottom = Math.Max(this.DockInsets.bottom, num);
+							this.DockInsets.bottom = Math.Max(this.DockInsets.bottom, nSize);
 							break;
 						}
 					}
@@ -470,8 +470,8 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		protected void UpdateBorderFlag(IAdornment ar)
 		{
-			bool flag = ar != null && (ar.Flags & AdornmentFillsBack) != 0;
-			if (flag)
+			bool bFillsBack = ar != null && (ar.Flags & AdornmentFillsBack) != 0;
+			if (bFillsBack)
 			{
 				this.Flags |= BorderStyles.fillBack;
 			}
@@ -483,9 +483,9 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		protected int FindInsertIndex(IBar bar)
 		{
-			int num = bar.BarEvent(EventGetOrder, null);
-			bool flag = num == 0;
-			if (flag)
+			int nOrder = bar.BarEvent(EventGetOrder, null);
+			bool bNoOrder = nOrder == 0;
+			if (bNoOrder)
 			{
 				return -1;
 			}
@@ -498,7 +498,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				{
 					break;
 				}
-				bool bOrderedAfter = otherBar.BarEvent(EventGetOrder, null) > num;
+				bool bOrderedAfter = otherBar.BarEvent(EventGetOrder, null) > nOrder;
 				if (bOrderedAfter)
 				{
 					return index;

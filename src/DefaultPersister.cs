@@ -85,8 +85,8 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		public object Serialize(string sName, object obj, string sType, ObjFlags flags)
 		{
-			bool flag = obj != null;
-			if (flag)
+			bool bHasObject = obj != null;
+			if (bHasObject)
 			{
 				IPersistable persistable = obj as IPersistable;
 				bool bPersistable = persistable != null;

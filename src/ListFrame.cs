@@ -33,15 +33,15 @@ namespace SysaVo.ChartFX.Internet.Server
 		public override void Add(IBar bar, bool bKnown, bool bDesign)
 		{
 			RenderHelpers.SetDisplayInfoRecursive(bar, FrameClient.DisplayInfo);
-			int num = FindInsertIndex(bar);
-			bool flag = num == -1;
-			if (flag)
+			int index = FindInsertIndex(bar);
+			bool bAppend = index == -1;
+			if (bAppend)
 			{
 				BarList.Add(bar);
 			}
 			else
 			{
-				BarList.Insert(num, bar);
+				BarList.Insert(index, bar);
 			}
 			bar.AddToFrame(this, bKnown);
 		}
@@ -58,8 +58,8 @@ namespace SysaVo.ChartFX.Internet.Server
 		{
 			foreach (IBar bar in BarList)
 			{
-				bool flag = bar.Visible && bar.PaintTest(PaintDocked);
-				if (flag)
+				bool bVisibleDocked = bar.Visible && bar.PaintTest(PaintDocked);
+				if (bVisibleDocked)
 				{
 					pi.r = rBounds;
 					Docked docked = bar.Docked;

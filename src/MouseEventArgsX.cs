@@ -29,7 +29,7 @@ namespace SysaVo.ChartFX.Internet.Server
 				m_value = 0;
 				return;
 			}
-			int num = int.Parse(sa[1], chart.WF);
+			int index = int.Parse(sa[1], chart.WF);
 			m_nSeries = -1;
 			m_nPoint = -1;
 			switch (args[0])
@@ -38,23 +38,23 @@ namespace SysaVo.ChartFX.Internet.Server
 				case 'R':
 					break;
 				case 'P':
-					m_nSeries = num;
+					m_nSeries = index;
 					m_nPoint = int.Parse(sa[2], chart.WF);
 					uio = new PointUIObject(chart, m_nSeries, m_nPoint);
 					if (m_nSeries >= 0 && m_nSeries < chart.m_VisualData.Series && m_nPoint >= 0 && m_nPoint < chart.m_VisualData.Points)
 						m_value = chart.Values[m_nSeries, m_nPoint];
 					break;
 				case 'C':
-					if (chart.m_ConstantLines != null && num < chart.m_ConstantLines.Count)
-						uio = chart.m_ConstantLines[num];
+					if (chart.m_ConstantLines != null && index < chart.m_ConstantLines.Count)
+						uio = chart.m_ConstantLines[index];
 					break;
 				case 'S':
-					if (chart.m_Stripes != null && num < chart.m_Stripes.Count)
-						uio = chart.m_Stripes[num];
+					if (chart.m_Stripes != null && index < chart.m_Stripes.Count)
+						uio = chart.m_Stripes[index];
 					break;
 				case 'T':
-					if (chart.m_Titles != null && num < chart.m_Titles.Count)
-						uio = chart.m_Titles[num];
+					if (chart.m_Titles != null && index < chart.m_Titles.Count)
+						uio = chart.m_Titles[index];
 					break;
 			}
 			m_object = uio;

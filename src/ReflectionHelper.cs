@@ -10,9 +10,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		public static Type FindType(Assembly assembly, string name)
 		{
 			Type type = assembly.GetType(name);
-			bool flag = type != null;
+			bool bFound = type != null;
 			Type result;
-			if (flag)
+			if (bFound)
 			{
 				result = type;
 			}
@@ -50,8 +50,8 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		public static object CreateObject(Type type, EventHandler createDelegate)
 		{
-			bool flag = createDelegate != null;
-			if (flag)
+			bool bHasDelegate = createDelegate != null;
+			if (bHasDelegate)
 			{
 				CreateSerializedObjectEventArgs createSerializedObjectEventArgs = new CreateSerializedObjectEventArgs(type);
 				createDelegate(null, createSerializedObjectEventArgs);
@@ -113,12 +113,12 @@ namespace SysaVo.ChartFX.Internet.Server
 		public static Assembly LoadAssemblyByName(string sType, bool bServer, bool bChartFX, Assembly tempDafAsmDef)
 		{
 			string text = sType;
-			int num = sType.IndexOf(',');
+			int index = sType.IndexOf(',');
 			string str = ", Version=" + "6.2.1342.0" + ", PublicKeyToken=" + "a1878e2052c08dce" + ", Culture=Neutral";
-			bool flag = num != -1;
-			if (flag)
+			bool bHasComma = index != -1;
+			if (bHasComma)
 			{
-				text = sType.Substring(0, num);
+				text = sType.Substring(0, index);
 			}
 			bool bDrawing = text == "System.Drawing";
 			Assembly result;
@@ -139,11 +139,11 @@ namespace SysaVo.ChartFX.Internet.Server
 					}
 					else
 					{
-						num = text.IndexOf(".Internet.");
-						bool bInternet = num != -1;
+						index = text.IndexOf(".Internet.");
+						bool bInternet = index != -1;
 						if (bInternet)
 						{
-							text = text.Substring(0, num + 1) + text.Substring(num + 10);
+							text = text.Substring(0, index + 1) + text.Substring(index + 10);
 						}
 						bool bClient = text.EndsWith(".Client");
 						if (bClient)
@@ -170,9 +170,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal static bool ClearCollection(object obj)
 		{
 			IList list = obj as IList;
-			bool flag = list != null;
+			bool bIsList = list != null;
 			bool result;
-			if (flag)
+			if (bIsList)
 			{
 				list.Clear();
 				result = true;
@@ -197,9 +197,9 @@ namespace SysaVo.ChartFX.Internet.Server
 		internal static bool AddToCollection(object oCollection, object oItem)
 		{
 			IList list = oCollection as IList;
-			bool flag = list != null;
+			bool bIsList = list != null;
 			bool result;
-			if (flag)
+			if (bIsList)
 			{
 				list.Add(oItem);
 				result = true;

@@ -172,7 +172,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 				if (pm.m_dValue == double.MaxValue)
 					return;
 
-				bool flag = true;
+				bool bAddPoint = true;
 				if (pm.m_nHidden != 0) 
 				{
 					bool bDetection = false;
@@ -181,7 +181,7 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 					else 
 					{
 						bDetection = CheckClip(pm, true);
-						flag = false;
+						bAddPoint = false;
 					}
 					if (bDetection) 
 					{
@@ -189,13 +189,13 @@ namespace SysaVo.ChartFX.Internet.Server.GalleryObj
 						nSectionStart = m_nNextPoint;
 					}
 				}
-				if (((pm.m_flags & (Flags.nBothSides | Flags.nDirection)) != 0) && m_nNextPoint != iBorder && flag && CheckClip(pm, false))
+				if (((pm.m_flags & (Flags.nBothSides | Flags.nDirection)) != 0) && m_nNextPoint != iBorder && bAddPoint && CheckClip(pm, false))
 				{
 					iClipStart = pm.m_nCurVal - pm.m_xyIncre;
 					nSectionStart = m_nNextPoint - 1;
 				}
 
-				if (flag)
+				if (bAddPoint)
 				{
 					polySeries[m_nNextPoint].X = x;
 					polySeries[m_nNextPoint].Y = pm.m_xyValue;
