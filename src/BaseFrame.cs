@@ -217,7 +217,7 @@ namespace SysaVo.ChartFX.Internet.Server
 
 		void IPersistable.Serialize(bool bWrite, IPersistBase persist)
 		{
-			short num = 1;
+			short nPos = 1;
 			int nID;
 			if (bWrite)
 			{
@@ -242,21 +242,21 @@ namespace SysaVo.ChartFX.Internet.Server
 								continue;
 							}
 						}
-						persist.Serialize("_Pos", ref num, 0);
+						persist.Serialize("_Pos", ref nPos, 0);
 						persist.Serialize("_ID", ref nID, 0);
 						persist.Serialize("_Contents", bar, "DockableBar", ObjBarContents);
 					}
 				}
-				num = 0;
-				persist.Serialize("_Pos", ref num, 0);
+				nPos = 0;
+				persist.Serialize("_Pos", ref nPos, 0);
 			}
 			else
 			{
 				nID = 0;
 				for (;;)
 				{
-					persist.Serialize("_Pos", ref num, 0);
-					bool bEnd = num == 0;
+					persist.Serialize("_Pos", ref nPos, 0);
+					bool bEnd = nPos == 0;
 					if (bEnd)
 					{
 						break;
